@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Lorbelio.StateMachine
+{
+  [System.Serializable]
+  public class NoTransitionException : Exception
+  {
+    public NoTransitionException() { }
+    public NoTransitionException(string message) : base(message) { }
+    public NoTransitionException(string message, Exception inner) : base(message, inner) { }
+    protected NoTransitionException(
+      SerializationInfo info,
+      StreamingContext context) : base(info, context) { }
+  }
+}

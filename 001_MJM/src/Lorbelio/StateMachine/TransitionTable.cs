@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Lorbelio.StateMachine
+{
+  public struct TransitionTable<state_machine_type>
+		where state_machine_type : StateMachineBase<state_machine_type>
+	{
+    ITransitionRow[] rows;
+
+    public TransitionTable(params ITransitionRow[] rows)
+    {
+      this.rows = rows;
+    }
+
+    public IEnumerable<ITransitionRow> FindRows(Lorbelio.StateMachine.State.IState<state_machine_type> sourceState, Lorbelio.StateMachine.Event.IEvent e)
+    {
+      return rows.Where(x => (x.SourceStateType == null ? (x.EventType == e.GetType()) : (x.SourceStateType == sourceState.GetType() && x.EventType == e.GetType())));
+    }
+  }
+}

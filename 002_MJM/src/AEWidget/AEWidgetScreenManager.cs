@@ -1,0 +1,21 @@
+namespace AEWidget
+{
+	using AEU;
+	using DraveBex;
+	
+	public class AEWidgetScreenManager : AEAuthScreenManager
+	{
+		public AEWidgetScreenManager()
+		{
+			
+		}
+		
+		/// <summary>
+		/// Holds which AEScreens value this manager is associated with.
+		/// </summary>
+		public AEScreens aeScreen { 
+			get;
+			set;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Api
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class ApiDebug
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Commentary {
+	public partial class Datas {
+	}
+}

@@ -1,0 +1,10 @@
+namespace MJM
+{
+    /// <summary>
+    /// Implemented by bottom bar buttons that re-lay themselves out.
+    /// </summary>
+    public interface IResizableBottomBarButton
+    {
+        void Resize();
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+using System.Collections;
+using Opt.Json;
+using Opt.Security;
+using ExtensionMethods;
+using MJM;
+using AddFunctionToHashtable;
+
+namespace MJM.LocalStorageInternal
+{
+	/// <summary>
+	/// Paths are relative to a storage root, except in ReadFromFullPath.
+	/// </summary>
+	internal interface ILoacalStorage
+	{
+		bool Exist ( string filePath );
+		void Write ( string filePath, Hashtable data );
+		Hashtable Read ( string filePath );
+		Hashtable ReadFromFullPath ( string fullPath );
+		void Delete ( string filePath );
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace MJM.Network
+{
+	class SessionUnauthorizedException : ApplicationException
+	{
+	}
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Net;
+using System.Collections;
+using Network;
+using MJM.Item;
+
+
+namespace MJM.Network.UserCustomize
+{
+    /// <summary>
+    /// 装着BGM更新リクエスト。
+    /// </summary>
+	class RequestUpdateEquipBgm : JSONTextHttpPost
+	{
+        //受取人。
+		private ReceiveUpdateEquipBgmCallback receiver;
+
+		#region HTTP-REQUEST internal
+		/// <summary>
+		/// 結果受信。
+		/// </summary>
+		/// <param name='statusCode'></param>
+		/// <param name="result">レスポンスから生成したインスタンス。</param>
+		/// <param name='message'>追加メッセージ。</param>
+		protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
+        {
+			bool success =  statusCode == HttpStatusCode.OK;
+            string errorMsg = string.Empty;
+
+			if(success)
+			{
+				try
+				{
+					Hashtable ht = JSONUtil.ToJSONObject(result.ToString());
+					if(ht == null)
+					{
+						success = false;
+					}
+					else
+					{
+                        // Here success comes only from the HTTP status. msg is read just to pass
+                        // it on.
+                        errorMsg = JSONUtil.GetStringFromJSON(ht,"msg");
+					}
+
+				}
+				catch(Exception e)
+				{
+					success = false;
+				}
+			}
+            else
+            {
+            }
+            receiver(success, statusCode, errorMsg);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+using MJM.SystemUI;
+using AEWidget.Generic;
+using PandoraXApp.Language;
+
+namespace Sound
+{
+    /// <summary>
+    /// Callback type for the end of the plus voice download flow.
+    /// </summary>
+    public delegate void OnEndFunc_PlusVoiceAssetBundleDownloader();
+}

@@ -1,0 +1,50 @@
+using AE;
+using DraveBex;
+using AEWidget;
+using AEWidget.Footage;
+using UnityEngine;
+using Utage;
+using ZENROTOR.Item.Treasure.TreasureDisp;
+using ZENROTOR.CardItem;
+
+namespace ZENROTOR.Item.Treasure.TreasureDisp
+	{
+		/// <summary>
+		/// Challenge card whose art loads asynchronously. It follows the same ownership rules as
+		/// the bingo version.
+		/// </summary>
+		internal class TreasureDispChallengeCardGenTex	: TreasureDispChallengeCard
+		{
+			public TreasureDispChallengeCardGenTex( ZENROTOR.CardItem.CardItemChallenge cardItemHeader, int priority, AEAuthScreenManager aeManager) : base ( cardItemHeader , priority, aeManager )
+				{
+					LocalItemDB.RequestCardItemImage( cardItemHeader , ( ZENROTOR.CardItem.CardItemHeader _header , AEWidget.IClipTexture _clipTexture) =>
+					{
+						// Art that arrives after disposal is released immediately.
+						if( IsDisposed )
+							{
+								_clipTexture.Dispose();
+							}
+						else
+							{
+								texRef	= _clipTexture;
+								base.SetClipRenderTexture( _clipTexture );
+							}
+					});
+				}
+
+
+			public override void Dispose()
+				{
+					base.Dispose();
+
+					if( texRef != null )
+						{
+							texRef.Dispose();
+							texRef = null;
+						}
+				}
+		 	
+
+			IClipTexture		texRef;
+		}
+	}

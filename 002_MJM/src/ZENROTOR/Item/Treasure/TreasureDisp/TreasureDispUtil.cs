@@ -1,0 +1,88 @@
+using DraveBex;
+
+namespace ZENROTOR.Item.Treasure.TreasureDisp
+{
+    static class TreasureDispUtil
+    {
+        /// <summary>
+        /// Returns null for any item type not listed, and tile colours are never built here, so
+        /// callers must check the result.
+        /// </summary>
+        public static ITreasureDisp TreasureDispCreator(ITreasureData treasure, bool isDefault, int priority, AEAuthScreenManager aeManager)
+        {
+            switch (treasure.ItemType)
+            {
+                case TreasureItemType.CustomizeItem:
+                    // The "as" casts yield null when the data's runtime type does not match its
+                    // ItemType, and the null is passed on to the constructor.
+                    ItemHeader itemHeader = treasure as ItemHeader;
+                    return new TreasureDispAvatarItemGenTex(itemHeader, isDefault, priority, aeManager);
+                case TreasureItemType.Card:
+                    ZENROTOR.CardItem.CardItemHeader cardHeader = treasure as ZENROTOR.CardItem.CardItemHeader;
+                    return CardTreasureDispCreator(cardHeader, priority, aeManager);
+                // Medals use the old medal display.
+                case TreasureItemType.Medal:
+                    TreasureMedal medal = treasure as TreasureMedal;
+                    return new TreasureDispMedalOld(medal, priority, aeManager);
+                case TreasureItemType.MJChip:
+                    TreasureMJChip mjChip = treasure as TreasureMJChip;
+                    return new TreasureDispChip(mjChip, priority, aeManager);
+                case TreasureItemType.CasinoChip:
+                    TreasureCasinoChip cashinoChip = treasure as TreasureCasinoChip;
+                    return new TreasureDispCasinoChip(cashinoChip, priority, aeManager);
+                case TreasureItemType.Voice:
+                    ItemHeader voiceHeader = treasure as ItemHeader;
+                    return new TreasureDispVoice(voiceHeader, priority, aeManager);
+                case TreasureItemType.BGM:
+                    ItemHeader bgmHeader = treasure as ItemHeader;
+                    return new TreasureDispBGM(bgmHeader, priority, aeManager);
+                default:
+                    return null;
+            }
+        }
+
+        public static ITreasureDisp TreasureDispCreator(ITreasureData treasure, int priority, AEAuthScreenManager aeManager)
+        {
+            return TreasureDispCreator(treasure, false, priority, aeManager);
+        }
+
+        /// <summary>
+        /// Defaults to priority 0 and a non-default item.
+        /// </summary>
+        public static ITreasureDisp TreasureDispCreator(ITreasureData treasure, AEAuthScreenManager aeManager)
+        {
+            return TreasureDispCreator(treasure, false, 0, aeManager);
+        }
+
+        public static ITreasureDisp TreasureDispCreator(ITreasureData treasure, int priority, DraveBex.AEScreens aeScreen)
+        {
+            AEAuthScreenManager aeManager = DraveBex.AEFunctions.GetAEManager(aeScreen);
+            return TreasureDispCreator(treasure, false, priority, aeManager);
+        }
+
+        public static ITreasureDisp TreasureDispCreator(ITreasureData treasure, bool isDefault, int priority, DraveBex.AEScreens aeScreen)
+        {
+            AEAuthScreenManager aeManager = DraveBex.AEFunctions.GetAEManager(aeScreen);
+            return TreasureDispCreator(treasure, isDefault, priority, aeManager);
+        }
+
+        /// <summary>
+        /// Unlike the main creator, these are direct casts, so a header whose Type does not match
+        /// its class throws instead of giving null; an unknown card type returns null.
+        /// </summary>
+        public static ITreasureDisp CardTreasureDispCreator(ZENROTOR.CardItem.CardItemHeader cardHeader, int priority, AEAuthScreenManager aeManager)
+        {
+            switch (cardHeader.Type)
+            {
+                case ZENROTOR.CardItem.CardType.Bingo:
+                    ZENROTOR.CardItem.CardItemBingo cardItemBingo = (ZENROTOR.CardItem.CardItemBingo)cardHeader;
+                    return new TreasureDispBingoCardGenTex(cardItemBingo, priority, aeManager);
+                case ZENROTOR.CardItem.CardType.Challenge:
+                    ZENROTOR.CardItem.CardItemChallenge cardItemChallenge = (ZENROTOR.CardItem.CardItemChallenge)cardHeader;
+                    return new TreasureDispChallengeCardGenTex(cardItemChallenge, priority, aeManager);
+                default:
+                    return null;
+            }
+        }
+    }
+}
