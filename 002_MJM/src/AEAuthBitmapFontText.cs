@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using AEU = DraveBex;
 
 #if UNITY_EDITOR
 using UnityEditor;

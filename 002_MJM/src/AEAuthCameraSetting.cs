@@ -1,4 +1,5 @@
 using UnityEngine;
+using AEU = DraveBex;
 
 /// <summary>
 /// Keeps the camera's clip planes, orthographic size and field of view in step with the screen

@@ -1,4 +1,5 @@
 using UnityEngine;
+using AEU = DraveBex;
 
 // 左上原点グローバル座標系に配置します（３Ｄレンダリング、３Ｄレイアウトの設定は行いません）
 

@@ -1,6 +1,7 @@
 #pragma warning disable 0067
 
 using UnityEngine;
+using AEU = DraveBex;
 
 [AddComponentMenu( "AEAuth/AEAuth Sprite" )]
 ////////////////////////////////////////////////////////////////////////////////

@@ -1,6 +1,7 @@
 using UnityEngine;
 using ObjDisp;
 using Game.Console;
+using AEU = DraveBex;
 
 /// <summary>
 /// Drives the dora cutin windows as a step machine. Most state is static, so the public static

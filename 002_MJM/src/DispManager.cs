@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
-using AEU;
+using DraveBex;
 using BribeVex;
 using Game;
 using Game.Console;

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using ZENROTOR;
+using MJM;
 
 public class FPSCalculator_Begin : MonoBehaviour, IFPSCalculator_Begin, IFPSLog
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ZENROTOR;
+using MJM;
 
 public class FPSCalculator_End : MonoBehaviour, IFPSCalculator_End
 {

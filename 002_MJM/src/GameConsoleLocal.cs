@@ -12,7 +12,7 @@ using MJM.Avatar;
 using ObjDisp;
 using Game.Player;
 using DraveBex;
-using DraveBex.AEDebug;
+using static DraveBex.AEDebug;
 using BribeVex;
 
 //-----------------------------------------------------------------------------

@@ -1,6 +1,6 @@
 using UnityEngine;
 using AEU = DraveBex;
-using DraveBex.AEDebug;
+using static DraveBex.AEDebug;
 using Game.Console;
 using MJM;
 using Game.Player;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
+using AEU = DraveBex;
 
 /// <summary>
 /// Plays queued joker animations one after another on a single AEPlayer, which is rebuilt for each

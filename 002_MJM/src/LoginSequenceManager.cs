@@ -1,10 +1,10 @@
 using UnityEngine;
 using MJM;
 using MJM.Sequence;
-using AEU;
+using DraveBex;
+using AEU = DraveBex;
 using System;
 using MJM.SystemUI.Android;
-using MJM.System.FileBoot;
 using MJM.Network;
 using MJM.Banner;
 using DLFileList;

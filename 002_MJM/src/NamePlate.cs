@@ -3,6 +3,7 @@ using DraveBex;
 using MJM.Avatar;
 using MJM;
 using BribeVex;
+using AEU = DraveBex;
 //----------------------------------------------------------------------
 /// @file Util/NamePlate.cs
 /// @brief NamePaleクラスファイル

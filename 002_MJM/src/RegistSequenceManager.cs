@@ -2,9 +2,8 @@ using UnityEngine;
 using MJM.Sequence;
 using MJM.Network;
 using MJM.Network.Account;
-using MJM.KeyChain;
 using Regist;
-using MJM.Network.AuthServer.DTO;
+using AEU = DraveBex;
 
 /// <summary>
 /// 新規登録シーケンスマネージャ。

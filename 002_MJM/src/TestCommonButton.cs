@@ -1,6 +1,6 @@
 using UnityEngine;
 using MJM.SystemUI;
-using AEU;
+using DraveBex;
 
 public class TestCommonButton : MonoBehaviour
 {

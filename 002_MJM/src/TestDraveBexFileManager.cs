@@ -4,7 +4,7 @@ using System.Collections;
 using DraveBex;
 using DraveBex.SpriteDB;
 using DraveBex.FileManage;
-using DraveBex.ResourceManage;
+using AEU = DraveBex;
 
 /// <summary>
 /// Test scene driven by held keys: L loads and U unloads the YAKU file set, C unloads unused

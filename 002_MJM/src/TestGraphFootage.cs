@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using AEWidget.Footage;
+using AEU = DraveBex;
 
 /// <summary>
 /// Every frame, this redraws a three-point graph with random values and shows each value in a text

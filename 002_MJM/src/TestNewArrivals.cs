@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using AEU = DraveBex;
 
 /// <summary>
 /// Every second this changes the badge text and pivot, cycling through all nine pivots, with text

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using AE;
 using AEWidget;
+using AEU = DraveBex;
 
 public class TestSpriteFont : MonoBehaviour {
 	public AEAuthFileSet aeFileSet;

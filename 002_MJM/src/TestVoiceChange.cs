@@ -1,5 +1,5 @@
 using UnityEngine;
-using ZENROTOR.Sequence;
+using MJM.Sequence;
 using TestScene.VoiceChange;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using TouchWrapper;
-using ZENROTOR.Collider2D;
+using MJM.Collider2D;
 using Gizmo2D;
 
 /// <summary>

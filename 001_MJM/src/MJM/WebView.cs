@@ -15,7 +15,7 @@ namespace MJM
 		/// <summary>
 		/// An object to bind the event of WebView.
 		/// </summary>
-		protected IWebViewPlugin impl = new AndroidWebViewPlugin();
+		protected IWebViewPlugin impl = WebView.IsWebViewSupported ? (IWebViewPlugin)new AndroidWebViewPlugin() : new DefaultWebViewPlugin();
 
 		/// <summary>
 		/// Prevent construction.
@@ -95,7 +95,7 @@ namespace MJM
 		/// <summary>
 		/// Indicate that WebView is enabled on the platform.
 		/// </summary>
-		public static readonly bool IsWebViewSupported = true;
+		public static readonly bool IsWebViewSupported = Application.platform == RuntimePlatform.Android;
 
 		/// <summary>
 		/// Indicate that WebView instance is exist.

@@ -4,6 +4,59 @@ using System.Diagnostics;
 namespace Prj
 {
     /// <summary>
+    /// Tuple<T1, T2>
+    /// </summary>
+    [DebuggerDisplay("({Item1}, {Item2})")]
+    [Serializable]
+    public struct Tuple<T1, T2> : IEquatable<Tuple<T1, T2>>
+    {
+        public static Tuple<T1, T2> Default
+        {
+            get
+            {
+                return new Tuple<T1, T2>(default(T1), default(T2));
+            }
+        }
+
+        public readonly T1 Item1;
+        public readonly T2 Item2;
+
+        public Tuple(T1 item1, T2 item2)
+        {
+            this.Item1 = item1;
+            this.Item2 = item2;
+        }
+
+        public bool Equals(Tuple<T1, T2> other)
+        {
+            return object.Equals(this.Item1, other.Item1)
+                && object.Equals(this.Item2, other.Item2);
+        }
+
+        public static bool operator !=(Tuple<T1, T2> lhs, Tuple<T1, T2> rhs)
+        {
+            return !lhs.Equals(rhs);
+        }
+
+        public static bool operator ==(Tuple<T1, T2> lhs, Tuple<T1, T2> rhs)
+        {
+            return lhs.Equals(rhs);
+        }
+
+        public override bool Equals(Object other)
+        {
+            return (other is Tuple<T1, T2>) ? Equals((Tuple<T1, T2>)other) : false;
+        }
+
+        public override int GetHashCode()
+        {
+            return
+                (((Item1 == null) ? 0 : Item1.GetHashCode()) + 891) ^
+                (((Item2 == null) ? 0 : Item2.GetHashCode()));
+        }
+    }
+
+    /// <summary>
     /// Tuple<T1, T2, T3>
     /// </summary>
     [DebuggerDisplay("({Item1}, {Item2}, {Item3})")]

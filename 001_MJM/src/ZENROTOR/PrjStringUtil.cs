@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace ZENROTOR
+namespace MJM
 {
 	public static class PrjStringUtil {
-		public static string ConcatWithDelimiter<T>( IEnumerable<T> objs, string delimiter ) {
+		public static string ConcatWithDelimiter<T>( this IEnumerable<T> objs, string delimiter ) {
 			if(objs == null || delimiter == null){
                 throw new ArgumentNullException();
             }

@@ -12,7 +12,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Linq;
 
-namespace ZENROTOR
+namespace MJM
 {
 	public static class PrjUtil {
 		// 配列同士の比較

@@ -2,7 +2,7 @@ using System;
 using DraveBex;
 using UnityEngine;
 
-namespace AEU
+namespace DraveBex
 {
 	/// <summary>
 	// Custom Delegates

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using AE;
 
-namespace AEU
+namespace DraveBex
 {
 	public class BitmapFontSprite {
 		private class Sprite {
@@ -165,7 +165,7 @@ namespace AEU
 		}
 	}
 
-	public class BitmapFontFootage : Impl.Footage {
+	public class BitmapFontFootage : AE.Impl.Footage {
 		private ParagraphJustification	m_justification;
 		private BitmapFontSprite		m_sprite;
 

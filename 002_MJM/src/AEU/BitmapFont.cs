@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AEU
+namespace DraveBex
 {
 	public class BitmapFont
 	{

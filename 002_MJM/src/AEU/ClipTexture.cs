@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-namespace AEU
+namespace DraveBex
 {
 	public class ClipTexture
 	{
@@ -117,8 +117,8 @@ namespace AEU
 				// Tabs become four spaces before measuring so width matches what is drawn.
 				m_guitext.text = text.Replace("\t", "    ");
 				var	rect = m_guitext.GetScreenRect(m_camera);
-				clp.contentWidth = (float)Math.Ceiling(rect.width);
-				clp.contentHeight = (float)Math.Ceiling(rect.height);
+				clp.contentWidth = (float)System.Math.Ceiling(rect.width);
+				clp.contentHeight = (float)System.Math.Ceiling(rect.height);
 				// Shifting by the content height puts the upper-left anchored text inside the
 				// viewport that starts at the bottom-left.
 				m_guitext.pixelOffset = new Vector2(0f, clp.contentHeight);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace AEU
+namespace DraveBex
 {
 	/// <summary>
 	/// Base for objects that hold sprites and report a bounding rectangle and a parent container.

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Reflection;
 
-namespace AEU
+namespace DraveBex
 {
 	/// <summary>
 	/// Plays a composition: advances time, fires start, end, loop, marker, mouse and audio events,

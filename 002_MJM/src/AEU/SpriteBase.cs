@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace AEU
+namespace DraveBex
 {
 	/// <summary>
 	/// Sprite registered with a manager; registration happens in Awake and is undone in OnDestroy

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace AEU
+namespace DraveBex
 {
 	/// <summary>
 	/// Owns a set of sprites, supplies the camera position and plays one-shot audio for them.

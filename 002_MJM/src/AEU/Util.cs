@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using AE;
 
-namespace AEU
+namespace DraveBex
 {
 	public static class Util
 	{
@@ -109,7 +109,7 @@ namespace AEU
 		}
 
 		public static IFootage CreateFootage(int width, int height, uint color, float u0, float v0, float u1, float v1, Material material) {
-			var	ft = new Impl.Footage();
+			var	ft = new AE.Impl.Footage();
 			ft.label = 16;
 			ft.name = null;
 			ft.comment = null;
@@ -127,7 +127,7 @@ namespace AEU
 			return ft;
 		}
 		public static IFootage CreateFootage(int width, int height, uint color, float u0, float v0, float u1, float v1, Texture texture) {
-			var	ft = new Impl.Footage();
+			var	ft = new AE.Impl.Footage();
 			ft.label = 16;
 			ft.name = null;
 			ft.comment = null;
@@ -144,7 +144,7 @@ namespace AEU
 			return ft;
 		}
 		public static IFootage CreateFootage(ClipTexture tex) {
-			return CreateFootage((int)Math.Ceiling(tex.contentWidth), (int)Math.Ceiling(tex.contentHeight),
+			return CreateFootage((int)System.Math.Ceiling(tex.contentWidth), (int)System.Math.Ceiling(tex.contentHeight),
 								 0xFF000000,
 								 0, tex.V, tex.U, 0, tex.texture);
 		}

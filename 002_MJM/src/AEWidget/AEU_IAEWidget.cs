@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using AEU = DraveBex;
 
 namespace AEWidget
 {

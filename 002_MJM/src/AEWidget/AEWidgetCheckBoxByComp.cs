@@ -1,6 +1,6 @@
 using State = AEWidget.State;
 using UI = UnityEngine;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 
 namespace AEWidget
 {

@@ -1,7 +1,7 @@
 namespace AEWidget
 {
 	using AE;
-	using AEU;
+	using AEU = DraveBex;
 	using DraveBex;
 	using AEWidget.Footage;
 	using System;

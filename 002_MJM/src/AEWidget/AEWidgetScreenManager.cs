@@ -1,6 +1,5 @@
 namespace AEWidget
 {
-	using AEU;
 	using DraveBex;
 	
 	public class AEWidgetScreenManager : AEAuthScreenManager

@@ -1,5 +1,5 @@
 using AE;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using MJM;
 using System;

@@ -1,4 +1,5 @@
 using AE;
+using AEU = DraveBex;
 
 namespace AEWidget
 {

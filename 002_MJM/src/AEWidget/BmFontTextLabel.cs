@@ -2,12 +2,12 @@ namespace AEWidget {
 	using System;
 	using UnityEngine;
 	using AE;
-	using AEU;
+	using DraveBex;
 	using AEWidget;
 	using AEWidget.StateMachine;
 	using AEWidget.Impl;
 	using AEWidget.State;
-	using AEWidget.TextLayerSupport.BmFontUtil;
+	using BitmapFont = AEWidget.TextLayerSupport.BmFontUtil.BitmapFont;
 	
 	/// <summary>
 	/// 	Bitmap font text label for aewidget.

@@ -1,6 +1,6 @@
 namespace AEWidget {
 	using AE;
-	using AEU;
+	using DraveBex;
 	using AEWidget;
 	using AEWidget.StateMachine;
 	using AEWidget.Impl;

@@ -1,13 +1,9 @@
 using UnityEngine;
 using AE;
-using AEU = DraveBex.AEUtility;
-using AEWidget.Effect;
-using AEWidget.Layout;
+using AEU = DraveBex;
 using TouchWrapper;
-using BT;
 using AEWidget.State;
 using MJM.Network;
-using AEWidget.UIActor;
 
 namespace AEWidget
 {

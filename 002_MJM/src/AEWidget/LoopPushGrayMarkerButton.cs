@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using AE = AnimeEditor;
 using AEU = DraveBex;
 using STMInterface = AEWidget.StateMachine.IState;
 using State = AEWidget.State;

@@ -2,12 +2,12 @@ namespace AEWidget {
 	using System;
 	using UnityEngine;
 	using AE;
-	using AEU;
+	using DraveBex;
 	using AEWidget;
 	using AEWidget.StateMachine;
 	using AEWidget.Impl;
 	using AEWidget.State;
-	using WrapMode = AEU.WrapMode;
+	using WrapMode = DraveBex.WrapMode;
 	
 	/// <summary>
 	/// 		TouchableButton That Operation By Marker.

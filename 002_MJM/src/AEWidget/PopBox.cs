@@ -1,6 +1,5 @@
 using System;
 
-using AE = AnimeEditor;
 using AEU = DraveBex;
 using STMInterface = AEWidget.StateMachine.IState;
 using State = AEWidget.State;

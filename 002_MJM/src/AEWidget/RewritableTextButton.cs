@@ -3,9 +3,7 @@ using System;
 using UnityEngine;
 
 using TouchWrapper;
-using AE = AnimeEditor;
 using AEU = DraveBex;
-using AEASF = AnimeEditor.AuthSupport.Footage;
 
 using STMInterface = AEWidget.StateMachine.IState;
 using TW = TouchWrapper;

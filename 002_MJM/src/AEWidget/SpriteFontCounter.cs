@@ -1,6 +1,5 @@
 using UnityEngine;
 using AE;
-using AEU;
 using DraveBex;
 using AEWidget.Impl;
 using AEWidget;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using AEWidget.State;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 
 #pragma warning disable 0219
 

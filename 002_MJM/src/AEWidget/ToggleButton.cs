@@ -1,4 +1,4 @@
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 using State = AEWidget.State;
 
 namespace AEWidget

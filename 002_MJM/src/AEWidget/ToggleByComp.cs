@@ -1,7 +1,7 @@
 using State = AEWidget.State;
 using UI = UnityEngine;
 using Debug = UnityEngine.Debug;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 
 namespace AEWidget
 {

@@ -3,7 +3,6 @@ namespace AEWidget
 	using System;
 	using UnityEngine;
 	using TouchWrapper;
-	using AEU;
 	using DraveBex;
 
 	/// <summary>

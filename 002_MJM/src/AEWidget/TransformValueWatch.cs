@@ -1,5 +1,5 @@
 using UnityEngine;
-using AEU;
+using DraveBex;
 
 namespace AEWidget
 {

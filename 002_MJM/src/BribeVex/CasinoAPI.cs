@@ -6,7 +6,7 @@ using Sphingo;
 using MJM;
 using MJM.Casino;
 using MJM.Lobby;
-using MJM.DeviceInfo;
+using static MJM.DeviceInfo;
 using Cutscene;
 
 namespace BribeVex {

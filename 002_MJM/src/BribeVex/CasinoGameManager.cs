@@ -3,7 +3,7 @@ using UnityEngine;
 using BribeVex;
 
 using RENVOFEN.General;
-using ZENROTOR.Casino;
+using MJM.Casino;
 
 namespace BribeVex {
 	/// <summary>

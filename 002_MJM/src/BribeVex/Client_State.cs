@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 using RENVOFEN.General;
-using ZENROTOR.Casino;
+using MJM.Casino;
 
 namespace BribeVex {
 	/// <summary>

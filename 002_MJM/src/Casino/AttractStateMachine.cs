@@ -16,6 +16,7 @@ using MJM.Casino;
 using MJM;
 using MJM.SystemUI.MessageDialog;
 using MjUtility;
+using AEU = DraveBex;
 
 namespace Casino {
 

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MJM.Network.CasinoPlay;
 using CommonStructure;
+using AEU = DraveBex;
 
 namespace Casino {
     /// <summary>

@@ -3,6 +3,7 @@ using MJM.Sequence;
 using MJM.Network;
 using MJM.Network.CasinoPlay;
 using BribeVex;
+using AEU = DraveBex;
 
 namespace Casino
 {

@@ -29,6 +29,7 @@ using CDPoker = CasinoDisp.Card.Poker;
 using ColorEffect = CasinoDisp.AvatarImage.IAvatarImageColorEffectable.Effect;
 
 using MJM.Device;
+using AEU = DraveBex;
 
 namespace Casino
 {

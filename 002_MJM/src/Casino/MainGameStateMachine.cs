@@ -1,4 +1,5 @@
 using Prj.StateMachine;
+using AEU = DraveBex;
 
 namespace Casino
 {
@@ -7,8 +8,8 @@ namespace Casino
     using CasinoDisp.Card.Poker;
     using CasinoDisp.Defines;
     using ZENROTOR;
-    using ZENROTOR.Casino;
-    using ZENROTOR.Device;
+    using MJM.Casino;
+    using MJM.Device;
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;

@@ -8,6 +8,7 @@ using Prj.StateMachine;
 using Prj.StateMachine.State;
 using Prj.StateMachine.Event;
 using CasinoDisp.Card.Poker;
+using AEU = DraveBex;
 
 namespace Casino {
 

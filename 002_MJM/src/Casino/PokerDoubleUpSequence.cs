@@ -2,7 +2,7 @@ using CasinoDisp.Card.Slot.MotionData.Effect;
 using CasinoDisp.UI.Poker.StateMachine;
 using CasinoLayout;
 using CasinoUI;
-using ZENROTOR.Sequence;
+using MJM.Sequence;
 using SlotDataModel.ModelData;
 using BribeVex.PokerAPI;
 using CasinoDisp.Card.Poker;

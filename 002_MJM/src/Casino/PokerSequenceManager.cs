@@ -1,6 +1,6 @@
 using System.Collections;
 using CasinoDisp.Card.Poker;
-using ZENROTOR.Casino;
+using MJM.Casino;
 using SlotMachine;
 using TouchWrapper;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using ZENROTOR.Casino;
+using MJM.Casino;
 using BribeVex;
 using Cute;
 

@@ -1,4 +1,4 @@
-using AEU = AppliedEssence.AE;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
 using MJM;

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using AEU = AppliedEssence.AE;
+using AEU = DraveBex;
 using MJM;
 using Sound;
 using DraveBex;

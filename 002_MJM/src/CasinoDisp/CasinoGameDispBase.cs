@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using DraveBex;
 using CasinoSound;
+using AEU = DraveBex;
 
 namespace CasinoDisp
 {

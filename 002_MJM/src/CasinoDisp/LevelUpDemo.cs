@@ -2,6 +2,7 @@ using MJM.Avatar;
 using System.Collections;
 using UnityEngine;
 using DraveBex;
+using AEU = DraveBex;
 
 namespace CasinoDisp
 {

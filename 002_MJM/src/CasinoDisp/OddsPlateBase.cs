@@ -5,6 +5,7 @@ using CasinoSound;
 using AEPlayer = DraveBex.AEPlayer;
 using AEScreens = DraveBex.AEScreens;
 using AEItemCreator = DraveBex.AEItemCreator;
+using AEU = DraveBex;
 
 namespace CasinoDisp
 {

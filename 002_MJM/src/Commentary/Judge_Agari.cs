@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using Game;
 using NORLATEC;
-using MJLogic;
 using MJM;
 using UnityEngine;
-using Util;
 using YakuAgariResult = Game.YakuDisplayParam.YakuAgariResult;
 using AgariYaku = Game.YakuDisplayParam.AgariYaku;
 

@@ -1,5 +1,4 @@
 using MJM; // PaiNum
-using MJL; // PlaceList
 using NORLATEC; // MahjongDefine
 using System; // Enum
 using System.Collections.ObjectModel; // Collections.ReadOnlyCollection

@@ -497,7 +497,7 @@ namespace Commentary
 		/// </summary>
 		CommentFuncResult func_c_kan_shinai(CommentFuncArgs param) {
 			GameParameters game_param = Manager.GameParam;
-			MJM.Bakyou my_bakyou = game_param.getRefPlayerBySeat(0).bakyou;
+			Game.Bakyou my_bakyou = game_param.getRefPlayerBySeat(0).bakyou;
 			
 			if( my_bakyou.YamaRemain == 0 ) {
 				return CommentFuncResult.Failed_InCheck;

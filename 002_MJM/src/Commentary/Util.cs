@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using MJM;
 using BribeVex;
-using ProDefines;
+using CallID = Commentary.ProDefines.CallID;
 
 namespace Commentary
 {

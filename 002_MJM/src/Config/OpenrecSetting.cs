@@ -2,7 +2,6 @@ using System.Collections;
 
 using ZENROTOR;
 using ZENROTOR.Math;
-using ZENROTOR.JSONUtil;
 
 
 namespace Config
@@ -45,15 +44,15 @@ namespace Config
         public OpenrecSetting(Hashtable json)
         {
 
-            string ver = ZENROTOR.JSONUtil.NoExeption.GetStringFromJSON(json, "Ver");
+            string ver = MJM.JSONUtil.NoExeption.GetStringFromJSON(json, "Ver");
 
             {
                 // A missing or non-boolean value gives false rather than an error.
-                bool? val = ZENROTOR.JSONUtil.NoExeption.GetBooleanFromJSON(json, "EnableRecord");
+                bool? val = MJM.JSONUtil.NoExeption.GetBooleanFromJSON(json, "EnableRecord");
                 if (val.HasValue) { this.EnableRecord = val.Value; } else { EnableRecord = false; }
             }
             {
-                bool? val = ZENROTOR.JSONUtil.NoExeption.GetBooleanFromJSON(json, "FreeUpload");
+                bool? val = MJM.JSONUtil.NoExeption.GetBooleanFromJSON(json, "FreeUpload");
                 if (val.HasValue) { this.FreeUpload = val.Value; } else { FreeUpload = false; }
             }
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Defines;
-using DLFileListLoader;
+using static DLFileList.Defines;
+using static DLFileList.DLFileListLoader;
 using Sound;
 
 namespace DLFileList

@@ -1,14 +1,14 @@
 using Global;
-using Global.MemoryUtil;
+using static Global.MemoryUtil;
 using MJM;
-using MJM2015FileList.Defines;
-using MJM2015FileList.Validation;
+using static DLFileList.Defines;
+using static DLFileList.Validation;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using UnityEngine;
-using FileListID = Defines.FileListID;
+using FileListID = DLFileList.Defines.FileListID;
 
 namespace DLFileList
 {

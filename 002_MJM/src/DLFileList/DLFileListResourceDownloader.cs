@@ -1,18 +1,15 @@
 using Global;
-using Global.MemoryUtil;
+using static Global.MemoryUtil;
 using MJM;
 using MJM.Delivery;
-using MJM.Helper;
 using MJM.SystemUI;
-using Network;
-using Scenes.SceneIntroduction;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using FileListID = Defines.FileListID;
+using FileListID = DLFileList.Defines.FileListID;
 using LocalStatus = DLFileList.Manager.LocalStatus;
 
 namespace DLFileList

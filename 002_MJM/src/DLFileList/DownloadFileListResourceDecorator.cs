@@ -5,8 +5,8 @@ using UnityEngine;
 
 using MJM.Sequence;
 
-using Defines;
-using DLFileListResourceDownloader;
+using static DLFileList.Defines;
+using static DLFileList.DLFileListResourceDownloader;
 namespace DLFileList
 {
     /// <summary>

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using MJM.Sequence;
-using Defines;
-using DLFileListLoader;
+using static DLFileList.Defines;
+using static DLFileList.DLFileListLoader;
 
 namespace DLFileList
 {

@@ -2,18 +2,14 @@ using Config;
 using MJM;
 using MJM.Delivery;
 using MJM.Network;
-using MJM2015FileList.Defines;
-using MJM2015FileList.Validation;
-using Network;
-using Qeej;
-using Scenes;
-using Scenes.SceneIntroduction;
+using static DLFileList.Defines;
+using static DLFileList.Validation;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
-using FileListID = Defines.FileListID;
+using FileListID = DLFileList.Defines.FileListID;
 
 using LocalStatus = DLFileList.Manager.LocalStatus;
 

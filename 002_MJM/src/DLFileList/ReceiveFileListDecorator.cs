@@ -6,8 +6,8 @@ using UnityEngine;
 using MJM;
 using MJM.Sequence;
 using MJM.Delivery;
-using Validation;
-using DLFileListReceiver;
+using static DLFileList.Validation;
+using static DLFileList.DLFileListReceiver;
 
 
 namespace DLFileList

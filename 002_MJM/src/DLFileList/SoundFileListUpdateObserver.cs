@@ -3,9 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Defines;
-using DLFileListLoader;
-using DLFileListReceiver;
+using static DLFileList.Defines;
+using static DLFileList.DLFileListLoader;
+using static DLFileList.DLFileListReceiver;
 
 using AEWidget.Generic;
 

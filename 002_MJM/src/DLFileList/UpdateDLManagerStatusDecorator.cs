@@ -6,14 +6,13 @@ using UnityEngine;
 using MJM;
 using MJM.Sequence;
 using MJM.Delivery;
-using Validation;
-using Defines;
-using DLFileListResourceDownloader;
-using DLFileListLoader;
+using static DLFileList.Validation;
+using static DLFileList.Defines;
+using static DLFileList.DLFileListResourceDownloader;
+using static DLFileList.DLFileListLoader;
 
 using SystemUI = MJM.SystemUI;
 
-using ResIntefs = MJM.Delivery.Resource.Intefaces;
 namespace DLFileList
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using UnityEngine;
 
-using AEU;
+using DraveBex;
+using AEU = DraveBex;
 using AE;
 using AEWidget;
 

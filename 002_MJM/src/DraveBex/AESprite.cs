@@ -1,5 +1,6 @@
 using UnityEngine;
 using AEEM=AE.MeshGenerator;
+using AEU = DraveBex;
 
 namespace DraveBex
 {

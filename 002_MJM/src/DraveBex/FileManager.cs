@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using DraveBex.FileManage;
-using AEU;
+using DraveBex;
 
 namespace DraveBex {
 	public static class FileManager {

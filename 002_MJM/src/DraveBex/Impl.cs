@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using DraveBex.FileManage;
-using AEU;
+using DraveBex;
 using AE;
 using AEWidget;
 

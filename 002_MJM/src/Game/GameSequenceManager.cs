@@ -3,7 +3,7 @@ namespace Game {
 	using MJM.Sequence;
 
 	using DraveBex;
-	using AEU = AE;
+	using AEU = DraveBex;
 	using MJM;
 
 	using BribeVex;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MJM;
 using NORLATEC;
-using NORLATEC.MahjongDefine;
+using static NORLATEC.MahjongDefine;
 
 /// <summary>
 /// Per-seat input to KyokuResult; the array is indexed by player ID and must have at least four

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DraveBex;
-using AEU;
 
 using MJM;
 

@@ -498,7 +498,7 @@ namespace Game
 			data.ActionType			= PlayerActionType.Act99;
 			data.SourcePlayerID		= targetPlayerID;		// 九種九牌は自分から送る
 			data.TargetPlayerID		= targetPlayerID;
-			data.TargetPai			= null;
+			data.TargetPai			= PaiData.Null;
 			data.NakiPattern		= null;
 			ActionSender.Send(data);
 		}
@@ -541,7 +541,7 @@ namespace Game
 			// being passed on.
 			data.SourcePlayerID		= sourcePlayerID;		// スルーは自分から送る
 			data.TargetPlayerID		= targetPlayerID;
-			data.TargetPai			= null;
+			data.TargetPai			= PaiData.Null;
 			data.NakiPattern		= null;
 			ActionSender.Send(data);
 		}
@@ -555,7 +555,7 @@ namespace Game
 			data.ActionType			= PlayerActionType.ReactionRon;
 			data.SourcePlayerID		= sourcePlayerID;
 			data.TargetPlayerID		= targetPlayerID;
-			data.TargetPai			= null;
+			data.TargetPai			= PaiData.Null;
 			data.NakiPattern		= null;
 			if( help != null && help.Count > 0 ){
 				data.Help = new int[ help.Count ];

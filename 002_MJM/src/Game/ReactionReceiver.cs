@@ -2,9 +2,8 @@ namespace Game {
 using System;
 using System.Collections.Generic;
 using NORLATEC;
-using NORLATEC.MahjongDefine;
+using static NORLATEC.MahjongDefine;
 using MJM;
-using Phase;
 
 /// <summary>
 /// Collects every other player's answer to one player's action through static PlayerAction

@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AE;
-using AEIFUtil;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget.Footage;
-using Auth;
-using KahouFS;
-using MJCV;
-using MJCV.SoundCommonDefine;
 using MJM;
 using MJM.Avatar;
 using MJM.CardItem;
@@ -17,7 +12,6 @@ using MJM.SequenceAuthController;
 using ObjDisp;
 using BribeVex;
 using UnityEngine;
-using Yggdrasil.Geometry;
 
 namespace Game
 {
@@ -1119,7 +1113,7 @@ namespace Game
                 if (!SoundManager.isPlayingSE(countSEID))
                 {
                     countSEID = SoundManager.requestSystemSE(
-                        MJCV.SoundCommonDefine.Sound.SoundDefines.SYS_SE_SCORE_COUNT,
+                        Sound.SoundDefines.SYS_SE_SCORE_COUNT,
                         SoundManager.SourceCategory.SE_2D,
                         true
                         );

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Global;
-using Global.MemoryUtil;
+using static Global.MemoryUtil;
 using MJM;
 using MJM.Event;
 using MJM.Network;

@@ -4,7 +4,6 @@ using System.Linq;
 
 using NORLATEC;
 using MJM;
-using MJCmn;
 using ObjDisp;
 
 using Game.Console;
@@ -12,6 +11,7 @@ using Game.Console;
 using MJM.SequenceAuthController;
 using AE;
 using DraveBex;
+using AEU = DraveBex;
 
 namespace Game
 {

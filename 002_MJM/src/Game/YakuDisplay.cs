@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using AEU = AEUnity;
+using AEU = DraveBex;
 using DraveBex;
 using Commentary;
 using Console = Game.Console;

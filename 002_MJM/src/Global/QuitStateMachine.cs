@@ -11,10 +11,10 @@ namespace Global
 	using AEWidget;
 
 	using ZENROTOR;
-	using ZENROTOR.SystemUI;
+	using MJM.SystemUI;
 
-	using ZENROTOR.Network;
-	using ZENROTOR.Network.Logout;
+	using MJM.Network;
+	using MJM.Network.Logout;
 
 	/// <summary>
 	/// アプリ終了のステートマシン
@@ -221,8 +221,8 @@ namespace Global
 
 				// The match number is sent only when a versus network is active in the game or
 				// matching scene.
-				if ((sceneName == ZENROTOR.SceneName.Game
-				   	|| sceneName == ZENROTOR.SceneName.Matching)
+				if ((sceneName == MJM.SceneName.Game
+				   	|| sceneName == MJM.SceneName.Matching)
 					&& BribeVex.SpAPI.IsVsNetwork () == true)
 				{
 					// コール発生時、対戦ネットワーク中の場合
@@ -357,9 +357,9 @@ namespace Global
 				base.OnEntry (e, machine);
 
 				// システムダイアログで再起動を促す
-				ZENROTOR.Device.SystemDialog.ShowSystemDialog
+				MJM.Device.SystemDialog.ShowSystemDialog
 				(
-					ZENROTOR.PrjConfig.AppNameFullJP,
+					MJM.PrjConfig.AppNameFullJP,
 					"リプレイファイルはアプリを終了させてから開いてください。"
 				);
 

@@ -1,4 +1,3 @@
-using AEU;
 using DraveBex;
 using AEWidget;
 using AEWidget.Footage;

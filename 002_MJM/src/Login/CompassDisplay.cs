@@ -2,6 +2,7 @@ using System;
 using DraveBex;
 using MJM;
 using UnityEngine;
+using AEU = DraveBex;
 
 namespace Login
 {

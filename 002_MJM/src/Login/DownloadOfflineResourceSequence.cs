@@ -1,9 +1,8 @@
-using AEU = AEImport;
-using AEWidget = AEWidgets;
+using AEU = DraveBex;
 
 using DraveBex;
 
-using ZENROTOR.Sequence;
+using MJM.Sequence;
 
 namespace Login
 {

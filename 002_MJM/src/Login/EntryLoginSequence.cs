@@ -10,19 +10,12 @@ using MJM.InAppPurchase;
 using MJM.Avatar;
 using MJM.Network;
 using MJM.Network.Playdata;
-using MJM.Network.Services;
 using MJM.Event;
 using MJM.Sequence;
-using MJM.ItemCollection;
-using MJM.ItemCollection.DataStore;
 using MJM.CardItem;
 using Menu.Internal;
-using Menu.Game;
 namespace Login
 {
-	using LoginIDState = AccountData.LoginIDState;
-	using MJM.Event.IGA;
-	using MJM.Event.GroupPVP;
 	using MJM.OfficialInfo;
 
 	/// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using MJM.Network;
 using MJM.Sequence;
 using DLFileList;
-using DLFileList.Defines;
+using static DLFileList.Defines;
 
 
 namespace Login

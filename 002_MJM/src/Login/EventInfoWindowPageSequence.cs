@@ -3,16 +3,11 @@ using UnityEngine;
 using MJM.Sequence;
 using MJM.Network;
 using MJM.Event;
-using AEU;
-using MJM.System.Event;
-using MJM.Opening;
+using DraveBex;
 using MJM;
 using MJM.SystemUI;
-using MJM.Sound;
-using MJM.Introduction;
 using MJM.Banner;
 using MJM.Casino;
-using MJM.Equip;
 
 
 namespace Login

@@ -9,7 +9,7 @@ using MJM.Network.Login;
 using Sound;
 using DraveBex;
 using AEWidget;
-using Login.Regist;
+using Regist;
 
 using UnityEngine;
 

@@ -8,19 +8,13 @@ using MJM.InAppPurchase;
 using MJM.Avatar;
 using MJM.Network;
 using MJM.Network.Playdata;
-using MJM.Network.Services;
 using MJM.Event;
-using MJM.Event.IGA;
 using MJM.Sequence;
-using MJM.ItemCollection;
-using MJM.ItemCollection.DataStore;
 using MJM.CardItem;
 using Menu.Internal;
-using Menu.Game;
 using MJM.OfficialInfo;
 namespace Login
 {
-	using LoginIDState = AccountData.LoginIDState;
 	/// <summary>
 	/// ユーザーデータのロード・ない場合新規アカウント
 	/// </summary>

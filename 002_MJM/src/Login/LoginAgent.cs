@@ -17,7 +17,7 @@ using MJM.Network.Playdata;
 using MJM.Network.Report;
 using MJM.Network.UserCustomize;
 using MJM.SpMode;
-using MJM.Userdata;
+using MJM.Network.Userdata;
 using Menu;
 using Prj.Tar;
 using Regist;
@@ -300,7 +300,7 @@ namespace Login
 
 		public LoginData LoginData { get; private set; }
 		public string LoginMessage { get; private set; }
-		public RecoveryData PlayNowRecoveryData { get; private set; }
+		public MJM.Network.Login.RecoveryData PlayNowRecoveryData { get; private set; }
 		public string LicenseAgreeKey { get; private set; }
 
 		#region カジノ系パラメータ
@@ -436,7 +436,7 @@ namespace Login
 			MJM.CardItem.CardItemHeader cardItemHeader,
 			string loginMessage,
 			MJM.RecvPlayLog recvPlayLog,
-			RecoveryData recoveryData,
+			MJM.Network.Login.RecoveryData recoveryData,
 			int nextReportCount,
 			MJM.RequireMemory requireMemory,
 			bool preallocMemory,

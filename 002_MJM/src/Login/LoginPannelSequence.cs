@@ -1,5 +1,4 @@
 using UnityEngine;
-using AEAccounting;
 using MJM.Sequence;
 using LoginType = Regist.AccountData.AccountType;
 

@@ -1,11 +1,6 @@
-using AEU;
-using FullInspector;
+using DraveBex;
 using MJM;
-using MJM.EditorUtil;
 using MJM.Network;
-using MJM.Opening;
-using MJM.UnityUtil;
-using NoahUnity;
 using System;
 using UnityEngine;
 

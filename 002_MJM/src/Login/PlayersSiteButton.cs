@@ -1,19 +1,11 @@
 using UnityEngine;
 using MJM;
-using MJM.BottomBar;
-using MJM.Tutorial;
-using MJM.Introduction;
 using MJM.Sequence;
-using AEU;
-using MJM.System.Event;
-using MJM.Sound;
+using DraveBex;
 using MJM.Casino;
-using MJM.Opening;
 using MJM.Network; // NetworkUtil.OpenPlayersSite
 using MJM.SystemUI;
-using MJM.Event.Scenario;
 using MJM.Event;
-using MJM.Mission;
 using MJM.OfficialInfo;
 
 

@@ -6,9 +6,7 @@ using Regist;
 using Sound;
 using MJM;
 using MJM.InAppPurchase;
-using MJM.WebImage;
 using MJM.Network;
-using MJM.Network.Services;
 using BribeVex;
 using MJM.Sequence;
 namespace Login

@@ -1,7 +1,5 @@
 using UnityEngine;
 using MJM.Network;
-using MJM.Network.Mahjong;
-using AEAccounting;
 using MJM.Sequence;
 using LoginType =  Regist.AccountData.AccountType;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using LoginType = Regist.AccountData.AccountType;
 using RegistData = Regist.AccountData.RegistData;
-using AEAccounting;
 using MJM.Sequence;
 
 namespace Login

@@ -6,7 +6,6 @@ using DraveBex;
 using AEWidget.TextureRenderer;
 using UnityEngine;
 using UnityEngine.UI;
-using MJS.Common;
 using MJM.Delivery;
 //--------------------------------------------------------
 //  DaniTexture.cs

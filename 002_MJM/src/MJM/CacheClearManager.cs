@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MJM.SystemUI;
 using MJM.Item;
-using MJM.Menu;
+using Menu;
 using AEWidget.Generic;
 using Sound;
 

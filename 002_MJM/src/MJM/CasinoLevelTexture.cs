@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using AEU = AE.UI;
-using AE.Avatar;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget.Footage;
 using AEWidget.TextureRenderer;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using BribeVex;
-using EmbeddedAsset;
 
 namespace MJM
 {
@@ -338,8 +337,8 @@ namespace MJM
 		{
 			// デモ再生中の場合は表示しない
 			if (   MJM.LeagueUtil.LeagueNotice.IsBusy
-				|| MJM.Menu.LoginBonus.LoginBonusDemo.IsBusy
-				|| MJM.Menu.TournamentResult.Notice.IsBusy)
+				|| Menu.LoginBonus.LoginBonusDemo.IsBusy
+				|| Menu.TournamentResult.Notice.IsBusy)
 			{
 				return true;
 			}

@@ -1,5 +1,4 @@
 using System;
-using MJM.MahjongCore;
 
 namespace MJM {
 	public static partial class GameModeUtil {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using NORLATEC;
-using Master;
 
 
 namespace MJM

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MJM;
-using MJM.COMMON_MACRO;
 
 /////////////////////////////////////////////////////////////////////////////
 // NPC管理クラス

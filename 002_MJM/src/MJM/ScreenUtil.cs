@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 using TouchWrapper;
 using FontRender;
+using AEU = DraveBex;
 
 namespace MJM
 {
@@ -499,9 +500,9 @@ namespace MJM
 			public readonly int FontSize;
 			public readonly Vector2? MinRectSize;
 			public readonly Vector2? MaxRectSize;
-			public readonly Font Font;
+			public readonly UnityEngine.Font Font;
 
-			public ArgsForCreateLegacyGUIParam( GUIStyle originalStyle, GUIContent content, int fontSize, Vector2? minRectSize, Vector2? maxRectSize, Font font = null )
+			public ArgsForCreateLegacyGUIParam( GUIStyle originalStyle, GUIContent content, int fontSize, Vector2? minRectSize, Vector2? maxRectSize, UnityEngine.Font font = null )
 			{
 				OriginalStyle = originalStyle;
 				Content = content;

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using NORLATEC;
 using MJM;
-using Master;
 
 
 namespace MJM

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 
-using AE=AE;
-using AEU = AE.Unity;
-using NORLATEC=NORLATEC;
+using AEU = DraveBex;
 
 namespace MJM
 {

@@ -1,4 +1,3 @@
-using AEU;
 using AEWidget;
 using AEWidget.StateMachine;
 using AEWidget.State;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using AEU = AEWidget.Utility;
-using AE = AEWidget;
+using AEU = DraveBex;
 using MJM.Network.Playdata;
 
 #pragma warning disable 219

@@ -1,5 +1,5 @@
 using DraveBex;
-using dbg;
+using AEU = DraveBex;
 
 namespace Matching
 {

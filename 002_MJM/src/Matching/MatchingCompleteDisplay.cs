@@ -1,6 +1,6 @@
 using System;
 using AE;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using MJM;
 using MJM.Avatar;

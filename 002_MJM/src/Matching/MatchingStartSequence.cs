@@ -1,5 +1,4 @@
 using DraveBex;
-using dbg;
 using MJM.Network.Playdata;
 using MJM.Sequence;
 using Sound;

@@ -1,6 +1,5 @@
 using System.Net;
 using System.Diagnostics;
-using dbg;
 using DraveBex;
 using MJM;
 using MJM.Sequence;
@@ -10,6 +9,7 @@ using BribeVex;
 using Sound;
 using UI.MJCommon;
 using AE;
+using AEU = DraveBex;
 
 namespace Matching
 {

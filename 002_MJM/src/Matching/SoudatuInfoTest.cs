@@ -1,11 +1,5 @@
 using BribeVex;
-using BribeVex.Util;
-using Nano.Xml;
 using MJM.Avatar;
-using MJM.Tile;
-using MJM.PlayTop;
-using MJM.Wanpai;
-using MJM.DoubleUp;
 using MJM.Network.Playdata;
 
 namespace Matching

@@ -1,5 +1,5 @@
 using System.Text;
-using AEU = AEWidget.Utility;
+using AEU = DraveBex;
 
 namespace Matching
 {

@@ -7,7 +7,7 @@ using MJM.Network.CasinoMenu;
 using MJM.OfficialInfo;
 using MJM.Sequence;
 using System;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
 using MJM.Network;

@@ -1,5 +1,4 @@
-using AEU = AEImport;
-using AEWidget = AEWidgets;
+using AEU = DraveBex;
 
 using System;
 
@@ -9,9 +8,8 @@ using DraveBex.FileSets.MENU;
 using AEWidgets;
 
 using ZENROTOR;
-using ZENROTOR.Sequence;
+using MJM.Sequence;
 using ZENROTOR.Sound;
-using ZENROTOR.JSONUtil;
 
 using Network.ServerRequest;
 using Utility_OpenrecExtensions;

@@ -9,6 +9,7 @@ using MJM.Event;
 using MJM.SpMode;
 using DLFileList;
 using Sound;
+using AEU = DraveBex;
 
 namespace Menu
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using AEU = AE.Unity;
+using AEU = DraveBex;
 using DraveBex;
 using MJM.Network.Playdata;
 

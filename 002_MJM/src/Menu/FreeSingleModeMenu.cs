@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AEU = AE.Unity;
+using AEU = DraveBex;
 using DraveBex;
 
 namespace Menu

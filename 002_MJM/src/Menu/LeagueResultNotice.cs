@@ -2,6 +2,7 @@ using UnityEngine;
 
 using MJM;
 using MJM.SystemUI;
+using AEU = DraveBex;
 
 namespace Menu {
 	/// <summary>

@@ -20,6 +20,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using AEU = DraveBex;
 
 namespace Menu
 {

@@ -4,7 +4,7 @@ using Ionic.Zlib;
 using MJM;
 using AEWidget;
 using Sound;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 using DraveBex.FileManage;
 using Sphingo;
 using DraveBex;

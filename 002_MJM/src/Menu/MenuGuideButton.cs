@@ -1,4 +1,4 @@
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 using AEWidget;
 using MJM;
 using MJM.Sequence;

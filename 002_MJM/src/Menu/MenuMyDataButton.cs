@@ -4,7 +4,6 @@ using MJM.Network;
 using MJM.Network.Playdata;
 using MJM.Network.Internal;
 
-using AE = AEngine;
 using AEU = DraveBex;
 
 using Sound;

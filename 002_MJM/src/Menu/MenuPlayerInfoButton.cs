@@ -1,4 +1,5 @@
 using UnityEngine;
+using AEU = DraveBex;
 
 namespace Menu
 {

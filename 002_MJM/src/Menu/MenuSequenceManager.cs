@@ -4,8 +4,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using AEU = AE.Unity;
-using AEWidget = AE.Unity.Widget;
+using AEU = DraveBex;
 using AEWidgetFootage = AE.Unity.Widget.Footage;
 using SystemUI = MJM.SystemUI;
 

@@ -5,7 +5,6 @@ using MJM.Sequence;
 using MJM.Network;
 using MJM.Network.Internal;
 
-using AE = AEngine;
 using AEU = DraveBex;
 
 namespace Menu

@@ -1,8 +1,7 @@
-using AEU = AEImport;
-using AEWidget = AEWidgets;
+using AEU = DraveBex;
 
 using ZENROTOR;
-using ZENROTOR.Sequence;
+using MJM.Sequence;
 
 using Menu.Internal;
 

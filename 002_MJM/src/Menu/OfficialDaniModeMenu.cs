@@ -5,10 +5,9 @@ using MJM;
 
 using DraveBex;
 using DraveBex.FileManage;
-using AE = AEU.AE;
 using AEW = AEWidget;
 using AEF = AEWidget.Footage;
-using AEU;
+using AEU = DraveBex;
 
 namespace Menu
 {

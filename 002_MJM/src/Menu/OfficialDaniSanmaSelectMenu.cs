@@ -2,7 +2,7 @@
 // 公式戦の選択モードメニュー.4maと3maへ進むかが選択出来る.
 //----------------------------------------------------------------------
 using UnityEngine;
-using AEU = AE.Unity;
+using AEU = DraveBex;
 using System;
 using System.Collections.Generic;
 

@@ -7,9 +7,9 @@ using MJM.Sequence;
 using UnityEngine;
 using DraveBex;
 using DraveBex.FileManage;
-using AE = AEU.AE;
 using AEW = AEWidget;
 using AEF = AEWidget.Footage;
+using AEU = DraveBex;
 
 namespace Menu
 {

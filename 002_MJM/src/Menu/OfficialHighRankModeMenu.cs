@@ -1,4 +1,4 @@
-using AEU = AEPackage.Utility;
+using AEU = DraveBex;
 using AEPackage;
 using DraveBex;
 using AEWidget.Footage;

@@ -9,7 +9,6 @@ namespace Menu
 	using DraveBex.FileManage;
 	using MJM;
 	using AE;
-	using AEU;
 	using Menu.Internal;
 	using Menu.Item;
 	using Menu.Main;

@@ -4,7 +4,7 @@ using UnityEngine;
 using MJM;
 using MJM.Battle;
 using MJM.InAppPurchase;
-using AEU = AE.Util;
+using AEU = DraveBex;
 using AEW = AEWidget;
 using DraveBex;
 using AEWidget;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Net;
 using UnityEngine;
 using UnityEngine.Assertions;
-using AEU = AE.Unity;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
 using AEWidget.Footage;

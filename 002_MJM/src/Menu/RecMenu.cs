@@ -1,5 +1,4 @@
-using AEU = AEImport;
-using AEWidget = AEWidgets;
+using AEU = DraveBex;
 
 using System;
 
@@ -13,9 +12,8 @@ using UnityEngine;
 using Menu.Internal;
 using ZENROTOR;
 using ZENROTOR.BottomNavi;
-using ZENROTOR.Sequence;
-using ZENROTOR.JSONUtil;
-using ZENROTOR.OfficialInfo;
+using MJM.Sequence;
+using MJM.OfficialInfo;
 using DraveBex.FileSets.MENU;
 
 

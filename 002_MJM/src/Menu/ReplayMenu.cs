@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using AE;
-using AEU = AE.Unity;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
 using API;

@@ -13,7 +13,7 @@ namespace Menu
 	using Sound;
 	using UnityEngine;
 	using AE;
-	using AEU;
+	using AEU = DraveBex;
 	using MainModeType = Menu.Main.MainMenuButton.MainModeType;
 
 	/// <summary>プレイチケット使用指定用ウィンドウ</summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using MJM.Delivery;
 using Sound;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MJM;
 using MJM.Network.Internal;
+using AEU = DraveBex;
 
 namespace Menu
 {

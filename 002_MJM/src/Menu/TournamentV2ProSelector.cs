@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using AEU = AE.UI;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using MJM.Sequence;
 
 using StageID  = Tournament.StageID;
+using AEU = DraveBex;
 
 namespace Menu
 {

@@ -2,7 +2,7 @@
 #pragma warning disable 0219
 
 using UnityEngine;
-using AEU=AE.Unity;
+using AEU = DraveBex;
 using AE=AE;
 using DraveBex = DraveBex;
 using MJM.RichText;

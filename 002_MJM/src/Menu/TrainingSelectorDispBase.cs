@@ -6,7 +6,7 @@ using UnityEngine;
 using MJM.RichText;
 using MJM.OfficialInfo;
 using MJM;
-using AEU=AE.Unity;
+using AEU = DraveBex;
 using AE=AE;
 using DraveBex=DraveBex;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Define;
 
 // 牌枠
 namespace NORLATEC

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Define;
 using MJM;
 
 // パイの種類ごとに枚数を記録する(4枚使いを1枚目~4枚目に分けるなどしない)

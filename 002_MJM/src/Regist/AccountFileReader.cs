@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 
-using Calc = MJM.HonbaCalc;
 using JSON = MJM.JSONUtil;
 using LS = MJM.LocalStorage;
 

@@ -5,11 +5,7 @@ using System.Collections.Generic;
 using MJM.Avatar;
 
 using MJM;
-using AEU = MJM.AEUtilities;
-using DraveBex = MJM.AEUtilities;
-using AEWidget = MJM.AEWidgetSDK;
-using AEWidgetU = MJM.AEWidgetSDKUtility;
-using AEWidget3D = MJM.AEWidget3DSDK;
+using AEU = DraveBex;
 
 namespace Regist
 {

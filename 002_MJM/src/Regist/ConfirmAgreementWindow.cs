@@ -1,9 +1,7 @@
 using System;
 using MJM.Avatar;
-using AEU = MJM.AEUtilities;
-using AEWidget = MJM.AEWidgetSDK;
+using AEU = DraveBex;
 using Login;
-using DraveBex = MJM.AEUtilities;
 
 using UnityEngine;
 

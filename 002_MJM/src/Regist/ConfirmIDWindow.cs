@@ -1,10 +1,7 @@
 using System;
 using MJM.Avatar;
-using MJM.Web;
 using MJM.SystemUI;
-using AEU = MJM.AEUtilities;
-using AEWidget = MJM.AEWidgetSDK;
-using DraveBex = MJM.AEUtilities;
+using AEU = DraveBex;
 
 using UnityEngine;
 

@@ -1,12 +1,8 @@
 using UnityEngine;
 using System;
-using AEU = MJM.AEUtilities;
-using AEWidget = MJM.AEWidgetSDK;
-using DraveBex = MJM.AEUtilities;
-using AEWidget3D = MJM.AEWidget3DSDK;
+using AEU = DraveBex;
 
 using MJM;
-using Calc = MJM.HonbaCalc;
 
 namespace Regist
 {

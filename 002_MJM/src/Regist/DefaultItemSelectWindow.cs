@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using MJM.Avatar;
-using AEU = MJM.AEUtilities;
-using AEWidget = MJM.AEWidgetSDK;
-using DraveBex = MJM.AEUtilities;
-using AEWidget3D = MJM.AEWidget3DSDK;
+using AEU = DraveBex;
 
 using MJM;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AE;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
 using MJM.Network;

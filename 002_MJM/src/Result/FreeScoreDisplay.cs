@@ -10,6 +10,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using UnityEngine;
+using AEU = DraveBex;
 
 namespace Result
 {

@@ -2,7 +2,7 @@ namespace Result
 {
     using System;
     using AE;
-    using AEU = AeLa.Utility;
+    using AEU = DraveBex;
     using DraveBex;
     using AEWidget;
     using UnityEngine;

@@ -1,3 +1,4 @@
+using AEU = DraveBex;
 namespace Result
 {
 	/// <summary>

@@ -5,6 +5,7 @@ using UnityEngine;
 
 using DraveBex;
 using Sound;
+using AEU = DraveBex;
 
 namespace Result
 {

@@ -1,9 +1,7 @@
-using AEU = AEImport;
-using AEWidget = AEWidgets;
+using AEU = DraveBex;
 
 using ZENROTOR;
 using ZENROTOR.TapjoyUtil;
-using ZENROTOR.JSONUtil;
 using ZENROTOR.Ams;
 using ZENROTOR.DebugUtil;
 using Network.ServerRequest;

@@ -1,5 +1,5 @@
 using AE;
-using AEU = AE.Unity;									// AE At Unity
+using AEU = DraveBex;
 using DraveBex;
 using DraveBex.AEItem;
 using DraveBex.FileManage;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using MJM.SequenceAuthController;
+using AEU = DraveBex;
 
 namespace Result
 {

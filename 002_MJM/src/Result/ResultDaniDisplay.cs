@@ -1,4 +1,4 @@
-using AEU = AE.UnityExtentions;
+using AEU = DraveBex;
 using DraveBex;
 using MJM.SequenceAuthController;
 using Result.ResultDani;

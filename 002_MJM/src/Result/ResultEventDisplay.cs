@@ -7,7 +7,7 @@ using MJM.Def;
 using MJM.SequenceAuthController;
 using MJM.Event;
 using MJM.BunpuGraph;
-using AEU;
+using AEU = DraveBex;
 using AEWidget.Footage;
 using AEWidget;
 using DraveBex;

@@ -1,5 +1,4 @@
 using AE;
-using AEU;
 using DraveBex;
 using DraveBex.FileManage;
 using AEWidget;

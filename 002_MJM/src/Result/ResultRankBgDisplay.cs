@@ -1,6 +1,7 @@
 using System;
 using DraveBex;
 using MJM;
+using AEU = DraveBex;
 
 namespace Result
 {

@@ -126,14 +126,6 @@ namespace Selnolix
 		/// 支配ゲームモードのステータスを構築
 		/// ゲーム部分はリクエストがあれば各種タスクに入る
 		/// </summary>
-		enum InitState
-		{
-			AssetLoad,
-			StartConnect,
-			GameStart,
-			GameNext,
-			NUM
-		};
 		IEnumerator StartLoadAssetBundle()
 		{
 			mSubFlowController = LoadAssetBundle(AssetBundlePath.E000Common);

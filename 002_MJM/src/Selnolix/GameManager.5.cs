@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Menu;
-using UnityEngine.UI.Extensions;
 using UnityEngine.UI;
 using Selnolix.Mahjong;
 using System.Linq;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Collections.Generic;
 using MJM;
 using Selnolix.Mahjong;
+using Image = Selnolix.Mahjong.Image;
 
 namespace Selnolix{
 public partial class GameManager : SingletonMonoBehaviour<GameManager> {

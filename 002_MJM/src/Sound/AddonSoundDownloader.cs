@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using ZENROTOR.AssetBundleUtil;
+using MJM.AssetBundleUtil;
 using UnityEngine;
 
 namespace Sound

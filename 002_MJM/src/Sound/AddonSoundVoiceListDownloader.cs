@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using ZENROTOR.AssetBundleUtil;
-using ZENROTOR.Network;
+using MJM.AssetBundleUtil;
+using MJM.Network;
 using UnityEngine;
 
 namespace Sound
@@ -87,7 +87,7 @@ namespace Sound
             ApplicationServerAPI.SoundListType sound_list_type = AddonSoundUtil.GetSoundListType(in_group);
             bool is_loading_voice_list = true;
             // A failed request or a null body leaves any earlier cached file untouched.
-            ZENROTOR.Network.ApplicationServerAPI.RequestGetAssetBundleSoundList(sound_list_type, (bool success, HttpStatusCode statusCode, byte[] bytes) => {
+            MJM.Network.ApplicationServerAPI.RequestGetAssetBundleSoundList(sound_list_type, (bool success, HttpStatusCode statusCode, byte[] bytes) => {
                 // データが返却されていた場合はファイルに保存しておく
                 if (success == true && bytes != null) {
                     // FileMode.Create overwrites a previous list.

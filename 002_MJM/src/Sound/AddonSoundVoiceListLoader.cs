@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ZENROTOR;
-using ZENROTOR.AssetBundleUtil;
-using ZENROTOR.Network;
+using MJM.AssetBundleUtil;
+using MJM.Network;
 using UnityEngine;
 
 namespace Sound
@@ -51,7 +51,7 @@ namespace Sound
         private static IEnumerator loadVoiceListTask(AddonSoundInfo.SoundGroup in_group)
         {
             string CACHE_PATH = AddonSoundUtil.GetCachePath(in_group);
-            string voice_list_filename = AddonSoundUtil.GetVoiceListFileName(in_group) + ZENROTOR.AssetBundleUtil.Functions.GetAssetBundleSuffix();
+            string voice_list_filename = AddonSoundUtil.GetVoiceListFileName(in_group) + MJM.AssetBundleUtil.Functions.GetAssetBundleSuffix();
 
             // ロード成功フラグ
             bool is_asset_loaded = false;

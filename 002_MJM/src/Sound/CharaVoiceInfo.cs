@@ -4,7 +4,6 @@ using MJM;
 using MJM.Network;
 using MJM.Network.UserCustomize;
 using BribeVex;
-using SpVoice;
 using UnityEngine;
 using MJM.Item;
 using System.Net;

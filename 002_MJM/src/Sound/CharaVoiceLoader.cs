@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using MJM;
 using System.IO;
-using SoundManager;
+using static SoundManager;
 using System.Text.RegularExpressions;
 
 namespace Sound
@@ -112,7 +112,7 @@ namespace Sound
 				}
 
 				// キャッシュがない場合はnullを返す
-				var cache_file_path = cache_path + "/" + voice.AssetFileNameWithSubPath + AssetBundleUtil.Functions.GetAssetBundleSuffix();
+				var cache_file_path = cache_path + "/" + voice.AssetFileNameWithSubPath + MJM.AssetBundleUtil.Functions.GetAssetBundleSuffix();
 				// Returns null at the first ID match whose bundle is not cached, without checking
 				// later entries with the same ID.
 				if(File.Exists(cache_file_path) == false)

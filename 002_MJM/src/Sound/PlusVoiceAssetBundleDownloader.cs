@@ -2,7 +2,6 @@ using UnityEngine;
 
 using MJM.SystemUI;
 using AEWidget.Generic;
-using PandoraXApp.Language;
 
 namespace Sound
 {

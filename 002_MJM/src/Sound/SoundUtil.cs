@@ -1,5 +1,5 @@
 using DLFileList;
-using DLFileList.Defines;
+using static DLFileList.Defines;
 using Menu;
 using MJM;
 using MJM.Sequence;

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using MJM.SystemUI;
 using AEWidget.Generic;
-using PandoraXApp.Language;
 
 namespace Sound
 {

@@ -1,4 +1,4 @@
-using DLFileList.Defines;
+using static DLFileList.Defines;
 
 namespace Sound {
 	public static class SpVoiceUtil {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Gizmo2D;
+using MJM.Collider2D;
 
 namespace TouchWrapper
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ZENROTOR.Collider2D;
+using MJM.Collider2D;
 using System.Linq;
 
 namespace TouchWrapper

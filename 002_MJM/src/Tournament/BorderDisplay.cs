@@ -1,6 +1,5 @@
 using System;
 using AE.Widget.Footage;
-using AEU;
 using MJM;
 using UnityEngine;
 using DraveBex;

@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
 using DraveBex;
-using AEU = AEWidget.Utility;
-using AE = AEWidget;
+using AEU = DraveBex;
 using AEWidget.Footage;
 
 namespace Tournament

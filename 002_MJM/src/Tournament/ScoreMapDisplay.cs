@@ -4,6 +4,7 @@ using UnityEngine;
 using Result.ResultEffect;
 using Result.TournamentData;
 using DraveBex;
+using AEU = DraveBex;
 
 namespace Tournament
 {

@@ -2,6 +2,7 @@ using System;
 
 using MJM.Avatar;
 using UnityEngine;
+using AEU = DraveBex;
 
 namespace Tournament
 {

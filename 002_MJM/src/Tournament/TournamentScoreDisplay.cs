@@ -4,6 +4,7 @@ using UnityEngine;
 using DraveBex;
 using AEWidget;
 using System;
+using AEU = DraveBex;
 namespace Tournament
 {
     /// <summary>

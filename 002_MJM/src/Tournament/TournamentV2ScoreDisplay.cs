@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using ObjDisp;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using Result;
 using Result.Ranking;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using AEU;
 using DraveBex;
 
 namespace WebViewSkinImpl

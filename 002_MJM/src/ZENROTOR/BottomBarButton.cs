@@ -1,4 +1,4 @@
-namespace ZENROTOR
+namespace MJM
 {
     /// <summary>
     /// 汎用ボトムバーボタン

@@ -1,7 +1,8 @@
 using UnityEngine;
 using System.Collections;
+using AEU = DraveBex;
 
-namespace ZENROTOR 
+namespace MJM 
 {
 
 	/// <summary>

@@ -1,4 +1,5 @@
-namespace ZENROTOR
+using AEU = DraveBex;
+namespace MJM
 {
 	using System;
 	using System.Collections;
@@ -146,7 +147,7 @@ namespace ZENROTOR
 	}
 }
 
-namespace ZENROTOR.ReloadButtonImpl
+namespace MJM.ReloadButtonImpl
 {
 	using System;
 	using System.Net;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace ZENROTOR
+namespace MJM
 {
 	/// ----------------------------------------------------------------
 	/// @brief 牌譜1譜面のデータを保存するクラス

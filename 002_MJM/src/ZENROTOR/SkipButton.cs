@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ZENROTOR
+namespace MJM
 {
     /// <summary>
     /// スキップボタン

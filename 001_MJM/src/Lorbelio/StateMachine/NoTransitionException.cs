@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace Lorbelio.StateMachine
+namespace Prj.StateMachine
 {
   [System.Serializable]
   public class NoTransitionException : Exception

@@ -1,6 +1,6 @@
 using System;
 
-namespace Lorbelio.StateMachine
+namespace Prj.StateMachine
 {
   public abstract class StateMachineBase<Derived> where Derived : StateMachineBase<Derived>
   {
@@ -23,7 +23,7 @@ namespace Lorbelio.StateMachine
       }
     }
 
-    public void ProcessEvent(Lorbelio.StateMachine.Event.IEvent e)
+    public void ProcessEvent(Prj.StateMachine.Event.IEvent e)
     {
       var rows = transitionTable.FindRows(currentState, e);
 

@@ -1,16 +1,16 @@
 using System;
 
-namespace Lorbelio.StateMachine
+namespace Prj.StateMachine
 {
   public class TransitionRowWithGuard<state_machine_type, source_state_type, event_type, target_state_type> : TransitionRow<state_machine_type, source_state_type, event_type, target_state_type>
     where state_machine_type : StateMachineBase<state_machine_type>
-    where source_state_type : Lorbelio.StateMachine.State.IState<state_machine_type>
-    where event_type : Lorbelio.StateMachine.Event.IEvent
-    where target_state_type : Lorbelio.StateMachine.State.IState<state_machine_type>
+    where source_state_type : Prj.StateMachine.State.IState<state_machine_type>
+    where event_type : Prj.StateMachine.Event.IEvent
+    where target_state_type : Prj.StateMachine.State.IState<state_machine_type>
   {
-    private readonly Func<Lorbelio.StateMachine.Event.IEvent, bool> guard;
+    private readonly Func<Prj.StateMachine.Event.IEvent, bool> guard;
 
-    public TransitionRowWithGuard(Func<Lorbelio.StateMachine.Event.IEvent, bool> guard)
+    public TransitionRowWithGuard(Func<Prj.StateMachine.Event.IEvent, bool> guard)
     {
       if (guard != null)
       {
@@ -24,7 +24,7 @@ namespace Lorbelio.StateMachine
 
     public override string GuardName { get { return guard.Method?.Name ?? "UNKNOWN_GUARD_NAME"; } }
 
-    public override bool Guard(Lorbelio.StateMachine.Event.IEvent e)
+    public override bool Guard(Prj.StateMachine.Event.IEvent e)
     {
       return guard(e);
     }

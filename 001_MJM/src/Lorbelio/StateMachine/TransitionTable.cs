@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lorbelio.StateMachine
+namespace Prj.StateMachine
 {
   public struct TransitionTable<state_machine_type>
 		where state_machine_type : StateMachineBase<state_machine_type>
@@ -13,7 +13,7 @@ namespace Lorbelio.StateMachine
       this.rows = rows;
     }
 
-    public IEnumerable<ITransitionRow> FindRows(Lorbelio.StateMachine.State.IState<state_machine_type> sourceState, Lorbelio.StateMachine.Event.IEvent e)
+    public IEnumerable<ITransitionRow> FindRows(Prj.StateMachine.State.IState<state_machine_type> sourceState, Prj.StateMachine.Event.IEvent e)
     {
       return rows.Where(x => (x.SourceStateType == null ? (x.EventType == e.GetType()) : (x.SourceStateType == sourceState.GetType() && x.EventType == e.GetType())));
     }

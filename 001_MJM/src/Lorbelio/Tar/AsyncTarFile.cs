@@ -1,6 +1,7 @@
+using System;
 using System.Threading;
 
-namespace Lorbelio.Tar
+namespace Prj.Tar
 {
   public class AsyncTarFile
   {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Lorbelio.Tar.Internal;
+using Prj.Tar.Internal;
 
-namespace Lorbelio.Tar
+namespace Prj.Tar
 {
   public class TarEntry
   {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Lorbelio.Tar.Internal;
+using Prj.Tar.Internal;
 
-namespace Lorbelio.Tar
+namespace Prj.Tar
 {
   public class TarFile
   {

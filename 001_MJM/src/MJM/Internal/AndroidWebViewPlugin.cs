@@ -310,7 +310,7 @@ namespace MJM.Internal
 		 */
 		public string GetMessage()
 		{
-			return this.EvalJavaScript("export_to_app");
+			return this.isEnable ? AndroidWebViewPlugin.pluginObj.Call<string>("EvalJavaScript", this.viewID, "export_to_app") : string.Empty;
 		}
 
 		public void RequestEvalJavaScript(string jsText)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using AE;
 using AE.Impl;
+using AEU = DraveBex;
 
 namespace AEWidget.Footage
 {

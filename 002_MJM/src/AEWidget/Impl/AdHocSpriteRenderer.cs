@@ -3,7 +3,6 @@ namespace AEWidget.Impl {
 	using UnityEngine;
 	using System.Collections.Generic;
 	using AE;
-	using AE.UOW;
 	using DraveBex.SpriteDB;
 
 

@@ -1,5 +1,6 @@
 using UnityEngine;
-using AEU;
+using DraveBex;
+using AEU = DraveBex;
 
 namespace AEWidget.Impl
 {

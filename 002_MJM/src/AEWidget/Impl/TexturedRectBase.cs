@@ -1,3 +1,4 @@
+using AEU = DraveBex;
 namespace AEWidget.Impl {
 	using System;
 	using UnityEngine;

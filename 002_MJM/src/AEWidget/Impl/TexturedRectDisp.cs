@@ -2,7 +2,6 @@ namespace AEWidget.Impl {
 	using System;
 	using UnityEngine;
 	using AE;
-	using AE.UOW;
 
 	/// <summary>
 	/// Nine-slice panel built from a 3x3 grid of sprites: corners keep their size, edges and centre

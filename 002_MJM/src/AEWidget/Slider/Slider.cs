@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using DraveBex;
-using AEU;
+using AEU = DraveBex;
 using AEWidget;
 using AEWidget.Generic;
 

@@ -1,7 +1,6 @@
 using TW = TouchWrapper;
 using AEU = DraveBex;
 using AEW = AEWidget;
-using ANI = AnimeEditor;
 using UnityEngine;
 
 namespace AEWidget.Slider

@@ -1,6 +1,6 @@
 namespace AEWidget.State {
 	using AE;
-	using AEU;
+	using DraveBex;
 	
 	/// <summary>
 	/// Play state that also switches the player to a given composition and plays it from the start.

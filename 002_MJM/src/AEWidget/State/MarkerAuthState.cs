@@ -1,6 +1,6 @@
 namespace AEWidget.State {
 	using System;
-	using AEU;
+	using DraveBex;
 	using AE;
 
 	/// <summary>

@@ -1,7 +1,7 @@
 namespace AEWidget.State {
 
 	using System;
-	using AEU;
+	using DraveBex;
 	using AEWidget.StateMachine;
 	
 	/// <summary>

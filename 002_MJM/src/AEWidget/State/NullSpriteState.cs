@@ -2,7 +2,7 @@ namespace AEWidget.State {
 
 	using System;
 	using UnityEngine;
-	using AEU;
+	using DraveBex;
 	using AEWidget.StateMachine;
 	using AEWidget.Impl;
 	

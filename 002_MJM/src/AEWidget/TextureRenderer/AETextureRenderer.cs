@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using AE;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
 using AEWidget.TextureRenderer;

@@ -1,7 +1,7 @@
 using CAS.Master;
 using Cute;
 using SlotMachine;
-using ZENROTOR.Casino;
+using MJM.Casino;
 
 namespace Casino.TTSD
 {

@@ -1,4 +1,4 @@
-using ZENROTOR.Casino;
+using MJM.Casino;
 using UnityEngine;
 
 namespace Casino.TTSR

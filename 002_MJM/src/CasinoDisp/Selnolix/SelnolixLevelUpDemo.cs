@@ -5,6 +5,7 @@ using DraveBex;
 using CasinoSound;
 using AE;
 using MJM;
+using AEU = DraveBex;
 
 namespace CasinoDisp.Selnolix
 {

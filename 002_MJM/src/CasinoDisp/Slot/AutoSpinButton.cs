@@ -1,6 +1,7 @@
 using System;
 
 using UnityEngine;
+using AEU = DraveBex;
 
 namespace CasinoDisp.Slot
 {

@@ -6,8 +6,9 @@ using System.Collections.Generic;
 using DraveBex;
 using AEWidget;
 using Casino;
-using ZENROTOR.Casino;
+using MJM.Casino;
 using BribeVex;
+using AEU = DraveBex;
 
 namespace CasinoDisp.Slot {
     /// <summary>

@@ -1,7 +1,7 @@
 namespace CasinoDisp.Slot
 {
     using System.Collections;
-    using AEU;
+    using AEU = DraveBex;
     using DraveBex;
     using Casino;
     using UnityEngine;

@@ -1,7 +1,7 @@
 namespace CasinoDisp.Slot
 {
     using AE;
-    using AEU;
+    using AEU = DraveBex;
     using DraveBex;
     using Casino;
     using BribeVex;

@@ -9,6 +9,7 @@ using AEWidget;
 using AEWidget.Footage;
 using Casino;
 using BribeVex;
+using AEU = DraveBex;
 
 namespace CasinoDisp.Slot
 {

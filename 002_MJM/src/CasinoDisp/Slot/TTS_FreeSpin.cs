@@ -2,10 +2,10 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ZENROTOR.Casino;
+using MJM.Casino;
 using BribeVex;
 using CasinoSound;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 
 namespace CasinoDisp.Slot {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using CasinoDefinition;
 using CasinoSound;

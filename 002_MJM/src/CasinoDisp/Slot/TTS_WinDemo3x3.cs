@@ -1,5 +1,5 @@
 using UnityEngine;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using CasinoSound;
 using SlotDefines = CasinoDefinition.Slot3x3Defines;

@@ -7,7 +7,7 @@ using System.IO;
 using UnityEngine;
 using AE;
 using ZENROTOR;
-using ZENROTOR.Delivery;
+using MJM.Delivery;
 
 namespace DraveBex.FileManage
 {

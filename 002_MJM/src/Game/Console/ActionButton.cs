@@ -1,7 +1,6 @@
 using UnityEngine;
 using DraveBex;
 using TouchWrapper;
-using AEU;
 using WrapMode = AEU.WrapMode;
 
 namespace Game.Console

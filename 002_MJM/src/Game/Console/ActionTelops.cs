@@ -1,12 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using DG.Tweening;
-using MJS;
 using Game;
-using MJG;
 
 using ButtonFeedbackDelegate = GameConsole.ButtonFeedbackDelegate;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -1,5 +1,6 @@
 using System;
 using MJM.AgariEffectItem;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

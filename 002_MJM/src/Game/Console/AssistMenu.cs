@@ -1,10 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using DG.Tweening;
-using MJB.GameUtil;
 
 using ButtonFeedbackDelegate = GameConsole.ButtonFeedbackDelegate;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using DraveBex;
-using AEU;
-using MJMaster;
 using ObjDisp;
 
 namespace Game.Console

@@ -1,9 +1,6 @@
 using UnityEngine;
 using DraveBex;
-using AEU;
 using NORLATEC;
-using MJStructure;
-using MJMaster;
 
 namespace Game.Console
 {

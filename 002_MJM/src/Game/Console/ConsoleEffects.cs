@@ -4,6 +4,7 @@ using UnityEngine;
 using ObjDisp;
 using MJM;
 using MJM.Device;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

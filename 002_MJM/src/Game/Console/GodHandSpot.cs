@@ -1,5 +1,4 @@
 using UnityEngine;
-using AEU;
 using DraveBex;
 
 namespace Game.Console

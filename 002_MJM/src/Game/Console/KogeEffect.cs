@@ -1,6 +1,5 @@
 using UnityEngine;
 using DraveBex;
-using MJMaster;
 using TouchWrapper;
 
 namespace Game.Console

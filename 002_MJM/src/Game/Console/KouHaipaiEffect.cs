@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using AEU;
 using DraveBex;
 using MJM;
 using Config;

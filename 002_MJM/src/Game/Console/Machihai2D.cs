@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MJM;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

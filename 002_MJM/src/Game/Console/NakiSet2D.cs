@@ -1,5 +1,6 @@
 using UnityEngine;
 using NORLATEC;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using DraveBex;
 using AEAuthScreenManager = DraveBex.AEScreenManager<DraveBex.AEScreens>;
 using AEAuthLayerManager = DraveBex.AEScreenLayerManager<DraveBex.AELayers, DraveBex.AEScreens>;
-using AEU;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -1,11 +1,9 @@
 using System;
-using AEU;
+using AEU = DraveBex;
 using UnityEngine;
 using MJM;
 using MJM.Item;
-using MJM.Layout;
 using DraveBex;
-using MJM.Sound;
 
 namespace Game.Console
 {

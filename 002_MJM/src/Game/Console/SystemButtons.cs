@@ -7,7 +7,7 @@ using MJM.SystemUI;
 using MJM.TrainingMode;
 using ObjDisp;
 using Sound;
-using Tsumo_proc;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -8,6 +8,7 @@ using Game.Player;
 using MJM;
 using NORLATEC;
 using DraveBex;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -2,6 +2,7 @@ using DraveBex;
 using Prj;
 using System;
 using System.Collections.Generic;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

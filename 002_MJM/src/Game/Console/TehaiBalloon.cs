@@ -1,6 +1,7 @@
 using System;
 using MJM;
 using UnityEngine;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -1,6 +1,7 @@
 using System;
 
 using Game.Player;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

@@ -6,6 +6,7 @@ using MJM;
 using ObjDisp;
 
 using NORLATEC;
+using AEU = DraveBex;
 
 namespace Game.Console
 {

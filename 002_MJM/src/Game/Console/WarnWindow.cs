@@ -3,7 +3,7 @@ namespace Game.Console
 	using UnityEngine;
 
 	using DraveBex;
-	using AEU = AE;
+	using AEU = DraveBex;
 	using AEWidget;
 	using MJM;
 	using BribeVex;

@@ -1,7 +1,7 @@
 namespace Game.Console
 {
 	using AE;
-	using AEU = AE;
+	using AEU = DraveBex;
 	using UnityEngine;
 	using System.Collections.Generic;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Internal.PredicateListener.Data;
+using static Game.Internal.PredicateListener.Data;
 using NORLATEC;
 using MJM;
 using Game.Internal;

@@ -1,5 +1,5 @@
 using UnityEngine ;
-using Game.Internal.PredicateListener.Data ;
+using static Game.Internal.PredicateListener.Data;
 using BribeVex ;
 
 namespace Game.Player

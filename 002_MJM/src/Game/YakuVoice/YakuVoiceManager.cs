@@ -4,7 +4,7 @@ using System.Linq;
 using NORLATEC;
 using DraveBex;
 using UnityEngine;
-using XMLBeans;
+using AEU = DraveBex;
 
 /// 
 /// @brief 麻雀音声管理

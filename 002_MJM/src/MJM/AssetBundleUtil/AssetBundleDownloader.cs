@@ -8,7 +8,6 @@ using System.Collections;
 using System.Net;
 using System.IO;
 using MJM.Network;
-using MJM.Utils;
 
 namespace MJM.AssetBundleUtil {
 	/**

@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.IO;
 using MJM.Network;
-using MJMTypes;
 using UnityEngine;
 
 namespace MJM.AssetBundleUtil

@@ -3,7 +3,6 @@
  * @brief  アセットのロードを管理する
  */
 using System.Xml.Serialization;
-using MJM.Utils;
 using UnityEngine;
 
 namespace MJM.AssetBundleUtil

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Xml.Serialization;
-using MJM.Utils;
 using UnityEngine;
 
 namespace MJM.AssetBundleUtil

@@ -4,6 +4,7 @@ using AE;
 using ItemTexture = MJM.Item.ItemTexture;
 using AEWidget.State;
 using AEWidget.Footage;
+using AEU = DraveBex;
 
 namespace MJM.Avatar
 {

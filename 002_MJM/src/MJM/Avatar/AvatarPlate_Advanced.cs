@@ -1,5 +1,5 @@
 using UnityEngine;
-using AEU = AE.UI;
+using AEU = DraveBex;
 using DraveBex;
 
 namespace MJM.Avatar{

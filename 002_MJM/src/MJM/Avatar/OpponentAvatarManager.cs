@@ -6,7 +6,6 @@ using Prj.Tar;
 
 using MJM.Network;
 using MJM.Avatar;
-using MJM.Log;
 
 namespace MJM.Avatar
 {

@@ -1,4 +1,3 @@
-using MJMTypes;
 using System;
 
 namespace MJM.Banner

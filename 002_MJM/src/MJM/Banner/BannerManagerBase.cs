@@ -2,10 +2,9 @@ using DraveBex;
 using UnityEngine;
 using System;
 using MJM;
-using MJM.Utils;
 using MJM.Network;
 using TouchWrapper;
-using AEU;
+using AEU = DraveBex;
 using AEWidget;
 
 namespace MJM.Banner

@@ -1,7 +1,6 @@
 using DraveBex;
 using UnityEngine;
-using MJM.Utils;
-using AEU;
+using AEU = DraveBex;
 
 
 namespace MJM.Banner

@@ -1,5 +1,6 @@
 using UnityEngine;
 using DraveBex;
+using AEU = DraveBex;
 
 namespace MJM.Banner
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using dbg = Prj.DevLog;
 
 namespace MJM.CardItem
 {

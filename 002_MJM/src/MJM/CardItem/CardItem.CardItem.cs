@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
-using ExtensionMethods;
 using AEWidget;
 using DraveBex;
-using AE = AEU;
 
 namespace MJM.CardItem
 {

@@ -4,14 +4,10 @@ using MJM.CardItem.BingoScore;
 using MJM.CardItem.ChallengeScore;
 using MJM.Item;
 using Casino = MJM.Casino;
-using ExtensionMethods;
-using Opt.Json;
-using AddFunctionToHashtable;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif
 using DraveBex;
-using AE = AEU;
 using AEWidget;
 
 namespace MJM.CardItem

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using AE = DraveBex.ActionEngine;
 using AEU = DraveBex;
 using MJM.SequenceAuthController;
 using MJM.Item;

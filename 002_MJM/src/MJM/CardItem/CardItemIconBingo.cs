@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using DraveBex;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 
 namespace MJM.CardItem
 {

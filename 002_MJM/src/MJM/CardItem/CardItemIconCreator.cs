@@ -1,4 +1,4 @@
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 
 namespace MJM.CardItem
 {

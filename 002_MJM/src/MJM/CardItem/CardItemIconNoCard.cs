@@ -1,6 +1,6 @@
 using UnityEngine;
 using DraveBex;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 
 namespace MJM.CardItem
 {

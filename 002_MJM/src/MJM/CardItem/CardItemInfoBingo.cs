@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using DraveBex;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 
 namespace MJM.CardItem
 {

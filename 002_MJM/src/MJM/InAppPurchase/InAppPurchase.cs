@@ -1,4 +1,3 @@
-using ExtensionMethods;
 using MJM.Item;
 
 

@@ -1,10 +1,10 @@
 using System;
 using MJM.Design;
-using MJM.DraveBex;
-using MJM.AEWidget;
-using MJM.AEWidget.Footage;
-using AEPknf;
-using MJM.ObjDisp;
+using DraveBex;
+using AEWidget;
+using AEWidget.Footage;
+using ObjDisp;
+using AEU = DraveBex;
 
 namespace MJM.Item
 {

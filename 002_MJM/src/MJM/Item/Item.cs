@@ -1,6 +1,5 @@
 using MJM.Item.Treasure.TreasureProperty;
 using MJM.Item.Treasure.TreasureDisp;
-using ExtensionMethods;
 using MJM;
 
 namespace MJM.Item

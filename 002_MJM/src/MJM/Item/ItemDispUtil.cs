@@ -2,6 +2,7 @@ using System.IO;
 using UnityEngine;
 using AEWidget;
 using MJM.Avatar;
+using AEU = DraveBex;
 
 namespace MJM.Item
 {

@@ -11,8 +11,6 @@ using Prj.Tar;
 using System.Text;
 using System.Threading;
 using MJM.Item.Treasure;
-using MJM.UiTournament;
-using MJM.UiLeague;
 using MJM.Avatar;
 
 namespace MJM.Item {

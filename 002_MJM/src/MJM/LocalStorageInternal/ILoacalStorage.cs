@@ -1,11 +1,7 @@
 using UnityEngine;
 
 using System.Collections;
-using Opt.Json;
-using Opt.Security;
-using ExtensionMethods;
 using MJM;
-using AddFunctionToHashtable;
 
 namespace MJM.LocalStorageInternal
 {

@@ -1,5 +1,4 @@
 #region Using
-using DraveBex.AEDebug;
 using MJM;
 using UnityEngine;
 #endregion

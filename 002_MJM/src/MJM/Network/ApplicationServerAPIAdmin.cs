@@ -1,6 +1,5 @@
 using System.Net;
 
-using Prj.Json;
 using MJM.CardItem;
 using MJM.Network.Admin.ItemData;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Net;
 using System.Collections;
-using MJM.GameData;
 
 namespace MJM.Network
 {

@@ -3,6 +3,7 @@ using System;
 using System.Net;
 using System.Threading;
 using System.Collections.Specialized;
+using MJM.Network.Internal;
 
 namespace MJM.Network
 {

@@ -1,13 +1,8 @@
 using UnityEngine;
-using Opt.Json;
-using Opt.Http;
-using Opt.Json.Rpc;
-using ExtensionMethods;
 using System;
 using System.Net;
 using System.Collections;
 using MJM.Network.Admin;
-using AddFunctionToHashtable;
 using MJM;
 using MJM.Casino;
 

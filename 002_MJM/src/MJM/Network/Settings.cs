@@ -49,6 +49,10 @@ namespace MJM.Network
 			/// 開発用サーバー：ステージング2
 			/// </summary>
 			Staging2,
+			/// <summary>
+			/// 配信サーバー（アドオンを固定ホストから取得する）
+			/// </summary>
+			DL,
 		}
 
 		/// <summary>
@@ -64,6 +68,15 @@ namespace MJM.Network
 		/// </summary>
 		private static string server_url;
 
+		/// <summary>
+		/// Address of a server stand-in (environment variable MJM_SERVER_URL, for example
+		/// "http://127.0.0.1:8080/"); when it is set, every server URL below points at it.
+		/// </summary>
+		private static string LocalServerURL
+		{
+			get { return Environment.GetEnvironmentVariable("MJM_SERVER_URL"); }
+		}
+
 		#endregion
 		#region プロパティ定義
 
@@ -76,6 +89,7 @@ namespace MJM.Network
 			// included, gets the main host.
 			get
 			{
+				if (!string.IsNullOrEmpty(LocalServerURL)) return LocalServerURL;
 				if (UseServerType == ServerType.Judge)
 					return "https://review.game-server.example/";
 
@@ -96,6 +110,7 @@ namespace MJM.Network
 		{
 			get
 			{
+				if (!string.IsNullOrEmpty(LocalServerURL)) return LocalServerURL;
 				if (UseServerType == ServerType.Judge)
 					return "https://review.game-server.example/";
 
@@ -116,6 +131,7 @@ namespace MJM.Network
 		{
 			get
 			{
+				if (!string.IsNullOrEmpty(LocalServerURL)) return LocalServerURL;
 				if (UseServerType == ServerType.Judge)
 					return "https://review.game-server.example/";
 
@@ -147,7 +163,7 @@ namespace MJM.Network
 			}
 			set
 			{
-				server_url = "https://" + value + "/";
+				server_url = string.IsNullOrEmpty(LocalServerURL) ? "https://" + value + "/" : LocalServerURL;
 			}
 		}
 
@@ -173,7 +189,7 @@ namespace MJM.Network
 		{
 			// Only Plain accounts can be routed by ID prefix; every other account type always gets
 			// Default.
-			if(accountType == AccountData.AccountType.Plain)
+			if(accountType == AccountData.AccountType.MJM_ID)
 			{
 				// 開発第１のID
 				if (loginID.IndexOf("segadev") == 0)

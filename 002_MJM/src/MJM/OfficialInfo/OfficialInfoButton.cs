@@ -1,6 +1,7 @@
 using AEWidget;
 using Global;
 using MJM.Sequence;
+using AEU = DraveBex;
 
 namespace MJM.OfficialInfo
 {

@@ -2,7 +2,6 @@ using Menu.Item;
 using MJM;
 using MJM.Item;
 using UnityEngine;
-using UnityEngine.Sprites;
 using UnityEngine.UI;
 
 namespace MJM.RichText

@@ -4,7 +4,6 @@ namespace MJM.Sequence {
     using Casino;
     using Game;
     using Replay;
-    using UI;
 
     /// <summary>緊急ログアウト matchingUtil_connectServerを参考</summary>
     public class SafetyLogoutDialogSequence<T> : SequenceBase<T> where T : SequenceManager<T> {

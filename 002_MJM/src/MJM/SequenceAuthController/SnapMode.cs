@@ -2,13 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using MJM;
 using MJM.Item;
-using MJM.Demo;
 using MJM.Event;
 using MJM.Network.Playdata;
 using MJM.Network.UserCustomize;
-using Sca.Authentication;
-using Sca.Scene;
-using Map;
 using Menu;
 
 namespace MJM.SequenceAuthController

@@ -3,7 +3,6 @@ using UnityEngine;
 using AEWidget;
 using MJM;
 using MJM.Network;
-using UMATypes;
 
 namespace MJM.SystemUI {
 	/// <summary>

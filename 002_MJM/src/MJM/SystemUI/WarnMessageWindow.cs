@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using AEWidget;
 using DraveBex;
+using AEU = DraveBex;
 
 namespace MJM.SystemUI {
 ///

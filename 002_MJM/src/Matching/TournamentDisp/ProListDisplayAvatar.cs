@@ -1,4 +1,5 @@
 using System;
+using AEU = DraveBex;
 
 namespace Matching.TournamentDisp
 {

@@ -1,5 +1,5 @@
 using MJM;
-using AEU = DraveBex.DraveBex;
+using AEU = DraveBex;
 using AEWidget;
 using MJM.Config;
 using DLFileList;

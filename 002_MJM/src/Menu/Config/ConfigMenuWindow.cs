@@ -1,5 +1,4 @@
 using System;
-using AEU;
 using DraveBex;
 using AEWidget;
 using Config;

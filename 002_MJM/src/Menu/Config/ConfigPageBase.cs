@@ -5,6 +5,7 @@ using MJM.GameMode;
 using Zenvora.AgeConfirm.UI;
 using MJM.SystemUI;
 using MJM.SystemUI.Windows;
+using AEU = DraveBex;
 
 namespace Menu.Config
 {

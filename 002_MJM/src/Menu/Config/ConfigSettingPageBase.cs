@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using AEWidget;
+using AEU = DraveBex;
 
 namespace Menu.Config
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using AEWidget;
 using Zenvora.AgeConfirm.UI;
+using AEU = DraveBex;
 
 namespace Menu.Config
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using DraveBex;
+using AEU = DraveBex;
 
 namespace Menu.Event
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MJM.Network.Playdata;
 using Prj;
+using AEU = DraveBex;
 
 namespace Menu.Internal
 {

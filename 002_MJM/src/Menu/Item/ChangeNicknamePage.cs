@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security;
-using AEU = AE.Utility;
+using AEU = DraveBex;
 using DraveBex = Menu.DraveBex;
 using AEWEnum = AEWidget.Enum;
 using Common.AE;

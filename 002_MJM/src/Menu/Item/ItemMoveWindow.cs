@@ -1,4 +1,4 @@
-using AEU;
+using DraveBex;
 using AEWidget;
 
 using SoundDefines = Sound.SoundDefines;

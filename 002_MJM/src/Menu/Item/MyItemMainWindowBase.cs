@@ -1,3 +1,4 @@
+using AEU = DraveBex;
 namespace Menu.Item
 {
     using AEU = global::AE.Unity;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AEU = DraveBex.AEUtility;
+using AEU = DraveBex;
 using AEWidget;
 using MJM;
 using MJM.Item;

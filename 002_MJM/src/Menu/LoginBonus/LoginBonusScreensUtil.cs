@@ -16,6 +16,7 @@ using MJM.Network;
 using ObjDisp;
 using DraveBex;
 using Util;
+using AEU = DraveBex;
 
 namespace Menu.LoginBonus
 {

@@ -8,7 +8,6 @@ using Menu.Internal;
 
 using Sound;
 
-using AE = AEngine;
 using AEU = DraveBex;
 
 using UnityEngine;

@@ -13,6 +13,7 @@ using MJM.UI;
 
 using AEIF = AE;
 using AEWF = AEWidget.Footage;
+using AEU = DraveBex;
 #endregion
 
 namespace Menu.PV

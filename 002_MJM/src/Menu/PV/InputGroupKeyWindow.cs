@@ -11,7 +11,6 @@ using Sound;
 
 using Menu.Internal;
 
-using AE = AEngine;
 using AEU = DraveBex;
 
 namespace Menu.PV

@@ -12,6 +12,7 @@ using MJM.Network.Playdata;
 
 using UserData = MJM.UserDataManager;
 using AEIF = AE;
+using AEU = DraveBex;
 #endregion namespace
 
 

@@ -1,6 +1,6 @@
 namespace Menu.TournamentResult
 {
-    using AEU;
+    using AEU = DraveBex;
     using DraveBex;
     using MJM;
     using MJM.Network;

@@ -1,6 +1,5 @@
 namespace Menu.TournamentResult
 {
-	using AEU;
 	using DraveBex;
 	using AEWidget;
 	using Item;

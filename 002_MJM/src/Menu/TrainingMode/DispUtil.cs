@@ -6,8 +6,7 @@ using AEWidget;
 using AEWidget.Impl;
 using FontRender;
 
-using AE = AE;
-using AEU = AE.Unity;
+using AEU = DraveBex;
 using DraveBex = DraveBex;
 using DraveBex.SpriteDB;
 

@@ -1,4 +1,4 @@
-using AEU = AE.Unity;
+using AEU = DraveBex;
 
 namespace Menu.TrainingMode
 {

@@ -4,6 +4,7 @@ using FontRender;
 using MJM.RichText;
 using TR = Training;
 using TU = Training.Util;
+using AEU = DraveBex;
 
 namespace Menu.TrainingMode
 {

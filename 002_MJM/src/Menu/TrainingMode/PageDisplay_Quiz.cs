@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using AEU = AE.UnityExtention;
+using AEU = DraveBex;
 using MJM.RichText;
 using FontRender;
 using DraveBex;

@@ -11,7 +11,6 @@ using AEAnimation;
 using AEWidget.Footage;
 using AE;
 using MJM;
-using AEU;
 using AEAssets.FileSets;
 using DraveBex;
 using DraveBex.FileSets;

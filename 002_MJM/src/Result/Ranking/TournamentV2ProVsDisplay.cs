@@ -1,4 +1,4 @@
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using System;
 using System.Collections.Generic;

@@ -9,6 +9,7 @@ using System;
 using DraveBex;
 using MJM;
 using MJM.Design;
+using AEU = DraveBex;
 
 namespace Result.ResultDani
 {

@@ -2,6 +2,7 @@ using MJM;
 using Sound;
 using System;
 using UnityEngine;
+using AEU = DraveBex;
 
 namespace Result.ResultDani
 {

@@ -4,6 +4,7 @@ using BribeVex;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using AEU = DraveBex;
 
 /*------------------------------------------------------------------------------
  * 席番号設置

@@ -21,7 +21,7 @@ namespace Selnolix.Mahjong
         /// zoom用のGameObject
         /// </summary>
         public GameObject mZoomObject = null;
-        public Image mUIImage = null;
+        public UnityEngine.UI.Image mUIImage = null;
         /// <summary>
         /// color
         /// </summary>
@@ -106,7 +106,7 @@ namespace Selnolix.Mahjong
             // mAnimater and mZoomAnimater both come from the parent's Animator, so guide, zoom and
             // SetAnime triggers all drive the same controller.
             mAnimater       = this.transform.parent.GetComponent<Animator>();
-            mUIImage        = this.gameObject.GetComponent<Image>();
+            mUIImage        = this.gameObject.GetComponent<UnityEngine.UI.Image>();
             mBaseColor      = mUIImage.color;
             // Find returns null if the parent has no "Zoom/Zugara_XX" child, and reading
             // .gameObject then throws, so the prefab must contain that path.

@@ -26,7 +26,7 @@ namespace TestScene.CharaChangeAPI
 		public ItemSelector (List<Prj.Tuple<ItemHeader, Texture2D>> items)
 		{
 			// アイテムデータ格納
-			this.selection = items.Unzip ();
+			this.selection = TupleUtil.Unzip (items);
 		}
 
 		/// <summary>

@@ -5,10 +5,8 @@ using MJM.Network;
 using MJM.Network.AvatarParts;
 using MJM.Network.Userdata;
 using MJM.Network.UserCustomize;
-using MJM.Scene;
 using MJM.Sequence;
 using MJM.SystemUI;
-using MJM.UserData;
 using Prj;
 using System;
 using System.Collections;
@@ -240,9 +238,9 @@ namespace TestScene.CharaChangeAPI
 				yield break;
 			}
 
-			Tuple<ItemHeader, Texture2D> targetItem = new Tuple<ItemHeader, Texture2D>();
+			Prj.Tuple<ItemHeader, Texture2D> targetItem = new Prj.Tuple<ItemHeader, Texture2D>();
 			{
-				var itemCatalog = items.Zip(itemTexList).ToList();
+				var itemCatalog = TupleUtil.Zip(items, itemTexList).ToList();
 
 				itemSelector = new ItemSelector(itemCatalog);
 

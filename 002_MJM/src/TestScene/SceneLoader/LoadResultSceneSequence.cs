@@ -1,9 +1,7 @@
 using DraveBex.FileSets;
 using MJM;
 using MJM.Delivery;
-using MJM.Personalized;
 using MJM.Sequence;
-using Personalized;
 using Result;
 using TestScene.SceneLoader.Internal;
 using UnityEngine;

@@ -6,7 +6,6 @@ using MJM;
 using MJM.Network;
 using MJM.Network.Account;
 using Prj.Coroutine;
-using Prj.Jwt;
 using Regist;
 using UnityEngine;
 using AccountType = Regist.AccountData.AccountType;

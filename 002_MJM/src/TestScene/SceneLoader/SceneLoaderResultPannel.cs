@@ -223,7 +223,7 @@ namespace TestScene.SceneLoader
             return true;
         }
 
-        public CardItem.CardItemHeader GetSelectedCard()
+        public MJM.CardItem.CardItemHeader GetSelectedCard()
         {
             // Null means no card was chosen; callers get null both when there is no list and when
             // the index is out of range.

@@ -108,7 +108,7 @@ namespace TestScene.SceneLoader
                     return new BackButtonDecorator(new LoadResultSceneSequence(parent), parent);
                 case SceneName.TimeToSpinDouble:
                 case SceneName.TimeToSpinWild:
-                case SceneName.JacksOrBetter:
+                case SceneName.JokersDouble:
                 case SceneName.JokersWild:
                     // The four casino scenes share one loader sequence, which is given the scene
                     // name.

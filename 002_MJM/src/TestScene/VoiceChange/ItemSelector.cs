@@ -45,9 +45,8 @@ namespace TestScene.VoiceChange
 					MJM.VoiceItemIconType.Unknown, false, 0, 0, string.Empty,
 					MJM.Item.TreasureItemType.CustomizeItem));
 			// テーブル型
-			selection = items
-				.Select(item => TupleUtil.Make(HeaderToString(item), item))
-				.Unzip();
+			selection = TupleUtil.Unzip(items
+				.Select(item => TupleUtil.Make(HeaderToString(item), item)));
 		}
 
 		public void OnGUI()

@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ZENROTOR;
-using ZENROTOR.Item;
-using ZENROTOR.Network;
-using ZENROTOR.Network.Userdata;
-using ZENROTOR.Sequence;
-using ZENROTOR.SystemUI;
+using MJM.Item;
+using MJM.Network;
+using MJM.Network.Userdata;
+using MJM.Sequence;
+using MJM.SystemUI;
 using TestScene.SceneLoader;
 using UnityEngine;
 

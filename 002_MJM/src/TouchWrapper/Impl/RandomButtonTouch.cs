@@ -42,8 +42,8 @@ namespace TouchWrapper.Impl
                     // lookups below are then left to handle a null hash.
                     var hash = NewJSON.JsonDecode(text) as System.Collections.Hashtable;
 
-                    bool writeLog = ZENROTOR.JSONUtil.NoExeption.GetBooleanFromJSON(hash, "write_log") ?? false;
-                    int? touchMax = (int?)ZENROTOR.JSONUtil.NoExeption.GetNumberFromJSON(hash, "touch_max");
+                    bool writeLog = MJM.JSONUtil.NoExeption.GetBooleanFromJSON(hash, "write_log") ?? false;
+                    int? touchMax = (int?)MJM.JSONUtil.NoExeption.GetNumberFromJSON(hash, "touch_max");
 
                     // A missing or non-numeric touch_max falls back to FingerMax. Values are
                     // clamped into 0..FingerMax, so a value of 0 lets no finger start again from
@@ -62,7 +62,7 @@ namespace TouchWrapper.Impl
                     // CreateText overwrites any existing file.
                     using (var writer = File.CreateText(filename))
                     {
-                        writer.Write(ZENROTOR.JSONUtil.MakeIndentFormattedJSONString(NewJSON.JsonEncode(hash)));
+                        writer.Write(MJM.JSONUtil.MakeIndentFormattedJSONString(NewJSON.JsonEncode(hash)));
                     }
                 }
             }

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace ZENROTOR.AgariEffectItem {
+namespace MJM.AgariEffectItem {
 	/// <summary>
 	/// アイテムロード
 	/// </summary>

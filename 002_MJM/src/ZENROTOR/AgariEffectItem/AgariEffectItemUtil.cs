@@ -3,10 +3,10 @@ using System.Linq;
 using System.IO;
 using System.Text;
 using UnityEngine;
-using ZENROTOR.AssetBundleUtil;
+using MJM.AssetBundleUtil;
 using Prj;
 
-namespace ZENROTOR.AgariEffectItem {
+namespace MJM.AgariEffectItem {
 	/// <summary>
 	/// 和了エフェクトアイテムに関する情報や操作を集めたユーティリティ
 	/// </summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ZENROTOR.AgariEffectItem {
+namespace MJM.AgariEffectItem {
 	/// <summary>
 	/// 和了エフェクトプレビューSE
 	/// </summary>

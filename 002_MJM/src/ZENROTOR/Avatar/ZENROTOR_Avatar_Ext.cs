@@ -1,7 +1,6 @@
-using ZENROTOR.Avatar.Impl;
 using UnityEngine;
 
-namespace ZENROTOR.Avatar
+namespace MJM.Avatar
 {
     public struct AvatarRendererLayer
     {

@@ -1,13 +1,14 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using ZENROTOR.SequenceAuthController;
+using MJM.SequenceAuthController;
 using DraveBex;
 using AEWidget;
 using AE;
-using ZENROTOR.Event;
+using MJM.Event;
+using AEU = DraveBex;
 
-namespace ZENROTOR.BunpuGraph
+namespace MJM.BunpuGraph
 {
 	/// <summary>
 	/// 分布グラフ.
@@ -85,12 +86,12 @@ namespace ZENROTOR.BunpuGraph
 		/// <summary>
 		/// 分布データ.
 		/// </summary>
-		ZENROTOR.Event.EventScoreDistribution bunpuData;
+		MJM.Event.EventScoreDistribution bunpuData;
 
 		/// <summary>
 		/// ボーダーデータ.
 		/// </summary>
-		ZENROTOR.Event.EventBorder[] eventBorders;
+		MJM.Event.EventBorder[] eventBorders;
 
 		/// <summary>
 		/// あなたの情報.
@@ -204,7 +205,7 @@ namespace ZENROTOR.BunpuGraph
 		/// <param name="priority"></param>
 		/// <param name="fileSet"></param>
 		/// <param name="screenManager"></param>
-		public AdvancedBunpuGraph(ZENROTOR.Event.EventScoreDistribution bunpuData, ZENROTOR.Event.EventBorder[] eventBroders, int yousScore, YouType youType, int priority, AEAuthFileSet fileSet, AEAuthScreenManager screenManager = null)
+		public AdvancedBunpuGraph(MJM.Event.EventScoreDistribution bunpuData, MJM.Event.EventBorder[] eventBroders, int yousScore, YouType youType, int priority, AEAuthFileSet fileSet, AEAuthScreenManager screenManager = null)
 		{
 			this.bunpuData = bunpuData;
 			this.eventBorders = eventBroders;
@@ -347,7 +348,7 @@ namespace ZENROTOR.BunpuGraph
 		/// </summary>
 		/// <param name="bunpuData"></param>
 		/// <param name="eventBorders"></param>
-		private void setBorderArea(ZENROTOR.Event.EventScoreDistribution bunpuData, ZENROTOR.Event.EventBorder[] eventBorders)
+		private void setBorderArea(MJM.Event.EventScoreDistribution bunpuData, MJM.Event.EventBorder[] eventBorders)
 		{
 			if (eventBorders == null)
 			{
@@ -434,7 +435,7 @@ namespace ZENROTOR.BunpuGraph
 		/// <param name="border"></param>
 		/// <param name="borderRatio"></param>
 		/// <returns></returns>
-		private bool setBorderMarker(BorderName borderName, ZENROTOR.Event.EventBorder border, float borderRatio, int markerCount)
+		private bool setBorderMarker(BorderName borderName, MJM.Event.EventBorder border, float borderRatio, int markerCount)
 		{
 			string compName = string.Empty;
 			// Even counts point up and odd counts point down; the first shown marker always points
@@ -474,7 +475,7 @@ namespace ZENROTOR.BunpuGraph
 		/// ボーダー名のテキストレイヤーにボーダー名を設定する.
 		/// </summary>
 		/// <param name="eventBorders"></param>
-		private void setBorderName(ZENROTOR.Event.EventBorder[] eventBorders)
+		private void setBorderName(MJM.Event.EventBorder[] eventBorders)
 		{
 			int borderTextLayersCount = 0; // 表示するボーダー名の数
 
@@ -563,7 +564,7 @@ namespace ZENROTOR.BunpuGraph
 		/// グラフを表示する.
 		/// </summary>
 		/// <param name="bunpuData"></param>
-		private void drawGraph(ZENROTOR.Event.EventScoreDistribution bunpuData)
+		private void drawGraph(MJM.Event.EventScoreDistribution bunpuData)
 		{
 			if (graphFootage == null)
 			{
@@ -621,7 +622,7 @@ namespace ZENROTOR.BunpuGraph
 		/// </summary>
 		/// <param name="type"></param>
 		/// <param name="bestScore"></param>
-		private void setYouType(YouType type, int bestScore, ZENROTOR.Event.EventScoreDistribution bunpuData)
+		private void setYouType(YouType type, int bestScore, MJM.Event.EventScoreDistribution bunpuData)
 		{
 			string youCompName = DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU;
 			string youPosComov = DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU_POS;
@@ -674,7 +675,7 @@ namespace ZENROTOR.BunpuGraph
 		/// <param name="score"></param>
 		/// <param name="bunpuData"></param>
 		/// <returns></returns>
-		private float getScorePosRaito(int score, ZENROTOR.Event.EventScoreDistribution bunpuData)
+		private float getScorePosRaito(int score, MJM.Event.EventScoreDistribution bunpuData)
 		{
 			// A negative result means "no position" and callers hide the element rather than seek.
 			if (bunpuData.border.Length == 0)

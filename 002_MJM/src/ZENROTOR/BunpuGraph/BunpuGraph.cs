@@ -1,13 +1,14 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using ZENROTOR.SequenceAuthController;
+using MJM.SequenceAuthController;
 using DraveBex;
 using AEWidget;
 using AE;
-using ZENROTOR.Event;
+using MJM.Event;
+using AEU = DraveBex;
 
-namespace ZENROTOR.BunpuGraph
+namespace MJM.BunpuGraph
 {
 	/// <summary>
 	/// 分布グラフ.
@@ -36,12 +37,12 @@ namespace ZENROTOR.BunpuGraph
 		/// <summary>
 		/// 分布データ.
 		/// </summary>
-		ZENROTOR.Event.EventScoreDistribution bunpuData;
+		MJM.Event.EventScoreDistribution bunpuData;
 
 		/// <summary>
 		/// ボーダーデータ.
 		/// </summary>
-		ZENROTOR.Event.EventBorder[] eventBroders;
+		MJM.Event.EventBorder[] eventBroders;
 
 		/// <summary>
 		/// あなたの情報.
@@ -118,7 +119,7 @@ namespace ZENROTOR.BunpuGraph
 		/// <param name="priority"></param>
 		/// <param name="fileSet"></param>
 		/// <param name="screenManager"></param>
-		public BunpuGraph(ZENROTOR.Event.EventScoreDistribution bunpuData, ZENROTOR.Event.EventBorder[] eventBroders, int yousScore, YouType youType, int priority, AEAuthFileSet fileSet, AEAuthScreenManager screenManager = null)
+		public BunpuGraph(MJM.Event.EventScoreDistribution bunpuData, MJM.Event.EventBorder[] eventBroders, int yousScore, YouType youType, int priority, AEAuthFileSet fileSet, AEAuthScreenManager screenManager = null)
 		{
 			this.bunpuData = bunpuData;
 			this.eventBroders = eventBroders;
@@ -194,7 +195,7 @@ namespace ZENROTOR.BunpuGraph
 		/// </summary>
 		/// <param name="bunpuData"></param>
 		/// <param name="eventBroders"></param>
-		private void setBorderArea(ZENROTOR.Event.EventScoreDistribution bunpuData, ZENROTOR.Event.EventBorder[] eventBroders)
+		private void setBorderArea(MJM.Event.EventScoreDistribution bunpuData, MJM.Event.EventBorder[] eventBroders)
 		{
 			if (eventBroders == null)
 			{
@@ -238,7 +239,7 @@ namespace ZENROTOR.BunpuGraph
 		/// <param name="borderName"></param>
 		/// <param name="border"></param>
 		/// <param name="borderRatio"></param>
-		private void setBorderMarker(BorderName borderName, ZENROTOR.Event.EventBorder border, float borderRatio)
+		private void setBorderMarker(BorderName borderName, MJM.Event.EventBorder border, float borderRatio)
 		{
 			string compName = string.Empty;
 			// Only King, Dog and Man get markers, with fixed directions; every other name returns
@@ -284,7 +285,7 @@ namespace ZENROTOR.BunpuGraph
 		/// ボーダー名のテキストレイヤーにボーダー名を設定する.
 		/// </summary>
 		/// <param name="eventBorders"></param>
-		private void setBorderName(ZENROTOR.Event.EventBorder[] eventBorders)
+		private void setBorderName(MJM.Event.EventBorder[] eventBorders)
 		{
 			// Text layer paths are indexed by border index, so more than six borders throws.
 			for (int i = 0; i < eventBorders.Length; i++)
@@ -330,7 +331,7 @@ namespace ZENROTOR.BunpuGraph
 		/// グラフを表示する.
 		/// </summary>
 		/// <param name="bunpuData"></param>
-		private void drawGraph(ZENROTOR.Event.EventScoreDistribution bunpuData)
+		private void drawGraph(MJM.Event.EventScoreDistribution bunpuData)
 		{
 			if (graphFootage == null)
 			{
@@ -385,7 +386,7 @@ namespace ZENROTOR.BunpuGraph
 		/// </summary>
 		/// <param name="type"></param>
 		/// <param name="bestScore"></param>
-		private void setYouType(YouType type, int bestScore, ZENROTOR.Event.EventScoreDistribution bunpuData)
+		private void setYouType(YouType type, int bestScore, MJM.Event.EventScoreDistribution bunpuData)
 		{
 			string youCompName = DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU;
 			string youPosComov = DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU_POS;
@@ -436,7 +437,7 @@ namespace ZENROTOR.BunpuGraph
 		/// <param name="score"></param>
 		/// <param name="bunpuData"></param>
 		/// <returns></returns>
-		private float getScorePosRaito(int score, ZENROTOR.Event.EventScoreDistribution bunpuData)
+		private float getScorePosRaito(int score, MJM.Event.EventScoreDistribution bunpuData)
 		{
 			if (bunpuData.border.Length == 0)
 			{

@@ -1,4 +1,4 @@
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
 	public static class BingoUtil
 	{

@@ -1,10 +1,10 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using ZENROTOR.Item;
+using MJM.Item;
 using System;
 
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
 	public class CardItemBingo : CardItemHeader, IEquatable<CardItemBingo>, ITreasureData
 	{

@@ -1,7 +1,7 @@
 using System;
-using ZENROTOR.Item;
+using MJM.Item;
 
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
 	public class CardItemBingoBuilder : CardItemHeaderBuilder
 	{

@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using System.Linq;
-using ZENROTOR.CardItem.ChallengeScore;
-using ZENROTOR.CardItem.ChallengeContents;
-using ZENROTOR.Item;
+using MJM.CardItem.ChallengeScore;
+using MJM.CardItem.ChallengeContents;
+using MJM.Item;
 
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
     /// <summary>
     /// 挑戦カードを表現するクラス
@@ -49,7 +49,7 @@ namespace ZENROTOR.CardItem
                         // Each entry is deep-cloned through the score ICloneable, so every IScore
                         // passed here must implement that interface or the cast throws
                         // InvalidCastException.
-                        ScoreHistory[i] = ((ZENROTOR.CardItem.ChallengeScore.ICloneable) scoreHistory[i]).DeepClone();
+                        ScoreHistory[i] = ((MJM.CardItem.ChallengeScore.ICloneable) scoreHistory[i]).DeepClone();
                     }
                     else
                     {
@@ -68,14 +68,14 @@ namespace ZENROTOR.CardItem
             // null scores as equal.
             if (currentScore != null)
             {
-                CurrentGameScore = ((ZENROTOR.CardItem.ChallengeScore.ICloneable) currentScore).DeepClone();
+                CurrentGameScore = ((MJM.CardItem.ChallengeScore.ICloneable) currentScore).DeepClone();
             }
 
             // Contents may stay null; the display code calls Contents.IsSuccess without a check,
             // so cards shown on screen need contents.
             if (contents != null)
             {
-                Contents = ((ZENROTOR.CardItem.ChallengeContents.ICloneable) contents).DeepClone();
+                Contents = ((MJM.CardItem.ChallengeContents.ICloneable) contents).DeepClone();
             }
 
             // A fresh array is copied so later changes to the caller's array do not reach this

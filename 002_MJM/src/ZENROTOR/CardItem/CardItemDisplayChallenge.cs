@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using ZENROTOR.Item;
-using ZENROTOR.CardItem.ChallengeScore;
-using ZENROTOR.CardItem.ChallengeContents;
+using MJM.Item;
+using MJM.CardItem.ChallengeScore;
+using MJM.CardItem.ChallengeContents;
 using UnityEngine;
 using System.Linq;
 
@@ -10,9 +10,10 @@ using AEPlayer = DraveBex.AEPlayer;
 using AEFunctions = DraveBex.AEFunctions;
 using SpAPI = BribeVex.SpAPI;
 using SeID = Sound.SoundDefines;
-using ZENROTOR.SequenceAuthController;
+using MJM.SequenceAuthController;
+using AEU = DraveBex;
 
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
     /// <summary>
     /// Draws a challenge card from animation parts and plays its success, failure and chest-open
@@ -536,7 +537,7 @@ namespace ZENROTOR.CardItem
         }
 
         // カードごとの情報のセット
-        private void setTreasureBox(ZENROTOR.Item.TreasureBoxKind[] boxes)
+        private void setTreasureBox(MJM.Item.TreasureBoxKind[] boxes)
         {
             // 上記gameで設定済み
             AEPlayer progressPlayer = this.authController.getAuthPartsPlayer(this.progressCompName, string.Empty);
@@ -701,17 +702,17 @@ namespace ZENROTOR.CardItem
         /// </summary>
         private bool isStumpPush(ChallengeType challengeType, IScore current, bool isSuccess, bool isFail)
         {
-            ZENROTOR.CardItem.ChallengeScore.ChichaScore chichaScore = null;
+            MJM.CardItem.ChallengeScore.ChichaScore chichaScore = null;
 
             switch (challengeType)
             {
                 case ChallengeType.Chicha:
-                    chichaScore = current as ZENROTOR.CardItem.ChallengeScore.ChichaScore;
+                    chichaScore = current as MJM.CardItem.ChallengeScore.ChichaScore;
                     if (chichaScore == null)
                     {
                         return false;
                     }
-                    if (chichaScore.MyStatus == ZENROTOR.CardItem.ChallengeScore.ChichaScore.Status.Normal)
+                    if (chichaScore.MyStatus == MJM.CardItem.ChallengeScore.ChichaScore.Status.Normal)
                     {
                         return false;
                     }

@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 using AEU = DraveBex;
-using SQAUTH = ZENROTOR.SequenceAuthController;
-using CardItemHeaderClass = CardItemHeader;
+using SQAUTH = MJM.SequenceAuthController;
+using CardItemHeaderClass = MJM.CardItem.CardItemHeader;
 
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
     /// <summary>
     /// 挑戦アイコン
@@ -29,8 +29,8 @@ namespace ZENROTOR.CardItem
         private IconType iconType;
 
         /// <summary>作成者クラス</summary>
-        private ZENROTOR.SequenceAuthController.AuthController authController
-            = new ZENROTOR.SequenceAuthController.AuthController();
+        private MJM.SequenceAuthController.AuthController authController
+            = new MJM.SequenceAuthController.AuthController();
 
         /// <summary>ゲーム用挑戦アイコンのAEリソース名ベース</summary>
         private readonly string[] baseGameAuthNameList =
@@ -53,9 +53,9 @@ namespace ZENROTOR.CardItem
         };
 
         /// <summary>失敗成功以外の演出に使用するコンポーネント名</summary>
-        private ZENROTOR.SequenceAuthController.AuthParam[] partsAuthParms =
+        private MJM.SequenceAuthController.AuthParam[] partsAuthParms =
         {
-            new ZENROTOR.SequenceAuthController.AuthParam(
+            new MJM.SequenceAuthController.AuthParam(
                 DraveBex.FileSets.CARD.USERCARD.CompList.GAME_LAYOUT,
                 AEU.WrapMode.Once,
                 false, false
@@ -63,9 +63,9 @@ namespace ZENROTOR.CardItem
         };
 
         /// <summary>失敗成功以外の演出に使用するコンポーネント名</summary>
-        private ZENROTOR.SequenceAuthController.AuthParam[] partsAuthParms_Result =
+        private MJM.SequenceAuthController.AuthParam[] partsAuthParms_Result =
         {
-            new ZENROTOR.SequenceAuthController.AuthParam(
+            new MJM.SequenceAuthController.AuthParam(
                 DraveBex.FileSets.CARD.USERCARD.CompList.RESULT_LAYOUT,
                 AEU.WrapMode.Once,
                 false, false
@@ -73,12 +73,12 @@ namespace ZENROTOR.CardItem
         };
 
         /// <summary>ポップメッセージの管理クラス</summary>
-        private ZENROTOR.CardItem.CardItemIcon.PopMessageManager popManager
-            = new ZENROTOR.CardItem.CardItemIcon.PopMessageManager();
+        private MJM.CardItem.CardItemIcon.PopMessageManager popManager
+            = new MJM.CardItem.CardItemIcon.PopMessageManager();
 
         /// <summary>ポップメッセージの生成クラス</summary>
-        private ZENROTOR.CardItem.CardItemIcon.PopMessage popMessage
-            = new ZENROTOR.CardItem.CardItemIcon.PopMessage();
+        private MJM.CardItem.CardItemIcon.PopMessage popMessage
+            = new MJM.CardItem.CardItemIcon.PopMessage();
 
 
         /// <summary>
@@ -241,11 +241,11 @@ namespace ZENROTOR.CardItem
                 DraveBex.AEPlayer player = null;
                 if (this.iconType == IconType.Result || this.iconType == IconType.ResultGray)
                 {
-                    player = this.authController.requestAuthParts(DraveBex.FileSets.CARD.USERCARD.CompList.RESULT_LAYOUT, string.Empty, ZENROTOR.SequenceAuthController.SnapMode.None);
+                    player = this.authController.requestAuthParts(DraveBex.FileSets.CARD.USERCARD.CompList.RESULT_LAYOUT, string.Empty, MJM.SequenceAuthController.SnapMode.None);
                 }
                 else
                 {
-                    player = this.authController.requestAuthParts(DraveBex.FileSets.CARD.USERCARD.CompList.GAME_LAYOUT, string.Empty, ZENROTOR.SequenceAuthController.SnapMode.None);
+                    player = this.authController.requestAuthParts(DraveBex.FileSets.CARD.USERCARD.CompList.GAME_LAYOUT, string.Empty, MJM.SequenceAuthController.SnapMode.None);
                 }
 
                 if(player != null)
@@ -387,7 +387,7 @@ namespace ZENROTOR.CardItem
                 }
             }
 
-            var basePartsAuthParam = new ZENROTOR.SequenceAuthController.AuthParam(
+            var basePartsAuthParam = new MJM.SequenceAuthController.AuthParam(
                 compName,
                 this.basePriority, AEU.WrapMode.Once, false, false
             );

@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 using AEU = DraveBex;
-using CardItemHeaderClass = CardItemHeader;
+using CardItemHeaderClass = MJM.CardItem.CardItemHeader;
 
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
     /// <summary>チャレンジ情報スター画像管理クラス</summary>
     public class CardItemInfoChallenge : ICardItemInfo, IDisposable
@@ -28,8 +28,8 @@ namespace ZENROTOR.CardItem
         private int basePriority;
 
         /// <summary>作成者クラス</summary>
-        private ZENROTOR.SequenceAuthController.AuthController authController
-            = new ZENROTOR.SequenceAuthController.AuthController();
+        private MJM.SequenceAuthController.AuthController authController
+            = new MJM.SequenceAuthController.AuthController();
 
         /// <summary>
         /// コンストラクタ
@@ -214,7 +214,7 @@ namespace ZENROTOR.CardItem
             AEAuthScreenManager screenManager
         )
         {
-            var basePartsAuthParam = new ZENROTOR.SequenceAuthController.AuthParam(
+            var basePartsAuthParam = new MJM.SequenceAuthController.AuthParam(
                 this.InfoType.ToString(),
                 this.basePriority,
                 AEU.WrapMode.Once, false, false

@@ -1,7 +1,7 @@
 using UnityEngine;
-using CardItemHeaderClass = CardItemHeader;
+using CardItemHeaderClass = MJM.CardItem.CardItemHeader;
 
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
     /// <summary>
     /// 挑戦についてのカードアイテム管理ツール

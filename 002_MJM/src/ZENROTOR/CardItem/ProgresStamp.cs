@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using AEU = DraveBex;
-using CardItemHeaderClass = CardItemHeader;
+using CardItemHeaderClass = MJM.CardItem.CardItemHeader;
 
-namespace ZENROTOR.CardItem
+namespace MJM.CardItem
 {
     /// <summary>
     /// プログレススタンプ
@@ -14,7 +14,7 @@ namespace ZENROTOR.CardItem
         private const int progressMax = 10;
 
         /// <summary>作成者クラス</summary>
-        private ZENROTOR.SequenceAuthController.AuthController authController;
+        private MJM.SequenceAuthController.AuthController authController;
 
         /// <summary>挑戦データ</summary>
         private CardItemChallenge challengeParam;
@@ -49,7 +49,7 @@ namespace ZENROTOR.CardItem
         /// <param name="authController">作成者クラス</param>
         public ProgresStamp(
             CardItemChallenge challengeParam,
-            ZENROTOR.SequenceAuthController.AuthController authController
+            MJM.SequenceAuthController.AuthController authController
         )
         {
             // Stamps are tracked per progress slot, so one instance serves one card's row of up to
@@ -82,7 +82,7 @@ namespace ZENROTOR.CardItem
         /// <param name="baseOff">背景非表示フラグ</param>
         /// <returns>適用したプレイヤー</returns>
         public DraveBex.AEPlayer SetStamp(
-            ZENROTOR.CardItem.ChallengeScore.IScore score,
+            MJM.CardItem.ChallengeScore.IScore score,
             int progressNo,
             bool baseOff = false
         )
@@ -94,14 +94,14 @@ namespace ZENROTOR.CardItem
             var successFlg = score.IsSuccess(challengeParam);
             switch (score.UnitType(challengeParam))
             {
-                case ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure:
+                case MJM.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure:
                 {
                     player = this.setStampTypeBool(successFlg, progressNo);
                     break;
                 }
-                case ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.Rank:
-                case ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.Times:
-                case ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.Count:
+                case MJM.CardItem.ChallengeScore.ScoreUnitType.Rank:
+                case MJM.CardItem.ChallengeScore.ScoreUnitType.Times:
+                case MJM.CardItem.ChallengeScore.ScoreUnitType.Count:
                 {
                     player = this.setStampTypeNum(
                         score.UnitType(challengeParam),
@@ -114,7 +114,7 @@ namespace ZENROTOR.CardItem
                 }
                 // A Renchan score shows a number only on success; a failed Renchan falls back to
                 // the plain failure stamp.
-                case ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.Renchan:
+                case MJM.CardItem.ChallengeScore.ScoreUnitType.Renchan:
                 {
                     if (successFlg)
                     {
@@ -172,7 +172,7 @@ namespace ZENROTOR.CardItem
             var uniType = challengeParam.CurrentGameScore.UnitType(challengeParam);
             names.Add(this.GetSuccessCompName(uniType));
             names.Add(this.GetFailCompName(uniType));
-            if (uniType == ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.Renchan)
+            if (uniType == MJM.CardItem.ChallengeScore.ScoreUnitType.Renchan)
             {
                 // Renchan can also place the plain success stamp through the failure path of
                 // SetStamp, so that component is listed as well.
@@ -187,10 +187,10 @@ namespace ZENROTOR.CardItem
         /// </summary>
         /// <param name="unitType">スコアの計算タイプ</param>
         /// <returns>文字列</returns>
-        public string GetSuccessCompName(ZENROTOR.CardItem.ChallengeScore.ScoreUnitType unitType)
+        public string GetSuccessCompName(MJM.CardItem.ChallengeScore.ScoreUnitType unitType)
         {
-            if (unitType < ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure
-                && unitType > ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.Renchan)
+            if (unitType < MJM.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure
+                && unitType > MJM.CardItem.ChallengeScore.ScoreUnitType.Renchan)
             {
                 return string.Empty;
             }
@@ -204,10 +204,10 @@ namespace ZENROTOR.CardItem
         /// </summary>
         /// <param name="unitType">スコアの計算タイプ</param>
         /// <returns>文字列</returns>
-        public string GetFailCompName(ZENROTOR.CardItem.ChallengeScore.ScoreUnitType unitType)
+        public string GetFailCompName(MJM.CardItem.ChallengeScore.ScoreUnitType unitType)
         {
-            if (unitType < ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure
-                && unitType > ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.Renchan)
+            if (unitType < MJM.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure
+                && unitType > MJM.CardItem.ChallengeScore.ScoreUnitType.Renchan)
             {
                 return string.Empty;
             }
@@ -224,10 +224,10 @@ namespace ZENROTOR.CardItem
         /// <returns>表示に使用したパーツ</returns>
         private DraveBex.AEPlayer setStampTypeBool(bool success, int progressNo)
         {
-            string compName = this.GetSuccessCompName(ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure);
+            string compName = this.GetSuccessCompName(MJM.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure);
             if (!success)
             {
-                compName = this.GetFailCompName(ZENROTOR.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure);
+                compName = this.GetFailCompName(MJM.CardItem.ChallengeScore.ScoreUnitType.SuccessAndFailure);
             }
             return this.requestStampPlayer(compName, progressNo);
         }
@@ -242,7 +242,7 @@ namespace ZENROTOR.CardItem
         /// <param name="baseOff">背景非表示フラグ</param>
         /// <returns>表示に使用したパーツ</returns>
         private DraveBex.AEPlayer setStampTypeNum(
-            ZENROTOR.CardItem.ChallengeScore.ScoreUnitType unitType,
+            MJM.CardItem.ChallengeScore.ScoreUnitType unitType,
             bool success,
             int num,
             int progressNo,
@@ -304,7 +304,7 @@ namespace ZENROTOR.CardItem
             DraveBex.AEPlayer player = this.authController.requestAuthParts(
                 compName,
                 progressNo.ToString(),
-                ZENROTOR.SequenceAuthController.SnapMode.None
+                MJM.SequenceAuthController.SnapMode.None
             );
             // The name is recorded even when the request returns null, so a later cancel still
             // tries to remove it.

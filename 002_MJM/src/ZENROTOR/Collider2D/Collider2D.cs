@@ -1,4 +1,4 @@
-namespace ZENROTOR.Collider2D
+namespace MJM.Collider2D
 {
 using UnityEngine;
 

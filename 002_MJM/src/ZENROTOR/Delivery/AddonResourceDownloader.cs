@@ -3,17 +3,16 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using AEU = AEImport;
-using AEWidget = AEWidgets;
+using AEU = DraveBex;
 
 using ZENROTOR;
-using ZENROTOR.Sequence;
-using ZENROTOR.AssetBundleUtil;
+using MJM.Sequence;
+using MJM.AssetBundleUtil;
 using Sound;
 
 
 
-namespace ZENROTOR.Delivery
+namespace MJM.Delivery
 {
     internal partial class AddonResourceDownloader : IDisposable
     {

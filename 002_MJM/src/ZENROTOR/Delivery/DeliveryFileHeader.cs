@@ -1,7 +1,7 @@
 using System.Collections;
 using System;
 
-namespace ZENROTOR.Delivery
+namespace MJM.Delivery
 {
 	/// <summary>
 	/// Describes one entry of the header list: its file type, its name and the effect archives it

@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using ZENROTOR.Network;
+using MJM.Network;
 using System.Linq;
-using Const = DeliveryFileSettings;
+using Const = MJM.Delivery.DeliveryFileSettings;
 
-namespace ZENROTOR.Delivery
+namespace MJM.Delivery
 {
 	/// <summary>
 	/// Keeps the delivery download list current by asking the server again each time Reacquire is

@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using Prj;
 
-namespace ZENROTOR.Delivery
+namespace MJM.Delivery
 {
 	internal static class DeliveryFileUtil
 	{

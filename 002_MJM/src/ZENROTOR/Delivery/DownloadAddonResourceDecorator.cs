@@ -2,14 +2,13 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using AEU = AEImport;
-using AEWidget = AEWidgets;
+using AEU = DraveBex;
 
 using DraveBex;
 using ZENROTOR;
-using ZENROTOR.Sequence;
+using MJM.Sequence;
 
-namespace ZENROTOR.Delivery
+namespace MJM.Delivery
 {
     /// <summary>
     /// Runs the downloads before the wrapped sequence. The target enters, updates and finishes only

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-namespace ZENROTOR.Delivery
+namespace MJM.Delivery
 {
 	/// <summary>
 	/// Collects add-on and delivery files to fetch, keyed by file name; the first entry added under

@@ -1,7 +1,7 @@
 using System;
 
 
-namespace ZENROTOR.InAppPurchase
+namespace MJM.InAppPurchase
 {
 	/// <summary>
 	/// Gold is the amount of currency in the pack. The default value has a null ID and is what

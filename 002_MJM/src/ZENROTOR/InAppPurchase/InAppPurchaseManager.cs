@@ -1,14 +1,14 @@
-using ZENROTOR.InAppPurchase.iOS.StateMachine;
-using ZENROTOR.InAppPurchase.iOS.StateMachine.Event;
-using ZENROTOR.InAppPurchase.iOS.StateMachine.State;
-using ZENROTOR.InAppPurchasePlugin;
+using MJM.InAppPurchase.iOS.StateMachine;
+using MJM.InAppPurchase.iOS.StateMachine.Event;
+using MJM.InAppPurchase.iOS.StateMachine.State;
+using MJM.InAppPurchasePlugin;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 
-namespace ZENROTOR.InAppPurchase
+namespace MJM.InAppPurchase
 {
 	/// <summary>
 	/// Static facade over the purchase plugin and state machine. Start must run before any call
@@ -226,14 +226,14 @@ namespace ZENROTOR.InAppPurchase
 			plugin.BuyProduct(productID.ID);
 
 			//パスコードのスキップ
-			var data = ZENROTOR.Network.NetworkSessionManager.sessionData;
+			var data = MJM.Network.NetworkSessionManager.sessionData;
 			if(data != null)
 			{
 				// Stores the current session's MJMID in the transaction data file, to be read back
 				// later with the purchase.
 				var tf = new InAppPurchase.iOS.Internal.TransactionDataFile();
 				tf.Read();
-				tf.ReservedMJMIDForPurchase = ZENROTOR.Network.NetworkSessionManager.sessionData.MJMID;
+				tf.ReservedMJMIDForPurchase = MJM.Network.NetworkSessionManager.sessionData.MJMID;
 				tf.Write();
 			}
 			else
@@ -421,12 +421,12 @@ namespace ZENROTOR.InAppPurchase
 		private static void onBuyProductCompleted(ProductID buyID,int totalGOLD)
 		{
 			// The dialog shows the pack's Gold value, not the totalGOLD argument.
-			ZENROTOR.Device.SystemDialog.ShowSystemDialog(string.Empty,string.Format("{0}G 購入しました。",buyID.Gold));
+			MJM.Device.SystemDialog.ShowSystemDialog(string.Empty,string.Format("{0}G 購入しました。",buyID.Gold));
 		}
 
 		private static void onBuyProductFailed(ProductID buyID)
 		{
-			ZENROTOR.Device.SystemDialog.ShowSystemDialog(string.Empty,string.Format("{0}G の購入に失敗しました。",buyID.Gold));
+			MJM.Device.SystemDialog.ShowSystemDialog(string.Empty,string.Format("{0}G の購入に失敗しました。",buyID.Gold));
 		}
 		#endregion
 	}

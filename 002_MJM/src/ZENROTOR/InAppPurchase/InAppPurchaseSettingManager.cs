@@ -1,11 +1,11 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using ZENROTOR.Network.Payment;
+using MJM.Network.Payment;
 using System.Net;
-using ZENROTOR.Network;
+using MJM.Network;
 
-namespace ZENROTOR.InAppPurchase
+namespace MJM.InAppPurchase
 {
 	/// <summary>
 	/// Polls the purchase status every three minutes. IsOpen and Campaign keep the last result.

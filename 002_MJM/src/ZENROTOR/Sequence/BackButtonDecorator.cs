@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ZENROTOR.Sequence
+namespace MJM.Sequence
 {
     /// <summary>
     /// シーケンスに戻るボタンを自動追加するデコレーター

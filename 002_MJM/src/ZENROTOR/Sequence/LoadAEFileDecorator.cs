@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using DraveBex.FileManage;
 
-namespace ZENROTOR.Sequence
+namespace MJM.Sequence
 {
     /// <summary>
     /// シーケンスを開始する前にAEファイルを読むデコレーター

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 
-namespace ZENROTOR.Sequence
+namespace MJM.Sequence
 {
     /// <summary>
     /// シーケンス

@@ -1,7 +1,7 @@
 using UnityEngine;
-using ZENROTOR.SystemUI;
+using MJM.SystemUI;
 
-namespace ZENROTOR.Sequence
+namespace MJM.Sequence
 {
     /// <summary>
     /// メッセージボタンを表示して、そのあとに遷移できるシーケンス

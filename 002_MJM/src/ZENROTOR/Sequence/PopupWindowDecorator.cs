@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using DraveBex.FileManage;
 using System.Collections;
-using ZENROTOR.SystemUI;
+using MJM.SystemUI;
 
-namespace ZENROTOR.Sequence
+namespace MJM.Sequence
 {
     /// <summary>
     /// シーケンスを開始する前にメッセージを表示し、その後にシーケンスを実行するデコレーター

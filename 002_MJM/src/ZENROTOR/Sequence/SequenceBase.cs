@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ZENROTOR.Sequence
+namespace MJM.Sequence
 {
     /// <summary>
     /// シーケンスの基底クラス

@@ -4,7 +4,7 @@ using System.Collections;
 using System;
 using System.Linq;
 
-namespace ZENROTOR.Sequence
+namespace MJM.Sequence
 {
     /// <summary>
     /// シーケンスマネージャー
@@ -37,7 +37,7 @@ namespace ZENROTOR.Sequence
         /// <summary>
         /// The keep-alive response is ignored.
         /// </summary>
-        ZENROTOR.Network.Keepalive.ReceiveIndexCallback keepAliveReceiveIndexCallback
+        MJM.Network.Keepalive.ReceiveIndexCallback keepAliveReceiveIndexCallback
             = (stat) => { };
 
         //============================
@@ -103,7 +103,7 @@ namespace ZENROTOR.Sequence
                         {
                             continue;
                         }
-                        if (currentException.Item2.Exists((e) => e is ZENROTOR.Network.SessionUnauthorizedException))
+                        if (currentException.Item2.Exists((e) => e is MJM.Network.SessionUnauthorizedException))
                         {
                             isUnauthorizedException = true;
                             break;
@@ -252,9 +252,9 @@ namespace ZENROTOR.Sequence
             // Outside the try, so on resume while online the keep-alive is sent even if the
             // handlers threw.
             if (!pause
-                && ZENROTOR.Network.Settings.IsOnline)
+                && MJM.Network.Settings.IsOnline)
             {
-                ZENROTOR.Network.ApplicationServerAPI
+                MJM.Network.ApplicationServerAPI
                     .RequestKeepAlive(this.keepAliveReceiveIndexCallback);
             }
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-namespace ZENROTOR.Sequence
+namespace MJM.Sequence
 {
     /// <summary>
     /// 待機シーケンス

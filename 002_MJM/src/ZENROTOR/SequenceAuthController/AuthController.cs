@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using AE;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     /// <summary>
     /// Settings for one effect player, either the main one or a part; priority -1 means unset, and

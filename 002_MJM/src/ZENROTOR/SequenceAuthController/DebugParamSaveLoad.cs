@@ -1,8 +1,8 @@
-using PrjUtil;
+using static MJM.PrjUtil;
 using System;
 using UnityEngine;
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     public class DebugParamSaveLoad
     {

@@ -6,7 +6,7 @@ using UnityEngine;
  * デバッグ用プロファイラー
  */
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     public class DebugTimeRecord
     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     /// <summary>
     /// クレジットのカウントアップ表示用の共通クラス。

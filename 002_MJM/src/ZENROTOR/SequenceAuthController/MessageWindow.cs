@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     public class MessageWindow : IDisposable
     {

@@ -1,11 +1,11 @@
-using ZENROTOR.SequenceAuthController;
+using MJM.SequenceAuthController;
 using System;
-using AEU;
+using AEU = DraveBex;
 using AE;
 using DraveBex;
 using UnityEngine;
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     /// <summary>
     /// 基本的に１つのエフェクトを処理する

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     /// <summary>
     /// 基本的に１つのエフェクトを処理する

@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using ZENROTOR.Sequence;
+using MJM.Sequence;
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     /// <summary>
     /// スキップボタンの表示とスキップ時の処理を管理するクラス

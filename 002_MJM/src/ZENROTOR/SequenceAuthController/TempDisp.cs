@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-namespace ZENROTOR.SequenceAuthController
+namespace MJM.SequenceAuthController
 {
     /// <summary>
     /// 演出中にデバッグ表示用のクラスです。

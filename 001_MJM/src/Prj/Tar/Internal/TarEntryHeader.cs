@@ -11,7 +11,7 @@ namespace Prj.Tar.Internal
 	/// </summary>
 	public struct TarEntryHeader
 	{
-		public const int HeaderSize = 512;
+		public const int BlockSize = 512;
 
 		private byte[] header;
 		private bool isEncrypt;
@@ -44,7 +44,7 @@ namespace Prj.Tar.Internal
 		{
 			get
 			{
-				var entry = new TarEntryHeader { header = new byte[HeaderSize] };
+				var entry = new TarEntryHeader { header = new byte[BlockSize] };
 				entry.stopUpdateChecksum = true;
 				entry.Name = string.Empty;
 				entry.LastModifiedTimeUTC = DateTime.UtcNow;

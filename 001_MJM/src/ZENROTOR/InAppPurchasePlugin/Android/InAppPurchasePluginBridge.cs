@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using UnityEngine;
+using MJM.InAppPurchasePlugin;
 
 namespace ZENROTOR.InAppPurchasePlugin.Android
 {

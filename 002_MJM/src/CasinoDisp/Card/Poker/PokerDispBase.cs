@@ -2,8 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ZENROTOR.Casino;
+using MJM.Casino;
 using BribeVex;
+using AEU = DraveBex;
 
 namespace CasinoDisp.Card.Poker
 {

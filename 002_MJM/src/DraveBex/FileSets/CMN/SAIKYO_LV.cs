@@ -9,7 +9,7 @@ namespace DraveBex.FileSets.CMN {
     /// <summary>
     /// SAIKYO_LVのファイルセットを取得します。
     /// </summary>
-    public static DraveBex.FileManage.AEAuthFileSet FileSet {
+    public static AEAuthFileSet FileSet {
       get { return _fileMan.FileSet; }
     }
 

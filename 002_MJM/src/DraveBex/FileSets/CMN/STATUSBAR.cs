@@ -7,7 +7,7 @@ namespace DraveBex.FileSets.CMN {
 	/// directly to it and keeps no state of its own.
 	/// </summary>
 	internal static class STATUSBAR {
-		public static DraveBex.FileManage.AEAuthFileSet FileSet {
+		public static AEAuthFileSet FileSet {
 			get { return _fileMan.FileSet; }
 		}
 

@@ -6,7 +6,7 @@ namespace DraveBex.FileSets.CMN {
 	/// Static wrapper for "CMN/TOUCH". All calls go to one shared manager, so load state is global.
 	/// </summary>
 	internal static class TOUCH {
-		public static DraveBex.FileManage.AEAuthFileSet FileSet {
+		public static AEAuthFileSet FileSet {
 			get { return _fileMan.FileSet; }
 		}
 

@@ -7,7 +7,7 @@ namespace DraveBex.FileSets.CMN {
 	/// so the results of one are seen through IsLoaded everywhere.
 	/// </summary>
 	internal static class USERDATA {
-		public static DraveBex.FileManage.AEAuthFileSet FileSet {
+		public static AEAuthFileSet FileSet {
 			get { return _fileMan.FileSet; }
 		}
 

@@ -7,7 +7,7 @@ namespace DraveBex.FileSets.EVENT {
 	/// match.
 	/// </summary>
 	internal static class EVENT_MATCH {
-		public static DraveBex.FileManage.AEAuthFileSet FileSet {
+		public static AEAuthFileSet FileSet {
 			get { return _fileMan.FileSet; }
 		}
 

@@ -6,7 +6,7 @@ namespace DraveBex.FileSets.EVENT {
 	/// Static wrapper for "EVENT/EVENT_MENU". All load state lives in the one manager below.
 	/// </summary>
 	internal static class EVENT_MENU {
-		public static DraveBex.FileManage.AEAuthFileSet FileSet {
+		public static AEAuthFileSet FileSet {
 			get { return _fileMan.FileSet; }
 		}
 

@@ -7,7 +7,7 @@ namespace DraveBex.FileSets.EVENT {
 	/// alphabetical order, so find them by name rather than by position.
 	/// </summary>
 	internal static class EVENT_SEISEKI {
-		public static DraveBex.FileManage.AEAuthFileSet FileSet {
+		public static AEAuthFileSet FileSet {
 			get { return _fileMan.FileSet; }
 		}
 

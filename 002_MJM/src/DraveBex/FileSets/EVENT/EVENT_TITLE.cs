@@ -7,7 +7,7 @@ namespace DraveBex.FileSets.EVENT {
 	/// shared manager.
 	/// </summary>
 	internal static class EVENT_TITLE {
-		public static DraveBex.FileManage.AEAuthFileSet FileSet {
+		public static AEAuthFileSet FileSet {
 			get { return _fileMan.FileSet; }
 		}
 

@@ -7,7 +7,7 @@ namespace DraveBex.FileSets.GAME {
 	/// folders.
 	/// </summary>
 	internal static class AGARI {
-		public static DraveBex.FileManage.AEAuthFileSet FileSet {
+		public static AEAuthFileSet FileSet {
 			get { return _fileMan.FileSet; }
 		}
 

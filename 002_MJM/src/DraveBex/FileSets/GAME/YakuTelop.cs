@@ -1,7 +1,5 @@
 using UnityEngine;
 using DraveBex.FileManage;
-using AEAesCrypto;
-using BytesFileAccess;
 
 namespace DraveBex.FileSets.GAME
 {

@@ -13,7 +13,7 @@ namespace DraveBex.FileSets.MENU
         /// for this bundle.
         /// </summary>
         private static FileManage.AEFileSetManager _fileMan = new FileManage.AEFileSetManager("MENU/EVENTC");
-        public static Auth.AEAuthFileSet FileSet
+        public static AEAuthFileSet FileSet
         {
             get { return _fileMan.FileSet; }
         }

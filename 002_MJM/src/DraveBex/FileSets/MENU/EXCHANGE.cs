@@ -12,7 +12,7 @@ namespace DraveBex.FileSets.MENU
         /// One shared instance, so IsLoaded and IsLoading reflect every caller's requests together.
         /// </summary>
         private static FileManage.AEFileSetManager _fileMan = new FileManage.AEFileSetManager("MENU/EXCHANGE");
-        public static Auth.AEAuthFileSet FileSet
+        public static AEAuthFileSet FileSet
         {
             get { return _fileMan.FileSet; }
         }

@@ -13,7 +13,7 @@ namespace DraveBex.FileSets.MENU
         /// them.
         /// </summary>
         private static FileManage.AEFileSetManager _fileMan = new FileManage.AEFileSetManager("MENU/GAME_OFFLINE");
-        public static Auth.AEAuthFileSet FileSet
+        public static AEAuthFileSet FileSet
         {
             get { return _fileMan.FileSet; }
         }

@@ -13,7 +13,7 @@ namespace DraveBex.FileSets.MENU
         /// that uses it.
         /// </summary>
         private static FileManage.AEFileSetManager _fileMan = new FileManage.AEFileSetManager("MENU/GAME_ONLINE");
-        public static Auth.AEAuthFileSet FileSet
+        public static AEAuthFileSet FileSet
         {
             get { return _fileMan.FileSet; }
         }

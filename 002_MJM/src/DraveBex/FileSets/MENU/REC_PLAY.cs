@@ -1,5 +1,4 @@
-using AEU = AEImport;
-using AEWidget = AEWidgets;
+using AEU = DraveBex;
 
 using DraveBex;
 using DraveBex.FileManage;

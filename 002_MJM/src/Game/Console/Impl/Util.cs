@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using AEU;
 using DraveBex;
 using Config;
 using Game.Console.Impl.Effect;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using dbg = Prj.DevLog;
 
 namespace MJM.CardItem.BingoScore
 {

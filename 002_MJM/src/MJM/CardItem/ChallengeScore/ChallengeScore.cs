@@ -1,9 +1,5 @@
-using AEWidget.TextParser;
 using System;
 using MJM.CardItem;
-using Opt.Json;
-using AddFunctionToHashtable;
-using ExtensionMethods;
 
 namespace MJM.CardItem.ChallengeScore
 {

@@ -1,7 +1,4 @@
 using System.Text;
-using MJM.Playroom;
-using MJM.Playroom.Player;
-using MJM.Result;
 using BribeVex;
 
 namespace MJM.CardItem.ChallengeScore

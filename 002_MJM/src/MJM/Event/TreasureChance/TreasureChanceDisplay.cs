@@ -1,3 +1,4 @@
+using AEU = DraveBex;
 namespace MJM.Event.TreasureChance
 {
     using MJM.Item;
@@ -6,7 +7,6 @@ namespace MJM.Event.TreasureChance
     using UnityEngine;
     using System.Collections;
     using System;
-    using MJM.SaveDataSecure;
     using System.Collections.Generic;
 
     /// <summary>

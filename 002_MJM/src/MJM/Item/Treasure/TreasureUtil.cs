@@ -1,4 +1,4 @@
-using AEU = AE.Util;
+using AEU = DraveBex;
 
 using MJM.Item.Treasure;
 

@@ -1,11 +1,7 @@
-using ExtensionMethods;
 using MJM.Item;
-using Opt.Http;
-using Opt.Json;
 using System.Collections.Generic;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
-using AddFunctionToHashtable;
 using MJM;
 
 namespace MJM.Network.Account

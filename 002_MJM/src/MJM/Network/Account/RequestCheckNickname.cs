@@ -9,6 +9,15 @@ namespace MJM.Network.Account
 		#region フィールド
 
 		ReceiveCheckNicknameCallback receiver;
+
+		public RequestCheckNickname(string nickname, ReceiveCheckNicknameCallback receiveCallback)
+			: base("account/checkNickname", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "nickname", nickname }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		#endregion
 
 		#region 抽象メソッドの実装
@@ -20,14 +29,14 @@ namespace MJM.Network.Account
 			{
 				try
 				{
-					var receiveJsonObject = receive.ToString().ToJSONObject();
+					var receiveJsonObject = JSONUtil.ToJSONObject(receive.ToString());
 					if (receiveJsonObject == null)
 					{
 						isSuccess = false;
 					}
 					else
 					{
-						isValid = receiveJsonObject.GetBooleanFromJSON("is_valid");
+						isValid = JSONUtil.GetBooleanFromJSON(receiveJsonObject, "is_valid");
 					}
 				}
 				catch (Exception)

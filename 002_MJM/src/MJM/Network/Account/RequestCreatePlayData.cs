@@ -9,6 +9,30 @@ namespace MJM.Network.Account
 		#region フィールド
 
 		ReceiveCreatePlayDataCallback receiver;
+
+		public RequestCreatePlayData(string mjmID, string password, string nickname, Region region, CharacterAvatar avatar, ReceiveCreatePlayDataCallback receiveCallback)
+			: base("account/createPlayData", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "mjm_id", mjmID },
+						{ "password", password },
+						{ "nickname", nickname },
+						{ "region", ((int)region).ToString() },
+						{ "character_type", ((int)avatar.Type).ToString() },
+						{ "head_id", avatar.HeadItemID.ToString() },
+						{ "acce_id", avatar.AcceItemID.ToString() },
+						{ "face_id", avatar.FaceItemID.ToString() },
+						{ "inner_id", avatar.InnerItemID.ToString() },
+						{ "outer_id", avatar.OuterItemID.ToString() },
+						{ "deco_id", avatar.DecoItemID.ToString() },
+						{ "frame_id", avatar.FrameItemID.ToString() },
+						{ "back_id", avatar.BGItemID.ToString() },
+						{ "surface_id", avatar.SurfaceItemID.ToString() },
+						{ "character_item_id", avatar.CharacterItemID.ToString() },
+						{ "voice_item_id", avatar.VoiceItemID.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		#endregion
 
 
@@ -22,14 +46,14 @@ namespace MJM.Network.Account
 			{
 				try
 				{
-					var receiveJsonObject = receive.ToString().ToJSONObject();
+					var receiveJsonObject = JSONUtil.ToJSONObject(receive.ToString());
 					if (receiveJsonObject == null)
 					{
 						isSuccess = false;
 					}
 					else
 					{
-						isPlayDataCreated = receiveJsonObject.GetBooleanFromJSON("is_success");
+						isPlayDataCreated = JSONUtil.GetBooleanFromJSON(receiveJsonObject, "is_success");
 						bool? isEnableFoxCheck = JSONUtil.NoExeption.GetBooleanFromJSON(receiveJsonObject, "enable_fox");//キツネ年イベントの有効無効
 						isEnableFox = isEnableFoxCheck.HasValue ? isEnableFoxCheck.Value : false;
 					}

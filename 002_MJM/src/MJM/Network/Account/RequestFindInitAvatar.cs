@@ -9,6 +9,15 @@ namespace MJM.Network.Account
 	{
 		#region フィールド
 		ReceiveFindInitAvatarCallback receiver;
+
+		public RequestFindInitAvatar(CharacterType characterType, ReceiveFindInitAvatarCallback receiveCallback)
+			: base("account/findInitAvatar", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "character_type", ((int)characterType).ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		CharacterType charaType;
 		#endregion
 
@@ -23,7 +32,7 @@ namespace MJM.Network.Account
 			{
 				try
 				{
-					var receiveJsonObject = receive.ToString().ToJSONObject();
+					var receiveJsonObject = JSONUtil.ToJSONObject(receive.ToString());
 					if (receiveJsonObject == null)
 					{
 						isValid = false;
@@ -31,23 +40,23 @@ namespace MJM.Network.Account
 					else
 					{
 						// 全キャラクター全パーツアイテムを取ってくる
-						var avatarList = receiveJsonObject.GetArrayFromJSON("avatars");
+						var avatarList = JSONUtil.GetArrayFromJSON(receiveJsonObject, "avatars");
 						foreach (System.Collections.Hashtable avatarInfo in avatarList)
 						{
 			                var avatar = new CharacterAvatar
 			                {
 			                    Type = charaType,
-			                    FrameItemID = (uint)avatarInfo.GetNumberFromJSON("frame_id"),
-			                    BGItemID = (uint)avatarInfo.GetNumberFromJSON("back_id"),
-			                    HeadItemID = (uint)avatarInfo.GetNumberFromJSON("head_id"),
-			                    AcceItemID = (uint)avatarInfo.GetNumberFromJSON("acce_id"),
-			                    FaceItemID = (uint)avatarInfo.GetNumberFromJSON("face_id"),
-			                    DecoItemID = (uint)avatarInfo.GetNumberFromJSON("deco_id"),
-								OuterItemID = (uint)avatarInfo.GetNumberFromJSON("outer_id"),
-								InnerItemID = (uint)avatarInfo.GetNumberFromJSON("inner_id"),
-			                    SurfaceItemID = (uint)avatarInfo.GetNumberFromJSON("surface_id"),
-			                    CharacterItemID = (uint)avatarInfo.GetNumberFromJSON("character_item_id"),
-			                    VoiceItemID = (uint)avatarInfo.GetNumberFromJSON("voice_item_id")
+			                    FrameItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "frame_id"),
+			                    BGItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "back_id"),
+			                    HeadItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "head_id"),
+			                    AcceItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "acce_id"),
+			                    FaceItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "face_id"),
+			                    DecoItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "deco_id"),
+								OuterItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "outer_id"),
+								InnerItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "inner_id"),
+			                    SurfaceItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "surface_id"),
+			                    CharacterItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "character_item_id"),
+			                    VoiceItemID = (uint)JSONUtil.GetNumberFromJSON(avatarInfo, "voice_item_id")
 			                };
 
 							avatarImages.Add(avatarInfo["image"] as string);

@@ -9,6 +9,15 @@ namespace MJM.Network.Account
 		#region フィールド
 
 		ReceiveGenerateCallback receiver;
+
+		public RequestGenerate(ReceiveGenerateCallback receiveCallback)
+			: base("account/generate", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "device_key", DeviceKeyGenerator.GenerateFromUUID() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		#endregion
 
 
@@ -24,15 +33,15 @@ namespace MJM.Network.Account
 			{
 				try
 				{
-					var receiveJsonObject = receive.ToString().ToJSONObject();
+					var receiveJsonObject = JSONUtil.ToJSONObject(receive.ToString());
 					if (receiveJsonObject == null)
 					{
 						isSuccess = false;
 					}
 					else
 					{
-						mjm_id = receiveJsonObject.GetStringFromJSON("mjm_id");
-						password = receiveJsonObject.GetStringFromJSON("password");
+						mjm_id = JSONUtil.GetStringFromJSON(receiveJsonObject, "mjm_id");
+						password = JSONUtil.GetStringFromJSON(receiveJsonObject, "password");
 					}
 				}
 				catch (Exception)

@@ -1,13 +1,8 @@
 using System.Net;
-using Opt.Http;
-using Opt.Http.Rpc;
-using Opt.Json;
-using Opt.Json.Rpc;
 using Prj.Tar;
 using MJM.Item.Treasure.TreasureProperty;
 using MJM.Item.Treasure.TreasureDisp;
 using MJM.Item;
-using AddFunctionToHashtable;
 using MJM;
 
 namespace MJM.Network.AvatarParts

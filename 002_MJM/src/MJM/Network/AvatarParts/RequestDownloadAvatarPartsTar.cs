@@ -7,6 +7,17 @@ namespace MJM.Network.AvatarParts
 	    #region フィールド
 
 		ReceiveDownloadAvatarPartsTarCallback receiver;
+
+		public RequestDownloadAvatarPartsTar(CharacterType charaType, ItemCategory itemCategory, uint itemID, ReceiveDownloadAvatarPartsTarCallback receiveCallback)
+			: base("avatar_parts/downloadAvatarParts", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "character_type", ((int)charaType).ToString() },
+						{ "item_category", ((int)itemCategory).ToString() },
+						{ "item_id", itemID.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		#endregion
 
 		#region 抽象メソッドの実装

@@ -10,6 +10,15 @@ namespace MJM.Network.AvatarParts
 	    #region フィールド
 
 		RequestDownloadPaiColorInfoTarCallback receiver;
+
+		public RequestDownloadPaiColorInfoTar(uint itemID, RequestDownloadPaiColorInfoTarCallback receiveCallback)
+			: base("avatar_parts/downloadPaiColorInfo", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "item_id", itemID.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		#endregion
 		#region 抽象メソッドの実装
 		protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)

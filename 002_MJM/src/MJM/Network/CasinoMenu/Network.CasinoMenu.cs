@@ -1,11 +1,6 @@
-using ExtensionMethods;
-using Opt.Http;
-using Opt.Json;
-using Opt.Json.Rpc;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using Casino = MJM.Casino;
-using AddFunctionToHashtable;
 using MJM;
 
 namespace MJM.Network.CasinoMenu

@@ -1,4 +1,3 @@
-using MJM.Sound;
 using System.Net;
 
 namespace MJM.Network.Config {

@@ -33,5 +33,14 @@ namespace MJM.Network.Config
 
         //  レスポンスを受け取る為のコールバック
         private ReceiveGetAssetBundleSoundListCallback receiver;
+
+        public RequestGetAssetBundleSoundList(ApplicationServerAPI.SoundListType listType, ReceiveGetAssetBundleSoundListCallback receiveCallback)
+        	: base("config/getAssetBundleSoundList", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "list_type", listType.ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
     }
 }

@@ -5,10 +5,18 @@ namespace MJM.Network.Config
 	partial class RequestGetAssetBundleVoiceList : BinaryDownloadHttpPost
 	{
 		/// <summary>
-		/// Set by the constructor in the other part of this partial class; invoked without a null
+		/// Set by the constructor; invoked without a null
 		/// check, so it must be assigned before any response arrives.
 		/// </summary>
 		ReceiveGetAssetBundleVoiceListCallback receiver;
+
+		protected RequestGetAssetBundleVoiceList(string apiURI, ReceiveGetAssetBundleVoiceListCallback receiveCallback)
+			: base(apiURI, new System.Collections.Specialized.NameValueCollection {
+				{ "ver", PrjConfig.AppVersion },
+			})
+		{
+			receiver = receiveCallback;
+		}
 		protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
 		{
 			bool success = statusCode == HttpStatusCode.OK;

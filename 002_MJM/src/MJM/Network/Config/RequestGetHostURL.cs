@@ -10,6 +10,17 @@ namespace MJM.Network.Config
     /// </summary>
     class RequestGetHostURL : JSONTextHttpPost
     {
+        /// <summary>
+        /// 認証サーバーにアプリケーションサーバーのホストを問い合わせる
+        /// </summary>
+        public RequestGetHostURL(ReceiveGetHostURLCallback receiveCallback)
+            : base(Settings.CertificationServerURL, "config/getHostURL", false, new System.Collections.Specialized.NameValueCollection {
+                { "ver", PrjConfig.AppVersion },
+            })
+        {
+            receiver = receiveCallback;
+        }
+
         protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
         {
             bool success = (statusCode == HttpStatusCode.OK);

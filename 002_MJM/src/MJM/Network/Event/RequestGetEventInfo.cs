@@ -233,6 +233,14 @@ namespace MJM.Network.Event
 
         private ReceiveGetEventInfoCallback receiver;
 
+        public RequestGetEventInfo(ReceiveGetEventInfoCallback receiveCallback)
+        	: base("event/getEventInfo", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
+
         private enum JoinCategory
         {
             Individual = 0,

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Linq;
-using MJM.Num;
 using MJM.Item;
 using MJM.Network.Playdata;
 

@@ -1,6 +1,5 @@
 using MJM.Internal;
 using MJM.Item;
-using MJM.Item.JP.Master;
 using System;
 using System.Collections;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using MJM.Num;
 using MJM.Item;
 using MJM.Network.Playdata;
 

@@ -59,5 +59,16 @@ namespace MJM.Network.ItemData
 		}
 
 		private ReceiveGetItemHeaderCallback receiver;
+
+		public RequestGetItemHeader(ItemCategory itemCategory, int page, MJM.Item.ItemSort itemSort, ReceiveGetItemHeaderCallback receiveCallback)
+			: base("item_data/getItemHeader", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "item_category", ((int)itemCategory).ToString() },
+						{ "page", page.ToString() },
+						{ "item_sort", ((int)itemSort).ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 	}
 }

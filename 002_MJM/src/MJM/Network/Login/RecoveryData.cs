@@ -2,7 +2,6 @@ using System.Text;
 
 using UnityEngine;
 
-using MJM.Util;
 
 namespace MJM.Network.Login
 {

@@ -1,6 +1,6 @@
 namespace MJM.Network.Login
 {
-	using MJM.Regist;
+	using Regist;
 
 	using System.Collections.Specialized;
 	using System.Net;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Net;
-using Network;
+using MJM.Network;
 
 namespace MJM.Network.Playdata
 {

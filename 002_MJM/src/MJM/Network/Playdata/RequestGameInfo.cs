@@ -13,6 +13,18 @@ namespace MJM.Network.Playdata
         // 受信時に使うコールバック
         private ReceiveGameInfoCallback receiver = null;
 
+        public RequestGameInfo(ReceiveGameInfoCallback receiveCallback, int user_id_1, int user_id_2, int user_id_3, int user_id_4)
+        	: base("playdata/gameInfo", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "user_id_1", user_id_1.ToString() },
+        			{ "user_id_2", user_id_2.ToString() },
+        			{ "user_id_3", user_id_3.ToString() },
+        			{ "user_id_4", user_id_4.ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
+
         protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
         {
             bool isSuccess = (statusCode == HttpStatusCode.OK);

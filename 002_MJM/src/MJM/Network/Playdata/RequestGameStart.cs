@@ -8,6 +8,14 @@ namespace MJM.Network.Playdata
     {
         // 受信時に使うコールバック
         private ReceiveGameStartCallback receiver = null;
+
+        public RequestGameStart(ReceiveGameStartCallback receiveCallback)
+        	: base("playdata/gameStart", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
         /// <summary>
         /// Success means an HTTP 200 alone; the body is never parsed or checked.
         /// </summary>

@@ -8,6 +8,14 @@ namespace MJM.Network.Playdata
     {
         // 受信時のコールバック
         private ReceiveGetPlaydataCallback receiver = null;
+
+        public RequestGetPlaydata(ReceiveGetPlaydataCallback receiveCallback)
+        	: base("playdata/getPlaydata", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
         protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
         {
             bool isSuccess = (statusCode == HttpStatusCode.OK);

@@ -9,6 +9,15 @@ namespace MJM.Network.Playdata
     {
         // 受信時に使うコールバック
         private ReceivePlayCancelCallback receiver = null;
+
+        public RequestPlayCancel(PlayCancelReason reason, ReceivePlayCancelCallback receiveCallback)
+        	: base("playdata/playCancel", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "reason", ((int)reason).ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
         protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
         {
             bool isSuccess = (statusCode == HttpStatusCode.OK);

@@ -1,12 +1,7 @@
 using System.Net;
 
 using MJM;
-using MJM.PlayLog;
-using MJM.PlayLog2;
 using MJM.Network;
-using MJM.Tracking;
-using MJM.AppConfig;
-using MJM.Data.MJMDB;
 
 namespace MJM.Network.Playdata
 {
@@ -15,6 +10,15 @@ namespace MJM.Network.Playdata
     {
         // 送信側のコールバック
         private ReceiveRecoveryDataCallback receiver = null;
+
+        public RequestRecoveryData(uint uid, ReceiveRecoveryDataCallback receiveCallback)
+        	: base("playdata/getRecoveryData", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "uid", uid.ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
         protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
         {
             bool success = (statusCode == HttpStatusCode.OK);

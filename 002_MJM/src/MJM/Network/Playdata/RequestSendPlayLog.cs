@@ -1,11 +1,7 @@
 using System.Net;
 
 using MJM;
-using MJM.AppConfig;
-using MJM.PlayLog;
-using MJM.PlayLog2;
 using MJM.Network;
-using MJM.Tracking;
 
 namespace MJM.Network.Playdata
 {
@@ -14,6 +10,15 @@ namespace MJM.Network.Playdata
     {
         // 送信側のコールバック
         private ReceiveSendPlayLogCallback receiver = null;
+
+        public RequestSendPlayLog(System.Text.StringBuilder play_log, ReceiveSendPlayLogCallback receiveCallback)
+        	: base("playdata/sendPlayLog", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "play_log", play_log.ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
         /// <summary>
         /// Only the HTTP status is checked; the response body is not read, so any 200 counts as a
         /// successful send.

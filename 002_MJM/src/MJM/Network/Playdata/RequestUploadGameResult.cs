@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phoenix.Core;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
@@ -8,10 +7,6 @@ using System.Net;
 using UnityEngine;
 
 using MJM.Item;
-using MJM.Dora;
-using MJM.Achievement;
-using MJM.BingoEvent;
-using MJM.RouletteHistory;
 using MJM.SpMode;
 using MJM.Network;
 using MJM.Network.Internal;

@@ -1,6 +1,6 @@
 using System.Net;
 using System.Collections.Specialized;
-using Network;
+using MJM.Network;
 
 
 namespace MJM.Network.Report

@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.Collections;
 using System.Collections.Specialized;
-using Network;
+using MJM.Network;
 using UnityEngine;
 
 

@@ -67,17 +67,17 @@ namespace MJM.Network.Report
 			if ( achieveDataListJSON == null ) { return TrainingReportData.Empty; }
 			try
 			{
-				Hashtable[] dataList = achieveDataListJSON.GetArrayFromJSON("achieve_data_list").ToArray(typeof(Hashtable)) as Hashtable[];
+				Hashtable[] dataList = JSONUtil.GetArrayFromJSON(achieveDataListJSON, "achieve_data_list").ToArray(typeof(Hashtable)) as Hashtable[];
 				if ( dataList.Length == 0 ) { return TrainingReportData.Empty; }
 				Dictionary<int, List<bool>> goldFlags = new Dictionary<int, List<bool>>();
 				foreach ( Hashtable chapterData in dataList )
 				{
-					int chapterNum = (int)chapterData.GetNumberFromJSON("chapter");
+					int chapterNum = (int)JSONUtil.GetNumberFromJSON(chapterData, "chapter");
 					if ( !goldFlags.ContainsKey(chapterNum) )
 					{
 						goldFlags.Add(chapterNum, new List<bool>());
 					}
-					goldFlags[chapterNum].Add((int)chapterData.GetNumberFromJSON("achieve_stat") == 3);
+					goldFlags[chapterNum].Add((int)JSONUtil.GetNumberFromJSON(chapterData, "achieve_stat") == 3);
 				}
 
 				int[] average = Enumerable.Range(1, goldFlags.Keys.Max()).Aggregate(
@@ -115,7 +115,7 @@ namespace MJM.Network.Report
 			if ( achieveDataListJSON == null ) { return; }
 			try
 			{
-				Hashtable[] dataList = achieveDataListJSON.GetArrayFromJSON("achieve_data_list").ToArray(typeof(Hashtable)) as Hashtable[];
+				Hashtable[] dataList = JSONUtil.GetArrayFromJSON(achieveDataListJSON, "achieve_data_list").ToArray(typeof(Hashtable)) as Hashtable[];
 				if ( dataList.Length == 0 ) { return; }
 				
 				int success_counts = 0;

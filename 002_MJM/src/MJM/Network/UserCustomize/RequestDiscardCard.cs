@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 
 
 namespace MJM.Network.UserCustomize
@@ -10,6 +10,15 @@ namespace MJM.Network.UserCustomize
 	{
 		//受取人。
 		private ReceiveDiscardCardCallback receiver;
+
+		public RequestDiscardCard(ulong ucardUID, ReceiveDiscardCardCallback receiveCallback)
+			: base("user_customize/discardCard", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "ucard_uid", ucardUID.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 
 
 		#region HTTP-REQUEST internal

@@ -3,7 +3,7 @@ using System.Net;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using Network;
+using MJM.Network;
 using MJM.CardItem;
 using MJM.Network.Internal;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 using MJM.Item;
 using System.Linq;
 using MJM.Network.Internal;
@@ -17,6 +17,15 @@ namespace MJM.Network.UserCustomize
     {
         // 受取人
         private ReceiveGetDefaultItemsCallback receiver;
+
+        public RequestGetDefaultItems(CharacterType characterType, ReceiveGetDefaultItemsCallback receiveCallback)
+        	: base("user_customize/getDefaultItems", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "character_type", ((int)characterType).ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
 
         #region HTTP-REQUEST internal
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 using MJM.Item;
 using MJM.Network.Internal;
 using System.Linq;
@@ -17,6 +17,14 @@ namespace MJM.Network.UserCustomize
     {
         // 受取人
         private ReceiveGetEquipItemsCallback receiver;
+
+        public RequestGetEquipItems(ReceiveGetEquipItemsCallback receiveCallback)
+        	: base("user_customize/getEquipItems", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
 
         #region HTTP-REQUEST internal
         /// <summary>

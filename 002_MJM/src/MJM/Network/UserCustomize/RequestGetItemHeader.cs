@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.Collections;
 using System.Collections.Specialized;
-using Network;
+using MJM.Network;
 using MJM.Item;
 using UnityEngine;
 
@@ -57,7 +57,7 @@ namespace MJM.Network.UserCustomize
 			bool success =  statusCode == HttpStatusCode.OK;
             // This is a nullable struct: null means no header, whether from a 404, an error or a
             // type that cannot convert.
-            ItemHeader? header = null;
+            ItemHeader header = null;
 
 			if(success)
 			{

@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.Collections;
 using System.Linq;
-using Network;
+using MJM.Network;
 using MJM.Item;
 
 
@@ -15,6 +15,14 @@ namespace MJM.Network.UserCustomize
 	{
         // 受取人
 		private ReceiveGetItemLocationsCallback receiver;
+
+		public RequestGetItemLocations(ReceiveGetItemLocationsCallback receiveCallback)
+			: base("user_customize/getItemLocations", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion }
+					})
+		{
+			receiver = receiveCallback;
+		}
 
 		#region HTTP-REQUEST internal
 		/// <summary>

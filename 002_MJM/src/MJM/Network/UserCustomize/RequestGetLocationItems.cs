@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 using MJM.Item;
 using MJM.Network.Internal;
 
@@ -15,6 +15,20 @@ namespace MJM.Network.UserCustomize
     {
         // 受取人
         private ReceiveGetLocationItemsCallback receiver;
+
+        public RequestGetLocationItems(MJM.Item.ItemLocation location, ItemCategory itemCategory, CharacterType charaType, int index, int count, MJM.Item.ItemSort itemSort, ReceiveGetLocationItemsCallback receiveCallback)
+        	: base("user_customize/getLocationItems", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "location", ((int)location).ToString() },
+        			{ "item_category", ((int)itemCategory).ToString() },
+        			{ "character_type", ((int)charaType).ToString() },
+        			{ "index", index.ToString() },
+        			{ "count", count.ToString() },
+        			{ "item_sort", ((int)itemSort).ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
 
         #region HTTP-REQUEST internal
         /// <summary>

@@ -18,6 +18,14 @@ namespace MJM.Network.UserCustomize
 		/* ========== myaccountspace.HogeHoge フィールド変数群 ========== */
 		
 		private ReceiveGetUserEquipAgariEffectCallback	receiver;
+
+		public RequestGetUserEquipAgariEffect(ReceiveGetUserEquipAgariEffectCallback receiveCallback)
+			: base("user_customize/getUserEquipAgariEffect", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		/* ========== コンストラクタ群 ========== */
 		

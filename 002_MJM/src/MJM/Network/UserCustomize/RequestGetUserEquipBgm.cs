@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.Collections;
 using System.Linq;
-using Network;
+using MJM.Network;
 
 namespace MJM.Network.UserCustomize
 {
@@ -13,6 +13,14 @@ namespace MJM.Network.UserCustomize
     {
         // 受取人
         private ReceiveGetUserEquipBgmCallback receiver;
+
+        public RequestGetUserEquipBgm(ReceiveGetUserEquipBgmCallback receiveCallback)
+        	: base("user_customize/getUserEquipBgm", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
 
         #region HTTP-REQUEST internal
         /// <summary>

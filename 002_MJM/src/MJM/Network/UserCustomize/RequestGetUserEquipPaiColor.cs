@@ -18,6 +18,14 @@ namespace MJM.Network.UserCustomize
 		/* ========== myaccountspace.HogeHoge フィールド変数群 ========== */
 		
 		private ReceiveGetUserEquipPaiColorCallback	receiver;
+
+		public RequestGetUserEquipPaiColor(ReceiveGetUserEquipPaiColorCallback receiveCallback)
+			: base("user_customize/getUserEquipPaiColor", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		/* ========== コンストラクタ群 ========== */
 		

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 
 
 namespace MJM.Network.UserCustomize
@@ -13,6 +13,16 @@ namespace MJM.Network.UserCustomize
     {
         // 受取人
         private ReceiveItemToMedalCallback receiver;
+
+        public RequestItemToMedal(MJM.Item.ItemLocation location, ulong uid, ReceiveItemToMedalCallback receiveCallback)
+        	: base("user_customize/itemToMedal", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "location", ((int)location).ToString() },
+        			{ "uid", uid.ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
 
         #region HTTP-REQUEST internal
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 
 
 namespace MJM.Network.UserCustomize
@@ -10,6 +10,17 @@ namespace MJM.Network.UserCustomize
 	{
 		//受取人。
 		private ReceiveMoveItemCallback receiver;
+
+		public RequestMoveItem(MJM.Item.ItemLocation src, MJM.Item.ItemLocation dst, ulong uid, ReceiveMoveItemCallback receiveCallback)
+			: base("user_customize/moveItem", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "src", ((int)src).ToString() },
+						{ "dst", ((int)dst).ToString() },
+						{ "uid", uid.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 
 
 		#region HTTP-REQUEST internal

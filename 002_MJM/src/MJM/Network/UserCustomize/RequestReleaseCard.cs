@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 
 
 namespace MJM.Network.UserCustomize
@@ -13,6 +13,15 @@ namespace MJM.Network.UserCustomize
 	{
         //受取人。
 		private ReceiveReleaseCardCallback receiver;
+
+		public RequestReleaseCard(ulong ucardUID, ReceiveReleaseCardCallback receiveCallback)
+			: base("user_customize/releaseCard", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "ucard_uid", ucardUID.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 
 
 		#region HTTP-REQUEST internal

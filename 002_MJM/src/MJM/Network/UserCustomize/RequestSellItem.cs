@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 
 
 namespace MJM.Network.UserCustomize
@@ -13,6 +13,16 @@ namespace MJM.Network.UserCustomize
     {
         // 受取人
         private ReceiveSellItemCallback receiver;
+
+        public RequestSellItem(MJM.Item.ItemLocation location, ulong uid, ReceiveSellItemCallback receiveCallback)
+        	: base("user_customize/sellItem", new System.Collections.Specialized.NameValueCollection {
+        			{ "ver", PrjConfig.AppVersion },
+        			{ "location", ((int)location).ToString() },
+        			{ "uid", uid.ToString() }
+        		})
+        {
+        	receiver = receiveCallback;
+        }
 
         #region HTTP-REQUEST internal
         /// <summary>

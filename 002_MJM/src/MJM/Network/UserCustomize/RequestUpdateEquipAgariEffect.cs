@@ -18,6 +18,15 @@ namespace MJM.Network.UserCustomize
 		/* ========== myaccountspace.HogeHoge フィールド変数群 ========== */
 		
 		private ReceiveUpdateEquipAgariEffectCallback	receiver;
+
+		public RequestUpdateEquipAgariEffect(int item_id, ReceiveUpdateEquipAgariEffectCallback receiveCallback)
+			: base("user_customize/updateEquipAgariEffect", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "item_id", item_id.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		/* ========== コンストラクタ群 ========== */
 		

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 using MJM.Item;
 
 
@@ -14,6 +14,17 @@ namespace MJM.Network.UserCustomize
 	{
         //受取人。
 		private ReceiveUpdateEquipBgmCallback receiver;
+
+		public RequestUpdateEquipBgm(uint list_id, uint bgm_default_item_id, uint reach_default_item_id, ReceiveUpdateEquipBgmCallback receiveCallback)
+			: base("user_customize/updateEquipBgm", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "list_id", list_id.ToString() },
+						{ "bgm_default_item_id", bgm_default_item_id.ToString() },
+						{ "reach_default_item_id", reach_default_item_id.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 
 		#region HTTP-REQUEST internal
 		/// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Collections;
-using Network;
+using MJM.Network;
 using MJM.Item;
 
 
@@ -14,6 +14,15 @@ namespace MJM.Network.UserCustomize
 	{
 		//受取人。
 		private ReceiveUpdateEquipBgmListCallback receiver;
+
+		public RequestUpdateEquipBgmList(Sound.BgmSetList[] set_list, ReceiveUpdateEquipBgmListCallback receiveCallback)
+			: base("user_customize/updateEquipBgmList", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "set_list", string.Join(";", System.Linq.Enumerable.Select(set_list, (list) => string.Join(",", list.getAllItemID()))) }
+					})
+		{
+			receiver = receiveCallback;
+		}
 
 		#region HTTP-REQUEST internal
 		/// <summary>

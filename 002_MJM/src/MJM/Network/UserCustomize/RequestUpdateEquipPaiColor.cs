@@ -18,6 +18,15 @@ namespace MJM.Network.UserCustomize
 		/* ========== myaccountspace.HogeHoge フィールド変数群 ========== */
 		
 		private ReceiveUpdateEquipPaiColorCallback	receiver;
+
+		public RequestUpdateEquipPaiColor(int item_id, ReceiveUpdateEquipPaiColorCallback receiveCallback)
+			: base("user_customize/updateEquipPaiColor", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "item_id", item_id.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		/* ========== コンストラクタ群 ========== */
 		

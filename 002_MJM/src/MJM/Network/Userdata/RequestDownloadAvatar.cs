@@ -15,6 +15,23 @@ namespace MJM.Network.Userdata
 		/* ========== myaccountspace.HogeHoge フィールド変数群 ========== */
 		
 		private ReceiveDownloadAvatarCallback	receiver;
+
+		public RequestDownloadAvatar(ReceiveDownloadAvatarCallback receiveCallback)
+			: base("userdata/downloadAvatar", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion }
+					})
+		{
+			receiver = receiveCallback;
+		}
+
+		public RequestDownloadAvatar(int userID, ReceiveDownloadAvatarCallback receiveCallback)
+			: base("userdata/downloadAvatar", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "user_id", userID.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		/* ========== コンストラクタ群 ========== */
 		

@@ -1,4 +1,3 @@
-using Prj.StateMachine.Impl;
 
 using MJM.SystemUI.MailNotification;
 using MJM.SystemUI.MailNotification.Impl;

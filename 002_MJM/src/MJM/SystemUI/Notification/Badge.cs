@@ -1,7 +1,5 @@
-using GameTypes;
 using UnityEngine;
 using MJM.SystemUI.MailNotification;
-using UMATypes;
 
 using DraveBex;
 
@@ -13,7 +11,7 @@ namespace MJM.SystemUI.Notification {
 	/// Shows a new-arrivals badge on the bottom bar button of type TargetButtonType. It is visible
 	/// only while enabled and a message has been set.
 	/// </summary>
-	internal class Badge<TargetButtonType> : IUpdateObserver, System.IDisposable where TargetButtonType : SystemUI.Components.BottomBarButtonBase<TargetButtonType> {
+	internal class Badge<TargetButtonType> : IUpdateObserver, System.IDisposable where TargetButtonType : BottomBarButtonBase<TargetButtonType> {
 		string message = null;
 
 		AEWidget.NewArrivals badge = null;
@@ -62,11 +60,11 @@ namespace MJM.SystemUI.Notification {
 		/// </summary>
 		public void AdjustPosition() {
 			if(badge != null) {
-				TargetButtonType targetButton = MJM.MatrixMobile.Global.BottomBar.ButtonManager.Find<TargetButtonType>();
+				TargetButtonType targetButton = global::Global.BottomBar.ButtonManager.Find<TargetButtonType>();
 				if(targetButton != null && targetButton.Composition != null) {
 					AEItem newArrivalPos = DraveBex.AEFunctions.FindLayerByPath(targetButton.Composition, "NEW_ARRIVAL__POS");
 					if(newArrivalPos != null) {
-						badge.Pivot = MatrixMobile.AssetBundles.AEU.LayoutPivot.MiddleRight;
+						badge.Pivot = DraveBex.LayoutPivot.MiddleRight;
 						DraveBex.AEFunctions.SnapToAELayer(targetButton.AEPlayer, newArrivalPos, badge.transform);
 						// Keeps the badge snapped to the NEW_ARRIVAL__POS layer when the button's
 						// transform changes.
@@ -86,12 +84,12 @@ namespace MJM.SystemUI.Notification {
 				// When a badge already exists, a new message leaves its text unchanged until the
 				// badge is recreated.
 				if(badge == null) {
-					TargetButtonType targetButton = MJM.MatrixMobile.Global.BottomBar.ButtonManager.Find<TargetButtonType>();
+					TargetButtonType targetButton = global::Global.BottomBar.ButtonManager.Find<TargetButtonType>();
 					if(targetButton != null && targetButton.Composition != null) {
 						AEItem newArrivalPos = DraveBex.AEFunctions.FindLayerByPath(targetButton.Composition, "NEW_ARRIVAL__POS");
 						if(newArrivalPos != null) {
 							badge = new AEWidget.NewArrivals(message, priority, AEFunctions.GetAEManager(AEScreens.Bar));
-							badge.Pivot = MatrixMobile.AssetBundles.AEU.LayoutPivot.MiddleRight;
+							badge.Pivot = DraveBex.LayoutPivot.MiddleRight;
 
 							DraveBex.AEFunctions.SnapToAELayer(targetButton.AEPlayer, newArrivalPos, badge.transform);
 							targetButton.AEPlayer.OnTransformChanged += delegate (Transform target) {

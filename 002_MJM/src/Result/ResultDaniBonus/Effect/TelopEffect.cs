@@ -1,5 +1,5 @@
 using System;
-using AEU;
+using DraveBex;
 using DraveBex.FileManage;
 
 namespace Result.ResultDaniBonus.Effect

@@ -1,7 +1,6 @@
 using MJM;
 using DraveBex;
 using MJM.Sequence;
-using MJM.Utility;
 using UnityEngine;
 
 namespace TestScene.SceneLoader.Internal

@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
-using CardItemHeaderClass = CardItemHeader;
+using CardItemHeaderClass = MJM.CardItem.CardItemHeader;
 
 
-namespace ZENROTOR.CardItem.CardItemIcon
+namespace MJM.CardItem.CardItemIcon
 {
     /// <summary>
     /// ポップメッセージの一時/遅延呼出し管理

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace ZENROTOR.CardItem.ChallengeContents
+namespace MJM.CardItem.ChallengeContents
 {
     /// <summary>
     /// チャレンジ内容抽象クラス
@@ -50,7 +50,7 @@ namespace ZENROTOR.CardItem.ChallengeContents
         /// <summary>
         /// スコア更新
         /// </summary>
-        public abstract ZENROTOR.CardItem.ChallengeScore.IScore UpdateScore(ZENROTOR.CardItem.ChallengeScore.IScore score, ZENROTOR.CardItem.ChallengeScore.ChallengeScoreCounter scoreCounter);
+        public abstract MJM.CardItem.ChallengeScore.IScore UpdateScore(MJM.CardItem.ChallengeScore.IScore score, MJM.CardItem.ChallengeScore.ChallengeScoreCounter scoreCounter);
 
         /// <summary>
         /// 深いコピー

@@ -1,15 +1,28 @@
-namespace ZENROTOR.Network.MedalExchange {
+using JSONUtil = MJM.JSONUtil;
+namespace MJM.Network.MedalExchange {
 	using System;
 	using System.Net;
 	using System.Collections;
 	using System.Collections.Generic;
 	
-	using ZENROTOR.Item;
-	using ZENROTOR.Network.Internal;
+	using MJM.Item;
+	using MJM.Network.Internal;
 	
 	/// <summary> メダル交換所商品購入要求 </summary>
 	internal class RequestBuyItem : JSONTextHttpPost {
 		private ReceiveBuyItemCallback receiver = null;
+
+		public RequestBuyItem(ShopData shop, System.Collections.Generic.IEnumerable<uint> masterIDs, string exchangeToken, ReceiveBuyItemCallback receiveCallback)
+			: base("medal_exchange/buyItem", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "shop_id", shop.ShopID.ToString() },
+						{ "shop_hash", shop.Hash },
+						{ "item_ids", string.Join(",", masterIDs) },
+						{ "exchange_token", exchangeToken }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		
 		/// <summary>

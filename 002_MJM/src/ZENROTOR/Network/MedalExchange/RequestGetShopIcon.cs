@@ -1,9 +1,18 @@
-namespace ZENROTOR.Network.MedalExchange {
+namespace MJM.Network.MedalExchange {
 	using System.Net;
 	
 	/// <summary> ショップアイコンデータ(Media)リクエストクラス </summary>
 	class RequestGetShopIcon : BinaryDownloadHttpPost {
 		private ReceiveGetShopIconCallback receiver = null;
+
+		public RequestGetShopIcon(int shopID, ReceiveGetShopIconCallback receiveCallback)
+			: base("medal_exchange/getShopIcon", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "shop_id", shopID.ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		
 		

@@ -1,15 +1,31 @@
-namespace ZENROTOR.Network.MedalExchange {
+using JSONUtil = MJM.JSONUtil;
+namespace MJM.Network.MedalExchange {
 	using System;
 	using System.Net;
 	using System.Collections;
 	using System.Collections.Generic;
 	
-	using ZENROTOR.Item;
-	using ZENROTOR.Network.Internal;
+	using MJM.Item;
+	using MJM.Network.Internal;
 	
 	/// <summary> メダル交換所商品の一覧取得要求 </summary>
 	internal class RequestIndex : JSONTextHttpPost {
 		private ReceiveIndexCallback receiver = null;
+
+		public RequestIndex(ShopData shop, ItemCategory itemCategory, CharacterType charaType, int index, int count, MJM.Item.ItemSort itemSort, ReceiveIndexCallback receiveCallback)
+			: base("medal_exchange/index", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "shop_id", shop.ShopID.ToString() },
+						{ "shop_hash", shop.Hash },
+						{ "item_category", ((int)itemCategory).ToString() },
+						{ "character_type", ((int)charaType).ToString() },
+						{ "index", index.ToString() },
+						{ "count", count.ToString() },
+						{ "item_sort", ((int)itemSort).ToString() }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		
 		

@@ -1,14 +1,23 @@
-namespace ZENROTOR.Network.MedalExchange {
+using JSONUtil = MJM.JSONUtil;
+namespace MJM.Network.MedalExchange {
 	using System;
 	using System.Net;
 	using System.Collections;
 	using System.Collections.Generic;
 	
-	using ZENROTOR.Item;
+	using MJM.Item;
 	
 	/// <summary> 交換ショップ一覧取得要求 </summary>
 	internal class RequestShop : JSONTextHttpPost {
 		private ReceiveShopCallback receiver = null;
+
+		public RequestShop(ReceiveShopCallback receiveCallback)
+			: base("medal_exchange/shop", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		
 		

@@ -1,13 +1,22 @@
-namespace ZENROTOR.Network.Payment {
+using JSONUtil = MJM.JSONUtil;
+namespace MJM.Network.Payment {
 	using System;
 	using System.Net;
 	using System.Collections;
 	using System.Collections.Generic;
-	using ZENROTOR.InAppPurchase;
+	using MJM.InAppPurchase;
 	
 	/// <summary> 課金商品一覧取得要求 </summary>
 	internal class RequestProductList : JSONTextHttpPost {
 		private ReceiveProductListCallback receiver = null;
+
+		public RequestProductList(ReceiveProductListCallback receiveCallback)
+			: base("payment/productList", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		
 		protected override void Receive <ResultType> (HttpStatusCode statusCode, ResultType result, string message)

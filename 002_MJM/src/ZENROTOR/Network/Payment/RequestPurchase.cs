@@ -1,4 +1,5 @@
-namespace ZENROTOR.Network.Payment {
+using JSONUtil = MJM.JSONUtil;
+namespace MJM.Network.Payment {
 	using System;
 	using System.Net;
 	using System.Collections;
@@ -6,6 +7,30 @@ namespace ZENROTOR.Network.Payment {
 	/// <summary> 課金商品購入等通知要求 </summary>
 	class RequestPurchase : JSONTextHttpPost {
 		private ReceivePurchaseCallback receiver = null;
+
+		public RequestPurchase(MJM.InAppPurchase.Receipt receipt, string mjmID, Prj.Tuple<int, string> payment, ReceivePurchaseCallback receiveCallback)
+			: base("payment/purchase", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "receipt", receipt.Data },
+						{ "mjm_id", mjmID },
+						{ "payment", payment.Item1.ToString() },
+						{ "payment_id", payment.Item2 }
+					})
+		{
+			receiver = receiveCallback;
+		}
+
+		public RequestPurchase(MJM.InAppPurchase.Receipt receipt, string signature, string mjmID, string payment, ReceivePurchaseCallback receiveCallback)
+			: base("payment/purchase", new System.Collections.Specialized.NameValueCollection {
+						{ "ver", PrjConfig.AppVersion },
+						{ "receipt", receipt.Data },
+						{ "signature", signature },
+						{ "mjm_id", mjmID },
+						{ "payment", payment }
+					})
+		{
+			receiver = receiveCallback;
+		}
 		
 		protected override void Receive <ResultType> (HttpStatusCode statusCode, ResultType result, string message)
 		{

@@ -1,4 +1,5 @@
-namespace ZENROTOR.Network.Payment {
+using JSONUtil = MJM.JSONUtil;
+namespace MJM.Network.Payment {
 	using System;
 	using System.Collections.Specialized;
 	using System.Net;

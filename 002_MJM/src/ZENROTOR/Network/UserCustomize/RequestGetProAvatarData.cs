@@ -1,9 +1,11 @@
+using JSONUtil = MJM.JSONUtil;
+using PrjStringUtil = MJM.PrjStringUtil;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ZENROTOR.Network;
+using MJM.Network;
 using System.Net;
-using Matching.TournamentDisp.ProListDisplay;
+using static Matching.TournamentDisp.ProListDisplay;
 using System.Linq;
 using System.Collections.Specialized;
 

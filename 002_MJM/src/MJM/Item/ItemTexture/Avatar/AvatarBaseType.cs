@@ -1,8 +1,6 @@
 using UnityEngine;
 using AEWidget;
-using ExtensionMethods;
 using MJM.Item;
-using MJM.Network.Item.ResponseData;
 
 namespace MJM.Item.ItemTexture.Avatar
 {

@@ -1,5 +1,4 @@
 using System;
-using ExtensionMethods;
 using AEWidget;
 using UnityEngine;
 

@@ -1,8 +1,7 @@
 using AEWidget;
 using AEWidget.Footage;
 using DraveBex;
-using AEU;
-using NORLATEC.MahjongDefine;
+using static NORLATEC.MahjongDefine;
 
 namespace MJM.Item.Treasure.TreasureDisp
 {

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using MJM.Item.Treasure.TreasureProperty;
 using MJM.Item.Treasure.TreasureDisp;
+using AEU = DraveBex;
 
 namespace MJM.Item.Treasure.TreasureProperty
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using AE;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
 using AEWidget.Footage;
 using FontRender;

@@ -1,6 +1,5 @@
 using MJM.CardItem;
 using AE;
-using AEU;
 using DraveBex;
 using AEWidget.Footage;
 using FontRender;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using AEU = AE.Util;
+using AEU = DraveBex;
 using DraveBex = AE.Util;
 
 namespace MJM.Item.Treasure.TreasureProperty

@@ -1,7 +1,6 @@
 using UnityEngine;
 
-using AEU = AE.Util;
-using AEWidget = AE.Widget;
+using AEU = DraveBex;
 using DraveBex = AE.Util;
 using MJM.Item;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-using AEU = AE.Util;
+using AEU = DraveBex;
 using DraveBex = AE.Util;
 
 using MJM.CardItem;

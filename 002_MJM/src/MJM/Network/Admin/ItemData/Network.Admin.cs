@@ -1,13 +1,7 @@
-using ExtensionMethods;
 using MJM.Item;
-using Opt.Http;
-using Opt.Json;
 using System.Net;
-using AddFunctionToHashtable;
 using MJM;
 using MJM.CardItem;
-using MJM.Promotion;
-using MJM.Announce;
 
 namespace MJM.Network.Admin.ItemData
 {

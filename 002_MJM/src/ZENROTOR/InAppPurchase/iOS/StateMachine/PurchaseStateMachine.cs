@@ -1,10 +1,10 @@
 using System;
 using Prj.StateMachine;
-using ZENROTOR.InAppPurchasePlugin;
-using ZENROTOR.InAppPurchase.iOS.StateMachine.State;
-using ZENROTOR.InAppPurchase.iOS.StateMachine.Event;
+using MJM.InAppPurchasePlugin;
+using MJM.InAppPurchase.iOS.StateMachine.State;
+using MJM.InAppPurchase.iOS.StateMachine.Event;
 
-namespace ZENROTOR.InAppPurchase.iOS.StateMachine
+namespace MJM.InAppPurchase.iOS.StateMachine
 {
 	/// <summary>
 	/// Starts by fetching the product list. Every working state falls into DefaultErrorState on

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ZENROTOR.RenderServer;
+using MJM.RenderServer;
 using AEWidget.TextureRenderer;
 using AsyncTexture;
-using ZENROTOR.Item.ItemTexture.Card.Impl;
-using ZENROTOR.CardItem;
+using MJM.Item.ItemTexture.Card.Impl;
+using MJM.CardItem;
 using AEWidget;
 using System.Collections;
 
-namespace ZENROTOR.Item.ItemTexture.Card
+namespace MJM.Item.ItemTexture.Card
 {
     class ChallegeCardThumbTexture : IClipTexture, IAsyncTexture, IRenderTask
     {

@@ -1,5 +1,5 @@
-using ZENROTOR.RenderServer;
-using ZENROTOR.CardItem;
+using MJM.RenderServer;
+using MJM.CardItem;
 using AsyncTexture;
 using AEWidget.TextureRenderer;
 using System.Collections;
@@ -7,7 +7,7 @@ using System;
 using DraveBex;
 using UnityEngine;
 
-namespace ZENROTOR.Item.ItemTexture.Card
+namespace MJM.Item.ItemTexture.Card
 {
     /// <summary>
     /// Draws a full challenge card off-screen as a render task and keeps the result as a Texture2D.

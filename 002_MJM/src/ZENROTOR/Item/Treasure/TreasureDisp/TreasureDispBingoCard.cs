@@ -3,12 +3,11 @@ using DraveBex;
 using AEWidget;
 using AEWidget.Footage;
 using UnityEngine;
-using Utage;
-using ZENROTOR.CardItem;
-using ZENROTOR.Item.Treasure.TreasureDisp.Impl;
+using MJM.CardItem;
+using MJM.Item.Treasure.TreasureDisp.Impl;
 
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 	{
 		/// <summary>
 		/// Bingo card widget. Its composition is picked by rarity, and it isn't ready until art is
@@ -16,7 +15,7 @@ namespace ZENROTOR.Item.Treasure.TreasureDisp
 		/// </summary>
 		internal class TreasureDispBingoCard 	:	TreasureDispBase , ITreasureDisp 
 		{
-			public TreasureDispBingoCard( ZENROTOR.CardItem.CardItemBingo cardItemHeader , int priority , AEAuthScreenManager aeManager ) : base ( cardItemHeader.ShortName , rarityToCompName( cardItemHeader.Rarity )  , priority , aeManager )
+			public TreasureDispBingoCard( MJM.CardItem.CardItemBingo cardItemHeader , int priority , AEAuthScreenManager aeManager ) : base ( cardItemHeader.ShortName , rarityToCompName( cardItemHeader.Rarity )  , priority , aeManager )
 				{
 					ItemRarity = cardItemHeader.Rarity ;
 					SetPriceInChip( cardItemHeader.TradeinPrice );

@@ -3,20 +3,19 @@ using DraveBex;
 using AEWidget;
 using AEWidget.Footage;
 using UnityEngine;
-using Utage;
-using ZENROTOR.Item.Treasure.TreasureDisp;
-using ZENROTOR.CardItem;
+using MJM.Item.Treasure.TreasureDisp;
+using MJM.CardItem;
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 	{
 		/// <summary>
 		/// Bingo card whose art is requested when it is built and arrives through a callback.
 		/// </summary>
 		internal class TreasureDispBingoCardGenTex	: TreasureDispBingoCard
 		{
-			public TreasureDispBingoCardGenTex( ZENROTOR.CardItem.CardItemBingo cardItemHeader, int priority, AEAuthScreenManager aeManager) : base ( cardItemHeader , priority, aeManager )
+			public TreasureDispBingoCardGenTex( MJM.CardItem.CardItemBingo cardItemHeader, int priority, AEAuthScreenManager aeManager) : base ( cardItemHeader , priority, aeManager )
 				{
-					LocalItemDB.RequestCardItemImage( cardItemHeader , ( ZENROTOR.CardItem.CardItemHeader _header , AEWidget.IClipTexture _clipTexture) =>
+					LocalItemDB.RequestCardItemImage( cardItemHeader , ( MJM.CardItem.CardItemHeader _header , AEWidget.IClipTexture _clipTexture) =>
 					{
 						// The image can arrive after disposal. In that case it is released here,
 						// because nothing else holds it.

@@ -1,8 +1,9 @@
 using System;
 
 using UnityEngine;
+using AEU = DraveBex;
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 {
     /// <summary>
     /// <para>カジノチップの表示を担当します</para>

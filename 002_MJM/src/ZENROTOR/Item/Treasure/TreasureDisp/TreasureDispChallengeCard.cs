@@ -3,19 +3,18 @@ using DraveBex;
 using AEWidget;
 using AEWidget.Footage;
 using UnityEngine;
-using Utage;
-using ZENROTOR.CardItem;
-using ZENROTOR.Item.Treasure.TreasureDisp.Impl;
+using MJM.CardItem;
+using MJM.Item.Treasure.TreasureDisp.Impl;
 
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 	{
 		/// <summary>
 		/// Challenge card widget. It works like the bingo card but has no base game count.
 		/// </summary>
 		internal class TreasureDispChallengeCard 	:	TreasureDispBase , ITreasureDisp 
 		{
-			public TreasureDispChallengeCard( ZENROTOR.CardItem.CardItemChallenge cardItemHeader , int priority , AEAuthScreenManager aeManager ) : base ( cardItemHeader.ShortName , rarityToCompName( cardItemHeader.Rarity )  , priority , aeManager )
+			public TreasureDispChallengeCard( MJM.CardItem.CardItemChallenge cardItemHeader , int priority , AEAuthScreenManager aeManager ) : base ( cardItemHeader.ShortName , rarityToCompName( cardItemHeader.Rarity )  , priority , aeManager )
 				{
 					ItemRarity = cardItemHeader.Rarity ;
 					SetPriceInChip( cardItemHeader.TradeinPrice );

@@ -3,11 +3,10 @@ using DraveBex;
 using AEWidget;
 using AEWidget.Footage;
 using UnityEngine;
-using Utage;
-using ZENROTOR.Item.Treasure.TreasureDisp;
-using ZENROTOR.CardItem;
+using MJM.Item.Treasure.TreasureDisp;
+using MJM.CardItem;
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 	{
 		/// <summary>
 		/// Challenge card whose art loads asynchronously. It follows the same ownership rules as
@@ -15,9 +14,9 @@ namespace ZENROTOR.Item.Treasure.TreasureDisp
 		/// </summary>
 		internal class TreasureDispChallengeCardGenTex	: TreasureDispChallengeCard
 		{
-			public TreasureDispChallengeCardGenTex( ZENROTOR.CardItem.CardItemChallenge cardItemHeader, int priority, AEAuthScreenManager aeManager) : base ( cardItemHeader , priority, aeManager )
+			public TreasureDispChallengeCardGenTex( MJM.CardItem.CardItemChallenge cardItemHeader, int priority, AEAuthScreenManager aeManager) : base ( cardItemHeader , priority, aeManager )
 				{
-					LocalItemDB.RequestCardItemImage( cardItemHeader , ( ZENROTOR.CardItem.CardItemHeader _header , AEWidget.IClipTexture _clipTexture) =>
+					LocalItemDB.RequestCardItemImage( cardItemHeader , ( MJM.CardItem.CardItemHeader _header , AEWidget.IClipTexture _clipTexture) =>
 					{
 						// Art that arrives after disposal is released immediately.
 						if( IsDisposed )

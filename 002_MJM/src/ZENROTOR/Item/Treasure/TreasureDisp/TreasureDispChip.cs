@@ -1,9 +1,10 @@
 using AE;
 using DraveBex;
 using AEWidget;
+using AEU = DraveBex;
 
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 {
 		/// <summary>
 		/// A chip display with no touch states. Its name is always the chip composition, and

@@ -2,10 +2,11 @@ using AE;
 using DraveBex;
 using AEWidget;
 using AEWidget.Footage;
-using ZENROTOR.Item.Treasure.TreasureDisp.Impl;
+using MJM.Item.Treasure.TreasureDisp.Impl;
+using AEU = DraveBex;
 
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 	{
 		internal class TreasureDispMedal	: TreasureDispBase
 		{

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 {
     // 牌の裏色取得API用
     // LoadItemIconType関数で使います
@@ -47,7 +47,7 @@ namespace ZENROTOR.Item.Treasure.TreasureDisp
             this.isLoading = true;
             this.isLoaded = false;
 
-            ZENROTOR.Network.ApplicationServerAPI.RequestDownloadPaiColorInfo(itemId, this.OnReceivePaiColor);
+            MJM.Network.ApplicationServerAPI.RequestDownloadPaiColorInfo(itemId, this.OnReceivePaiColor);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace ZENROTOR.Item.Treasure.TreasureDisp
 
             // Rarity is fixed to Uncommon whatever the header says; the composition is still
             // chosen from the header's real rarity.
-            this.ItemRarity = ZENROTOR.Item.ItemRarity.Uncommon;
+            this.ItemRarity = MJM.Item.ItemRarity.Uncommon;
 
             SetPriceVisible(false);
 
@@ -248,10 +248,10 @@ namespace ZENROTOR.Item.Treasure.TreasureDisp
 
             switch (itemRarity)
             {
-                case ZENROTOR.Item.ItemRarity.Common: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_UNCOMMON;
-                case ZENROTOR.Item.ItemRarity.Uncommon: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_UNCOMMON;
-                case ZENROTOR.Item.ItemRarity.Rare: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_UNCOMMON;
-                case ZENROTOR.Item.ItemRarity.SuperRare: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_UNCOMMON;
+                case MJM.Item.ItemRarity.Common: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_UNCOMMON;
+                case MJM.Item.ItemRarity.Uncommon: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_UNCOMMON;
+                case MJM.Item.ItemRarity.Rare: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_UNCOMMON;
+                case MJM.Item.ItemRarity.SuperRare: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_UNCOMMON;
                 default: return DraveBex.FileSets.TREASURE.TREASURE_DISP.CompList.PAI_DEFAULT;
             }
         }

@@ -1,6 +1,6 @@
 using DraveBex;
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 {
     static class TreasureDispUtil
     {
@@ -18,7 +18,7 @@ namespace ZENROTOR.Item.Treasure.TreasureDisp
                     ItemHeader itemHeader = treasure as ItemHeader;
                     return new TreasureDispAvatarItemGenTex(itemHeader, isDefault, priority, aeManager);
                 case TreasureItemType.Card:
-                    ZENROTOR.CardItem.CardItemHeader cardHeader = treasure as ZENROTOR.CardItem.CardItemHeader;
+                    MJM.CardItem.CardItemHeader cardHeader = treasure as MJM.CardItem.CardItemHeader;
                     return CardTreasureDispCreator(cardHeader, priority, aeManager);
                 // Medals use the old medal display.
                 case TreasureItemType.Medal:
@@ -70,15 +70,15 @@ namespace ZENROTOR.Item.Treasure.TreasureDisp
         /// Unlike the main creator, these are direct casts, so a header whose Type does not match
         /// its class throws instead of giving null; an unknown card type returns null.
         /// </summary>
-        public static ITreasureDisp CardTreasureDispCreator(ZENROTOR.CardItem.CardItemHeader cardHeader, int priority, AEAuthScreenManager aeManager)
+        public static ITreasureDisp CardTreasureDispCreator(MJM.CardItem.CardItemHeader cardHeader, int priority, AEAuthScreenManager aeManager)
         {
             switch (cardHeader.Type)
             {
-                case ZENROTOR.CardItem.CardType.Bingo:
-                    ZENROTOR.CardItem.CardItemBingo cardItemBingo = (ZENROTOR.CardItem.CardItemBingo)cardHeader;
+                case MJM.CardItem.CardType.Bingo:
+                    MJM.CardItem.CardItemBingo cardItemBingo = (MJM.CardItem.CardItemBingo)cardHeader;
                     return new TreasureDispBingoCardGenTex(cardItemBingo, priority, aeManager);
-                case ZENROTOR.CardItem.CardType.Challenge:
-                    ZENROTOR.CardItem.CardItemChallenge cardItemChallenge = (ZENROTOR.CardItem.CardItemChallenge)cardHeader;
+                case MJM.CardItem.CardType.Challenge:
+                    MJM.CardItem.CardItemChallenge cardItemChallenge = (MJM.CardItem.CardItemChallenge)cardHeader;
                     return new TreasureDispChallengeCardGenTex(cardItemChallenge, priority, aeManager);
                 default:
                     return null;

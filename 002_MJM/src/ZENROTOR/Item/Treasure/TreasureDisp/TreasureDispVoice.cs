@@ -1,8 +1,8 @@
 using System;
 
-using ZENROTOR.Item;
+using MJM.Item;
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp
+namespace MJM.Item.Treasure.TreasureDisp
 {
     class TreasureDispVoice : Impl.TreasureDispBase
     {
@@ -69,10 +69,10 @@ namespace ZENROTOR.Item.Treasure.TreasureDisp
             
             switch (itemRarity)
             {
-                case ZENROTOR.Item.ItemRarity.Common: return "VOICE_COMMON";
-                case ZENROTOR.Item.ItemRarity.Uncommon: return "VOICE_UNCOMMON";
-                case ZENROTOR.Item.ItemRarity.Rare: return "VOICE_RARE";
-                case ZENROTOR.Item.ItemRarity.SuperRare: return "VOICE_SUPERRARE";
+                case MJM.Item.ItemRarity.Common: return "VOICE_COMMON";
+                case MJM.Item.ItemRarity.Uncommon: return "VOICE_UNCOMMON";
+                case MJM.Item.ItemRarity.Rare: return "VOICE_RARE";
+                case MJM.Item.ItemRarity.SuperRare: return "VOICE_SUPERRARE";
                 default: return "VOICE_DEFAULT";
             }
         }

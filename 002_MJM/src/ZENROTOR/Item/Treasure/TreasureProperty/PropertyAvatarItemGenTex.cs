@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ZENROTOR.Item.Treasure.TreasureProperty
+namespace MJM.Item.Treasure.TreasureProperty
 {
     class PropertyAvatarItemGenTex : PropertyAvatarItem
     {
@@ -14,7 +14,7 @@ namespace ZENROTOR.Item.Treasure.TreasureProperty
         {
             if (itemHeader.ID == 0)
             {
-                avatarTexture = ZENROTOR.Item.ItemTexture.Avatar.AsyncAvatarTexture.CreateDummyTexture(itemHeader, OnAvatarTextureLoad);
+                avatarTexture = MJM.Item.ItemTexture.Avatar.AsyncAvatarTexture.CreateDummyTexture(itemHeader, OnAvatarTextureLoad);
             }
             else
             {
@@ -24,12 +24,12 @@ namespace ZENROTOR.Item.Treasure.TreasureProperty
                     // sample texture loader.
                     case ItemCategory.BG:
                     case ItemCategory.Waku:
-                        avatarTexture = ZENROTOR.Item.ItemTexture.Avatar.AsyncAvatarTexture.CreateBGAndWakuItemTexture(itemHeader,
+                        avatarTexture = MJM.Item.ItemTexture.Avatar.AsyncAvatarTexture.CreateBGAndWakuItemTexture(itemHeader,
                                                                                                                   OnAvatarTextureLoad);
                         break;
                     default:
                         // とりあえず、AItemSampleで代替
-                        avatarTexture = ZENROTOR.Item.ItemTexture.Avatar.AsyncAvatarTexture.CreateAItemSampleTexture(itemHeader, 
+                        avatarTexture = MJM.Item.ItemTexture.Avatar.AsyncAvatarTexture.CreateAItemSampleTexture(itemHeader, 
                                                                                                                 OnAvatarTextureLoad);
                         break;
                 }

@@ -1,4 +1,4 @@
-using AEU;
+using DraveBex;
 
 namespace MJM.Item.Treasure.TreasureBoxDisp.Impl
 {

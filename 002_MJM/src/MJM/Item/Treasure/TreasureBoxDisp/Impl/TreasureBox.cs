@@ -1,6 +1,6 @@
 using System;
 using DraveBex;
-using AEU;
+using FileManage = DraveBex.FileManage;
 
 namespace MJM.Item.Treasure.TreasureBoxDisp.Impl
 {

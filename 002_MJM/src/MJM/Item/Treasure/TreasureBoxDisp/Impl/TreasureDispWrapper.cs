@@ -1,6 +1,6 @@
 using System;
 using MJM.Item.Treasure.TreasureProperty;
-using AEU;
+using DraveBex;
 
 namespace MJM.Item.Treasure.TreasureBoxDisp.Impl
 {

@@ -1,6 +1,7 @@
 using System;
-using AEU;
+using AEU = DraveBex;
 using DraveBex;
+using FileManage = DraveBex.FileManage;
 using UnityEngine;
 
 namespace MJM.Item.Treasure.TreasureBoxDisp.Impl

@@ -1,7 +1,7 @@
 using System;
-using AEU;
 using AEWidget.Footage;
 using DraveBex;
+using FileManage = DraveBex.FileManage;
 
 namespace MJM.Item.Treasure.TreasureBoxDisp.Impl
 {

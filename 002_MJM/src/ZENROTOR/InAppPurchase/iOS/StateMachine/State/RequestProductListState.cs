@@ -1,7 +1,7 @@
-using ZENROTOR.InAppPurchase.iOS.StateMachine.Event;
-using ZENROTOR.InAppPurchase.iOS.StateMachine.Util;
-using ZENROTOR.Network;
-using ZENROTOR.Network.Payment;
+using MJM.InAppPurchase.iOS.StateMachine.Event;
+using MJM.InAppPurchase.iOS.StateMachine.Util;
+using MJM.Network;
+using MJM.Network.Payment;
 using Prj.StateMachine.Event;
 using Prj.StateMachine.State;
 using System;
@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Net;
 using UnityEngine;
 
-namespace ZENROTOR.InAppPurchase.iOS.StateMachine.State
+namespace MJM.InAppPurchase.iOS.StateMachine.State
 {
     /// <summary>
     /// 商品リスト取得するステート

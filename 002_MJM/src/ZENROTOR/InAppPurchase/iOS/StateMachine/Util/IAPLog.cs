@@ -1,6 +1,6 @@
-using ZENROTOR.InAppPurchasePlugin;
+using MJM.InAppPurchasePlugin;
 
-namespace ZENROTOR.InAppPurchase.iOS.StateMachine.Util
+namespace MJM.InAppPurchase.iOS.StateMachine.Util
 {
 	/// <summary>
 	/// Sends log lines to PlayLog under the "InAppPurchase" tag.

@@ -1,8 +1,9 @@
-using ZENROTOR.CardItem;
+using MJM.CardItem;
 using System;
 using UnityEngine;
+using AEU = DraveBex;
 
-namespace ZENROTOR.Item.ItemTexture.Card.Impl
+namespace MJM.Item.ItemTexture.Card.Impl
 {
     /// <summary>
     /// Small challenge-card preview made of AE players: a rarity frame with the title, the required

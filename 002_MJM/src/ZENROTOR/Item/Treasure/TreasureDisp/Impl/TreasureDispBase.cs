@@ -3,9 +3,10 @@ using DraveBex;
 using AEWidget;
 using AEWidget.Footage;
 using UnityEngine;
+using AEU = DraveBex;
 
 
-namespace ZENROTOR.Item.Treasure.TreasureDisp.Impl
+namespace MJM.Item.Treasure.TreasureDisp.Impl
 	{
 		/// <summary>
 		/// Base for the composition-driven item widgets. It owns the composition and the cached

@@ -1,0 +1,9 @@
+namespace Prj.StateMachine.Event
+{
+    /// <summary>
+    /// イベントインターフェース
+    /// </summary>
+    public interface IEvent
+    {
+    }
+}

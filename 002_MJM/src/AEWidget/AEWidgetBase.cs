@@ -1,0 +1,67 @@
+namespace AEWidget
+{
+    using System;
+    using UnityEngine;
+    using AEWidget.Impl;
+    using AEU = DraveBex;
+
+    /// <summary>
+    /// Base of the widgets that show a composition: an AEWidgetPlayer on the screen, driven by a
+    /// state machine of Commands.
+    /// </summary>
+    public abstract class AEWidgetBase : IAEWidget, IDisposable
+    {
+        protected AEWidgetCore<AEWidgetPlayer, Command> aeWidgetCore;
+
+        public AEWidgetBase(string name, AEAuthScreenManager aeManager)
+        {
+            aeWidgetCore = new AEWidgetCore<AEWidgetPlayer, Command>(name, aeManager);
+            aeWidgetCore.aeWidget = this;
+        }
+
+        public string name { get { return aeWidgetCore.name; } set { aeWidgetCore.name = value; } }
+        public bool IsDisposed { get { return aeWidgetCore.IsDisposed; } }
+
+        /// <summary>
+        /// Visibility and draw priority live on the player.
+        /// </summary>
+        public virtual bool Visible
+        {
+            get { return aePlayer != null && aePlayer.videoActive; }
+            set { if (aePlayer != null) aePlayer.videoActive = value; }
+        }
+        public int Priority
+        {
+            get { return aePlayer != null ? aePlayer.priority : 0; }
+            set { if (aePlayer != null) aePlayer.priority = value; }
+        }
+
+        public GameObject gameObject { get { return aeWidgetCore.gameObject; } }
+        public Transform transform { get { return aeWidgetCore.transform; } }
+
+        public AEU.SpriteBase aeItem { get { return aeWidgetCore.aeItem; } }
+        public AEWidgetPlayer aePlayer { get { return aeWidgetCore.aeItem; } }
+
+        public virtual void Dispose()
+        {
+            aeWidgetCore.Dispose();
+        }
+
+        public void AddTransition(StateMachine.IState state, Command command, StateMachine.IState next)
+        {
+            aeWidgetCore.AddTransition(state, command, next);
+        }
+        public void AddTransition(StateMachine.IState state, Command command, StateMachine.IState next, Action<object> action)
+        {
+            aeWidgetCore.AddTransition(state, command, next, action);
+        }
+        protected void Transition(Command command)
+        {
+            aeWidgetCore.Transition(command);
+        }
+        public void SetState(StateMachine.IState newState)
+        {
+            aeWidgetCore.SetState(newState);
+        }
+    }
+}

@@ -1,0 +1,826 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using MJM;
+
+namespace BribeVex
+{
+	/// <summary>
+	/// 対局APIの窓口: holds the state of the current match (mode, network flags, recovery,
+	/// replay, the table data and each player's play data) that the game sequences read and
+	/// set. With no game server connected, every send is kept locally and the state answers
+	/// from what the client itself has set.
+	/// </summary>
+	public static class SpAPI
+	{
+		//--------------------------------------------------
+		// enums
+		//--------------------------------------------------
+		public enum ErrorType
+		{
+			None = 0,
+		}
+
+		/// <summary>中断理由</summary>
+		public enum ROI
+		{
+			NONE = 0,
+			SUSPENDED,
+			TIMEUP,
+			SERVER_ERROR,
+			SAVE_FAILED,
+		}
+
+		public enum ReplayRule
+		{
+			NORMAL = 0,
+			MJ,
+			DORA2,
+			AKA2,
+			AKA2DORA2,
+			IKKYOKU,
+			CHIP,
+			WAREME,
+			ZOUSHOKU,
+			KUITAN_NASHI,
+			INFLATION,
+			DEFLATION,
+			M_LEAGUE,
+		}
+
+		public enum RecoveryMode
+		{
+			None = 0,
+			Start,
+			Receive,
+			Error,
+		}
+
+		public enum MjSequence
+		{
+			Init = 0,
+			Haipai,
+			Agari,
+			Ryukyoku,
+			YakuDisp,
+			ScoreDisp,
+			FinishKyoku,
+			Result,
+		}
+
+		public enum Destnation
+		{
+			ToMs = 0,
+			ToGs,
+		}
+
+		//--------------------------------------------------
+		// data
+		//--------------------------------------------------
+		/// <summary>対戦相手の情報（マッチングで交換する）</summary>
+		public struct VsPlayerData
+		{
+			public uint user_id;
+			public int player_id;
+			public int dani;
+			public int rating;
+			public int seed1;
+			public int seed2;
+			public int chara_type;
+			public uint chara_item_id;
+			public uint voice_item_id;
+			public uint bg_item_id;
+			public uint waku_item_id;
+			public uint surface_item_id;
+			public int league;
+			public int user_account_type;
+			public int call_id;
+			public string name;
+			public string shop;
+			public string city;
+			public string town;
+			public string degree1;
+			public string degree2;
+			public int straight_victories_doubleup;
+			public uint group_id;
+			public int tournament_stage_id;
+
+			public VsPlayerData(uint user_id, int player_id, int dani, int rating, int seed1, int seed2,
+				int chara_type, uint chara_item_id, uint voice_item_id, uint bg_item_id, uint waku_item_id,
+				uint surface_item_id, int league, int user_account_type, int call_id,
+				string name, string shop, string city, string town,
+				int straight_victories_doubleup, uint group_id, int tournament_stage_id)
+			{
+				this.user_id = user_id;
+				this.player_id = player_id;
+				this.dani = dani;
+				this.rating = rating;
+				this.seed1 = seed1;
+				this.seed2 = seed2;
+				this.chara_type = chara_type;
+				this.chara_item_id = chara_item_id;
+				this.voice_item_id = voice_item_id;
+				this.bg_item_id = bg_item_id;
+				this.waku_item_id = waku_item_id;
+				this.surface_item_id = surface_item_id;
+				this.league = league;
+				this.user_account_type = user_account_type;
+				this.call_id = call_id;
+				this.name = name;
+				this.shop = shop;
+				this.city = city;
+				this.town = town;
+				this.degree1 = string.Empty;
+				this.degree2 = string.Empty;
+				this.straight_victories_doubleup = straight_victories_doubleup;
+				this.group_id = group_id;
+				this.tournament_stage_id = tournament_stage_id;
+			}
+		}
+
+		/// <summary>プレイヤーごとの対局データ</summary>
+		public class PDplayer
+		{
+			public int player_id;
+			public int seat;
+			public int score;
+			public int rank;
+			public int abs_rank;
+			public int kyoutaku_ten;
+			public int nb_agari;
+			public int nb_furikomi;
+			public int max_han;
+			public int max_mangan_num;
+			public int agari_junme;
+			public int agari_han;
+			public int nb_tsumoagari;
+			public int nb_agari_dora;
+			public int nb_agari_shuntsu;
+			public int furikomi_han;
+			public int nb_richi;
+			public int nb_naki;
+			public int nb_tenpai;
+			public int nb_yakuman;
+			public string seed = string.Empty;
+		}
+
+		/// <summary>場のデータ</summary>
+		public class BaData
+		{
+			public int ba_kaze;
+			public int kyoku;
+			public int honba;
+			public int kyoutaku;
+			public int chicha;
+			public int[] seat = new int[] { 0, 1, 2, 3 };
+			public int[] score = new int[4];
+		}
+
+		/// <summary>局終了時のプレイヤーデータ（アガリ牌と手牌）</summary>
+		public class FinKyokuPlData
+		{
+			public int player_id = -1;
+			public int tenpai;
+			public List<PaiNum> agari_list1;
+			public List<PaiNum> agari_list2;
+			public List<PaiNum> menzen_tehai;
+		}
+
+		public class PaoInfo
+		{
+			private int[] paoPlayer = new int[4];
+
+			public void InitInfo()
+			{
+				for (int i = 0; i < paoPlayer.Length; i++) { paoPlayer[i] = -1; }
+			}
+
+			public bool IsPaoPlayer()
+			{
+				foreach (int p in paoPlayer) { if (p >= 0) { return true; } }
+				return false;
+			}
+
+			public int GetPaoPlayer(int player_id)
+			{
+				return paoPlayer[player_id];
+			}
+
+			public void SetPaoPlayer(int player_id, int pao_player_id)
+			{
+				paoPlayer[player_id] = pao_player_id;
+			}
+		}
+
+		public static class SendDummyPacket
+		{
+			public static int sendInterval;
+
+			public static void SetSendInterval(int interval)
+			{
+				sendInterval = interval;
+			}
+		}
+
+		//--------------------------------------------------
+		// public fields
+		//--------------------------------------------------
+		public static ROI reason_of_interruption = ROI.NONE;
+		public static int select_table_id;
+		public static int select_bet_rate;
+		public static bool rule_server;
+		public static int start_point = 25000;
+		public static int return_point = 30000;
+		public static int chip_rate;
+		public static int[] uma = new int[] { 20, 10, -10, -20 };
+		public static PaoInfo paoInfo = new PaoInfo();
+
+		//--------------------------------------------------
+		// state
+		//--------------------------------------------------
+		public const int PLAYER_MAX = 4;
+
+		private static bool isVsNetwork;
+		private static bool isReplayGSE;
+		private static RecoveryMode recoveryMode = RecoveryMode.None;
+
+		// ゲーム開始パラメータ
+		private static uint playCount;
+		private static uint userID;
+		private static uint tableID;
+		private static uint gameMode;
+		private static int randID;
+		private static uint pvGroupID;
+		private static string matchingServerName = string.Empty;
+		private static uint msID;
+		private static uint matchNo;
+		private static DateTime startTime = DateTime.Now;
+		private static int argNo;
+
+		// 対戦プレイヤー
+		private static int myID;
+		private static VsPlayerData?[] vsPlayers = new VsPlayerData?[PLAYER_MAX];
+		private static bool isMatchingFinish;
+		private static bool isGameStart;
+		private static bool isConnect;
+		private static bool isFinish;
+		private static bool isErrorHappened;
+		private static bool isPreconnectMode;
+		private static bool isBusyAuth;
+		private static bool isPushDisconnectErrButton;
+		private static bool isPushResultButton;
+		private static bool matchingInfoSaved;
+		private static bool[] isReady = new bool[PLAYER_MAX];
+		private static MJM.Network.Playdata.SoudatuInfo? soudatuInfo;
+
+		// 局の状態
+		private static BaData baData = new BaData();
+		private static PDplayer[] pdPlayers;
+		private static int oyaID;
+		private static int actID;
+		private static int kyokuCount;
+		private static int gsKyokuCount;
+		private static int totalKyokuCount;
+		private static bool isKyokuInit;
+		private static bool isKyokuReady;
+		private static bool isHaipaiReady;
+		private static bool isKyokuFinish;
+		private static bool isAgariFinish;
+		private static bool isGameFinish;
+		private static bool isRyukyoku;
+		private static bool isTochuRyukyoku;
+		private static bool isTochuRyukyokuEnable = true;
+		private static Game.Console.WarnWindow.Type ryukyokuType = Game.Console.WarnWindow.Type.NONE;
+		private static bool isRecvKyokuPlayData;
+		private static bool[] isTenpai = new bool[PLAYER_MAX];
+		private static int[][] haipai = new int[PLAYER_MAX][];
+		private static int yamaNum;
+		private static uint[] yamaIndef = new uint[50];
+		private static int haipaiDoraMax;
+		private static int renzokuAgari;
+		private static int renzokuAgariMax;
+		private static int[] tobashi = new int[PLAYER_MAX];
+		private static List<PaiNum> kyokuAgariPai = new List<PaiNum>();
+		private static Game.ScoreDisplayParam scoreDisplayParam;
+		private static Game.YakuDisplayParam yakuDisplayParam;
+		private static float[] playerTime = new float[PLAYER_MAX];
+		private static List<PaiNum>[] nagashiManganSutehai = new List<PaiNum>[PLAYER_MAX];
+		private static MjSequence disconnectSequence = MjSequence.Init;
+		private static int kyokuDisconnect = -1;
+		private static bool actionProcessWait;
+		private static int waremePlayerID = -1;
+		private static int[] daiuchiSeat = new int[0];
+
+		// リプレイ
+		private static string replayFileName;
+		private static bool replayRaw;
+		private static bool replayWait;
+		private static bool replayActionOK;
+		private static ReplayRule replayRule = ReplayRule.NORMAL;
+
+		// 復帰
+		private static byte[] recoveryData;
+		private static MJM.Network.Login.RecoveryData recoveryStartData;
+		private static bool isRecoveryResult;
+		private static bool isFinishRecovery;
+		private static bool isRecoveryFailed;
+		private static int recoveryErrorCount;
+		private static int recoverFinishID;
+		private static int recoveryInfoAri;
+		private static int recoveryInfoNasi;
+		private static int connectCtr;
+
+		// 調査
+		private static List<int[]> investigationAction = new List<int[]>();
+		private static int investigationTehai = -1;
+		private static Hashtable investigationRecovery;
+
+		//--------------------------------------------------
+		// log
+		//--------------------------------------------------
+		public static void swrDebugPrint(string message)
+		{
+			UnityEngine.Debug.Log(message);
+		}
+
+		public static void swrErrorPrint(string message)
+		{
+			UnityEngine.Debug.LogError(message);
+		}
+
+		public static int get_arg_no()
+		{
+			return ++argNo;
+		}
+
+		public static int get_arg_id()
+		{
+			return argNo;
+		}
+
+		//--------------------------------------------------
+		// mode
+		//--------------------------------------------------
+		public static bool IsVsNetwork() { return isVsNetwork; }
+		public static void SetVsNetwork(bool flag) { isVsNetwork = flag; }
+		public static bool IsReplayGSE() { return isReplayGSE; }
+		public static void SetGSEReplay(bool flag) { isReplayGSE = flag; }
+		public static bool IsRecoveryMode() { return recoveryMode != RecoveryMode.None; }
+		public static RecoveryMode GetRecoveryMode() { return recoveryMode; }
+		public static void SetRecoveryMode(RecoveryMode mode) { recoveryMode = mode; }
+		public static bool IsPreconnectMode() { return isPreconnectMode; }
+		public static int GetGameMode() { return (int)gameMode; }
+		public static void SetPvGroupID(uint id) { pvGroupID = id; }
+
+		public static void SetGameStartParam(uint playCount, uint user_id, uint table_id, uint Class, int rand_id)
+		{
+			SpAPI.playCount = playCount;
+			SpAPI.userID = user_id;
+			SpAPI.tableID = table_id;
+			SpAPI.gameMode = Class;
+			SpAPI.randID = rand_id;
+		}
+
+		/// <summary>
+		/// 対局の初期化: the local player's data takes the first seat; the table starts at East 1
+		/// with every player on the start score.
+		/// </summary>
+		public static void Init(VsPlayerData myData, bool isMiore)
+		{
+			myID = 0;
+			myData.player_id = myID;
+			ClrVsPlayerData();
+			vsPlayers[myID] = myData;
+			startTime = DateTime.Now;
+			isFinish = false;
+			isErrorHappened = false;
+			isGameFinish = false;
+			isBusyAuth = false;
+			isConnect = !isVsNetwork;
+			reason_of_interruption = ROI.NONE;
+			baData = new BaData();
+			pdPlayers = new PDplayer[PLAYER_MAX];
+			for (int i = 0; i < PLAYER_MAX; i++) {
+				baData.score[i] = start_point;
+				pdPlayers[i] = new PDplayer() { player_id = i, seat = i, score = start_point, rank = i + 1, abs_rank = i + 1 };
+				isReady[i] = false;
+				isTenpai[i] = false;
+				tobashi[i] = 0;
+				playerTime[i] = 0f;
+			}
+			oyaID = 0;
+			kyokuCount = 0;
+			gsKyokuCount = 0;
+			totalKyokuCount = 0;
+			renzokuAgari = 0;
+			renzokuAgariMax = 0;
+			paoInfo.InitInfo();
+		}
+
+		public static void Finish(bool epfFlag = false)
+		{
+			isFinish = true;
+			isConnect = false;
+		}
+
+		public static void DebugFinish() { Finish(false); }
+		public static bool IsFinish() { return isFinish; }
+		public static bool IsConnect() { return isConnect || !isVsNetwork; }
+		public static bool IsErrorHappened() { return isErrorHappened; }
+		public static void ClearConnectCtr() { connectCtr = 0; }
+		public static void ClrBusyAuth() { isBusyAuth = false; }
+		public static void FinishCommandManager() { isConnect = false; }
+
+		public static void ReconnectMS(string name)
+		{
+			connectCtr++;
+			isConnect = !isVsNetwork;
+		}
+
+		//--------------------------------------------------
+		// matching
+		//--------------------------------------------------
+		public static void SetMatchingServerName(string name) { matchingServerName = name; }
+		public static uint GetMSID() { return msID; }
+		public static uint GetMatchNo() { return matchNo; }
+		public static string GetStartTimeString() { return startTime.ToString("yyyy/MM/dd HH:mm:ss"); }
+		public static bool IsMatchingFinish() { return isMatchingFinish || !isVsNetwork; }
+		public static bool IsGameStart() { return isGameStart || !isVsNetwork; }
+		public static void ClrGameStart() { isGameStart = false; }
+		public static void SendMatchingFinish() { isMatchingFinish = true; }
+		public static void InitMatchingInfo() { isMatchingFinish = false; isGameStart = false; soudatuInfo = null; }
+		public static bool SaveMatchingInfo() { matchingInfoSaved = true; return true; }
+		public static bool ExistMatchingInfo() { return matchingInfoSaved; }
+		public static void DeleteMatchingInfo() { matchingInfoSaved = false; }
+		public static MJM.Network.Playdata.SoudatuInfo? GetSoudatuInfo() { return soudatuInfo; }
+
+		/// <summary>総打ち情報のレベルを小さい順に並べたもの</summary>
+		public static MJM.Network.Playdata.SoudatuInfo SortSoudatuInfo()
+		{
+			if (soudatuInfo == null) { return default(MJM.Network.Playdata.SoudatuInfo); }
+			var info = soudatuInfo.Value;
+			int[] lv = new int[] { info.lv1, info.lv2, info.lv3, info.lv4 };
+			Array.Sort(lv);
+			return new MJM.Network.Playdata.SoudatuInfo(info.flag, info.gen_num, lv[0], lv[1], lv[2], lv[3]);
+		}
+
+		public static void SendVsPlayerData(VsPlayerData data, Destnation dest)
+		{
+			data.player_id = myID;
+			vsPlayers[myID] = data;
+		}
+
+		public static void ClrVsPlayerData()
+		{
+			for (int i = 0; i < PLAYER_MAX; i++) {
+				if (i != myID) { vsPlayers[i] = null; }
+			}
+		}
+
+		public static bool GetVsPlayerData(int player_id, out VsPlayerData data)
+		{
+			if (player_id < 0 || player_id >= PLAYER_MAX || vsPlayers[player_id] == null) {
+				data = default(VsPlayerData);
+				return false;
+			}
+			data = vsPlayers[player_id].Value;
+			return true;
+		}
+
+		public static bool IsVsPlayerDataReady()
+		{
+			if (!isVsNetwork) { return true; }
+			foreach (var p in vsPlayers) { if (p == null) { return false; } }
+			return true;
+		}
+
+		public static int GetVsPlayers()
+		{
+			int n = 0;
+			foreach (var p in vsPlayers) { if (p != null) { n++; } }
+			return n;
+		}
+
+		public static int GetMatchingPlayers() { return GetVsPlayers(); }
+
+		public static int GetMyDaniFromVSPL()
+		{
+			return vsPlayers[myID] != null ? vsPlayers[myID].Value.dani : 0;
+		}
+
+		public static uint GetMyUserID() { return GetUserID(myID); }
+
+		public static uint GetUserID(int player_id)
+		{
+			VsPlayerData data;
+			return GetVsPlayerData(player_id, out data) ? data.user_id : 0;
+		}
+
+		public static UserAccountType GetAccountType(NORLATEC.MahjongDefine.SeatType seat)
+		{
+			VsPlayerData data;
+			return GetVsPlayerData(GetPlayerIdBySeat((int)seat), out data) ? (UserAccountType)data.user_account_type : default(UserAccountType);
+		}
+
+		public static int GetCallID(NORLATEC.MahjongDefine.SeatType seat)
+		{
+			VsPlayerData data;
+			return GetVsPlayerData(GetPlayerIdBySeat((int)seat), out data) ? data.call_id : 0;
+		}
+
+		//--------------------------------------------------
+		// players / seats
+		//--------------------------------------------------
+		public static int GetMyID() { return myID; }
+		public static int GetSeat(int player_id) { return baData.seat[player_id]; }
+		public static int GetPlayerID(int seat) { return GetPlayerIdBySeat(seat); }
+
+		public static int GetPlayerIdBySeat(int seat)
+		{
+			for (int i = 0; i < PLAYER_MAX; i++) {
+				if (baData.seat[i] == seat) { return i; }
+			}
+			return -1;
+		}
+
+		public static int GetOyaID() { return oyaID; }
+		public static bool IsChicha() { return baData.chicha == myID; }
+
+		/// <summary>自風: 親から数えた席の位置</summary>
+		public static int GetKaze(int player_id)
+		{
+			return (GetSeat(player_id) - GetSeat(oyaID) + PLAYER_MAX) % PLAYER_MAX;
+		}
+
+		public static int GetMyKaze() { return GetKaze(myID); }
+		public static bool IsActionPlayer() { return actID == myID; }
+		public static int GetActID() { return actID; }
+		public static void SendReady() { isReady[myID] = true; }
+		public static bool IsReady(int player_id) { return isReady[player_id] || !isVsNetwork; }
+
+		public static bool IsDaiuchiSeat(int seat)
+		{
+			return Array.IndexOf(daiuchiSeat, seat) >= 0;
+		}
+
+		public static void DaiuchiDispStart() { }
+
+		public static bool isExistPDplayer() { return pdPlayers != null; }
+		public static PDplayer getPDplayer(int player_id) { return pdPlayers[player_id]; }
+		public static PDplayer getPDplayerBySeat(int seat) { return pdPlayers[GetPlayerIdBySeat(seat)]; }
+		public static PDplayer GetKyokuPlayData() { return pdPlayers[myID]; }
+		public static BaData GetbaData() { return baData; }
+
+		/// <summary>順位をつける（点数の高い順、同点は起家に近い方が上）</summary>
+		public static void MakeAbsoluteRank()
+		{
+			if (pdPlayers == null) { return; }
+			for (int i = 0; i < PLAYER_MAX; i++) {
+				int rank = 1;
+				int di = (GetSeat(i) - baData.chicha + PLAYER_MAX) % PLAYER_MAX;
+				for (int j = 0; j < PLAYER_MAX; j++) {
+					if (i == j) { continue; }
+					int dj = (GetSeat(j) - baData.chicha + PLAYER_MAX) % PLAYER_MAX;
+					if (baData.score[j] > baData.score[i] || (baData.score[j] == baData.score[i] && dj < di)) { rank++; }
+				}
+				pdPlayers[i].score = baData.score[i];
+				pdPlayers[i].rank = rank;
+				pdPlayers[i].abs_rank = rank;
+			}
+		}
+
+		public static int GetTobashiPlayers(int player_id, bool isPoint)
+		{
+			return tobashi[player_id];
+		}
+
+		public static bool IsExistTobisho()
+		{
+			foreach (int s in baData.score) { if (s < 0) { return true; } }
+			return false;
+		}
+
+		public static void SavePlayerTime(int player_id, float time) { playerTime[player_id] = time; }
+		public static float GetPlayerTime(int player_id) { return playerTime[player_id]; }
+
+		//--------------------------------------------------
+		// kyoku
+		//--------------------------------------------------
+		public static int getKyokuCount() { return kyokuCount; }
+		public static int getGsKyokuCount() { return gsKyokuCount; }
+		public static int getTotalKyokuCount() { return totalKyokuCount; }
+		public static bool IsKyokuInit() { return isKyokuInit || !isVsNetwork; }
+		public static bool IsKyokuReady() { return isKyokuReady || !isVsNetwork; }
+		public static bool IsHaipaiReady() { return isHaipaiReady || !isVsNetwork; }
+		public static bool IsKyokuFinish() { return isKyokuFinish; }
+		public static bool IsAgariFinish() { return isAgariFinish; }
+		public static bool IsGameFinish() { return isGameFinish; }
+		public static bool IsRyukyoku() { return isRyukyoku; }
+		public static void ClrRyukyoku() { isRyukyoku = false; }
+		public static bool IsRyukyokuSync() { return isRyukyoku && isVsNetwork; }
+		public static bool IsTochuRyukyoku() { return isTochuRyukyoku; }
+		public static void ClrTochuRyukyoku() { isTochuRyukyoku = false; }
+		public static bool IsTochuRyukyokuEnable() { return isTochuRyukyokuEnable; }
+		public static Game.Console.WarnWindow.Type GetRyukyokuType() { return ryukyokuType; }
+		public static bool IsRecvKyokuPlayData() { return isRecvKyokuPlayData; }
+		public static void ClrRecvKyokuPlayData() { isRecvKyokuPlayData = false; }
+		public static bool IsTenpai() { return isTenpai[myID]; }
+		public static bool IsTenpai(int player_id) { return isTenpai[player_id]; }
+		public static int GetYamaNum() { return yamaNum; }
+		public static bool HasNextYamahai() { return yamaNum > 0; }
+		public static int GetHaipaiDoraMax() { return haipaiDoraMax; }
+		public static int GetRenzokuAgari() { return renzokuAgari; }
+		public static int GetRenzokuAgariMax() { return renzokuAgariMax; }
+		public static List<PaiNum> GetKyokuAgariPai() { return kyokuAgariPai; }
+		public static Game.ScoreDisplayParam GetScoreDisplayParam() { return scoreDisplayParam; }
+		public static Game.YakuDisplayParam GetYakuDisplayParam() { return yakuDisplayParam; }
+		public static int GetWaremePlayerID() { return waremePlayerID; }
+		public static int GetWaremePlayerSeat() { return waremePlayerID < 0 ? -1 : GetSeat(waremePlayerID); }
+
+		public static uint getYamaIndef(int index)
+		{
+			return (index >= 0 && index < yamaIndef.Length) ? yamaIndef[index] : 0xffffffff;
+		}
+
+		/// <summary>ドラ倍率の番号（1～4）: grows by one each hand of the game.</summary>
+		public static int GetAkahaiNum(NORLATEC.MahjongDefine.Kaze baKaze, int kyoku)
+		{
+			return Math.Min(4, (int)baKaze * PLAYER_MAX + kyoku + 1);
+		}
+
+		public static bool IsAllLast()
+		{
+			return IsAllLast(baData.kyoku, (NORLATEC.MahjongDefine.Kaze)baData.ba_kaze);
+		}
+
+		/// <summary>オーラス判定: the last hand of the last wind of the game.</summary>
+		public static bool IsAllLast(int kyoku, NORLATEC.MahjongDefine.Kaze kaze)
+		{
+			int lastKaze = Game.Rule.GetLength() == Game.Rule.Length.TONPUU ? 0 : 1;
+			return (int)kaze >= lastKaze && kyoku >= PLAYER_MAX - 1;
+		}
+
+		public static void GetHaipai(int player_id, int[] tarr)
+		{
+			int[] src = haipai[player_id];
+			for (int i = 0; i < tarr.Length; i++) {
+				tarr[i] = (src != null && i < src.Length) ? src[i] : (int)PaiNum.PN_NULL;
+			}
+		}
+
+		public static void OverWriteTehai() { }
+		public static void SendFirstTsumo() { }
+
+		public static void SendFinishKyoku()
+		{
+			isKyokuFinish = false;
+			isAgariFinish = false;
+			kyokuCount++;
+			gsKyokuCount++;
+			totalKyokuCount++;
+		}
+
+		public static void SendIsFinish() { isGameFinish = true; }
+		public static void SetSequenceDisconnect(MjSequence seq) { disconnectSequence = seq; }
+		public static void SetKyokuDisconnect(int kyoku_count) { kyokuDisconnect = kyoku_count; }
+		public static void SetActionProcessWait(bool flag) { actionProcessWait = flag; }
+
+		public static void SetKyokuDataForTrainingMode(int ba_kaze, int kyoku, int honba, int ji_kaze)
+		{
+			baData.ba_kaze = ba_kaze;
+			baData.kyoku = kyoku;
+			baData.honba = honba;
+			oyaID = GetPlayerIdBySeat((GetSeat(myID) - ji_kaze + PLAYER_MAX) % PLAYER_MAX);
+		}
+
+		public static void SetNagashiManganSutehai(int player_id, List<PaiNum> sutehai)
+		{
+			nagashiManganSutehai[player_id] = new List<PaiNum>(sutehai);
+		}
+
+		public static void SendAction(Game.PlayerAction.ActionData action)
+		{
+			if (!isVsNetwork) {
+				actID = action.SourcePlayerID;
+			}
+		}
+
+		/// <summary>牌データを牌番号（赤は別番号）に変換</summary>
+		public static int Paidata2Idx(PaiData pai)
+		{
+			if (pai.aka) {
+				switch (pai.paiNum) {
+				case PaiNum.PN_MAN_5: return (int)PaiNum.PN_MAN_5R;
+				case PaiNum.PN_SOU_5: return (int)PaiNum.PN_SOU_5R;
+				case PaiNum.PN_PIN_5: return (int)PaiNum.PN_PIN_5R;
+				case PaiNum.PN_PEI: return (int)PaiNum.PN_PEI_R;
+				}
+			}
+			return (int)pai.paiNum;
+		}
+
+		public static PaiData Idx2PaiData(int idx)
+		{
+			return new PaiData((PaiNum)idx);
+		}
+
+		//--------------------------------------------------
+		// disconnect button
+		//--------------------------------------------------
+		public static bool IsPushDisconnectErrButton() { return isPushDisconnectErrButton; }
+		public static void DelPushDisconnectErrButton(bool flag) { isPushDisconnectErrButton = flag; }
+
+		public static bool ClrPushDisconnectErrButton()
+		{
+			bool was = isPushDisconnectErrButton;
+			isPushDisconnectErrButton = false;
+			return was;
+		}
+
+		public static bool IsPushResultButton() { return isPushResultButton; }
+
+		//--------------------------------------------------
+		// replay
+		//--------------------------------------------------
+		public static void SetReplayFileName(string file, bool isRaw)
+		{
+			replayFileName = file;
+			replayRaw = isRaw;
+		}
+
+		public static int GetReplayNbPlayers() { return PLAYER_MAX; }
+		public static int GetReplayLength() { return 0; }
+		public static ReplayRule GetReplayRule() { return replayRule; }
+		public static bool IsReplayChipRule() { return replayRule == ReplayRule.CHIP; }
+		public static bool IsWaremeReplay() { return replayRule == ReplayRule.WAREME; }
+		public static bool IsDoraZoushokuReplay() { return replayRule == ReplayRule.ZOUSHOKU; }
+		public static void SetReplayWait(bool flag) { replayWait = flag; }
+		public static void ReplayActionOK(bool flag) { replayActionOK = flag; }
+		public static void OnRestartReplay() { replayActionOK = false; replayWait = false; }
+		public static PaiData GetReplayNextDahai() { return PaiData.Null; }
+		public static bool GetReplayNextRichi() { return false; }
+		public static int GetReplayNextPlayer() { return -1; }
+		public static Cmd GetReplayNextCmd() { return Cmd.NONE; }
+		public static int[] GetBeforeDahaiCmd() { return new int[0]; }
+
+		public static string GetReplayNicknameBySeat(int seat)
+		{
+			VsPlayerData data;
+			return GetVsPlayerData(GetPlayerIdBySeat(seat), out data) ? data.name : string.Empty;
+		}
+
+		//--------------------------------------------------
+		// recovery
+		//--------------------------------------------------
+		public static void RecoveryStart(MJM.Network.Login.RecoveryData data)
+		{
+			recoveryStartData = data;
+			recoveryMode = RecoveryMode.Start;
+		}
+
+		public static void SetRecoveryData(byte[] data)
+		{
+			recoveryData = data;
+			isRecoveryResult = data != null;
+		}
+
+		public static bool IsRecoveryResult() { return isRecoveryResult; }
+		public static void ClrRecoveryResult() { isRecoveryResult = false; }
+		public static bool IsFinishRecovery() { return isFinishRecovery; }
+		public static void ClrFinishRecovery() { isFinishRecovery = false; }
+		public static bool IsRecoveryFailed() { return isRecoveryFailed; }
+		public static bool IsRecoveryContinue() { return recoveryMode == RecoveryMode.Receive; }
+		public static int GetRecoverFinishID() { return recoverFinishID; }
+		public static void SendRecoverReplay() { recoveryMode = RecoveryMode.Receive; }
+		public static int AddRecoveryErrorCount() { return ++recoveryErrorCount; }
+		public static void ClearRecoveryErrorCount() { recoveryErrorCount = 0; }
+		public static void ReqRecoveryNowWindow() { }
+		public static void ReqRecoveryResultWindow() { }
+		public static void CancelRecoveryResultWindow() { }
+
+		public static void CountRecoveryInfo(bool isAri)
+		{
+			if (isAri) { recoveryInfoAri++; } else { recoveryInfoNasi++; }
+		}
+
+		public static int GetRecoveryInfoAri() { return recoveryInfoAri; }
+		public static int GetRecoveryInfoNasi() { return recoveryInfoNasi; }
+		public static void DeleteRecoveryInfoCount() { recoveryInfoAri = 0; recoveryInfoNasi = 0; }
+
+		//--------------------------------------------------
+		// investigation
+		//--------------------------------------------------
+		public static void AddInvestigationAction(int player_id, Cmd action, PaiData pai)
+		{
+			investigationAction.Add(new int[] { player_id, (int)action, Paidata2Idx(pai) });
+		}
+
+		public static void ClrInvestigationAction() { investigationAction.Clear(); }
+		public static bool CheckInvestigation() { return investigationAction.Count > 0; }
+		public static int CheckInvestigationTehai() { return investigationTehai; }
+		public static void SendInvestigationAction() { investigationAction.Clear(); }
+		public static void SendInvestigationTehai(int[] tehai) { investigationTehai = -1; }
+		public static Hashtable GetInvestigationRecovery() { return investigationRecovery; }
+		public static void DeleteInvestigationRecovery() { investigationRecovery = null; }
+	}
+}

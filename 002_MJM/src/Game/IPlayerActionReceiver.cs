@@ -1,0 +1,5 @@
+namespace Game {
+	/// <summary>プレイヤーアクションの受け手</summary>
+	public interface IPlayerActionReceiver {
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MJM.Tests
+{
+    /// <summary>Starts each test from an empty engine, with the start's scene table.</summary>
+    public abstract class EngineTest
+    {
+        protected EngineTest()
+        {
+            System.Environment.SetEnvironmentVariable("MJM_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mjm-tests"));
+            EngineLoop.Reset();
+            Start.Scenes.Register();
+        }
+    }
+}
