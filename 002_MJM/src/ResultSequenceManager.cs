@@ -7,7 +7,6 @@ using MJM.Network.Playdata;
 using AEWidget.Footage;
 using BribeVex;
 
-using SceneManager = MjmSceneManager<ResultSequenceManager, ResultSpecialInfo>;
 
 class ResultSequenceManager : SequenceManager<ResultSequenceManager>
 {	

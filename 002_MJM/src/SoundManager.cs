@@ -879,7 +879,7 @@ public class SoundManager : MonoBehaviour
 	/// <param name="in_delay_time">IN 遅延時間</param>
 	/// <param name="in_end_delegate">IN サウンド終了時に呼ばれるメソッド</param>
 	/// <returns>リクエストした時の通し番号</returns>
-	public static int requestSystemSE(string in_sound_name, SourceCategory in_source_category, bool in_is_loop = false, float in_delay_time = 0.00f, SoundEndHandler in_end_delegate = null)
+	public static int requestSystemSE(string in_sound_name, SourceCategory in_source_category = SourceCategory.SE_2D, bool in_is_loop = false, float in_delay_time = 0.00f, SoundEndHandler in_end_delegate = null)
 	{
 		if (m_audio_source == null)
 		{
@@ -944,7 +944,7 @@ public class SoundManager : MonoBehaviour
 	/// <param name="in_delay_time">IN 遅延時間</param>
 	/// <param name="in_end_delegate">IN サウンド終了時に呼ばれるメソッド</param>
 	/// <returns>リクエストした時の通し番号</returns>
-	public static int requestSceneSE(string in_sound_name, SourceCategory in_source_category, bool in_is_loop = false, float in_delay_time = 0.00f, SoundEndHandler in_end_delegate = null)
+	public static int requestSceneSE(string in_sound_name, SourceCategory in_source_category = SourceCategory.SE_2D, bool in_is_loop = false, float in_delay_time = 0.00f, SoundEndHandler in_end_delegate = null)
 	{
 		return requestSceneSE_Inner(in_sound_name, in_source_category, SoundLayer.DEFAULT, in_is_loop, in_delay_time, in_end_delegate);
     }
@@ -1614,7 +1614,7 @@ public class SoundManager : MonoBehaviour
                 // clip sits in scene BGM, and this request returns 0.
                 t_unique_id = requestItemBGM_IntroLoop(in_sound_name, in_source_category, in_delay_time, in_end_delegate, t_info.REWIND_TIME, in_stop_sound);
 			}
-			else if (t_info.WRAP_TYPE == AddonSoundInfo.WrapType.DEF)
+			else if (t_info.WRAP_TYPE == AddonSoundInfo.WrapType.LOOP)
 			{
 				t_unique_id = SoundManager.requestSceneBGM(in_sound_name, in_is_loop:true, in_source_category:in_source_category, in_delay_time:in_delay_time, in_end_delegate:in_end_delegate, in_stop_sound:in_stop_sound);
 			}

@@ -5,6 +5,7 @@ using DraveBex;
 using DraveBex.SpriteDB;
 using DraveBex.FileManage;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 /// <summary>
 /// Test scene driven by held keys: L loads and U unloads the YAKU file set, C unloads unused

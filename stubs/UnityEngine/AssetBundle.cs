@@ -78,6 +78,7 @@ namespace UnityEngine
         public Object[] LoadAllAssets(Type type) { return entries.Keys.OrderBy(k => k, StringComparer.Ordinal).Select(k => Make(k, type)).Where(o => o != null).ToArray(); }
         public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { var o = LoadAsset(name, type); return new AssetBundleRequest(o == null ? new Object[0] : new[] { o }); }
+        public AssetBundleRequest LoadAllAssetsAsync() { return new AssetBundleRequest(LoadAllAssets()); }
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (unloadAllLoadedObjects) foreach (var o in made.Values) Destroy(o);

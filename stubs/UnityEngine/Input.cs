@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Input and its touches, keys and sensors, holding what the start feeds in through StandIn.InputFeed.
-using System.Collections.Generic;
 using UnityEngine.StandIn;
 
 namespace UnityEngine

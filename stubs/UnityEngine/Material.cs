@@ -14,6 +14,7 @@ namespace UnityEngine
         // Every shader that the code names is taken as present in the build.
         public static Shader Find(string name) { if (name == null) return null; Shader s; if (!found.TryGetValue(name, out s) || !s) found[name] = s = new Shader(name); return s; }
         public static int PropertyToID(string name) { int id; lock (ids) { if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1; } return id; }
+        public bool isSupported { get { return true; } }
         internal int renderQueue { get { return 2000; } }
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
     }

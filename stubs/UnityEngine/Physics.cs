@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Ray, and BoxCollider2D, which keeps its area and takes part in no simulation.
+// Stand-in for the Unity engine: Ray, and the box colliders, which keep their areas and take part in no simulation.
 namespace UnityEngine
 {
     public struct Ray
@@ -9,6 +9,18 @@ namespace UnityEngine
         public Vector3 direction { get { return d; } set { d = value.normalized; } }
         public Vector3 GetPoint(float distance) { return o + d * distance; }
         public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", o, d); }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public class BoxCollider2D : Behaviour

@@ -19,6 +19,8 @@ namespace UnityEngine
 
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
+        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
+        public bool receiveShadows { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
         internal virtual Bounds LocalBox { get { return new Bounds(); } }
         public Bounds bounds

@@ -16,7 +16,7 @@ namespace MJM
             /// Numeric values are what the plugin returns, so reordering them changes the meaning
             /// of the native result.
             /// </summary>
-            Unkown = 0,
+            Unknown = 0,
             Unplugged ,
             Charging,
             Full,            
@@ -93,7 +93,7 @@ namespace MJM
             }
             catch
             {
-                return BatteryStat.Unkown;
+                return BatteryStat.Unknown;
             }            
         }
 

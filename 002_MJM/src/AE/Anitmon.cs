@@ -213,6 +213,7 @@ namespace AE
 		LuminescentPremul,
 		Subtract,
 		Devide,
+		Inherit = 255,
 	}
 
 	/// <summary>

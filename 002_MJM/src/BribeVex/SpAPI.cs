@@ -698,10 +698,14 @@ namespace BribeVex
 			nagashiManganSutehai[player_id] = new List<PaiNum>(sutehai);
 		}
 
+		/// <summary>
+		/// アクション送信: with no game server the action comes straight back to this client's
+		/// receivers, as a single-play server would echo it.
+		/// </summary>
 		public static void SendAction(Game.PlayerAction.ActionData action)
 		{
 			if (!isVsNetwork) {
-				actID = action.SourcePlayerID;
+				Game.PlayerAction.ActionReceiver.Recv(action);
 			}
 		}
 
@@ -722,6 +726,135 @@ namespace BribeVex
 		public static PaiData Idx2PaiData(int idx)
 		{
 			return new PaiData((PaiNum)idx);
+		}
+
+		//--------------------------------------------------
+		// 局の山（通信なしのとき、クライアントで積む）
+		//--------------------------------------------------
+		private const int WANPAI_NUM = 14;
+		private static List<PaiData> yama = new List<PaiData>();
+		private static List<PaiData> wanpai = new List<PaiData>();
+		private static int rinshanCount;
+		private static int doraOpenCount;
+
+		/// <summary>
+		/// 山を積んで配る: 136 tiles (one red five of each suit; three players drop the 2-8 of
+		/// characters), shuffled from the players' seeds and the hand count so a game repeats.
+		/// </summary>
+		public static void DealKyoku(int oya_id)
+		{
+			oyaID = oya_id;
+			int seed = totalKyokuCount;
+			if (vsPlayers[myID] != null) {
+				seed += vsPlayers[myID].Value.seed1 * 7919 + vsPlayers[myID].Value.seed2;
+			}
+			var rand = new Random(seed);
+			bool sanma = Game.Rule.GetPlayers() == 3;
+			var all = new List<PaiData>();
+			for (int n = (int)PaiNum.PN_MAN_1; n <= (int)PaiNum.PN_CHUN; n++) {
+				PaiNum pn = (PaiNum)n;
+				if (!NORLATEC.Utility.CHK_PN(pn)) { continue; }
+				if (sanma && n >= (int)PaiNum.PN_MAN_2 && n <= (int)PaiNum.PN_MAN_8) { continue; }
+				for (int k = 0; k < 4; k++) {
+					bool aka = k == 0 && (pn == PaiNum.PN_MAN_5 || pn == PaiNum.PN_PIN_5 || pn == PaiNum.PN_SOU_5);
+					all.Add(new PaiData { paiNum = pn, aka = aka });
+				}
+			}
+			for (int i = all.Count - 1; i > 0; i--) {
+				int j = rand.Next(i + 1);
+				PaiData t = all[i]; all[i] = all[j]; all[j] = t;
+			}
+			wanpai = all.GetRange(all.Count - WANPAI_NUM, WANPAI_NUM);
+			yama = all.GetRange(0, all.Count - WANPAI_NUM);
+			int players = sanma ? 3 : PLAYER_MAX;
+			for (int p = 0; p < PLAYER_MAX; p++) {
+				haipai[p] = null;
+			}
+			for (int k = 0; k < 13; k++) {
+				for (int p = 0; p < players; p++) {
+					int pid = (oya_id + p) % PLAYER_MAX;
+					if (haipai[pid] == null) { haipai[pid] = new int[13]; }
+					PaiData pd = DrawYamahai();
+					haipai[pid][k] = (int)pd.paiNum | (pd.aka ? 0x80 : 0);
+				}
+			}
+			rinshanCount = 0;
+			doraOpenCount = 1;
+			yamaNum = yama.Count;
+			isKyokuFinish = false;
+			isAgariFinish = false;
+			isRyukyoku = false;
+			isHaipaiReady = true;
+			kyokuAgariPai.Clear();
+			for (int p = 0; p < PLAYER_MAX; p++) { isTenpai[p] = false; }
+			haipaiDoraMax = 0;
+		}
+
+		/// <summary>山から一枚引く（なければPN_NULL）</summary>
+		public static PaiData DrawYamahai()
+		{
+			if (yama.Count == 0) {
+				return PaiData.Null;
+			}
+			PaiData pd = yama[0];
+			yama.RemoveAt(0);
+			yamaNum = yama.Count;
+			return pd;
+		}
+
+		/// <summary>嶺上牌を引き、槓ドラを一枚めくる（海底が一枚減る）</summary>
+		public static PaiData DrawRinshan()
+		{
+			PaiData pd = wanpai[rinshanCount];
+			pd.rinshan = true;
+			rinshanCount++;
+			doraOpenCount++;
+			if (yama.Count > 0) {
+				wanpai.Add(yama[yama.Count - 1]);
+				yama.RemoveAt(yama.Count - 1);
+				yamaNum = yama.Count;
+			}
+			return pd;
+		}
+
+		/// <summary>表ドラ表示牌（王牌の5枚目から）</summary>
+		public static List<PaiNum> GetDoraDispList()
+		{
+			var list = new List<PaiNum>();
+			for (int i = 0; i < doraOpenCount && 4 + i * 2 < wanpai.Count; i++) {
+				list.Add(wanpai[4 + i * 2].paiNum);
+			}
+			return list;
+		}
+
+		/// <summary>裏ドラ表示牌</summary>
+		public static List<PaiNum> GetUraDoraDispList()
+		{
+			var list = new List<PaiNum>();
+			for (int i = 0; i < doraOpenCount && 5 + i * 2 < wanpai.Count; i++) {
+				list.Add(wanpai[5 + i * 2].paiNum);
+			}
+			return list;
+		}
+
+		/// <summary>局の終わり（和了または流局）</summary>
+		public static void SetKyokuFinish(bool isAgari, Game.Console.WarnWindow.Type type, int act_id)
+		{
+			actID = act_id;
+			isAgariFinish = isAgari;
+			isRyukyoku = !isAgari;
+			ryukyokuType = type;
+			isKyokuFinish = true;
+			isHaipaiReady = false;
+			if (isAgari) {
+				renzokuAgari = act_id == myID ? renzokuAgari + 1 : 0;
+				renzokuAgariMax = Math.Max(renzokuAgari, renzokuAgariMax);
+			}
+		}
+
+		public static void SetTenpai(int player_id, bool tenpai)
+		{
+			isTenpai[player_id] = tenpai;
 		}
 
 		//--------------------------------------------------

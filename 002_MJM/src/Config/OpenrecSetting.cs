@@ -1,7 +1,6 @@
 using System.Collections;
 
 using ZENROTOR;
-using ZENROTOR.Math;
 
 
 namespace Config

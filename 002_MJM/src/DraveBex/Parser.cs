@@ -29,7 +29,7 @@ namespace DraveBex {
 			list.Add(layer);
 			
 			// The type check comes first; the sourceItem check then only runs for Av layers.
-			if ( layer.layerType == AE.LayerType.Av && layer.sourceItem.itemType == AE.ItemType.Comp) {
+			if ( layer.layerType == AE.LayerType.AV && layer.sourceItem.itemType == AE.ItemType.Comp) {
 				
 				AE.IComposition comp = layer.sourceItem as AE.IComposition;
 				
@@ -67,7 +67,7 @@ namespace DraveBex {
 				list.Add(layer);
 			}
 			
-			if ( layer.layerType == AE.LayerType.Av && layer.sourceItem.itemType == AE.ItemType.Comp) {
+			if ( layer.layerType == AE.LayerType.AV && layer.sourceItem.itemType == AE.ItemType.Comp) {
 				
 				AE.IComposition comp = layer.sourceItem as AE.IComposition;
 				

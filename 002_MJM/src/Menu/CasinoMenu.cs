@@ -12,6 +12,7 @@ using DraveBex;
 using AEWidget;
 using MJM.Network;
 using CasinoDisp.Defines;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu
 {

@@ -12,7 +12,6 @@ using UserDataManager = MJM.UserDataManager;
 using MJSequence = MJM.Sequence;
 using MJM.SpMode;
 using MJM;
-using MJM.SpMode.EventCItem;
 using Sound;
 
 namespace Menu {

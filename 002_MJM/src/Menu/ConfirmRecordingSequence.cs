@@ -5,14 +5,10 @@ using System;
 using AE;
 using DraveBex;
 using DraveBex.FileSets.MENU;
-using AEWidgets;
 
 using ZENROTOR;
 using MJM.Sequence;
-using ZENROTOR.Sound;
 
-using Network.ServerRequest;
-using Utility_OpenrecExtensions;
 using Sound;
 
 using Openrec;

@@ -10,7 +10,6 @@ using MJM.Network.Playdata;
 using UserDataManager = MJM.UserDataManager;
 using MJM.SpMode;
 using MJM;
-using MJM.SpMode.EventCItem;
 
 namespace Menu {
 	using Internal;

@@ -11,7 +11,6 @@ namespace Menu
     using MJM.Item;
     using AEWidget;
     using DraveBex;
-    using AEAuth;
     using Menu.Internal;
 
     /// <summary>

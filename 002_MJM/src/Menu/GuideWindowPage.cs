@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Specialized;
 using MJM;
-using MJM.CasinoBuy.SystemUI;
-using MJM.CasinoBuy.SystemUI.BaseClass;
 using MJM.Network;
 using MJM.OfficialInfo;
 using MJM.Network.Internal;

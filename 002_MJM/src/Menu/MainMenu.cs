@@ -4,7 +4,6 @@ using AEWidget;
 using Menu.Event;
 using Menu.Internal;
 using Menu.Item;
-using Menu.RecoverMode;
 using Menu.TrainingMode;
 using MJM;
 using MJM.Banner;

@@ -6,14 +6,9 @@ using AEWidget;
 using Sound;
 using AEU = DraveBex;
 using DraveBex.FileManage;
-using Sphingo;
 using DraveBex;
-using DraveBex.CMD;
 using MJM.Network;
-using MJM.BribeVexManager;
-using MJM.Franchise;
 using BribeVex;
-using Mileage = MJM.Authentication.Mileage;
 
 namespace Menu
 {

@@ -2,7 +2,6 @@ using AEU = DraveBex;
 namespace Menu
 {
     using UnityEngine;
-    using AEAuth;
     using AEWidget;
     using DraveBex;
     using MJM;

@@ -6,7 +6,6 @@ using MJM;
 using MJM.Network;
 using MJM.Network.Internal;
 using MJM.OfficialInfo;
-using MJM.WebAPI.Response;
 using MJM.Sequence;
 using UnityEngine;
 

@@ -5,13 +5,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using AEU = DraveBex;
-using AEWidgetFootage = AE.Unity.Widget.Footage;
 using SystemUI = MJM.SystemUI;
 
 using DraveBex;
 using Delivery = MJM.Delivery;
-using DLFileList = MJM.Delivery.FileList;
-using Dialogue = MJM.SystemUI.Dialogue;
 using InAppPurchase = MJM.InAppPurchase;
 
 using MJM;
@@ -26,7 +23,6 @@ using Menu;
 using Menu.Internal;
 using Menu.Item;
 using Menu.LoginBonus;
-using Menu.Mail;
 using Menu.TournamentResult;
 using Menu.TrainingMode;
 using Sound;
@@ -36,6 +32,7 @@ using Tournament;
 
 using LeagueUtil = MJM.LeagueUtil;
 using MJM.ApplyResult;
+using FileSets = DraveBex.FileSets;
 
 /// <summary>
 /// ごく基本的なメニューのシーケンスを司ります。

@@ -8,6 +8,7 @@ using DraveBex.FileManage;
 using AEW = AEWidget;
 using AEF = AEWidget.Footage;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu
 {

@@ -6,7 +6,6 @@ using AEU = DraveBex;
 using System;
 using System.Collections.Generic;
 
-using MJM.Rank;
 
 namespace Menu
 {

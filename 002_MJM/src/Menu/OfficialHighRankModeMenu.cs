@@ -1,10 +1,8 @@
 using AEU = DraveBex;
-using AEPackage;
 using DraveBex;
 using AEWidget.Footage;
 using MJM;
 using MJM.CardItem;
-using MJM.ClientOption;
 using MJM.Delivery;
 using MJM.LeagueUtil;
 using MJM.OfficialInfo;
@@ -12,6 +10,7 @@ using MJM.Sequence;
 using Sound;
 using System.Collections.Generic;
 using UnityEngine;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu
 {

@@ -1,3 +1,4 @@
+using FileSets = DraveBex.FileSets;
 namespace Menu
 {
 	using System.Collections.Generic;
@@ -11,11 +12,9 @@ namespace Menu
 	using AE;
 	using Menu.Internal;
 	using Menu.Item;
-	using Menu.Main;
 	using Menu.Replay;
 	using Sound;
 	using AEWidget;
-	using MainModeType = Menu.Main.MainMenuButton.MainModeType;
 
 	// オフィシャル特殊ルールメニュー
 	internal class OfficialSpecialModeMenu : MenuNode

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using MJM;
-using MJM.Battle;
 using MJM.InAppPurchase;
 using AEU = DraveBex;
 using AEW = AEWidget;
@@ -12,6 +11,7 @@ using AEWidget.Footage;
 using MJM.Item;
 using AE;
 using MJM.CardItem;
+using FileSets = DraveBex.FileSets;
 
 
 namespace Menu

@@ -20,6 +20,7 @@ using MJM.Network.Payment;
 using MJM.SystemUI;
 using MJM.SystemUI.Android;
 using TouchWrapper;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu
 {

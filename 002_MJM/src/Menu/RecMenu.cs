@@ -6,20 +6,16 @@ using UnityEngine.Events;
 using AE;
 using DraveBex;
 using DraveBex.FileManage;
-using AEWidgets;
 using UnityEngine;
 
 using Menu.Internal;
 using ZENROTOR;
-using ZENROTOR.BottomNavi;
 using MJM.Sequence;
 using MJM.OfficialInfo;
 using DraveBex.FileSets.MENU;
 
 
-using LogStorage;
 
-using Utility_OpenrecExtensions;
 
 namespace Menu
 {

@@ -3,14 +3,12 @@ using AE;
 using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
-using API;
-using Balance;
 using MJM;
 using MJM.OfficialInfo;
 using MJM.Sequence;
-using MJM.Story;
-using Network;
 using UnityEngine;
+using FileSets = DraveBex.FileSets;
+using FileManage = DraveBex.FileManage;
 
 namespace Menu
 {

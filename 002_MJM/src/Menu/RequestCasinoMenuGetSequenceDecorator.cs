@@ -4,12 +4,10 @@ using MJM.Sequence;
 using MJM.Network;
 using MJM.Network.Internal;
 using UnityEngine;
-using Deployment;
 using MJM.SystemUI;
 using MJM;
 using System.Collections.Generic;
 using System.Collections;
-using MJM.SystemUI.BaseClass;
 
 namespace Menu
 {

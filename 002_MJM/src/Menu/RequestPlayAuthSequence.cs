@@ -13,7 +13,6 @@ using MJM.Network.Playdata;
 using MJM.SpMode;
 using MJM.Sequence;
 using MJM.SystemUI;
-using MJM.UI;
 using BribeVex;
 using UnityEngine;
 

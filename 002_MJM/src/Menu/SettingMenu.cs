@@ -5,6 +5,8 @@ using MJM.Sequence;
 using MJM.OfficialInfo;
 using System.Collections.Generic;
 using Internal = Menu.Internal;
+using FileSets = DraveBex.FileSets;
+using FileManage = DraveBex.FileManage;
 
 namespace Menu
 {

@@ -1,3 +1,4 @@
+using FileSets = DraveBex.FileSets;
 namespace Menu
 {
 	using System;
@@ -5,7 +6,6 @@ namespace Menu
 	using DraveBex;
 	using AEWidget;
 	using MJM.Item;
-	using Menu.Main;
 	using Menu.Internal;
 	using MJM;
 	using MJM.Network;
@@ -14,7 +14,6 @@ namespace Menu
 	using UnityEngine;
 	using AE;
 	using AEU = DraveBex;
-	using MainModeType = Menu.Main.MainMenuButton.MainModeType;
 
 	/// <summary>プレイチケット使用指定用ウィンドウ</summary>
 	internal class TicketWindow : System.IDisposable

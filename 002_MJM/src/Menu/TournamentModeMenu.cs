@@ -11,6 +11,7 @@ using MJM.Sequence;
 using Menu.Internal;
 using Tournament;
 using System.Collections.Specialized;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu
 {

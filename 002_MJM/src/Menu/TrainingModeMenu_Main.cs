@@ -7,6 +7,7 @@ using MJM.OfficialInfo;
 using DraveBex;
 using DraveBex.FileManage;
 using Global;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu
 {

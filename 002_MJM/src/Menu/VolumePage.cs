@@ -6,6 +6,7 @@ using DraveBex;
 using AEWidget;
 using AEWidget.Footage;
 using Sound;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu {
   namespace Config {

@@ -1,4 +1,3 @@
-using NORLATEC.Game.Core.Util;
 using BribeVex;
 
 namespace NORLATEC

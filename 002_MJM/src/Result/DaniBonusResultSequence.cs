@@ -3,7 +3,6 @@ using MJM;
 using MJM.Sequence;
 using MJM.Network.Playdata;
 using MJM.SequenceAuthController;
-using SequenceState = MJM.Sequence.SequenceBase<ResultSequenceManager>.SequenceState;
 
 namespace Result
 {

@@ -1118,7 +1118,7 @@ namespace Result {
 						builder.AppendLine("[firstCheck] soudatuSp result is no exist.");
 					}
 					else {
-						if (rank >= ResultRankType.RANK_FIRST && rank <= ResultRankType.RANK_FOURTH)
+						if (rank >= ResultRankType.RANK_1ST && rank <= ResultRankType.RANK_4TH)
 						{
 							daniBallNum = param.resultSoudatuSp.rankGen[(int)rank];
 						}

@@ -276,7 +276,7 @@ namespace Result
 
             bool isYouWin = false;
             
-            if (rank == ResultRankType.RANK_WIN)
+            if (rank == ResultRankType.RANK_1ST)
                 isYouWin = true;
 
             if (isYouWin)
@@ -581,7 +581,7 @@ namespace Result
         private void setWinAuth()
         {
             ResultRankType rank = resultParam.rankPlayers[0].rank;
-            if (rank != ResultRankType.RANK_WIN) { return; }
+            if (rank != ResultRankType.RANK_1ST) { return; }
 
             string layerName = "YOUWIN";
             // A come-from-behind win shows the GYAKUTEN layer instead of YOUWIN, in both the text

@@ -488,8 +488,8 @@ namespace Sound
 
             work_audio_source_obj.transform.position = in_pos;
 
-            // The name prefix marks System layer sounds apart in the hierarchy.
-            if (in_layer != SoundManager.SoundLayer.System)
+            // The name marks sounds of the scene-spanning layer apart in the hierarchy.
+            if (in_layer != SoundManager.SoundLayer.STEP_OVER_SCENES)
             {
                 work_audio_source_obj.name = "*";
             }

@@ -1,5 +1,4 @@
 using System;
-using AE.Widget.Footage;
 using MJM;
 using UnityEngine;
 using DraveBex;

@@ -5,6 +5,7 @@ using Result.ResultEffect;
 using Result.TournamentData;
 using DraveBex;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace Tournament
 {

@@ -5,6 +5,7 @@ using DraveBex;
 using AEWidget;
 using System;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 namespace Tournament
 {
     /// <summary>
@@ -65,7 +66,7 @@ namespace Tournament
         private Result.Ranking.RankingData_Tournament m_ranking_data;
         private uint m_my_user_id;
         bool m_is_sanma;
-        private ZENROTOR.Item.ItemDispUtil.DispMessage m_warning_mesage = null;
+        private MJM.Item.ItemDispUtil.DispMessage m_warning_mesage = null;
         public bool IsFinish { get { return m_is_finish; } }
 
         IEnumerator m_zantei_border_update_task = null;
@@ -76,8 +77,8 @@ namespace Tournament
             m_tournament_data = in_tournament_data;
             m_my_user_id = in_my_user_id;
             m_is_sanma = in_is_sanma;
-            ZENROTOR.Item.LocalItemDB.DeleteUnusedTournamentAvatarImage(Util.GetCacheRoundID_ForRankingAvatar(in_tournament_data));
-            m_avatar_loader = new Result.RankingAvatarTextureLoader(ZENROTOR.Item.LocalItemDB.RequestTournamentAvatarImage, false);
+            MJM.Item.LocalItemDB.DeleteUnusedTournamentAvatarImage(Util.GetCacheRoundID_ForRankingAvatar(in_tournament_data));
+            m_avatar_loader = new Result.RankingAvatarTextureLoader(MJM.Item.LocalItemDB.RequestTournamentAvatarImage, false);
 
             if (m_tournament_data.Ranking == null)
             {
@@ -241,7 +242,7 @@ namespace Tournament
 
                 // Skip acts on whichever step is current when the input arrives; see Skip for what
                 // each step does.
-                ZENROTOR.SequenceAuthController.SkipManager.SetSkip((object sender)=>
+                MJM.SequenceAuthController.SkipManager.SetSkip((object sender)=>
                 {
                     Skip();
                 });
@@ -388,7 +389,7 @@ namespace Tournament
             }
 
             // Skip handling is released before the displays it calls into are disposed.
-            ZENROTOR.SequenceAuthController.SkipManager.SkipEnd();
+            MJM.SequenceAuthController.SkipManager.SkipEnd();
             // The ranking window goes first; its display holds the avatar loader, which is
             // disposed last.
             disposeRankingWindow();
@@ -442,7 +443,7 @@ namespace Tournament
                 m_warning_mesage = null;
             }
 
-            m_warning_mesage = new ZENROTOR.Item.ItemDispUtil.DispMessage(in_message, 3f);
+            m_warning_mesage = new MJM.Item.ItemDispUtil.DispMessage(in_message, 3f);
             var message_box = m_warning_mesage.Box;
             message_box.Margin = 32;
             Vector3 pos = message_box.transform.localPosition;
@@ -503,8 +504,8 @@ namespace Tournament
             int render_texture_h = Mathf.CeilToInt(view_rect.height);
             // The sprite size is the texture size divided by the resolution scale, so the texture
             // keeps device pixels while the sprite is laid out in target units.
-            int rendered_tex_w = Mathf.CeilToInt((float)render_texture_w / ZENROTOR.ScreenUtil.getResolutionScale());
-            int rendered_tex_h = Mathf.CeilToInt((float)render_texture_h / ZENROTOR.ScreenUtil.getResolutionScale());
+            int rendered_tex_w = Mathf.CeilToInt((float)render_texture_w / MJM.ScreenUtil.getResolutionScale());
+            int rendered_tex_h = Mathf.CeilToInt((float)render_texture_h / MJM.ScreenUtil.getResolutionScale());
             m_ranking_texture = ObjDisp.ObjDispUtil.createRenderTexture("Rendered Ranking Texture", render_texture_w, render_texture_h);
             m_ranking_texture.filterMode = FilterMode.Point;    //ノイズが目立つため画素を保護
 
@@ -532,11 +533,11 @@ namespace Tournament
                     var tmp = view_rect.center;    
                     // Y is negated to turn the screen-down rect back into up-positive local
                     // coordinates centred on the target screen.
-                    flash_center_pos = new Vector3(tmp.x - ZENROTOR.ScreenUtil.TARGET_WIDTH * 0.5f, -(view_rect.center.y - ZENROTOR.ScreenUtil.TARGET_HEIGHT * 0.5f)); 
+                    flash_center_pos = new Vector3(tmp.x - MJM.ScreenUtil.TARGET_WIDTH * 0.5f, -(view_rect.center.y - MJM.ScreenUtil.TARGET_HEIGHT * 0.5f)); 
                 }
                 //2.指定画面の中央を0として実機クライアントでの解像度に合わせて拡大した座標系
                 {
-                    float zoom_rate = ZENROTOR.ScreenUtil.getResolutionScale();
+                    float zoom_rate = MJM.ScreenUtil.getResolutionScale();
                     flash_center_pos.x = flash_center_pos.x / zoom_rate;
                     flash_center_pos.y = flash_center_pos.y / zoom_rate;  
                 }

@@ -10,6 +10,7 @@ using Result.Ranking;
 using MJM;
 using MJM.Item;
 using Sound;
+using FileSets = DraveBex.FileSets;
 
 namespace Tournament{
 
@@ -189,7 +190,7 @@ namespace Tournament{
                     setupRankingDisp();
                     // The skip handler is registered only after the displays exist, because Skip
                     // calls into them.
-                    SequenceAuthController.SkipManager.SetSkip((object sender) => {
+                    MJM.SequenceAuthController.SkipManager.SetSkip((object sender) => {
                         Skip();
                     });
                     m_timer = WaitTime.WAIT_SCORE_MOVE;
@@ -284,7 +285,7 @@ namespace Tournament{
                 m_warning_mesage.Dispose();
                 m_warning_mesage = null;
             }
-            SequenceAuthController.SkipManager.SkipEnd();
+            MJM.SequenceAuthController.SkipManager.SkipEnd();
             // Ranking parts are torn down before the base plate, which they were snapped to.
             disposeRankingWindow();
             if (m_flash_auth != null) {

@@ -6,8 +6,6 @@ namespace MJM
 
 	using AEWidget;
 
-	using Prj.Log;
-
 	using Sequence;
 
 	using ReloadButtonImpl;

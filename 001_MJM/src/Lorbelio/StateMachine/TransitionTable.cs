@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Prj.StateMachine
 {
-  public struct TransitionTable<state_machine_type>
+  public struct TransitionTable<state_machine_type> : IEnumerable<ITransitionRow>
 		where state_machine_type : StateMachineBase<state_machine_type>
 	{
     ITransitionRow[] rows;
@@ -12,6 +12,14 @@ namespace Prj.StateMachine
     {
       this.rows = rows;
     }
+
+    public void Add(ITransitionRow row)
+    {
+      rows = (rows ?? new ITransitionRow[0]).Concat(new[] { row }).ToArray();
+    }
+
+    public IEnumerator<ITransitionRow> GetEnumerator() { return ((IEnumerable<ITransitionRow>)(rows ?? new ITransitionRow[0])).GetEnumerator(); }
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
     public IEnumerable<ITransitionRow> FindRows(Prj.StateMachine.State.IState<state_machine_type> sourceState, Prj.StateMachine.Event.IEvent e)
     {

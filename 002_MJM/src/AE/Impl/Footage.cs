@@ -108,7 +108,7 @@ namespace AE.Impl
 				if (m_files.Count > 0) {
 					// The frame index is the elapsed inner time times the frame rate, floored; at
 					// 0.5 s and 24 fps this gives frame 12.
-					int index = (int)Math.Floor (innerTime * m_frameRate); // index = s * frame / s
+					int index = (int)System.Math.Floor (innerTime * m_frameRate); // index = s * frame / s
 					// Frames wrap modulo the file count so time past the last frame loops; with 5
 					// files frame 12 picks file 2.
 					int c = index % m_files.Count;

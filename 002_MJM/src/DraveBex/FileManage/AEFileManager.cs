@@ -20,9 +20,9 @@ namespace DraveBex.FileManage
         public AEAuthFileSet FileSet { get { return FileMan.FileSet; } }
         public static implicit operator string(CompData data) { return data.ToString(); }
 
-        public CompData(AEFileSetManager fileMan, string name, bool hasText = true)
+        public CompData(AEFileSetManager fileMan, string name, bool canDuplicate = true)
         {
-            FileMan = fileMan; Name = name; HasText = hasText;
+            FileMan = fileMan; Name = name; HasText = canDuplicate;
         }
 
         public override string ToString()

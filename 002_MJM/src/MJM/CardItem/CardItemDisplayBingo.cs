@@ -23,48 +23,48 @@ namespace MJM.CardItem
 
         AuthParam[] bingoPartsAuthParams = new AuthParam[]
         {
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE01, (int)Priority.Line1, AEU.WrapMode.once, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE02, (int)Priority.Line2, AEU.WrapMode.once, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE03, (int)Priority.Line3, AEU.WrapMode.once, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE04, (int)Priority.Line4, AEU.WrapMode.once, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE05, (int)Priority.Line5, AEU.WrapMode.once, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE06, (int)Priority.Line6, AEU.WrapMode.once, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE07, (int)Priority.Line7, AEU.WrapMode.once, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE08, (int)Priority.Line8, AEU.WrapMode.once, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_HAI_GOLD,   (int)Priority.Base, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_HAI_SILVER, (int)Priority.Base, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_HAI_NORMAL, (int)Priority.Base, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_YAKU_GOLD,  (int)Priority.Base, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_YAKU_SILVER,(int)Priority.Base, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_YAKU_NORMAL,(int)Priority.Base, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LAYOUT_GAME,     (int)Priority.Base, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LAYOUT_RESULT,   (int)Priority.Base, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LAYOUT_JUJU,   (int)Priority.Base, AEU.WrapMode.loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE01, (int)Priority.Line1, AEU.WrapMode.Once, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE02, (int)Priority.Line2, AEU.WrapMode.Once, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE03, (int)Priority.Line3, AEU.WrapMode.Once, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE04, (int)Priority.Line4, AEU.WrapMode.Once, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE05, (int)Priority.Line5, AEU.WrapMode.Once, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE06, (int)Priority.Line6, AEU.WrapMode.Once, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE07, (int)Priority.Line7, AEU.WrapMode.Once, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LINE08, (int)Priority.Line8, AEU.WrapMode.Once, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_HAI_GOLD,   (int)Priority.Base, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_HAI_SILVER, (int)Priority.Base, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_HAI_NORMAL, (int)Priority.Base, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_YAKU_GOLD,  (int)Priority.Base, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_YAKU_SILVER,(int)Priority.Base, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.CARD_YAKU_NORMAL,(int)Priority.Base, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LAYOUT_GAME,     (int)Priority.Base, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LAYOUT_RESULT,   (int)Priority.Base, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.LAYOUT_JUJU,   (int)Priority.Base, AEU.WrapMode.Loop, false, false ),
         };
 
         AuthParam[] bingoActPartsAuthParams = new AuthParam[]
         {
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_PERFECT,     (int)Priority.GetTreasure, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_SPBOX,       (int)Priority.GetTreasure, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_GOLDBOX,     (int)Priority.GetTreasure, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_SILVERBOX,   (int)Priority.GetTreasure, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_WOODBOX,     (int)Priority.GetTreasure, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE01,       (int)Priority.GetLine1, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE02,       (int)Priority.GetLine2, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE03,       (int)Priority.GetLine3, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE04,       (int)Priority.GetLine4, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE05,       (int)Priority.GetLine5, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE06,       (int)Priority.GetLine6, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE07,       (int)Priority.GetLine7, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE08,       (int)Priority.GetLine8, AEU.WrapMode.loop, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE01_SUB,   (int)Priority.GetLine1, AEU.WrapMode.none, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE02_SUB,   (int)Priority.GetLine2, AEU.WrapMode.none, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE03_SUB,   (int)Priority.GetLine3, AEU.WrapMode.none, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE04_SUB,   (int)Priority.GetLine4, AEU.WrapMode.none, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE05_SUB,   (int)Priority.GetLine5, AEU.WrapMode.none, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE06_SUB,   (int)Priority.GetLine6, AEU.WrapMode.none, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE07_SUB,   (int)Priority.GetLine7, AEU.WrapMode.none, false, false ),
-            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE08_SUB,   (int)Priority.GetLine8, AEU.WrapMode.none, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_PERFECT,     (int)Priority.GetTreasure, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_SPBOX,       (int)Priority.GetTreasure, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_GOLDBOX,     (int)Priority.GetTreasure, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_SILVERBOX,   (int)Priority.GetTreasure, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_WOODBOX,     (int)Priority.GetTreasure, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE01,       (int)Priority.GetLine1, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE02,       (int)Priority.GetLine2, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE03,       (int)Priority.GetLine3, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE04,       (int)Priority.GetLine4, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE05,       (int)Priority.GetLine5, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE06,       (int)Priority.GetLine6, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE07,       (int)Priority.GetLine7, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE08,       (int)Priority.GetLine8, AEU.WrapMode.Loop, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE01_SUB,   (int)Priority.GetLine1, AEU.WrapMode.ClampForever, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE02_SUB,   (int)Priority.GetLine2, AEU.WrapMode.ClampForever, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE03_SUB,   (int)Priority.GetLine3, AEU.WrapMode.ClampForever, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE04_SUB,   (int)Priority.GetLine4, AEU.WrapMode.ClampForever, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE05_SUB,   (int)Priority.GetLine5, AEU.WrapMode.ClampForever, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE06_SUB,   (int)Priority.GetLine6, AEU.WrapMode.ClampForever, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE07_SUB,   (int)Priority.GetLine7, AEU.WrapMode.ClampForever, false, false ),
+            new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GETLINE08_SUB,   (int)Priority.GetLine8, AEU.WrapMode.ClampForever, false, false ),
         };
 
         /// <summary>
@@ -571,7 +571,7 @@ namespace MJM.CardItem
         // データ取得
         void makeBingoCardAuthParam( CardItemBingo bingoCard )
         {
-            mainAuthParam = new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.BLOCK_POSITION, basePriority );
+            mainAuthParam = new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.BLOCK_POSITION, string.Empty, basePriority );
 
             foreach( AuthParam param in bingoPartsAuthParams )
             {
@@ -606,7 +606,7 @@ namespace MJM.CardItem
                             string boxNumName = getAgariHaiBoxName( bingoCard.GetData( h, w ) );
 
                             // 牌の絵柄の作成
-                            var boxNumParam = new AuthParam( boxNumName, basePriority + (int)Priority.Box, AEU.WrapMode.loop, false, true );
+                            var boxNumParam = new AuthParam( boxNumName, basePriority + (int)Priority.Box, AEU.WrapMode.Loop, false, true );
                             partsAuthParams.Add( boxNumParam );
                         }
                         break;
@@ -621,7 +621,7 @@ namespace MJM.CardItem
                     if( isNoAct == false )  // 再開した後の次へでは演出抜き
                     {
                         // 達成インジケータ
-                        var masu1Param = new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_MASU, basePriority + (int)Priority.GetMasu, AEU.WrapMode.loop, false, true );
+                        var masu1Param = new AuthParam( DraveBex.FileSets.CARD.BINGO.CompList.GET_MASU, basePriority + (int)Priority.GetMasu, AEU.WrapMode.Loop, false, true );
                         partsAuthParams.Add( masu1Param );
                     }
                 }

@@ -57,8 +57,8 @@ namespace MJM.Delivery
                 .ContinueWith<List<TarFile>>(new ContinuationWithParam<List<DownloadFileData>, List<TarFile>>(this.getAddonFileTask))
                 .ContinueWith<List<TarFile>>(new ContinuationWithParam<List<TarFile>, List<TarFile>>(this.checkAddonFileTask))
                 .ContinueWith<List<Hashtable>>(new ContinuationWithParam<List<TarFile>, List<Hashtable>>(this.writeAddonFileTask))
-                .ContinueWith<Tuple<List<Hashtable>, Hashtable>>(new ContinuationWithParam<List<Hashtable>, Tuple<List<Hashtable>, Hashtable>>(this.makeHeaderListJSONTask))
-                .ContinueWith<List<Hashtable>>(new ContinuationWithParam<Tuple<List<Hashtable>, Hashtable>, List<Hashtable>>(this.writeHeaderListJSONTask))
+                .ContinueWith<Prj.Tuple<List<Hashtable>, Hashtable>>(new ContinuationWithParam<List<Hashtable>, Prj.Tuple<List<Hashtable>, Hashtable>>(this.makeHeaderListJSONTask))
+                .ContinueWith<List<Hashtable>>(new ContinuationWithParam<Prj.Tuple<List<Hashtable>, Hashtable>, List<Hashtable>>(this.writeHeaderListJSONTask))
                 .ContinueWith<List<string>>(new ContinuationWithParam<List<Hashtable>, List<string>>(this.listNewAEFileTask))
                 .OnComplete(new Action<Task<List<string>>>(this.onComplete));
         }
@@ -630,7 +630,7 @@ namespace MJM.Delivery
         /// throws and the header is skipped. Then every index entry whose file no longer exists is
         /// pruned.
         /// </summary>
-        private IEnumerator makeHeaderListJSONTask(List<Hashtable> deliveryFileHeader, Action<Tuple<List<Hashtable>, Hashtable>> resultCallback)
+        private IEnumerator makeHeaderListJSONTask(List<Hashtable> deliveryFileHeader, Action<Prj.Tuple<List<Hashtable>, Hashtable>> resultCallback)
         {
             Hashtable hashtable = DeliveryFileUtil.ReadHeaderListJSON();
             if (hashtable == null)
@@ -675,7 +675,7 @@ namespace MJM.Delivery
             yield break;
         }
 
-        private IEnumerator writeHeaderListJSONTask(Tuple<List<Hashtable>, Hashtable> args, Action<List<Hashtable>> resultCallback)
+        private IEnumerator writeHeaderListJSONTask(Prj.Tuple<List<Hashtable>, Hashtable> args, Action<List<Hashtable>> resultCallback)
         {
             var deliveryFileHeaderList = args.Item1;
             var downloadFileHeaderList = args.Item2;

@@ -7,7 +7,7 @@ namespace MJM.Item
 	/// One customize item as the server describes it (master data plus the per-user uid). Immutable.
 	/// ToJSONObject and CreateFromJSONObject use the same keys, for the local header cache.
 	/// </summary>
-	public class ItemHeader : ITreasureData, IMasterIDItem
+	public struct ItemHeader : ITreasureData, IMasterIDItem
 	{
 		public readonly uint								ID;
 		public readonly ulong								UItemUID;

@@ -1,4 +1,6 @@
 using AEWidget;
+using State = AEWidget.State;
+using StateMachine = AEWidget.StateMachine;
 using Global;
 using MJM.Sequence;
 using AEU = DraveBex;

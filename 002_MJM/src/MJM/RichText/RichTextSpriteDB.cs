@@ -6,6 +6,7 @@ using AE;
 using DraveBex;
 using AEWidget;
 using DraveBex.SpriteDB;
+using ClipTexture = AEWidget.ClipTexture;
 using FontRender;
 
 namespace MJM.RichText

@@ -1,7 +1,6 @@
 using MJM;
 using AEU = DraveBex;
 using AEWidget;
-using MJM.Config;
 using DLFileList;
 
 namespace Menu.Config

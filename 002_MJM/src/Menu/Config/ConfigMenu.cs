@@ -1,5 +1,6 @@
 using DraveBex;
 using MJM.Sequence;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu.Config
 {

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using AEWidget;
 using MJM.GameMode;
-using Zenvora.AgeConfirm.UI;
 using MJM.SystemUI;
-using MJM.SystemUI.Windows;
 using AEU = DraveBex;
 
 namespace Menu.Config

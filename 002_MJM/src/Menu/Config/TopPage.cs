@@ -1,6 +1,5 @@
 using UnityEngine;
 using AEWidget;
-using Zenvora.AgeConfirm.UI;
 using AEU = DraveBex;
 
 namespace Menu.Config

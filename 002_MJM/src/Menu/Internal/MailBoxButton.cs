@@ -1,6 +1,5 @@
 using MJM;
 using MJM.Network;
-using MJM.WebAPI.Response;
 using MJM.Sequence;
 using MJM.SystemUI;
 using MJM.SystemUI.Notification;

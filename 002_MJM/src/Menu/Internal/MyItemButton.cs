@@ -1,5 +1,4 @@
 using MJM;
-using MJM.BottomBarButtonAttachment;
 using AEWidget;
 using Sound;
 

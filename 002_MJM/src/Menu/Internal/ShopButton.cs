@@ -1,6 +1,5 @@
 using AEW = AEWidget;
 using MJM.Sequence;
-using MJM.UI;
 
 namespace Menu.Internal
 {

@@ -9,6 +9,7 @@ using MJM;
 using MJM.Item;
 using MJM.Item.Treasure;
 using MJM.Network.UserCustomize;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu.Item
 {

@@ -1,15 +1,11 @@
-using AE.Net;
 using DraveBex.FileSets;
 using AEWidget;
-using Collection;
 using MJM;
 using MJM.Item;
 using MJM.Network;
 using MJM.Network.UserCustomize;
 using Sound;
-using StageBuilder.Sound;
 using System.Net;
-using UI.Touch;
 using UnityEngine;
 
 namespace Menu.Item

@@ -10,10 +10,10 @@ using MJM.Item.Treasure.TreasureDisp;
 using MJM.Network;
 using MJM.Network.UserCustomize;
 using MJM.SystemUI;
-using MJM.Network.Lobby;
 using NORLATEC;
 
 using Sound;
+using FileSets = DraveBex.FileSets;
 
 
 namespace Menu.Item

@@ -1,7 +1,4 @@
-using AE.Utility;
-using Common.AE;
 using DLFileList;
-using Location;
 using MJM;
 using MJM.Network;
 using MJM.OfficialInfo;

@@ -1,22 +1,17 @@
 using AEWidget;
 using AEWidget.Generic;
-using CharacterPresentationUI;
-using FountainOfMoneyLib;
-using Menu.Shop;
 using MJM;
 using MJM.CardItem;
-using MJM.GameStatus;
 using MJM.Item;
 using MJM.Network;
 using MJM.Network.MedalExchange;
 using MJM.Network.Userdata;
-using MJM.Process;
 using MJM.SystemUI;
-using MJM.Text;
 using Sound;
 using System.Collections.Generic;
 using System.Net;
 using UnityEngine;
+using Treasure = MJM.Item.Treasure;
 
 namespace Menu.Item
 {

@@ -1,7 +1,6 @@
 using MJM;
 using MJM.Sequence;
 using MJM.OfficialInfo;
-using Menu.Shop;
 
 namespace Menu.Item {
 	/// <summary>

@@ -1,4 +1,3 @@
-using MJM.Responder;
 
 namespace Menu.Item
 {

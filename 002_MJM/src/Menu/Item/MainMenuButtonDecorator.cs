@@ -1,5 +1,4 @@
 using UnityEngine;
-using MJM.MenuItem.Internal;
 
 namespace Menu.Item
 {

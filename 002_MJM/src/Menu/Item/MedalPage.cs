@@ -1,6 +1,4 @@
 using UnityEngine;
-using MJM.MenuItem.Internal;
-using MJM.MenuItem;
 using MJM.OfficialInfo;
 using MJM.Sequence;
 

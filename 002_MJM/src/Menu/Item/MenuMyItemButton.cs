@@ -1,8 +1,6 @@
 using UnityEngine;
-using MJM.MenuItem;
 using MJM.Sequence;
 using AEWidget;
-using MJM.MenuItem.Internal;
 
 namespace Menu.Item
 {

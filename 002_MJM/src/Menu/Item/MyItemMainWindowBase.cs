@@ -1,7 +1,6 @@
 using AEU = DraveBex;
 namespace Menu.Item
 {
-    using AEU = global::AE.Unity;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,28 +1,21 @@
 using DraveBex;
-using DraveBex.NetUtil;
 
 using MJM;
 using MJM.Network;
 using MJM.SystemUI;
-using MJM.Tutorial;
 using MJM.Sequence;
-using MJM.Dialog;
 using MJM.Item;
 using MJM.Item.Treasure;
-using MJM.DebugManager;
 using MJM.OfficialInfo;
 
-using ExchangeShop.Medal;
 
 using AEWidget;
-using AEWidget.Util;
 
 using UnityEngine;
 
 using System.Collections.Generic;
 
 using Sound;
-using AEGameSystem.Network;
 
 namespace Menu.Item
 {

@@ -7,7 +7,6 @@ using UnityEngine;
 
 using MJM;
 using MJM.OfficialInfo;
-using MJM.Dialog;
 using MJM.Item;
 using MJM.Item.Treasure;
 using MJM.Item.Treasure.TreasureDisp;

@@ -6,8 +6,6 @@ using MJM.Item;
 using MJM.Item.Treasure;
 using MJM.Item.Treasure.TreasureProperty;
 using MJM.Network;
-using MJM.Network.CommonBonus;
-using MJM.Network.ConsumeToken;
 using MJM.Network.MedalExchange;
 using MJM.Network.UserCustomize;
 using MJM.SystemUI;

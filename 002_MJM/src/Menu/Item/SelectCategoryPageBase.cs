@@ -3,14 +3,10 @@ using System.Collections.Generic;
 
 using DraveBex;
 using AEWidget;
-using AEWidgetUtil;
-using AEEffekseer;
 
 using MJM;
 using MJM.Sequence;
 using MJM.Item;
-using MJM.Mission;
-using Support_AE.PrisonerOfAsuna;
 
 namespace Menu.Item
 {

@@ -1,4 +1,3 @@
-using AE.UI;
 using DraveBex.FileSets;
 using DLFileList;
 using MJM;

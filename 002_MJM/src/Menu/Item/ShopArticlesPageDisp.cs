@@ -2,13 +2,10 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using AbstArt;
 
 using DraveBex;
 using AEWidget;
 
-using Item.Input;
-using Item.Button;
 
 using SoundDefines = Sound.SoundDefines;
 using EventHandler = AEWidget.EventHandler;

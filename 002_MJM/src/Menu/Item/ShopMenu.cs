@@ -4,6 +4,7 @@ using MJM.OfficialInfo;
 using MJM.Sequence;
 using System.Collections.Generic;
 using DraveBex.FileManage;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu.Item
 {

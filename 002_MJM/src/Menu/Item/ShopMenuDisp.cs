@@ -1,12 +1,11 @@
 using UnityEngine;
 
-using AbstArt;
 
 using DraveBex;
 using AEWidget;
-using Item.Button;
 
 using Sound;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu.Item
 {

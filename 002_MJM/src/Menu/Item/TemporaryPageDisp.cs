@@ -1,5 +1,4 @@
 using MJM.Item.Treasure.TreasureDisp;
-using MJM.Item.Treasure.TreasureDisp.Cell;
 using System.Collections.Generic;
 using Sound;
 

@@ -3,8 +3,6 @@ using MJM;
 using MJM.Item;
 using MJM.Item.Treasure.TreasureDisp;
 using UnityEngine;
-using MJM.Item.Treasure.TreasureDisp.Cell;
-using MJM.InhouseProduct;
 
 /**
  チケットページ

@@ -9,14 +9,13 @@ using AEWidget.Footage;
 using MJM;
 using MJM.SystemUI;
 using MJM.SystemUI.Notification;
-using MJM.ItemWindow;
 using MJM.OfficialInfo;
 using MJM.Item;
 using MJM.Network;
 using ObjDisp;
 using DraveBex;
-using Util;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu.LoginBonus
 {

@@ -5,10 +5,8 @@ using MJM.Network;
 using MJM.Network.Internal;
 using UnityEngine;
 using System.Collections.Specialized;
-using MJM.Network.Internal.V2;
 
 using MJM;
-using MJM.Menu.SubWindow;
 using MJM.OfficialInfo;
 #endregion
 

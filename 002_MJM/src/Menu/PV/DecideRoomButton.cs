@@ -4,17 +4,11 @@ using UnityEngine;
 using MJM;
 using MJM.Internal;
 using MJM.Network;
-using MJM.Network.Asset;
-using MJM.Network.Internal.V2;
 using MJM.Network.Playdata;
-using MJM.Introduction;
-using MJM.Map;
 using MJM.Sequence;
 using MJM.SystemUI;
 
 using UserData = MJM.UserDataManager;
-using UW = KeyboardWrapperLib.UserWriteExecutor;
-using UWResult = KeyboardWrapperLib.UserWriteResultAttribute;
 #endregion namespace
 
 

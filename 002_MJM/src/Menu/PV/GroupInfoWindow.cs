@@ -9,7 +9,6 @@ using MJM.Network.Playdata;
 using MJM.OfficialInfo;
 using MJM.Sequence;
 using MJM.SystemUI;
-using MJM.UI;
 
 using AEIF = AE;
 using AEWF = AEWidget.Footage;

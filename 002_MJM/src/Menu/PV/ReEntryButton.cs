@@ -7,7 +7,6 @@ using MJM.Internal;
 using MJM.Network;
 using MJM.Sequence;
 using MJM.SystemUI;
-using MJM.UI;
 using MJM.Network.Playdata;
 
 using UserData = MJM.UserDataManager;

@@ -1,10 +1,7 @@
 using AEWidget;
-using Balance;
 using MJM;
 using MJM.OfficialInfo;
 using MJM.Sequence;
-using MJM.Story;
-using Network;
 
 namespace Menu.Replay
 {

@@ -1,3 +1,5 @@
+using FileSets = DraveBex.FileSets;
+using FileManage = DraveBex.FileManage;
 namespace Menu.TournamentResult
 {
     using AEU = DraveBex;

@@ -1,3 +1,4 @@
+using FileSets = DraveBex.FileSets;
 namespace Menu.TournamentResult
 {
 	using DraveBex;

@@ -56,7 +56,6 @@ namespace Menu.TrainingMode
 
 			SpriteDB db;
 
-			using (AE.IComposition composition = DraveBex.FileSets.MENU.TRAINING.Manager.FileSet.NewComposition("SPRITES"))
 			{
 				if (composition == null)
 				{

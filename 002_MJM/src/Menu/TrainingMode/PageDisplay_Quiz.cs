@@ -8,6 +8,8 @@ using DraveBex;
 using AEWidget;
 
 using Training;
+using FileSets = DraveBex.FileSets;
+using FileManage = DraveBex.FileManage;
 
 namespace Menu.TrainingMode
 {

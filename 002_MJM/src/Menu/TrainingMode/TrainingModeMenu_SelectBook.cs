@@ -8,6 +8,7 @@ using Sound;
 using System.Collections.Generic;
 using UnityEngine;
 using AEWidget;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu.TrainingMode
 {

@@ -6,6 +6,7 @@ using MJM.OfficialInfo;
 using System.Collections.Generic;
 using UnityEngine;
 using AEWidget;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu.TrainingMode
 {

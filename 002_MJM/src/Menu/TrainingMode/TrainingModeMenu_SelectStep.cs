@@ -5,6 +5,7 @@ using MJM.OfficialInfo;
 using MJM.Sequence;
 using System.Collections.Generic;
 using AEWidget;
+using FileSets = DraveBex.FileSets;
 
 namespace Menu.TrainingMode
 {

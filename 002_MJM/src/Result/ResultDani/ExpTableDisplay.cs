@@ -10,6 +10,8 @@ using DraveBex;
 using MJM;
 using MJM.Design;
 using AEU = DraveBex;
+using FileManage = DraveBex.FileManage;
+using FileSets = DraveBex.FileSets;
 
 namespace Result.ResultDani
 {

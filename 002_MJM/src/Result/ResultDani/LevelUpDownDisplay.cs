@@ -97,9 +97,9 @@ namespace Result.ResultDani
 
 			string aeName = string.Empty;
 
-			// Ranks from SAIKYOI_1 upward share one SAIKYO animation and show the level as digits;
+			// Ranks from SAIKYOUI upward share one SAIKYO animation and show the level as digits;
 			// lower ranks each have their own UP_/DOWN_ animation named after the enum value.
-			if (dani.daniLevel >= DaniLevel.SAIKYOI_1)
+			if (dani.daniLevel >= DaniLevel.SAIKYOUI)
 			{
 				if (daniUpDown > 0)
 				{

@@ -67,16 +67,16 @@ namespace Result.ResultDani {
         private List<AuthParam> partsAuthParams = new List<AuthParam>();
         private AuthParam mainAuthParam = new AuthParam(DraveBex.FileSets.RESULT.SEKIBAN.CompList.LEVEL_UP_AE,
             (int)0,                       // Priority
-            AEU.WrapMode.PlayOnce,  // プレイモード
+            AEU.WrapMode.Once,  // プレイモード
             true, false);               // メインオブジェクトか？
 
         private AuthParam[] commonParts = {
             new AuthParam(DraveBex.FileSets.RESULT.SEKIBAN.CompList.CLASS_CHANGE_AE,
-                (int)Priority.InOutFlash, AEU.WrapMode.PlayOnce, false, false),
+                (int)Priority.InOutFlash, AEU.WrapMode.Once, false, false),
             new AuthParam(DraveBex.FileSets.RESULT.SEKIBAN.CompList.SEKIBAN_IN,
-                (int)Priority.InOutFlash, AEU.WrapMode.PlayOnce, false, false),
+                (int)Priority.InOutFlash, AEU.WrapMode.Once, false, false),
             new AuthParam(DraveBex.FileSets.RESULT.SEKIBAN.CompList.GAUGE_IN,
-                (int)Priority.InOutFlash, AEU.WrapMode.PlayOnce, false, false),
+                (int)Priority.InOutFlash, AEU.WrapMode.Once, false, false),
         };
 
         private DaniActSeTbl[] levelUpSe = {
@@ -155,7 +155,7 @@ namespace Result.ResultDani {
                 if (IsDown) {
                     DaniData downDani = new DaniData(sekibanStatus.Dani.daniLevel);
                     downDani.DaniDown();
-                    if (DaniData.GetDaniType(downDani.daniLevel) == DaniType.Normal) {
+                    if (DaniData.GetDaniType(downDani.daniLevel) == DaniType.NORMAL) {
                         return true;
                     }
                 }
@@ -579,14 +579,14 @@ namespace Result.ResultDani {
                 partsAuthParams.Add(
                     new AuthParam(beforeInnerName,
                         (int)Priority.Inner,
-                        AEU.WrapMode.PlayOnce,
+                        AEU.WrapMode.Once,
                         false,
                         false));
 
                 partsAuthParams.Add(
                     new AuthParam(beforeOuterName,
                         (int)Priority.Outer,
-                        AEU.WrapMode.PlayOnce,
+                        AEU.WrapMode.Once,
                         false,
                         false));
             }
@@ -597,14 +597,14 @@ namespace Result.ResultDani {
                 partsAuthParams.Add(
                     new AuthParam(afterInnerName,
                         (int)Priority.Inner,
-                        AEU.WrapMode.PlayOnce,
+                        AEU.WrapMode.Once,
                         false,
                         false));
 
                 partsAuthParams.Add(
                     new AuthParam(afterOuterName,
                         (int)Priority.Outer,
-                        AEU.WrapMode.PlayOnce,
+                        AEU.WrapMode.Once,
                         false,
                         false));
             }
@@ -618,7 +618,7 @@ namespace Result.ResultDani {
                     partsAuthParams.Add(
                         new AuthParam(beforeBallName,
                             (int)Priority.Ball,
-                            AEU.WrapMode.PlayOnce,
+                            AEU.WrapMode.Once,
                             true,
                             false));
                 }
@@ -626,7 +626,7 @@ namespace Result.ResultDani {
                 partsAuthParams.Add(
                     new AuthParam(holeName,
                         (int)Priority.Hole,
-                        AEU.WrapMode.PlayOnce,
+                        AEU.WrapMode.Once,
                         true,
                         false));
                 // 玉-後
@@ -635,14 +635,14 @@ namespace Result.ResultDani {
                     partsAuthParams.Add(
                         new AuthParam(afterBallName,
                             (int)Priority.Ball,
-                            AEU.WrapMode.PlayOnce,
+                            AEU.WrapMode.Once,
                             true,
                             false));
                 }
                 partsAuthParams.Add(
                     new AuthParam(holeName,
                         (int)Priority.Hole,
-                        AEU.WrapMode.PlayOnce,
+                        AEU.WrapMode.Once,
                         true,
                         false));
 
@@ -655,7 +655,7 @@ namespace Result.ResultDani {
                 partsAuthParams.Add(
                     new AuthParam(beforeDaniName,
                         (int)Priority.Dani,
-                        AEU.WrapMode.PlayOnce,
+                        AEU.WrapMode.Once,
                         true,
                         false));
             }
@@ -664,7 +664,7 @@ namespace Result.ResultDani {
                 partsAuthParams.Add(
                     new AuthParam(afterDaniName,
                         (int)Priority.Dani,
-                        AEU.WrapMode.PlayOnce,
+                        AEU.WrapMode.Once,
                         true,
                         false));
             }

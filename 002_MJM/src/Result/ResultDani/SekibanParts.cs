@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MJM;
 using MJM.SequenceAuthController;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using System.Linq;
 
 namespace Result.ResultDani

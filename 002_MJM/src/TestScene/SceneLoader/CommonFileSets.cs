@@ -1,4 +1,4 @@
-using DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace TestScene.SceneLoader
 {
@@ -6,11 +6,11 @@ namespace TestScene.SceneLoader
     {
         public static void Load()
         {
-            // Loaded to be kept through scene unloads, so scenes opened straight from the loader
-            // find these sets already present.
-            FileSets.MENU.GAME_OFFLINE.Load(isRetainOnUnload: true);
-            FileSets.EVENT.EVENT_BUTTON.Load(isRetainOnUnload: true);
-            FileSets.MENU.EXCHANGE.Load(isRetainOnUnload: true);
+            // Loaded up front, so scenes opened straight from the loader find these sets present
+            // (this version's file sets have no keep-on-unload option).
+            FileSets.MENU.GAME_OFFLINE.Load();
+            FileSets.EVENT.EVENT_BUTTON.Load();
+            FileSets.MENU.EXCHANGE.Load();
         }
 
         /// <summary>

@@ -28,9 +28,9 @@ namespace TestScene.SceneLoader
         /// </summary>
         System.Collections.IEnumerator preprocess()
         {
-            DraveBex.FileSets.CommonFileSets.Load();
+            CommonFileSets.Load();
             DraveBex.FileSets.MENU.ITEM.Load(true);
-            while (DraveBex.FileSets.CommonFileSets.IsLoading() || DraveBex.FileSets.MENU.ITEM.IsLoading)
+            while (CommonFileSets.IsLoading() || DraveBex.FileSets.MENU.ITEM.IsLoading)
             {
                 yield return new UnityEngine.WaitForEndOfFrame();
             }

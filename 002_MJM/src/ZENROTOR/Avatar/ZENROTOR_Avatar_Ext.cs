@@ -1,4 +1,5 @@
 using UnityEngine;
+using Renderer = AEWidget.TextureRenderer.AETextureRenderer;
 
 namespace MJM.Avatar
 {

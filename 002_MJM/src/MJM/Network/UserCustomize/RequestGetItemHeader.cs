@@ -57,7 +57,7 @@ namespace MJM.Network.UserCustomize
 			bool success =  statusCode == HttpStatusCode.OK;
             // This is a nullable struct: null means no header, whether from a 404, an error or a
             // type that cannot convert.
-            ItemHeader header = null;
+            ItemHeader? header = null;
 
 			if(success)
 			{

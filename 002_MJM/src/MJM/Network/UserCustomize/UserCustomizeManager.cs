@@ -267,6 +267,6 @@ namespace MJM.Network.UserCustomize
     public delegate void ReceiveGetItemHeaderCallback(
         bool success,   //成功フラグ
         HttpStatusCode statusCode,
-        ItemHeader header);   //取得したアイテムヘッダ(成功時のみ)
+        ItemHeader? header);   //取得したアイテムヘッダ(成功時のみ)
     #endregion
 }

@@ -1,5 +1,4 @@
-using JSONUtil = MJM.JSONUtil;
-using PrjStringUtil = MJM.PrjStringUtil;
+using MJM;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using AEU = DraveBex;
-using DraveBex = AE.Util;
 
 namespace MJM.Item.Treasure.TreasureProperty
 {

@@ -1,10 +1,8 @@
 using UnityEngine;
 
 using AEU = DraveBex;
-using DraveBex = AE.Util;
 using MJM.Item;
 
-using MenuLogic;
 
 namespace MJM.Item.Treasure.TreasureProperty
 {

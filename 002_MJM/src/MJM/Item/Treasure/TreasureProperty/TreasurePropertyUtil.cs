@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 using AEU = DraveBex;
-using DraveBex = AE.Util;
 
 using MJM.CardItem;
 
