@@ -7,7 +7,6 @@ using ObjDisp;
 using Game.Console;
 using Game.Player;
 using BribeVex;
-using UI;
 
 using System.Collections.Generic;
 using System.Linq;

@@ -222,7 +222,7 @@ public class MahjongAnalyze {
 			return (0);
 		}
 
-		for (MJM.PaiNum pn = MJM.PaiNum.PN_TON; pn < MJM.PaiNum.PN_MAX; pn++) {
+		for (MJM.PaiNum pn = MJM.PaiNum.PN_TON; pn < MJM.PaiNum.PN_PAI_MAX; pn++) {
 			int nb_mentsu_yaku = 0;
 			int nb_mentsu = 0;
 
@@ -1284,8 +1284,8 @@ public class MahjongAnalyze {
 		aw.step = NORLATEC.ReachAnkanWork.Step.GET_LIST;
 		aw.finished = false;
 
-		NORLATEC.Hmap hm = new NORLATEC.Hmap (tehai);
-		for (int i = 0; i < (int)MJM.PaiNum.PN_MAX; i++) {
+		NORLATEC.Hmap hm = new NORLATEC.Hmap (tehai, false);
+		for (int i = 0; i < (int)MJM.PaiNum.PN_PAI_MAX; i++) {
 			MJM.PaiNum pai = (MJM.PaiNum)i;
 			if (hm.GetHave (pai) != 3) {
 				continue;
@@ -2175,10 +2175,10 @@ public class MahjongAnalyze {
 	public List<MJM.PaiNum> NorlatecGetChkPnList(MJM.Tehai tehai, bool kokushi) {
 		List<MJM.PaiNum> result = new List<MJM.PaiNum> ();
 
-		NORLATEC.Hmap hm = new NORLATEC.Hmap (tehai);
+		NORLATEC.Hmap hm = new NORLATEC.Hmap (tehai, false);
 
 		if (kokushi) {
-			for (int i = 0; i < (int)MJM.PaiNum.PN_MAX; i++) {
+			for (int i = 0; i < (int)MJM.PaiNum.PN_PAI_MAX; i++) {
 				MJM.PaiNum pai = (MJM.PaiNum)i;
 				if (NORLATEC.Utility.IS_YAOCHU_HAI (pai)) {
 					hm.Add (pai);
@@ -2209,7 +2209,7 @@ public class MahjongAnalyze {
 			}
 
 			NORLATEC.Hmap hm_all = new NORLATEC.Hmap (tehai, true);
-			for (int i = 0; i < (int)MJM.PaiNum.PN_MAX; i++) {
+			for (int i = 0; i < (int)MJM.PaiNum.PN_PAI_MAX; i++) {
 				MJM.PaiNum pai = (MJM.PaiNum)i;
 				if (hm.GetHave (pai) == 0) {
 					continue;
@@ -2220,7 +2220,7 @@ public class MahjongAnalyze {
 			}
 		}
 
-		for (int i = 0; i < (int)MJM.PaiNum.PN_MAX; i++) {
+		for (int i = 0; i < (int)MJM.PaiNum.PN_PAI_MAX; i++) {
 			MJM.PaiNum pai = (MJM.PaiNum)i;
 			if (hm.GetHave (pai) > 0) {
 				result.Add (pai);
@@ -2238,7 +2238,7 @@ public class MahjongAnalyze {
 		List<MJM.PaiNum> result = new List<MJM.PaiNum> ();
 
 		NORLATEC.Hmap hm_chk = bakyou.GetOpenPai(tehai);
-		for (MJM.PaiNum pn = MJM.PaiNum.PN_NULL; pn < MJM.PaiNum.PN_MAX; pn++) {
+		for (MJM.PaiNum pn = MJM.PaiNum.PN_NULL; pn < MJM.PaiNum.PN_PAI_MAX; pn++) {
 			if (!NORLATEC.Utility.CHK_PN (pn)) {
 				continue;
 			}
@@ -2265,8 +2265,8 @@ public class MahjongAnalyze {
 			return (result);
 		}
 
-		NORLATEC.Hmap hm = new NORLATEC.Hmap (tehai);
-		for (MJM.PaiNum pn = MJM.PaiNum.PN_NULL; pn < MJM.PaiNum.PN_MAX; pn++) {
+		NORLATEC.Hmap hm = new NORLATEC.Hmap (tehai, false);
+		for (MJM.PaiNum pn = MJM.PaiNum.PN_NULL; pn < MJM.PaiNum.PN_PAI_MAX; pn++) {
 			if (!NORLATEC.Utility.CHK_PN (pn)) {
 				continue;
 			}

@@ -62,6 +62,7 @@ namespace UnityEngine
             c.name = name;
             components.Add(c);
             var b = c as MonoBehaviour;
+            if (b != null) SerializedDefaults.Fill(b);
             if (b != null && activeInHierarchy) { b.EnsureAwake(); if (b.enabled && !b.destroyed) b.CallMessage("OnEnable"); }
             return c;
         }

@@ -41,6 +41,7 @@ namespace AEWidget
 
         public AEU.SpriteBase aeItem { get { return aeWidgetCore.aeItem; } }
         public AEWidgetPlayer aePlayer { get { return aeWidgetCore.aeItem; } }
+        protected StateMachine.IStateMachine<Command> stateMachine { get { return aeWidgetCore.stateMachine; } }
 
         public virtual void Dispose()
         {

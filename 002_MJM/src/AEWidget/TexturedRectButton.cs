@@ -149,7 +149,7 @@ namespace AEWidget
 
 		protected virtual void pack ()
 		{
-			pack (AEU.LayoutPivot.Center);
+			pack (AEU.LayoutPivot.MiddleCenter);
 		}
 
 		protected void pack (AEU.LayoutPivot anchorPoint)

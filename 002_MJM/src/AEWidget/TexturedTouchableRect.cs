@@ -37,7 +37,7 @@ namespace AEWidget
             if (skin != null){
                 Skin = skin;
             }else{
-                Skin = Resources.Load("ChipTexture/WINDOW", typeof(Texture)) as Texture;
+                Skin = UnityEngine.Resources.Load("ChipTexture/WINDOW", typeof(Texture)) as Texture;
             }
             Width = width;
             Height = height;

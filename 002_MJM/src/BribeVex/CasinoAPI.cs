@@ -2,12 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Text;
-using Sphingo;
+using static SpCasino;
 using MJM;
 using MJM.Casino;
-using MJM.Lobby;
 using static MJM.DeviceInfo;
-using Cutscene;
 
 namespace BribeVex {
 	/// <summary>
@@ -292,7 +290,7 @@ namespace BribeVex {
 				NetStatus = nstat;
 
 				// ネットが復旧したら再接続を試みる
-				if(nstat != NetStat.NONE) {
+				if(nstat != NetStat.NotReachable) {
 					Reconnect();
 				}
 			}
@@ -729,7 +727,7 @@ namespace BribeVex {
 		public virtual void sendSelectBetRate(int idx, int betRate) {
 			int[] data = new int[4];
 
-			data[0] = (int)SpCasino.casinoCmd.SEL_BETRATE;
+			data[0] = (int)SpCasino.casinoCmd.SELECT_BET;
 			// This key is not stored, so it does not affect which results are accepted.
 			data[1] = makeRequestKey();	// requestKey
 			data[2] = idx;
@@ -766,7 +764,7 @@ namespace BribeVex {
 			// accepted.
 			requestKey = makeRequestKey();
 
-			data[0] = (int)SpCasino.casinoCmd.SEL_DOUBLE;
+			data[0] = (int)SpCasino.casinoCmd.ACT_SELECT;
 			data[1] = requestKey;	// requestKey
 			data[2] = idx;
 
@@ -783,7 +781,7 @@ namespace BribeVex {
 			int[] data = new int[2];
 			requestKey = makeRequestKey();
 
-			data[0] = (int)SpCasino.casinoCmd.COLLECT_WIN;
+			data[0] = (int)SpCasino.casinoCmd.ACT_COLLECT;
 			data[1] = requestKey;
 
 			// Sphingoライブラリのゲームデータ送信
@@ -828,7 +826,7 @@ namespace BribeVex {
 			int nb_data = 4+param.Count;
 			int[] data = new int[nb_data];
 
-			data[0] = (int)SpCasino.casinoCmd.DEBUG_CMD;
+			data[0] = (int)SpCasino.casinoCmd.DBG_CMD;
 			data[1] = makeRequestKey();
 			data[2] = (int)dbgCmd;
 			data[3] = param.Count;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using BribeVex;
 
-using RENVOFEN.General;
 using MJM.Casino;
 
 namespace BribeVex {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using RENVOFEN.General;
 using MJM.Casino;
 
 namespace BribeVex {
@@ -25,13 +24,13 @@ namespace BribeVex {
 		// 定数
 	
 		// 変数
-		private ZENROTOR.Casino.CasinoGame game_id;
+		private CasinoGame game_id;
 		// Public 関数
-		public CasinoConnectState( ZENROTOR.Casino.CasinoGame gameID ) {
+		public CasinoConnectState( CasinoGame gameID ) {
 			game_id = gameID;
 		}
 
-		public static CasinoGameState Create( ZENROTOR.Casino.CasinoGame gameID ) {
+		public static CasinoGameState Create( CasinoGame gameID ) {
 			return new CasinoConnectState( gameID );
 		}
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-using RENVOFEN.General;
 using MJM.Casino;
 
 namespace BribeVex {
@@ -92,7 +91,7 @@ namespace BribeVex {
 			// unless recovery is active.
 			requestKey = makeRequestKey();
 
-			data[0] = ( int ) SpCasino.casinoCmd.POK_DBLE_ACT;
+			data[0] = ( int ) SpCasino.casinoCmd.ACT_DBLE_BET;
 			data[1] = requestKey;
 			data[2] = bet;
 			SpCasino.spwSendGameData( data , 12 , true );
@@ -114,7 +113,7 @@ namespace BribeVex {
 
 			requestKey = makeRequestKey();
 
-			data[0] = ( int ) SpCasino.casinoCmd.POK_MAIN_ACT;
+			data[0] = ( int ) SpCasino.casinoCmd.ACT_HOLD;
 			data[1] = requestKey;
 			// hold must have at least five entries, or this throws. Any entries past five are
 			// ignored.

@@ -1,10 +1,9 @@
 using UnityEngine;
 using CasinoDisp;
-using CasinoDisp.Defines;
+using static CasinoDisp.Defines;
 using BribeVex;
 using MJM.Sequence;
 using System.Collections;
-using MjUserResource;
 using DraveBex;
 using Prj.StateMachine;
 using Prj.StateMachine.State;
@@ -14,9 +13,9 @@ using CasinoDisp.Card;
 using CasinoDisp.Card.Poker;
 using MJM.Casino;
 using MJM;
-using MJM.SystemUI.MessageDialog;
-using MjUtility;
+using static MJM.SystemUI.MessageDialog;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace Casino {
 
@@ -225,7 +224,7 @@ namespace Casino {
               false,
               0,
               0,
-              PokerAPI.PokerMode.NORMAL,
+              PokerAPI.PokerMode.MAIN,
               PokerAPI.PokerHandName.THREE_OF_A_KIND,
               new System.Collections.Generic.List<int>{
                 PokerAPI.GetPokerSuitSymbol( PokerAPI.PokerSuit.CLUBS, PokerAPI.PokerSymbol.ACE ),
@@ -265,7 +264,7 @@ namespace Casino {
 
         // The double pack is loaded only while SetMyHand builds the cards, then the normal pack is
         // restored for later drawing.
-        if( machine.m_parent.GameRule.Rule == PokerRule.JokersDouble )
+        if( (PokerRule)machine.m_parent.GameRule.Rule == PokerRule.JokersDouble )
           general_status.DispBase.ReloadCardPack( CardForDisp.CardPack.DOUBLE );
         
         disp_base.SetMyHand(

@@ -10,7 +10,6 @@ using MJM.Network;
 using System.Collections.Generic;
 using System.Linq;
 using MJM.Network.CasinoPlay;
-using CommonStructure;
 using AEU = DraveBex;
 
 namespace Casino {
@@ -116,8 +115,8 @@ namespace Casino {
 
             //CRIのロゴの表示/非表示設定
             parent.CasinoCommonDisp.SetVisibleCRILogo(
-                bg : bgCreator,
-                visible : ( parent.GameRule.Game == MJM.Casino.CasinoGame.SelnoLix ) );
+                in_bet_menu_auth : bgCreator,
+                in_visible : ( parent.GameRule.Game == MJM.Casino.CasinoGame.SelnoLix ) );
 
             // casino_statsが返ってくるまで待つ
             m_casino_stats_polling_task = CoroutineBeh.StartCoroutine(
@@ -205,11 +204,9 @@ namespace Casino {
                                 // before the first is disposed in OnExit.
                                 if ( touchMask == null ) {
                                     touchMask = new TouchMask(
-                                        debugName : "CasinoBetMenu touchmask",
-                                        touchAreaGroupName : TouchWrapper.TouchAreaGroupName.ItemMenu,
-                                        drawTouchAreaGroupIndex : 0,
-                                        reject : false,
-                                        addLayer : true
+                                        in_name : "CasinoBetMenu touchmask",
+                                        in_group_name : TouchWrapper.TouchAreaGroupName.ItemMenu,
+                                        in_priority : 0
                                     );
                                 }
                             } else {
@@ -398,7 +395,7 @@ namespace Casino {
                 this.index = index;
                 this.game = game;
 
-                DraveBex.AEFunctions.SetAnchorPoint( this.aePlayer, AEU.LayoutPivot.TOP | AEU.LayoutPivot.HCENTER );
+                DraveBex.AEFunctions.SetAnchorPoint( this.aePlayer, AEU.LayoutPivot.TopCenter );
 
                 //パパから貰う座標を設定
                 DraveBex.AEFunctions.SnapToAELayer( bg, makePosLayerName( index ), this.transform );

@@ -39,7 +39,7 @@ namespace Casino
 				return new MJM.Sequence.MessageDialogSequence<CasinoSequenceManager>(
 					message:"サーバーと通信できません。",
 					next : new LeaveCasinoSceneSequence(SceneName.Login, parent),
-					manager : parent );
+					parent : parent );
 			}
 		}
 		/// <summary>
@@ -69,8 +69,8 @@ namespace Casino
 
 			//CRIの表示・非表示
 			this.parent.CasinoCommonDisp.SetVisibleCRILogo(
-                bg : this.m_bg_auth, 
-				visible : ( this.parent.GameRule.Game == MJM.Casino.CasinoGame.SelnoLix ) 
+                in_bet_menu_auth : this.m_bg_auth, 
+				in_visible : ( this.parent.GameRule.Game == MJM.Casino.CasinoGame.SelnoLix ) 
 			);
 
 

@@ -7,29 +7,23 @@ using UnityEngine;
 using Event = Prj.StateMachine.Event;
 using State = Prj.StateMachine.State;
 using StateMachine = Prj.StateMachine;
-using CState = Prj.StateMachine.CommonState;
 using Prj.StateMachine;
 
 using BribeVex;
-using MJLib.Util;
 using MJM.Casino;
-using MJM.ExException;
 using CasinoDisp;
 using CasinoDisp.Card;
 using CasinoDisp.Card.Poker;
-using CasinoDisp.Defines;
-using CasinoDisp.Dialog;
+using static CasinoDisp.Defines;
+using Defines = CasinoSound.Defines;
 using CasinoSound;
-using CasinoTransition;
 using DraveBex;
-using GlobalDefines;
 
-using AE = FA5.ArrangedElement;
 using CDPoker = CasinoDisp.Card.Poker;
-using ColorEffect = CasinoDisp.AvatarImage.IAvatarImageColorEffectable.Effect;
 
 using MJM.Device;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace Casino
 {
@@ -86,11 +80,11 @@ namespace Casino
 				disp_base.setupBgDispDoubleUp(
 					general_status.Config,
 					general_status.PlayerStatus,
-					doubleup_wager: 0);
+					doubleUpWager: 0);
 
 				// Any recovery mode other than NONE means the round was interrupted and must be
 				// rebuilt from the server's stored deal or result rather than from local state.
-				if (PokerUtil.GetRecoveryMode() != BribeVex.CasinoAPI.PokerRecoveryMode.NONE)
+				if (PokerUtil.GetRecoveryMode() != BribeVex.CasinoAPI.PokerRecoveryMode.None)
 				{
 					machine.ProcessEvent(new StartRecoveryEvent());
 				}
@@ -107,7 +101,7 @@ namespace Casino
 						// The DOUBLE pack is loaded before SetMyHand so the player's hand is built
 						// from it, and NORMAL is loaded again before the dealer's card; swapping
 						// this order would draw the hands from the wrong pack.
-						if (machine.m_parent.GameRule.Rule == PokerRule.JokersDouble)
+						if ((PokerRule)machine.m_parent.GameRule.Rule == PokerRule.JokersDouble)
 						{
 							general_status.DispBase.ReloadCardPack(
 								CasinoDisp.Card.CardForDisp.CardPack.DOUBLE);
@@ -1108,7 +1102,7 @@ namespace Casino
 		protected bool isWagerRemains(CasinoDisp.Card.Poker.DoubleUpResult result)
 		{
 			if ( result.VsResult == BribeVex.CasinoAPI.VsResult.VS_RSLT_LOSE &&
-				result.HandName == BribeVex.CasinoAPI.HandNameType.HAND_NONE && 
+				result.HandName == BribeVex.PokerAPI.PokerHandName.HI_CARD && 
 				result.BonusWin == 0)
 			{
 				return false;

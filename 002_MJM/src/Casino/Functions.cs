@@ -92,7 +92,7 @@ namespace Casino
             s_jingle_se_id = SoundManager.requestSceneAddonSound(
                 CasinoSound.Defines.CASINO_SE_WIN_JACKPOT,
                 SoundManager.SourceCategory.SE_2D,
-                endHandler: () =>
+                in_end_delegate: () =>
                 {
                     // If StopWinJingle ran while the first part was playing, the second part is
                     // not started.
@@ -104,14 +104,12 @@ namespace Casino
                     s_jingle_se_id = SoundManager.requestSceneAddonSound(
                         CasinoSound.Defines.CASINO_SE_WIN_JACKPOT2,
                         SoundManager.SourceCategory.SE_2D,
-                        endHandler: () =>
+                        in_end_delegate: () =>
                         {
                             s_jingle_se_id = 0;
-                        },
-                        loopFlag: true
+                        }
                     );
-                },
-                loopFlag: true
+                }
             );
         }
 
@@ -153,11 +151,10 @@ namespace Casino
                     s_jingle_se_id = SoundManager.requestSceneAddonSound(
                         seName,
                         SoundManager.SourceCategory.SE_2D,
-                        endHandler: () =>
+                        in_end_delegate: () =>
                         {
                             s_jingle_se_id = 0;
-                        },
-                        loopFlag: true
+                        }
                     );
 
                     return;
@@ -168,11 +165,10 @@ namespace Casino
             s_jingle_se_id = SoundManager.requestSceneAddonSound(
                         CasinoSound.Defines.CASINO_SE_WIN9,
                         SoundManager.SourceCategory.SE_2D,
-                        endHandler: () =>
+                        in_end_delegate: () =>
                         {
                             s_jingle_se_id = 0;
-                        },
-                        loopFlag: true
+                        }
                     );
         }
 

@@ -1,4 +1,3 @@
-using CommonStructure;
 
 using MJM.Sequence;
 using MJM.Casino;

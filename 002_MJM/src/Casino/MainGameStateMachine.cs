@@ -6,8 +6,7 @@ namespace Casino
     using CasinoDisp;
     using CasinoDisp.Card;
     using CasinoDisp.Card.Poker;
-    using CasinoDisp.Defines;
-    using ZENROTOR;
+    using static CasinoDisp.Defines;
     using MJM.Casino;
     using MJM.Device;
     using System.Collections;
@@ -82,7 +81,7 @@ namespace Casino
         {
             // A deal counts as a hit if it already forms a named hand, or if any single card is
             // marked as a hit even without a finished hand. Both cases go to the hit-effect state.
-            if ((deal.HandName != PokerHandName.NO_MATCH) ||
+            if ((deal.HandName != BribeVex.PokerAPI.PokerHandName.HI_CARD) ||
                 deal.PlayerCardInfoList.Exists(x => x.IsHit))
             {
                 return true;
@@ -306,7 +305,7 @@ namespace Casino
 
                 // The JokersDouble rule uses a different card pack. FinishState and DisposedState
                 // switch back to NORMAL.
-                if (machine.m_parent.GameRule.Rule == PokerRule.JokersDouble)
+                if ((PokerRule)machine.m_parent.GameRule.Rule == PokerRule.JokersDouble)
                 {
                     machine.m_general_status.DispBase
                            .ReloadCardPack(CardForDisp.CardPack.DOUBLE);
@@ -314,7 +313,7 @@ namespace Casino
 
                 // The recovery mode reported by the server decides whether an interrupted round is
                 // restored or a fresh deal is animated.
-                if (PokerUtil.GetRecoveryMode() != BribeVex.CasinoAPI.PokerRecoveryMode.NONE)
+                if (PokerUtil.GetRecoveryMode() != BribeVex.CasinoAPI.PokerRecoveryMode.None)
                 {
                     machine.ProcessEvent(new StartRecoveryEvent());
                 }
@@ -649,7 +648,7 @@ namespace Casino
 
                 // The jingle, the lit odds row and the vibration happen only for a named hand.
                 // Single hit cards only blink.
-                if(deal.HandName != PokerHandName.NO_MATCH)
+                if(deal.HandName != BribeVex.PokerAPI.PokerHandName.HI_CARD)
                 {
                     machine.requestJingle(CasinoSound.Defines.CASINO_SE_CARD_DEAL_WIN);
 

@@ -1,6 +1,5 @@
 using MJM.Sequence;
 
-using CasinoDisp.Card.Common;
 
 namespace Casino {
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using CasinoDisp;
-using CasinoDisp.Defines;
+using static CasinoDisp.Defines;
 using BribeVex;
 using MJM.Sequence;
 using System.Collections;

@@ -1,10 +1,5 @@
-using CasinoDisp.Card.Slot.MotionData.Effect;
-using CasinoDisp.UI.Poker.StateMachine;
-using CasinoLayout;
-using CasinoUI;
 using MJM.Sequence;
-using SlotDataModel.ModelData;
-using BribeVex.PokerAPI;
+using static BribeVex.PokerAPI;
 using CasinoDisp.Card.Poker;
 namespace Casino
 {

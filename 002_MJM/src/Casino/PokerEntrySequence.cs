@@ -75,13 +75,13 @@ namespace Casino
                 sessionData.win
                 );
             CasinoDisp.Card.Poker.PokerConfig config = new CasinoDisp.Card.Poker.PokerConfig(
-                parent.GameRule.Rule,
+                (MJM.Casino.PokerRule)parent.GameRule.Rule,
                 new CasinoDisp.Card.Poker.PokerConfig.BetParam(sessionData.winLimit, sessionData.doubleupLimit, m_bet)
                 );
             CasinoDisp.Card.Poker.PokerDispBase disp_base = new CasinoDisp.Card.Poker.PokerDispBase(
                 parent.CasinoCommonDisp,
                 player_status,
-                parent_as_poker_manager.GameRule.Rule
+                (MJM.Casino.PokerRule)parent_as_poker_manager.GameRule.Rule
                 );
             // 念のため、DispBaseの初期化が終わるまで待つ
             while(! disp_base.IsInitTaskEnd) {

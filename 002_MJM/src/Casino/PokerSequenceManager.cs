@@ -1,7 +1,6 @@
 using System.Collections;
 using CasinoDisp.Card.Poker;
 using MJM.Casino;
-using SlotMachine;
 using TouchWrapper;
 using UnityEngine;
 

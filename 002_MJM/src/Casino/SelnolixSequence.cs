@@ -1,4 +1,4 @@
-using CasinoDisp.Defines;
+using static CasinoDisp.Defines;
 using BribeVex;
 using MJM;
 using MJM.Sequence;

@@ -51,7 +51,7 @@ namespace CasinoDisp
                 LayoutBase.BOTTOM_CENTER,
                 LayoutMode.SAFE_AREA
             );
-            AEFunctions.SetAnchorPoint(this.m_bottombar_auth.gameObject, AEU.LayoutPivot.BOTTOM_CENTER);
+            AEFunctions.SetAnchorPoint(this.m_bottombar_auth.gameObject, AEU.LayoutPivot.BottomCenter);
             // Stretches the bar horizontally to the reference view width. For example, content 640
             // wide and a reference of 1280 give an x scale of 2. Height is unchanged.
             this.m_bottombar_auth.transform.localScale = new Vector3(

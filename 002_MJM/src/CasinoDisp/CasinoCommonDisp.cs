@@ -6,8 +6,6 @@ using Sound;
 using DraveBex;
 using AEWidget;
 using MJM.Avatar;
-using MJM.Indicator;
-using MJM.Title;
 
 namespace CasinoDisp
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using DraveBex;
 using CasinoSound;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace CasinoDisp
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using DraveBex;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace CasinoDisp
 {

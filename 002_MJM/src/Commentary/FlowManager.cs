@@ -37,6 +37,10 @@ namespace Commentary
             m_next_main_category = in_next_main_category;
             m_func_args = new CommentFuncArgs(in_func_arg_flag);
         }
+        public CommentTalkList(CommentFunction in_function, TalkCategoryMain in_main_category, TalkCategorySub in_sub_category)
+            : this(in_function, in_main_category, in_sub_category, TalkCategoryMain.END, TalkEntryFlag.Null)
+        {
+        }
         public CommentFunction m_function;
         public TalkCategory m_category;
         public TalkCategoryMain m_next_main_category;

@@ -329,7 +329,7 @@ namespace Commentary
             }
 
             TalkEntryFlag flag = param.m_flag;
-            Manager.requestSeatCallVoice( agari_seat, SeatCallKind.ShoutOfHost, 0.0f, flag );
+            Manager.requestSeatCallVoice( agari_seat, Util.SeatCallKind.ShoutOfHost, 0.0f, flag );
             flag &= ~TalkEntryFlag.Prio_Interrupt;
             return Manager.RequestVoice_WithLoadCheck( CVID.H_AGARI_KEIKAI_TSUMO, 0.0f, flag );
         }

@@ -13,7 +13,7 @@ namespace Commentary
                     TalkCategoryMain.KAIMAKU_KYOKU,
                     TalkCategorySub.MAX,
                     TalkCategoryMain.END,
-                    10, 10, TalkEntryFlag.SINGLE_LOTTERY_H),
+                    TalkEntryFlag.SINGLE_LOTTERY_H),
             };
         }
 

@@ -96,7 +96,7 @@ namespace Commentary
 
 			NORLATEC.MahjongDefine.Kaze lastReachKaze = Manager.GameParam.getPlayerKaze(lastReachSeat);
 
-			if (lastReachKaze != NORLATEC.MahjongDefine.Kaze.E)
+			if (lastReachKaze != NORLATEC.MahjongDefine.Kaze.Ton)
 			{
 				return CommentFuncResult.Failed_InCheck;
 			}
@@ -225,7 +225,7 @@ namespace Commentary
 			    return( CommentFuncResult.Failed_Other );
 			}
 
-			if( reached_player_info.Kaze == NORLATEC.MahjongDefine.Kaze.E && reached_player_info.ReachedJunme < 6 ) {
+			if( reached_player_info.Kaze == NORLATEC.MahjongDefine.Kaze.Ton && reached_player_info.ReachedJunme < 6 ) {
 				// 5巡目までの親リーチは指摘可能.
 			} else {
 				return CommentFuncResult.Failed_InCheck;
@@ -355,7 +355,7 @@ namespace Commentary
 				return CommentFuncResult.Failed_Other;
 			}
 
-			if( reached_player_info.Kaze != NORLATEC.MahjongDefine.Kaze.E ) {
+			if( reached_player_info.Kaze != NORLATEC.MahjongDefine.Kaze.Ton ) {
 				return CommentFuncResult.Failed_InCheck;
 			}
 

@@ -76,10 +76,10 @@ namespace Commentary
 			{
 				return is_completed;
 			}
-			Hmap map = new Hmap(player.tehai);
+			Hmap map = new Hmap(player.tehai, false);
 
 			int do_count = 0;
-			for (MJM.PaiNum pn2 = MJM.PaiNum.PN_NULL; pn2 < MJM.PaiNum.PN_MAX; pn2++)
+			for (MJM.PaiNum pn2 = MJM.PaiNum.PN_NULL; pn2 < MJM.PaiNum.PN_PAI_MAX; pn2++)
 			{
 				if (!Utility.CHK_PN(pn2)) { continue; }
 				// 字牌は対象外
@@ -161,7 +161,7 @@ namespace Commentary
 				return is_ankoyakuhai;
 			}
 
-			Hmap map = new Hmap(player.tehai);
+			Hmap map = new Hmap(player.tehai, false);
 			if (map.GetHave(pn) != 3)
 			{
 				return is_ankoyakuhai;
@@ -253,7 +253,7 @@ namespace Commentary
 			// here, so counts may differ; do not swap one for the other.
 			Hmap map = new Hmap(player.tehai, true);
 			int count = 0;
-			for (MJM.PaiNum pn2 = MJM.PaiNum.PN_NULL; pn2 < MJM.PaiNum.PN_MAX; pn2++)
+			for (MJM.PaiNum pn2 = MJM.PaiNum.PN_NULL; pn2 < MJM.PaiNum.PN_PAI_MAX; pn2++)
 			{
 				if (!Utility.CHK_PN(pn2)) { continue; }
 				// 字牌は対象外
@@ -361,7 +361,7 @@ namespace Commentary
 			{
 				return cvid;
 			}
-			Hmap map = new Hmap(player.tehai);
+			Hmap map = new Hmap(player.tehai, false);
 			// Only presence is checked, not the number of copies, so a triplet passes with a
 			// single copy in hand.
 			for (int i=0; i<tsumohai.Count; i++)

@@ -324,6 +324,14 @@ public class ResolutionSetting
     }
 
 
+    /// <summary>On/off of an add-on (commentary, special voice, plus voice); Unknown until the user chooses.</summary>
+    public enum AddonEnable : int
+    {
+        Unknown = -1,
+        Off = 0,
+        On = 1,
+    }
+
     public class AddonSetting
     {
         public const string VerString = "1.0.2";

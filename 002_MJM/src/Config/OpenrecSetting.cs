@@ -1,6 +1,5 @@
 using System.Collections;
 
-using ZENROTOR;
 
 
 namespace Config

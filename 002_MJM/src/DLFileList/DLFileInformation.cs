@@ -80,7 +80,7 @@ namespace DLFileList
         case ".addon":
         {
           var fileName = data.FileName;
-          if (data.FileType == FileType.Normal) {
+          if (data.FileType == FileType.Addon) {
             var targetName = Path.GetFileName(data.ParentPath);
             // The target name is inserted before the extension, e.g. "x.addon" under ".../ios"
             // gives "/Addon/xios.addon".

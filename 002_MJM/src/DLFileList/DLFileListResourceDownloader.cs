@@ -295,7 +295,7 @@ namespace DLFileList
                                 invalid_items_filesize += fileSize;
 
                                 DLFileInformation info = validInfo.Info;
-                                if (validInfo.Info.ContentType == DLFileInformation.Content.Item)
+                                if (validInfo.Info.ContentType == DLFileInformation.Content.Addon)
                                 {
                                     dl_addons_list.AddAddonDownloadFile(new DownloadFileData(info.LocalFileName, info.URL, info.Data.FileType, info.Data.FileSize));
                                     dl_addons_filesize += fileSize;

@@ -65,7 +65,7 @@ namespace DLFileList
         {
             // Disposing the downloader when the coroutine ends or is stopped from OnExit ends its
             // own work too.
-            using(var downloader = new DLFileListResourceDownloader.DLFileListResourceDownloader(this.reqList, dialogSetting))
+            using(var downloader = new DLFileListResourceDownloader(this.reqList, dialogSetting))
             {
                 while(!downloader.IsFinished)
                 {

@@ -39,7 +39,7 @@ namespace DLFileList
             {
                 foreach(var fileListType in this.reqList)
                 {
-                    using(var downloader = new DLFileListReceiver.DLFileListReceiver(fileListType,true))
+                    using(var downloader = new DLFileListReceiver(fileListType,true))
                     {
                         while(downloader.IsDownloading)
                         {

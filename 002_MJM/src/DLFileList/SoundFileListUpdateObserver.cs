@@ -276,7 +276,7 @@ namespace DLFileList
             {
                 // Fetches the file list from the server; the later steps read what it wrote
                 // locally.
-                using ( var receiver = new DLFileListReceiver.DLFileListReceiver(assetFileListType.Value, false) )
+                using ( var receiver = new DLFileListReceiver(assetFileListType.Value, false) )
                 {
                     while ( receiver.IsDownloading )
                     {
@@ -303,7 +303,7 @@ namespace DLFileList
                     false
                     );
 
-                using ( var loader = new DLFileListLoader.DLFileListLoader(reqArgs) )
+                using ( var loader = new DLFileListLoader(reqArgs) )
                 {
                     while ( !loader.IsFinished )
                     {

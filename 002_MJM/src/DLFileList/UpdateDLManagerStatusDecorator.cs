@@ -55,7 +55,7 @@ namespace DLFileList
 
                     // Each request's own IsErrorAllowed is passed on to the file-list loader.
                     var loader_args = new DLFileListLoader.ReqArgs(req.ListID, req.Path, req.FileType, req.IsErrorAllowed);
-                    using(var list_loader = new DLFileListLoader.DLFileListLoader(loader_args))
+                    using(var list_loader = new DLFileListLoader(loader_args))
                     {
                         while(!list_loader.IsFinished)
                         {

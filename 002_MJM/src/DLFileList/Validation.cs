@@ -137,7 +137,7 @@ namespace DLFileList
 				{
 					// Only Addon files need a header entry; Delivery files pass once the checksum
 					// passes.
-					if ( info.ContentType == FileType.Addon )
+					if ( info.Data.FileType == FileType.Addon )
 					{
 						Hashtable _hlJSON = headerListJSON_AddonRoot;
 						if ( _hlJSON == null )

@@ -162,7 +162,7 @@ namespace DraveBex {
 		/// </summary>
 		public static AEAuthFileSet LoadFileAssets(string aeAuthName) {
 
-			UnityEngine.Object obj		= Resources.Load(aeAuthName, typeof(AEAuthFileSet));
+			UnityEngine.Object obj		= UnityEngine.Resources.Load(aeAuthName, typeof(AEAuthFileSet));
 
 			if (obj != null && string.IsNullOrEmpty(obj.name)) {
 				obj.name				= System.IO.Path.GetFileNameWithoutExtension(aeAuthName);

@@ -81,7 +81,7 @@ namespace Game
 		public bool IsKaikyoku()
 		{
 			bool result = false;
-			if (BaKaze == MahjongDefine.Kaze.TON)
+			if (BaKaze == MahjongDefine.Kaze.Ton)
 			{
 				if (Kyoku == 1 && Honba == 0)
 				{

@@ -1,12 +1,460 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 using MJM;
 using NORLATEC;
+using BribeVex;
+using Game.Player;
 
 namespace Game {
-	/// <summary>局の進行</summary>
+	/// <summary>
+	/// 局の進行: one hand of play. It makes the four players, deals through SpAPI, then runs the
+	/// turn order — draw, discard, the other players' reactions (ron, pon, kan, chi or pass),
+	/// calls and their replacement draws — until a win or a drawn hand, keeping every hand up to
+	/// date and telling every player what happened.
+	/// </summary>
 	public class KyokuManager : IDisposable {
+		/// <summary>リーチ棒の支払い: a riichi is decided once its discard passes without a ron.</summary>
+		public class ReachInfo {
+			private bool declared;
+			private bool decided;
+			private bool paid;
+
+			public void Declare() { declared = true; }
+			public void Decide() { if (declared) { decided = true; } }
+			public bool isDecide() { return decided && !paid; }
+			public void Pay() { paid = true; }
+		}
+
+		/// <summary>フレームごとに局を進める</summary>
+		private class Updater : MonoBehaviour {
+			public KyokuManager owner;
+
+			void Update() {
+				if (owner != null) {
+					owner.Update();
+				}
+			}
+		}
+
+		private enum Reaction {
+			NONE,
+			CHI,
+			PON,
+			MINKAN,
+			RON,
+		}
+
+		private const int PLAYERS = MahjongDefine.PlayerMax;
+
+		public ReachInfo[] reachInfo = new ReachInfo[PLAYERS];
+		public int recoveryID { get; set; }
+		public bool IsAgari { get; private set; }
+
+		private MahjongDefine.Kaze baKaze;
+		private int kyoku;
+		private short oya;
+		private int[] score;
+		private PlayerBase[] players = new PlayerBase[PLAYERS];
+		private Tehai[] tehais = new Tehai[PLAYERS];
+		private GameObject updaterObject;
+		private bool started;
+		private bool finished;
+		private int[] sutehaiCount = new int[PLAYERS];
+
+		// 打牌への反応待ち
+		private short dahaiPlayer = -1;
+		private PaiData dahaiPai;
+		private bool dahaiReach;
+		private bool[] waitReaction = new bool[PLAYERS];
+		private Reaction[] reaction = new Reaction[PLAYERS];
+		private NakiPattern[] reactionPattern = new NakiPattern[PLAYERS];
+
+		// 受け取り（弱参照なのでフィールドで持つ）
+		private PlayerAction.ActionDahaiReceiver recvDahai;
+		private PlayerAction.ActionTsumoAgariReceiver recvTsumoAgari;
+		private PlayerAction.Action99Receiver recv99;
+		private PlayerAction.ActionAnKanReceiver recvAnKan;
+		private PlayerAction.ActionKaKanReceiver recvKaKan;
+		private PlayerAction.ActionRyuKyokuReceiver recvRyuKyoku;
+		private PlayerAction.ReactionNoneReceiver recvNone;
+		private PlayerAction.ReactionRonReceiver recvRon;
+		private PlayerAction.ReactionPonReceiver recvPon;
+		private PlayerAction.ReactionChiReceiver recvChi;
+		private PlayerAction.ReactionKanReceiver recvKan;
+
+		public KyokuManager(MahjongDefine.Kaze baKaze, int kyoku, short oya, int[] score) {
+			this.baKaze = baKaze;
+			this.kyoku = kyoku;
+			this.oya = oya;
+			this.score = score;
+			for (int i = 0; i < PLAYERS; i++) {
+				reachInfo[i] = new ReachInfo();
+			}
+			createPlayers();
+		}
+
 		public void Dispose() {
+			removeReceivers();
+			if (updaterObject != null) {
+				UnityEngine.Object.Destroy(updaterObject);
+				updaterObject = null;
+			}
+			for (int i = 0; i < PLAYERS; i++) {
+				if (players[i] != null) {
+					players[i].Dispose();
+					players[i] = null;
+				}
+			}
+		}
+
+		//--------------------------------------------------
+		// 局の準備
+		//--------------------------------------------------
+		private void createPlayers() {
+			short myID = (short)SpAPI.GetMyID();
+			for (short id = 0; id < PLAYERS; id++) {
+				int seat = SpAPI.GetSeat(id);
+				MahjongDefine.Kaze kaze = kazeOf(id);
+				PlayerBase player;
+				if (id == myID) {
+					if (SpAPI.IsReplayGSE()) {
+						player = new ReplayDummyPlayer(id, baKaze, kaze, seat, false);
+					} else {
+						player = new OperablePlayer(id, baKaze, kaze, seat, false);
+					}
+				} else if (SpAPI.IsVsNetwork()) {
+					player = new VsDummyPlayer(id, baKaze, kaze, seat, false);
+				} else if (SpAPI.IsReplayGSE()) {
+					player = new ReplayDummyPlayer(id, baKaze, kaze, seat, true);
+				} else {
+					player = new StdCPUPlayer(id, baKaze, kaze, seat, true);
+				}
+				players[id] = player;
+			}
+			for (int i = 0; i < PLAYERS; i++) {
+				for (short id = 0; id < PLAYERS; id++) {
+					players[i].SetSeat(id, SpAPI.GetSeat(id));
+				}
+			}
+			DispManager.setRefPlayers(players);
+		}
+
+		/// <summary>局開始のドラ: the wall is built and the first indicator opened.</summary>
+		public bool OpenKyokuStartDora() {
+			if (!SpAPI.IsVsNetwork() && !SpAPI.IsReplayGSE() && !started && tehais[0] == null) {
+				SpAPI.DealKyoku(oya);
+			}
+			updateDora();
+			return true;
+		}
+
+		/// <summary>表ドラ表示牌の一覧</summary>
+		public List<PaiNum> GetOmoDoraDispList() {
+			return SpAPI.GetDoraDispList();
+		}
+
+		/// <summary>配牌: each player gets its thirteen tiles.</summary>
+		public void Haipai() {
+			PaiManager paiManager = new PaiManager();
+			paiManager.Haipai();
+			for (int i = 0; i < PLAYERS; i++) {
+				tehais[i] = paiManager.TehaiDatas[i];
+				players[i].SetTehai(tehais[i]);
+				players[i].SetHaipai(paiManager.HaipaiDatas[i]);
+			}
+		}
+
+		/// <summary>局の開始: the dealer draws first.</summary>
+		public void Start() {
+			if (started) {
+				return;
+			}
+			started = true;
+			addReceivers();
+			updaterObject = new GameObject("(pr)KyokuManager");
+			updaterObject.AddComponent<Updater>().owner = this;
+			if (!SpAPI.IsVsNetwork() && !SpAPI.IsReplayGSE()) {
+				tsumo(oya, false);
+			}
+		}
+
+		public int[] MakeTehaiArray(int playerID) {
+			Tehai tehai = tehais[playerID];
+			return tehai != null ? tehai.MakeTehaiArray(playerID) : new int[0];
+		}
+
+		public void OnRecoveryFinish() {
+			foreach (PlayerBase player in players) {
+				if (player != null) {
+					player.OnRecoveryFinish();
+				}
+			}
+		}
+
+		//--------------------------------------------------
+		// 更新
+		//--------------------------------------------------
+		private void Update() {
+			PlayerAction.Update();
+			foreach (PlayerBase player in players) {
+				if (player != null) {
+					player.Update();
+				}
+			}
+		}
+
+		//--------------------------------------------------
+		// 進行
+		//--------------------------------------------------
+		private void tsumo(short playerID, bool rinshan) {
+			if (finished) {
+				return;
+			}
+			PaiData pai = rinshan ? SpAPI.DrawRinshan() : SpAPI.DrawYamahai();
+			if (pai.paiNum == PaiNum.PN_NULL) {
+				ryukyoku(Console.WarnWindow.Type.NONE);
+				return;
+			}
+			if (rinshan) {
+				updateDora();
+			}
+			tehais[playerID].Add(pai);
+			int remain = SpAPI.GetYamaNum();
+			bool reachEnable = tehais[playerID].ChkReachEnable() && remain >= activePlayers();
+			foreach (PlayerBase player in players) {
+				player.OnTsumo(playerID, pai, reachEnable, remain);
+			}
+		}
+
+		private void onDahai(short playerID, PaiData sutehai, int dahaiIndex, bool isReach) {
+			if (finished) {
+				return;
+			}
+			tehais[playerID].Remove(sutehai);
+			if (isReach && tehais[playerID].Reach(sutehaiCount[playerID])) {
+				reachInfo[playerID].Declare();
+			}
+			sutehaiCount[playerID]++;
+			dahaiPlayer = playerID;
+			dahaiPai = sutehai;
+			dahaiReach = isReach;
+			int remain = SpAPI.GetYamaNum();
+			for (int i = 0; i < PLAYERS; i++) {
+				reaction[i] = Reaction.NONE;
+				reactionPattern[i] = null;
+				waitReaction[i] = i != playerID && !players[i].kuuseki;
+			}
+			foreach (PlayerBase player in players) {
+				player.OnDahai(playerID, kazeOf(playerID), sutehai, isReach, remain);
+			}
+			resolveIfReady();
+		}
+
+		private void onReaction(short sourcePlayerID, short targetPlayerID, Reaction kind, NakiPattern pattern) {
+			if (finished || targetPlayerID != dahaiPlayer || !waitReaction[sourcePlayerID]) {
+				return;
+			}
+			waitReaction[sourcePlayerID] = false;
+			reaction[sourcePlayerID] = kind;
+			reactionPattern[sourcePlayerID] = pattern;
+			resolveIfReady();
+		}
+
+		/// <summary>全員が反応したら、ロン＞ポン・カン＞チーの順で決める</summary>
+		private void resolveIfReady() {
+			for (int i = 0; i < PLAYERS; i++) {
+				if (waitReaction[i]) {
+					return;
+				}
+			}
+			short target = dahaiPlayer;
+			dahaiPlayer = -1;
+			for (int d = 1; d < PLAYERS; d++) {
+				short id = (short)((target + d) % PLAYERS);
+				if (reaction[id] == Reaction.RON) {
+					agari(id, false);
+					return;
+				}
+			}
+			reachInfo[target].Decide();
+			for (short id = 0; id < PLAYERS; id++) {
+				if (reaction[id] == Reaction.PON || reaction[id] == Reaction.MINKAN) {
+					naki(id, target, reaction[id], reactionPattern[id]);
+					return;
+				}
+			}
+			for (short id = 0; id < PLAYERS; id++) {
+				if (reaction[id] == Reaction.CHI) {
+					naki(id, target, Reaction.CHI, reactionPattern[id]);
+					return;
+				}
+			}
+			tsumo(nextPlayer(target), false);
+		}
+
+		private void naki(short playerID, short targetPlayerID, Reaction kind, NakiPattern pattern) {
+			Tehai tehai = tehais[playerID];
+			MahjongDefine.Kaze tagKaze = kazeOf(targetPlayerID);
+			switch (kind) {
+			case Reaction.PON:
+				tehai.Pon(tagKaze, dahaiPai, pattern);
+				foreach (PlayerBase player in players) {
+					player.OnPon(playerID, targetPlayerID, dahaiPai, tehai);
+				}
+				break;
+			case Reaction.CHI:
+				tehai.Chi(tagKaze, dahaiPai, pattern);
+				foreach (PlayerBase player in players) {
+					player.OnChi(playerID, targetPlayerID, dahaiPai, pattern, tehai);
+				}
+				break;
+			case Reaction.MINKAN:
+				tehai.Minkan(tagKaze, dahaiPai, tehai.GetMinkanPai(dahaiPai.paiNum), false);
+				foreach (PlayerBase player in players) {
+					player.OnMinKan(playerID, targetPlayerID, dahaiPai, tehai);
+				}
+				tsumo(playerID, true);
+				break;
+			}
+		}
+
+		private void onAnKan(short playerID, NakiPattern pattern) {
+			if (finished) {
+				return;
+			}
+			Tehai tehai = tehais[playerID];
+			tehai.Ankan(kazeOf(playerID), pattern);
+			foreach (PlayerBase player in players) {
+				player.OnAnKan(playerID, pattern.pai[0], tehai);
+			}
+			tsumo(playerID, true);
+		}
+
+		private void onKaKan(short playerID, PaiData kanhai, NakiPattern pattern) {
+			if (finished) {
+				return;
+			}
+			Tehai tehai = tehais[playerID];
+			tehai.Kakan(pattern);
+			foreach (PlayerBase player in players) {
+				player.OnKaKan(playerID, kanhai, tehai);
+			}
+			tsumo(playerID, true);
+		}
+
+		private void agari(short playerID, bool isTsumo) {
+			if (finished) {
+				return;
+			}
+			finished = true;
+			IsAgari = true;
+			reachInfo[playerID].Decide();
+			SpAPI.SetKyokuFinish(true, Console.WarnWindow.Type.NONE, playerID);
+		}
+
+		private void ryukyoku(Console.WarnWindow.Type type) {
+			if (finished) {
+				return;
+			}
+			finished = true;
+			for (int i = 0; i < PLAYERS; i++) {
+				SpAPI.SetTenpai(i, tehais[i] != null && isTenpai(i));
+			}
+			foreach (PlayerBase player in players) {
+				player.OnRyuKyoku();
+			}
+			SpAPI.SetKyokuFinish(false, type, -1);
+		}
+
+		private bool isTenpai(int playerID) {
+			var analyze = new MahjongAnalyze();
+			var shw = new ShantenWork();
+			analyze.NorlatecChkShanten(players[playerID].bakyou, tehais[playerID], shw);
+			return shw.shanten <= 0;
+		}
+
+		//--------------------------------------------------
+		// 受け取り
+		//--------------------------------------------------
+		private void addReceivers() {
+			recvDahai = onDahai;
+			recvTsumoAgari = (id) => agari(id, true);
+			recv99 = (id) => ryukyoku(Console.WarnWindow.Type.KYU_SYU);
+			recvAnKan = onAnKan;
+			recvKaKan = onKaKan;
+			recvRyuKyoku = () => ryukyoku(Console.WarnWindow.Type.NONE);
+			recvNone = (src, tgt) => onReaction(src, tgt, Reaction.NONE, null);
+			recvRon = (src, tgt) => onReaction(src, tgt, Reaction.RON, null);
+			recvPon = (src, tgt, pai, pattern) => onReaction(src, tgt, Reaction.PON, pattern);
+			recvChi = (src, tgt, pai, pattern) => onReaction(src, tgt, Reaction.CHI, pattern);
+			recvKan = (src, tgt, pai, pattern) => onReaction(src, tgt, Reaction.MINKAN, pattern);
+			PlayerAction.AddActionDahaiReceiver(recvDahai);
+			PlayerAction.AddActionTsumoAgariReceiver(recvTsumoAgari);
+			PlayerAction.AddAction99Receiver(recv99);
+			PlayerAction.AddActionAnKanReceiver(recvAnKan);
+			PlayerAction.AddActionKaKanReceiver(recvKaKan);
+			PlayerAction.AddActionRyuKyokuReceiver(recvRyuKyoku);
+			PlayerAction.AddReactionNoneReceiver(recvNone);
+			PlayerAction.AddReactionRonReceiver(recvRon);
+			PlayerAction.AddReactionPonReceiver(recvPon);
+			PlayerAction.AddReactionChiReceiver(recvChi);
+			PlayerAction.AddReactionKanReceiver(recvKan);
+		}
+
+		private void removeReceivers() {
+			PlayerAction.RemoveActionDahaiReceiver(recvDahai);
+			PlayerAction.RemoveActionTsumoAgariReceiver(recvTsumoAgari);
+			PlayerAction.RemoveAction99Receiver(recv99);
+			PlayerAction.RemoveActionAnKanReceiver(recvAnKan);
+			PlayerAction.RemoveActionKaKanReceiver(recvKaKan);
+			PlayerAction.RemoveActionRyuKyokuReceiver(recvRyuKyoku);
+			PlayerAction.RemoveReactionNoneReceiver(recvNone);
+			PlayerAction.RemoveReactionRonReceiver(recvRon);
+			PlayerAction.RemoveReactionPonReceiver(recvPon);
+			PlayerAction.RemoveReactionChiReceiver(recvChi);
+			PlayerAction.RemoveReactionKanReceiver(recvKan);
+		}
+
+		//--------------------------------------------------
+		// private
+		//--------------------------------------------------
+		/// <summary>自風: counted from the dealer's seat.</summary>
+		private MahjongDefine.Kaze kazeOf(int playerID) {
+			return (MahjongDefine.Kaze)((SpAPI.GetSeat(playerID) - SpAPI.GetSeat(oya) + PLAYERS) % PLAYERS);
+		}
+
+		private short nextPlayer(short playerID) {
+			for (int d = 1; d <= PLAYERS; d++) {
+				short id = (short)((playerID + d) % PLAYERS);
+				if (!players[id].kuuseki) {
+					return id;
+				}
+			}
+			return playerID;
+		}
+
+		private int activePlayers() {
+			int n = 0;
+			foreach (PlayerBase player in players) {
+				if (!player.kuuseki) { n++; }
+			}
+			return n;
+		}
+
+		/// <summary>全員の場況にドラを反映する</summary>
+		private void updateDora() {
+			List<PaiNum> omote = SpAPI.GetDoraDispList();
+			List<PaiNum> ura = SpAPI.GetUraDoraDispList();
+			foreach (PlayerBase player in players) {
+				if (player == null || player.bakyou == null) {
+					continue;
+				}
+				player.bakyou.omo_dora.Clear();
+				foreach (PaiNum pn in omote) { player.bakyou.omo_dora.Add(Utility.GET_DORA_FROM_DORA_DISP(pn)); }
+				player.bakyou.ura_dora.Clear();
+				foreach (PaiNum pn in ura) { player.bakyou.ura_dora.Add(Utility.GET_DORA_FROM_DORA_DISP(pn)); }
+			}
 		}
 	}
 }

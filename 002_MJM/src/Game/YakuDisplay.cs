@@ -909,7 +909,7 @@ namespace Game {
 			}
 
 			//満貫以上でない場合は作らない
-			if ( manganNum == NORLATEC.ManganNum.MN_NONE ) {
+			if ( manganNum == NORLATEC.ManganNum.MN_NULL ) {
 				return null;
 			}
 

@@ -13,6 +13,7 @@ namespace Game
 		public int Kyoku;							// 局
 		public int Honba;							// 本場
 		public int KyoutakuPoint;					// 供託点
+		public bool NoCheckFlag;					// Seat[4]とのチェックを行わない場合true
 
 		// プレイヤーIDごとの座席ID
 		public int[] Seat = new int[4];
@@ -47,6 +48,7 @@ namespace Game
 			public int point;
 			public NORLATEC.ManganNum manganNum;
 			public List<AgariYaku> yaku = new List<AgariYaku>();
+			public int nb_yaku { get { return yaku.Count; } }
 
 			public List<MJM.PaiNum> omo_dora = new List<MJM.PaiNum>();
 			public List<MJM.PaiData> omo_dora_disp = new List<MJM.PaiData>();

@@ -349,13 +349,13 @@ namespace Global {
 					// A lone button is pinned by its Order: back, close and cancel to the left,
 					// skip to the right, anything else centred.
 					if (data.order == Order.Back || data.order == Order.Close || data.order == Order.Cancel) {
-						DraveBex.AEFunctions.SetAnchorPoint(button.aeItem, AEU.LayoutPivot.LEFT_BOTTOM);
+						DraveBex.AEFunctions.SetAnchorPoint(button.aeItem, AEU.LayoutPivot.BottomLeft);
 						button.transform.localPosition = new Vector3(baseLocalPosX, baseLocalPosY);
 					} else if (data.order == Order.Skip) {
-						DraveBex.AEFunctions.SetAnchorPoint(button.aeItem, AEU.LayoutPivot.RIGHT_BOTTOM);
+						DraveBex.AEFunctions.SetAnchorPoint(button.aeItem, AEU.LayoutPivot.BottomRight);
 						button.transform.localPosition = new Vector3(MJM.ScreenUtil.SAFE_AREA.xMax, baseLocalPosY);
 					} else {
-						DraveBex.AEFunctions.SetAnchorPoint(button.aeItem, AEU.LayoutPivot.CENTER_BOTTOM);
+						DraveBex.AEFunctions.SetAnchorPoint(button.aeItem, AEU.LayoutPivot.BottomCenter);
 						button.transform.localPosition = new Vector3(baseLocalPosX + MJM.ScreenUtil.SAFE_AREA.width * 0.5f, baseLocalPosY);
 					}
 				} else {
@@ -369,7 +369,7 @@ namespace Global {
 					var localPos = new Vector2(baseLocalPosX, baseLocalPosY);
 					foreach (var data in buttons) {
 						var button = data.button.Target as AEWidget.TouchableBase;
-						DraveBex.AEFunctions.SetAnchorPoint(button.aeItem, AEU.LayoutPivot.LEFT_BOTTOM);
+						DraveBex.AEFunctions.SetAnchorPoint(button.aeItem, AEU.LayoutPivot.BottomLeft);
 						button.transform.localPosition = localPos;
 
 						var width = button.aeItem.contentSize.x * MJM.ScreenUtil.getResolutionScale();
@@ -436,7 +436,7 @@ namespace Global {
 					// 一旦再生させることでAEWidget.TouchableSpriteの初期化関数を呼んでる
 					authPlayer.Pause();
 
-					DraveBex.AEFunctions.SetAnchorPoint(authPlayer, AEU.LayoutPivot.CENTER_BOTTOM);
+					DraveBex.AEFunctions.SetAnchorPoint(authPlayer, AEU.LayoutPivot.BottomCenter);
 					DraveBex.AEFunctions.ConnectToLayoutPivot(
 						authPlayer.gameObject,
 						BottomBarAEManager.Instance.BarScreenManager,

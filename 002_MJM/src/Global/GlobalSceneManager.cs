@@ -74,8 +74,9 @@ public class GlobalSceneManager : MonoBehaviour
         StatusBar.Update();
         BottomBar.Update();
 
-        // The back key asks to quit through the quit state machine (dialog, logout, exit).
-        if (Input.GetKeyDown(KeyCode.Escape))
+        // The back key goes to the front-most receiver; with none, it asks to quit through the
+        // quit state machine (dialog, logout, exit).
+        if (Input.GetKeyDown(KeyCode.Escape) && !MJM.SystemUI.Android.BackButtonEventManager.getInstance().onBackButtonPush())
         {
             RequestQuit();
         }

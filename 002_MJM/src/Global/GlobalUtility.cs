@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using ZENROTOR;
+using MJM;
 
 namespace Global
 {

@@ -10,7 +10,7 @@ namespace Global
 
 	using AEWidget;
 
-	using ZENROTOR;
+	using MJM;
 	using MJM.SystemUI;
 
 	using MJM.Network;

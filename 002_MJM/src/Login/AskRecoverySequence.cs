@@ -47,7 +47,7 @@ namespace Login
 					next = new MessageDialogSequence<LoginSequenceManager>(
 						"サーバーが応答しません。\n1101",
 						new EntryLoginSequence(parent),parent);
-				} else if (MJM.Network.Login.RecoverStatusCode.UNKNOWN == recoverStatus) {
+				} else if (MJM.Network.Login.RecoverStatusCode.Unknown == recoverStatus) {
 					next = new MessageDialogSequence<LoginSequenceManager>(
 						"サーバーが応答しません。\n1102",
 						new EntryLoginSequence(parent),parent);

@@ -259,23 +259,23 @@ namespace Login
                         {
                             // A finished round waits for the game-end notice. Otherwise the game
                             // rule picks which slot scene to resume into.
-                            if (rec.mode == BribeVex.CasinoAPI.spRecoveryModes.RECOVERY_FINISH)
+                            if (rec.mode == (int)BribeVex.CasinoAPI.RecoveryMode.Menu)
                             {
                                 return new WaitFinishGameSequence(this);
                             }
-                            else if (rec.gameRule == CasinoAPI.GAME_RULE.DOUBLE)
+                            else if (rec.gameRule == (int)MJM.Casino.SlotRule.TimeToSpinDouble)
                             {
                                 return new MJM.Sequence.LoadLevelSequence<LoginSequenceManager>(SceneName.TimeToSpinDouble, parent);
                             }
-                            else if (rec.gameRule == CasinoAPI.GAME_RULE.WILD)
+                            else if (rec.gameRule == (int)MJM.Casino.SlotRule.TimeToSpinWild)
                             {
                                 return new MJM.Sequence.LoadLevelSequence<LoginSequenceManager>(SceneName.TimeToSpinWild, parent);
                             }
-                            else if (rec.gameRule == CasinoAPI.GAME_RULE.RUSH)
+                            else if (rec.gameRule == (int)MJM.Casino.SlotRule.TimeToSpinRush)
                             {
                                 return new MJM.Sequence.LoadLevelSequence<LoginSequenceManager>(SceneName.TimeToSpinRush, parent);
                             }
-                            else if (rec.gameRule == CasinoAPI.GAME_RULE.EXTREME)
+                            else if (rec.gameRule == (int)MJM.Casino.SlotRule.TimeToSpinExtreme)
                             {
                                 return new MJM.Sequence.LoadLevelSequence<LoginSequenceManager>(SceneName.TimeToSpinExtreme, parent);
                             }
@@ -288,13 +288,13 @@ namespace Login
                         {
                             // Poker checks its own finish mode, RECOVERY_FINISH_POKER, not
                             // RECOVERY_FINISH.
-                            if (rec.mode == BribeVex.CasinoAPI.spRecoveryModes.RECOVERY_FINISH_POKER)
+                            if (rec.mode == (int)BribeVex.CasinoAPI.PokerRecoveryMode.Menu)
                             {
                                 return new WaitFinishGameSequence(this);
                             }
-                            else if (rec.gameRule == CasinoAPI.GAME_RULE.WILD)
+                            else if (rec.gameRule == (int)MJM.Casino.PokerRule.JokersDouble)
                             {
-                                // The WILD rule loads JokersDouble, and every other rule loads
+                                // The JokersDouble rule loads JokersDouble, and every other rule loads
                                 // JokersWild.
                                 return new MJM.Sequence.LoadLevelSequence<LoginSequenceManager>(SceneName.JokersDouble, parent);
                             }
@@ -305,7 +305,7 @@ namespace Login
                         }
                         else
                         {
-                            if (rec.mode == BribeVex.CasinoAPI.spRecoveryModes.RECOVERY_FINISH)
+                            if (rec.mode == (int)BribeVex.CasinoAPI.RecoveryMode.Menu)
                             {
                                 return new WaitFinishGameSequence(this);
                             }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using DraveBex.FileManage;
 using MJM;
 using MJM.CardItem;

@@ -102,7 +102,7 @@ namespace MJM
           // Five-minute timeout for a single asset bundle.
           System.TimeSpan timeOut = new System.TimeSpan(0, 5, 0);
 
-          downloader.StartDownload(fileName, wwwPath, cachePath, timeOut);
+          downloader.StartDownload(fileName, wwwPath, fileName, cachePath, timeOut);
 
           // ロード待ち
           while (downloader.IsLoading)

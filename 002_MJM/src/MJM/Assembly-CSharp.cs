@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
+using FileManage = DraveBex.FileManage;
 using AEWidget.TextureRenderer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,7 +37,7 @@ namespace MJM
             Texture tex_dan = null;
 
             //最強位の場合はAE
-            if (level >= DaniLevel.DaniLv40)
+            if (level >= DaniLevel.SAIKYOUI)
             {
                 // Turns the overall rank into the frame index used by the composition.
                 int saikyo_ver_level = DaniData.GetSaikyouiLevel(level);

@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 using AEU = DraveBex;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
+using FileManage = DraveBex.FileManage;
 using AEWidget.Footage;
 using AEWidget.TextureRenderer;
 

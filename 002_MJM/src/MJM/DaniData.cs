@@ -68,7 +68,7 @@ namespace MJM
         /// </summary>
         public bool IsMinCap()
         {
-            if( this.daniLevel == DaniLevel.KYU1 )
+            if( this.daniLevel == DaniLevel.KYU_10 )
             {
                 return true;
             }
@@ -91,12 +91,12 @@ namespace MJM
             int intNum = (int)level;
             // Ranks from KYU1 through DAN10 count as NORMAL and from MONO1 up to the top as UPPER;
             // NULL and MAX give DaniType.NULL.
-            if (intNum >= (int)DaniLevel.KYU1 &&
-                intNum <= (int)DaniLevel.DAN10)
+            if (intNum >= (int)DaniLevel.KYU_10 &&
+                intNum <= (int)DaniLevel.DAN_10)
             {
                 num = DaniType.NORMAL;
             }
-            else if (intNum >= (int)DaniLevel.MONO1 &&
+            else if (intNum >= (int)DaniLevel.MONO_TSUWAMONO &&
                 intNum <= (int)DaniLevel.MAX - 1)
             {
                 num = DaniType.UPPER;
@@ -109,43 +109,43 @@ namespace MJM
         {
             var num = DaniClass.NULL;
             int intNum = (int)level;
-            if (intNum >= (int)DaniLevel.KYU1 &&
-                intNum <= (int)DaniLevel.KYU10)
+            if (intNum >= (int)DaniLevel.KYU_10 &&
+                intNum <= (int)DaniLevel.KYU_1)
             {
                 num = DaniClass.KYU;
             }
-            else if (intNum >= (int)DaniLevel.DAN1 &&
-                intNum <= (int)DaniLevel.DAN10)
+            else if (intNum >= (int)DaniLevel.DAN_1 &&
+                intNum <= (int)DaniLevel.DAN_10)
             {
                 num = DaniClass.DAN;
             }
-            else if (intNum >= (int)DaniLevel.MONO1 &&
-                intNum <= (int)DaniLevel.MONO4)
+            else if (intNum >= (int)DaniLevel.MONO_TSUWAMONO &&
+                intNum <= (int)DaniLevel.MONO_HAJYA)
             {
                 num = DaniClass.MONO;
             }
-            else if (intNum >= (int)DaniLevel.KING1 &&
-                intNum <= (int)DaniLevel.KING4)
+            else if (intNum >= (int)DaniLevel.KING_TOUOU &&
+                intNum <= (int)DaniLevel.KING_HAOU)
             {
                 num = DaniClass.KING;
             }
-            else if (intNum >= (int)DaniLevel.RYU1 &&
-                intNum <= (int)DaniLevel.RYU4)
+            else if (intNum >= (int)DaniLevel.RYU_FUKURYU &&
+                intNum <= (int)DaniLevel.RYU_SINRYU)
             {
                 num = DaniClass.RYU;
             }
-            else if (intNum >= (int)DaniLevel.GOD1 &&
-                intNum <= (int)DaniLevel.GOD4)
+            else if (intNum >= (int)DaniLevel.GOD_FUJIN &&
+                intNum <= (int)DaniLevel.GOD_MAJIN)
             {
                 num = DaniClass.GOD;
             }
-            else if (intNum >= (int)DaniLevel.JYAN1 &&
-                intNum <= (int)DaniLevel.JYAN4)
+            else if (intNum >= (int)DaniLevel.JYAN_JYANROU &&
+                intNum <= (int)DaniLevel.JYAN_JYANSEI)
             {
                 num = DaniClass.JYAN;
             }
-            else if (intNum >= (int)DaniLevel.SAIKYOUI1 &&
-                intNum <= (int)DaniLevel.SAIKYOUI99)
+            else if (intNum >= (int)DaniLevel.SAIKYOUI &&
+                intNum < (int)DaniLevel.MAX)
             {
                 num = DaniClass.SAIKYOUI;
             }
@@ -183,7 +183,7 @@ namespace MJM
         {
             // Gives a 1-based level from SAIKYOUI1: SAIKYOUI1 gives 1, SAIKYOUI1+4 gives 5;
             // anything below SAIKYOUI1 gives 0.
-            int cLv = (int)dani - (int)DaniLevel.SAIKYOUI1 + 1;//(ToString()内)
+            int cLv = (int)dani - (int)DaniLevel.SAIKYOUI + 1;//(ToString()内)
             if (cLv < 1) cLv = 0;//レーティング取得不可の場合。
             return cLv;
         }
@@ -257,9 +257,9 @@ namespace MJM
             {
                 return "";
             }
-            else if ((int)level >= (int)DaniLevel.SAIKYOUI1)
+            else if ((int)level >= (int)DaniLevel.SAIKYOUI)
             {
-                return text[(int)DaniLevel.SAIKYOUI1] + "Lv" + GetSaikyouiLevel(level);
+                return text[(int)DaniLevel.SAIKYOUI] + "Lv" + GetSaikyouiLevel(level);
             }
             else
             {

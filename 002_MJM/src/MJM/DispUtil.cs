@@ -160,7 +160,7 @@ namespace MJM
 		/// </summary>
 		public static bool IsDoubleUpGame()
 		{
-			if (DispConfig.getStartupMode() != Config.StartupModes.Normal)
+			if (DispConfig.getStartupMode() != DispConfig.StartupMode.DEFAULT)
 			{
 				return false;
 			}
@@ -188,7 +188,7 @@ namespace MJM
 
 		public static bool IsGentenKoubouGame()
 		{
-			if (DispConfig.getStartupMode() != Config.StartupModes.Normal)
+			if (DispConfig.getStartupMode() != DispConfig.StartupMode.DEFAULT)
 			{
 				return false;
 			}
@@ -211,7 +211,7 @@ namespace MJM
 
 		public static bool IsChipCompetitionGame()
 		{
-			if (DispConfig.getStartupMode() != Config.StartupModes.Normal)
+			if (DispConfig.getStartupMode() != DispConfig.StartupMode.DEFAULT)
 			{
 				return false;
 			}
@@ -234,7 +234,7 @@ namespace MJM
 
 		public static bool IsIkkyokuGame()
 		{
-			if (DispConfig.getStartupMode() != Config.StartupModes.Normal)
+			if (DispConfig.getStartupMode() != DispConfig.StartupMode.DEFAULT)
 			{
 				return false;
 			}
@@ -273,7 +273,7 @@ namespace MJM
 
 		public static bool IsYonkyokuGame()
 		{
-			if (DispConfig.getStartupMode() != Config.StartupModes.Normal)
+			if (DispConfig.getStartupMode() != DispConfig.StartupMode.DEFAULT)
 			{
 				return false;
 			}
@@ -295,7 +295,7 @@ namespace MJM
 
 		public static bool IsSankyokuGame()
 		{
-			if (DispConfig.getStartupMode() != Config.StartupModes.Normal)
+			if (DispConfig.getStartupMode() != DispConfig.StartupMode.DEFAULT)
 			{
 				return false;
 			}

@@ -6,12 +6,12 @@ namespace MJM
 	{
 
 		/// <summary>
-		/// Returns null for NonGrade. Otherwise it loads the resource named after the enum value
+		/// Returns null for Unknown. Otherwise it loads the resource named after the enum value
 		/// and returns null if that resource is absent.
 		/// </summary>
 		public static Texture GetLeagueGradeTexture( LeagueGrade in_grade )
 		{
-			if ( in_grade == LeagueGrade.NonGrade )
+			if ( in_grade == LeagueGrade.Unknown )
 			{
 				return null;
 			}

@@ -28,7 +28,7 @@ namespace MJM
                             if (!IsDisposed)
                             {
                                 // On an error the texture is not set, so IsReady stays false.
-                                if (asyncTex.Error == AsyncTexture.ErrorType.None)
+                                if (asyncTex.Error == AsyncTexture.AsyncError.None)
                                 {
                                     SetTexture(asyncTex.Texture);
                                 }

@@ -70,17 +70,17 @@ namespace MJM
         /// </summary>
         public static Dictionary<RegionGroup, List<Region>> RegionList = new Dictionary<RegionGroup, List<Region>>()
         {
-            { RegionGroup.Hokkaido , new List<Region>(){
+            { RegionGroup.Hokkaido_Tohoku , new List<Region>(){
                 Region.Hokkaido,
                 Region.Aomori, Region.Iwate, Region.Akita, Region.Miyagi, Region.Yamagata, Region.Fukushima
             }},
             { RegionGroup.Kanto, new List<Region>(){
                 Region.Ibaraki, Region.Tochigi, Region.Gunma, Region.Saitama, Region.Chiba, Region.Tokyo, Region.Kanagawa, Region.Yamanashi,
             }},
-            { RegionGroup.Chubu, new List<Region>(){
+            { RegionGroup.Hokuriku_Shinetsu, new List<Region>(){
                 Region.Niigata, Region.Toyama, Region.Ishikawa, Region.Fukui, Region.Nagano,
             }},
-            { RegionGroup.Kindai, new List<Region>(){
+            { RegionGroup.Tokai, new List<Region>(){
                 Region.Gifu, Region.Shizuoka, Region.Aichi, Region.Mie
             }},
             { RegionGroup.Kinki, new List<Region>(){
@@ -90,7 +90,7 @@ namespace MJM
                 Region.Tottori, Region.Shimane, Region.Okayama, Region.Hiroshima, Region.Yamaguchi,
                 Region.Tokushima, Region.Kagawa, Region.Ehime, Region.Kouchi
             }},
-            { RegionGroup.Kyushu_Okinawa, new List<Region>(){
+            { RegionGroup.Kyushyu, new List<Region>(){
                 Region.Fukuoka, Region.Saga, Region.Nagasaki, Region.Kumamoto, Region.Oita, Region.Miyazaki, Region.Kagoshima, Region.Okinawa
             }},
 			{ RegionGroup.Etc, new List<Region>(){

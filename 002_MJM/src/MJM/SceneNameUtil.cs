@@ -24,19 +24,19 @@ namespace MJM {
                 return SceneName.Game;
             } else if ( type == typeof(ResultSequenceManager) ) {
                 return SceneName.Result;
-            } else if ( type == typeof(Casino.TTSD.TTSDSequenceManager) ) {
+            } else if ( type == typeof(global::Casino.TTSD.TTSDSequenceManager) ) {
                 return SceneName.TimeToSpinDouble;
-            } else if ( type == typeof(Casino.TTSW.TTSWSequenceManager) ) {
+            } else if ( type == typeof(global::Casino.TTSW.TTSWSequenceManager) ) {
                 return SceneName.TimeToSpinWild;
-            } else if ( type == typeof(Casino.TTSR.TTSRSequenceManager) ) {
+            } else if ( type == typeof(global::Casino.TTSR.TTSRSequenceManager) ) {
                 return SceneName.TimeToSpinRush;
-            } else if ( type == typeof(Casino.TTSE.TTSESequenceManager) ) {
+            } else if ( type == typeof(global::Casino.TTSE.TTSESequenceManager) ) {
                 return SceneName.TimeToSpinExtreme;
-            } else if ( type == typeof(Casino.JokersDouble.JokersDoubleSequenceManager) ) {
+            } else if ( type == typeof(global::Casino.JokersDouble.JokersDoubleSequenceManager) ) {
                 return SceneName.JokersDouble;
-            } else if ( type == typeof(Casino.JokersWild.JokersWildSequenceManager) ) {
+            } else if ( type == typeof(global::Casino.JokersWild.JokersWildSequenceManager) ) {
                 return SceneName.JokersWild;
-            } else if ( type == typeof(Casino.Selnolix.SelnolixSequenceManager)  ) {
+            } else if ( type == typeof(global::Casino.Selnolix.SelnolixSequenceManager)  ) {
                 return SceneName.SelnolixGame;
             } else {
                 // Callers such as SafetyLogoutSequence catch this to skip scene-specific cleanup.

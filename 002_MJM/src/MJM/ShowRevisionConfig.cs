@@ -21,6 +21,12 @@ namespace MJM
     /// taps in total.
     /// </summary>
     private static readonly int CommandTapCount = 10;
+    /// <summary>
+    /// Size of the top-right corner area taken by the first tap; each later tap uses a quarter
+    /// cell of it.
+    /// </summary>
+    private const int TOUCHAREA_WIDTH = 200;
+    private const int TOUCHAREA_HEIGHT = 200;
     public ShowRevisionConfig( MonoBehaviour beh, Action onFinishFunc )
     {
       // The machine never owns a MonoBehaviour; coroutines are started on the caller's one, so
@@ -114,7 +120,23 @@ namespace MJM
           // Pass-through keeps the invisible corner area from swallowing taps meant for the UI
           // beneath it.
           base.IsPassThrough = true;
+          // A touch that begins here is a push, one that ends here a release, and one that leaves
+          // the area is cancelled.
+          base.FingerTouchBeginEventHandler += ( sender, touch ) => this.OnPush.Invoke( sender, touch );
+          base.FingerTouchEndEventHandler += ( sender, touch ) => this.OnRelease.Invoke( sender, touch );
+          base.FingerTouchExitedEventHandler += ( sender, touch ) => this.OnCancel.Invoke( sender, touch );
           TouchManager.AddTouchArea( this, TouchAreaGroupName.System );
+        }
+
+        public readonly TouchEvent OnPush = new TouchEvent();
+        public readonly TouchEvent OnRelease = new TouchEvent();
+        public readonly TouchEvent OnCancel = new TouchEvent();
+
+        public class TouchEvent
+        {
+          private TouchAreaEventHandler listeners;
+          public void AddListener( TouchAreaEventHandler listener ) { this.listeners += listener; }
+          public void Invoke( object sender, ITouch touch ) { if ( this.listeners != null ) this.listeners( sender, touch ); }
         }
 
         public void Dispose()

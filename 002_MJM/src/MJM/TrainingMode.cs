@@ -300,8 +300,8 @@ namespace MJM
 							}
 						}
 
-						// YN_NONE passes any winning hand.
-						if(vsData.judgeYaku == YakuName.YN_NONE){
+						// YN_NULL passes any winning hand.
+						if(vsData.judgeYaku == YakuName.YN_NULL){
 							isSuccess = true;
 						}
 					}

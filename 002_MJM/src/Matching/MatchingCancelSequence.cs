@@ -18,7 +18,7 @@ namespace Matching
 
 		private bool isFinish = false;
 		private MJM.Sequence.SequenceBase<MatchingSequenceManager> next = null;
-		private PlayCancelReason cancelReason = PlayCancelReason.NONE;
+		private PlayCancelReason cancelReason = PlayCancelReason.Unknown;
 
 		public MatchingCancelSequence(PlayCancelReason reason,MatchingSequenceManager parent) : base(parent)
 		{

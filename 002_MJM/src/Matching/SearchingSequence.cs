@@ -38,7 +38,7 @@ namespace Matching
         bool isWriteMI = false;
         bool isQuitRequested = false;
 
-        PlayCancelReason cancelReason = PlayCancelReason.NONE;
+        PlayCancelReason cancelReason = PlayCancelReason.Unknown;
 
         DraveBex.AEPlayer matchingAuthPlayer;
         DraveBex.AEPlayer kensakuAuthPlayer;
@@ -419,7 +419,7 @@ namespace Matching
                     else
                     {
                         isCancel = isSearchDone = true;
-                        cancelReason = isInterruption ? PlayCancelReason.INTERRUPTION : PlayCancelReason.TIMEOUT;
+                        cancelReason = isInterruption ? PlayCancelReason.ERROR_SPHINGO : PlayCancelReason.MATCHING_TIMEOUT;
                         SpAPI.reason_of_interruption = SpAPI.ROI.SERVER_ERROR;
                         SpAPI.DelPushDisconnectErrButton(false);
                     }

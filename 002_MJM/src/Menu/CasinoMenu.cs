@@ -11,7 +11,7 @@ using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
 using MJM.Network;
-using CasinoDisp.Defines;
+using static CasinoDisp.Defines;
 using FileSets = DraveBex.FileSets;
 
 namespace Menu
@@ -339,7 +339,7 @@ namespace Menu
 				public Impl(string compName, string posLayerName, DraveBex.AEPlayer baseImagePlayer, AEAuthFileSet fileSet)
 						: base(fileSet, compName, 2, Menu.Internal.MenuAEManager.Instance.UserScreenManager, null)
 				{
-					DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.RIGHT);
+					DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleRight);
 					DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, posLayerName, this.transform);
 
 					OnPush.AddEventListener(sender => SoundManager.requestSystemSE(Sound.SoundDefines.SYS_SE_BUTTON_TYPE3, SoundManager.SourceCategory.SE_2D));

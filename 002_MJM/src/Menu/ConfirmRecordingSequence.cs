@@ -6,12 +6,13 @@ using AE;
 using DraveBex;
 using DraveBex.FileSets.MENU;
 
-using ZENROTOR;
+using MJM;
 using MJM.Sequence;
 
 using Sound;
 
 using Openrec;
+using AEWidget;
 
 namespace Menu
 {

@@ -11,9 +11,9 @@ namespace Menu {
     #region private_field
     AEAuthFileSet fileSet;
     private class ButtonImpl : AEWidget.LoopPushMarkerButton {
-      public ButtonImpl(GameMode decideMode, GameModeSetting setting, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, aeCompositionWidth: 2, userScreenManager: Internal.MenuAEManager.Instance.UserScreenManager) {
-        this.aePlayer.SetAnchorPoint(AEU.LayoutPivot.Center);
-        baseImagePlayer.SnapToAELayer(positionLayerName, this.transform);
+      public ButtonImpl(GameMode decideMode, GameModeSetting setting, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, priority: 2, screen: Internal.MenuAEManager.Instance.UserScreenManager) {
+        DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleCenter);
+        DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
         // Mode and attribute are stored once, after the push animation ends, which is also the
         // event the menu sees through OnPush.
         this.OnPushAnimEnded.AddOnceEventListener((o) => {
@@ -28,7 +28,7 @@ namespace Menu {
         // null here, so decideMode needs a matching entry in gameModeSettings.
         bool hasSetting = setting.Deposit > 0 || setting.Fee > 0;
         if (hasSetting) {
-          AE.ILayer parent_layer = this.aePlayer.FindLayer("SANKASHIKAKU__POS");
+          AE.ILayer parent_layer = DraveBex.AEFunctions.FindLayer(this.aePlayer, "SANKASHIKAKU__POS");
           Func<string, AE.IComposition> TryGetComp = (name) => {
             AE.ILayer layer = parent_layer.FindLayerByName(name);
 
@@ -95,9 +95,9 @@ namespace Menu {
     #region private_field
     AEAuthFileSet fileSet;
     private class ButtonImpl : AEWidget.LoopPushMarkerButton {
-      public ButtonImpl(GameMode decideMode, GameModeSetting setting, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, aeCompositionWidth: 2, userScreenManager: Internal.MenuAEManager.Instance.UserScreenManager) {
-        this.aePlayer.SetAnchorPoint(AEU.LayoutPivot.Center);
-        baseImagePlayer.SnapToAELayer(positionLayerName, this.transform);
+      public ButtonImpl(GameMode decideMode, GameModeSetting setting, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, priority: 2, screen: Internal.MenuAEManager.Instance.UserScreenManager) {
+        DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleCenter);
+        DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
         this.OnPushAnimEnded.AddOnceEventListener((o) => {
           MJM.UserDataManager.SetData(MJM.UserDataType.GameMode, decideMode);
           MJM.UserDataManager.SetData(MJM.UserDataType.GameModeAttribute, MJM.GameModeAttribute.Normal);
@@ -108,7 +108,7 @@ namespace Menu {
         });
         bool hasSetting = setting.Deposit > 0 || setting.Fee > 0;
         if (hasSetting) {
-          AE.ILayer parent_layer = this.aePlayer.FindLayer("SANKASHIKAKU__POS");
+          AE.ILayer parent_layer = DraveBex.AEFunctions.FindLayer(this.aePlayer, "SANKASHIKAKU__POS");
           Func<string, AE.IComposition> TryGetComp = (name) => {
             AE.ILayer layer = parent_layer.FindLayerByName(name);
 
@@ -172,9 +172,9 @@ namespace Menu {
     #region private_field
     AEAuthFileSet fileSet;
     private class ButtonImpl : AEWidget.LoopPushMarkerButton {
-      public ButtonImpl(GameMode decideMode, GameModeSetting setting, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, aeCompositionWidth: 2, userScreenManager: Internal.MenuAEManager.Instance.UserScreenManager) {
-        this.aePlayer.SetAnchorPoint(AEU.LayoutPivot.Center);
-        baseImagePlayer.SnapToAELayer(positionLayerName, this.transform);
+      public ButtonImpl(GameMode decideMode, GameModeSetting setting, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, priority: 2, screen: Internal.MenuAEManager.Instance.UserScreenManager) {
+        DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleCenter);
+        DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
         this.OnPushAnimEnded.AddOnceEventListener((o) => {
           MJM.UserDataManager.SetData(MJM.UserDataType.GameMode, decideMode);
           MJM.UserDataManager.SetData(MJM.UserDataType.GameModeAttribute, MJM.GameModeAttribute.Normal);
@@ -185,7 +185,7 @@ namespace Menu {
         });
         bool hasSetting = setting.Deposit > 0 || setting.Fee > 0;
         if (hasSetting) {
-          AE.ILayer parent_layer = this.aePlayer.FindLayer("SANKASHIKAKU__POS");
+          AE.ILayer parent_layer = DraveBex.AEFunctions.FindLayer(this.aePlayer, "SANKASHIKAKU__POS");
           Func<string, AE.IComposition> TryGetComp = (name) => {
             AE.ILayer layer = parent_layer.FindLayerByName(name);
 
@@ -360,9 +360,9 @@ namespace Menu {
       /// <summary>
       /// pushAction runs after the mode is stored, so it can read the selected mode.
       /// </summary>
-      public ButtonImpl(GameMode decideMode, GameModeSetting setting, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet, Action pushAction) : base(fileSet, buttonCompName, aeCompositionWidth: 2, userScreenManager: Internal.MenuAEManager.Instance.UserScreenManager) {
-        this.aePlayer.SetAnchorPoint(AEU.LayoutPivot.Center);
-        baseImagePlayer.SnapToAELayer(positionLayerName, this.transform);
+      public ButtonImpl(GameMode decideMode, GameModeSetting setting, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet, Action pushAction) : base(fileSet, buttonCompName, priority: 2, screen: Internal.MenuAEManager.Instance.UserScreenManager) {
+        DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleCenter);
+        DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
         this.OnPushAnimEnded.AddOnceEventListener((o) => {
           MJM.UserDataManager.SetData(MJM.UserDataType.GameMode, decideMode);
           MJM.UserDataManager.SetData(MJM.UserDataType.GameModeAttribute, MJM.GameModeAttribute.Normal);
@@ -376,7 +376,7 @@ namespace Menu {
         });
         bool hasSetting = setting.Deposit > 0 || setting.Fee > 0;
         if (hasSetting) {
-          AE.ILayer parent_layer = this.aePlayer.FindLayer("SANKASHIKAKU__POS");
+          AE.ILayer parent_layer = DraveBex.AEFunctions.FindLayer(this.aePlayer, "SANKASHIKAKU__POS");
           Func<string, AE.IComposition> TryGetComp = (name) => {
             AE.ILayer layer = parent_layer.FindLayerByName(name);
 
@@ -437,9 +437,9 @@ namespace Menu {
     #region private_field
     AEAuthFileSet fileSet;
     private class ButtonImpl : AEWidget.LoopPushMarkerButton {
-      public ButtonImpl(GameMode decideMode, GameModeSetting setting, Tournament.StageID stageID, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, aeCompositionWidth: 2, userScreenManager: Internal.MenuAEManager.Instance.UserScreenManager) {
-        this.aePlayer.SetAnchorPoint(AEU.LayoutPivot.Center);
-        baseImagePlayer.SnapToAELayer(positionLayerName, this.transform);
+      public ButtonImpl(GameMode decideMode, GameModeSetting setting, Tournament.StageID stageID, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, priority: 2, screen: Internal.MenuAEManager.Instance.UserScreenManager) {
+        DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleCenter);
+        DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
         this.OnPushAnimEnded.AddOnceEventListener((o) => {
           MJM.UserDataManager.SetData(MJM.UserDataType.GameMode, decideMode);
           MJM.UserDataManager.SetData(MJM.UserDataType.GameModeAttribute, MJM.GameModeAttribute.Normal);
@@ -450,19 +450,19 @@ namespace Menu {
         });
         {
           // Exactly one stage label is visible; a stage outside these four hides all of them.
-          this.aePlayer.FindLayer("STG1").videoActive = stageID == Tournament.StageID.Stage1;
-          this.aePlayer.FindLayer("STG2").videoActive = stageID == Tournament.StageID.Stage2;
-          this.aePlayer.FindLayer("STG3").videoActive = stageID == Tournament.StageID.Stage3;
-          this.aePlayer.FindLayer("STG4").videoActive = stageID == Tournament.StageID.Final;
+          DraveBex.AEFunctions.FindLayer(this.aePlayer, "STG1").videoActive = stageID == Tournament.StageID.Stage1;
+          DraveBex.AEFunctions.FindLayer(this.aePlayer, "STG2").videoActive = stageID == Tournament.StageID.Stage2;
+          DraveBex.AEFunctions.FindLayer(this.aePlayer, "STG3").videoActive = stageID == Tournament.StageID.Stage3;
+          DraveBex.AEFunctions.FindLayer(this.aePlayer, "STG4").videoActive = stageID == Tournament.StageID.Final;
         }
         // 東風 vs 3麻
         bool isSanma = MJM.GameModeUtil.IsSanma(decideMode);
-        this.aePlayer.FindLayer("TON").videoActive = !isSanma;
-        this.aePlayer.FindLayer("3MA").videoActive = isSanma;
+        DraveBex.AEFunctions.FindLayer(this.aePlayer, "TON").videoActive = !isSanma;
+        DraveBex.AEFunctions.FindLayer(this.aePlayer, "3MA").videoActive = isSanma;
         // 参加費・レート
         string button_comp_name = "BTN";
 
-        AE.ILayer baseLayer = this.aePlayer.FindLayer(button_comp_name);
+        AE.ILayer baseLayer = DraveBex.AEFunctions.FindLayer(this.aePlayer, button_comp_name);
 
         // Here the number paths are looked up under the BTN layer rather than SANKASHIKAKU__POS
         // directly.
@@ -497,7 +497,7 @@ namespace Menu {
           }
         }
 
-        AEWidget.Footage.FontFootage footage = this.FindTextLayer("RATEANDBADAI__TEXT");
+        AEWidget.Footage.FontFootage footage = this.aePlayer.FindTextLayer("RATEANDBADAI__TEXT");
         // Text is empty when both rate and fee are zero.
         if (setting.Rate > 0 || setting.Fee > 0) {
           // A fee with no rate shows the fixed no-rate text; otherwise the rate and deposit are
@@ -553,10 +553,10 @@ namespace Menu {
       /// Fee and bet come from the caller, not from gameModeSettings, and no mode data is stored on
       /// push here.
       /// </summary>
-      public ButtonImpl(GameMode decideMode, int fee, int bet, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, aeCompositionWidth: 2, userScreenManager: Internal.MenuAEManager.Instance.UserScreenManager) {
+      public ButtonImpl(GameMode decideMode, int fee, int bet, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, priority: 2, screen: Internal.MenuAEManager.Instance.UserScreenManager) {
 
-        this.aePlayer.SetAnchorPoint(AEU.LayoutPivot.Center);
-        baseImagePlayer.SnapToAELayer(positionLayerName, this.transform);
+        DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleCenter);
+        DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
 
         // 押下SE
         this.OnPush.AddEventListener((o) => {
@@ -565,7 +565,7 @@ namespace Menu {
 
         // レート・参加資格費用
         string button_comp_name = "BTN_WUP";
-        AE.ILayer baseLayer = this.aePlayer.FindLayer(button_comp_name);
+        AE.ILayer baseLayer = DraveBex.AEFunctions.FindLayer(this.aePlayer, button_comp_name);
 
         {
           Func<string, AE.IComposition> TryGetComp = (name) => {
@@ -598,14 +598,14 @@ namespace Menu {
           }
         }
         {
-          AEWidget.Footage.FontFootage bet_rate_footage = this.FindTextLayer("BET_RATE__TEXT");
+          AEWidget.Footage.FontFootage bet_rate_footage = this.aePlayer.FindTextLayer("BET_RATE__TEXT");
           if (bet_rate_footage != null) {
             // "#,#" prints nothing for zero, so a zero bet shows only "G"; 1500 gives "1,500G".
             bet_rate_footage.Text = string.Format("{0:#,#}G", bet);
           }
         }
 
-        AEWidget.Footage.FontFootage footage = this.FindTextLayer("RATEANDBADAI__TEXT");
+        AEWidget.Footage.FontFootage footage = this.aePlayer.FindTextLayer("RATEANDBADAI__TEXT");
         // The shown entry cost is fee plus bet, for example 1000 and 500 give "1,500G".
         footage.Text = string.Format("ノーレート / 参加資格 {0:#,#}G" , fee + bet );
 

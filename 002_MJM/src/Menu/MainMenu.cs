@@ -14,12 +14,12 @@ using MJM.OfficialInfo;
 using MJM.Sequence;
 using MJM.SpMode;
 using MJM.SystemUI;
-using MJM.SystemUI.MessageDialog;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using AEU = DraveBex;
+using DispUtil = MJM.DispUtil;
 
 namespace Menu
 {

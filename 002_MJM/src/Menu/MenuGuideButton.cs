@@ -104,7 +104,7 @@ namespace Menu
 			{
 				// The anchor is set to the right edge before snapping, so the button's right side
 				// lands on the position layer.
-				DraveBex.AEFunctions.SetAnchorPoint( this.aePlayer, AEU.LayoutPivot.RIGHT );
+				DraveBex.AEFunctions.SetAnchorPoint( this.aePlayer, AEU.LayoutPivot.MiddleRight );
 				DraveBex.AEFunctions.SnapToAELayer( baseImagePlayer, positionLayerName, this.transform );
 
 				this.OnPush.AddEventListener((sender) =>

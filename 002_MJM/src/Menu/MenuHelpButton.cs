@@ -77,10 +77,10 @@ namespace Menu
                 : base(fileSet, buttonCompName, (int)ChildPriority.Button, MenuAEManager.Instance.UserScreenManager, null)
             {
                 // パーセント座標系では、UV左上基準の座標系を採用したため、アンカーポイントの補正を行わなければならない。
-                this.aePlayer.SetAnchorPoint(AEU.LayoutPivot.UV_BASED_CENTER);
+                DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleCenter);
                 // Snapping comes after the anchor point is set, so the position uses the UV-based
                 // centre pivot.
-                this.aePlayer.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
+                DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
 
                 // Button基底のOnPush: push→releaseの際に発火されるイベント。
                 this.OnPush.AddEventListener(_ => {

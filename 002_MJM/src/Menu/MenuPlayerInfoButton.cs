@@ -272,7 +272,7 @@ namespace Menu
 			}
 			// A player with neither a three-player nor a four-player league record is treated as a
 			// guest, whatever rank the profile holds.
-			if ( profile_data == null || ( profile_data.League3nin == null && profile_data.League4nin == null ) )
+			if ( profile_data.League3nin == null && profile_data.League4nin == null )
 			{
 				member_rank = MJM.MemberRank.Unknown;
 			}

@@ -119,12 +119,12 @@ namespace Menu {
 			// 段位レベル表示
 			Texture league_grade_tex = LeagueUtil.GetLeagueGradeTexture( in_league_data.Grade );
 			if( league_grade_tex != null ) {
-				AE.ILayer layer_grade = league_button.FindLayerByName("LEAGUE__POS");
+				AE.ILayer layer_grade = league_button.aePlayer.composition.FindLayerByName("LEAGUE__POS");
 				m_base_auth.OverrideLayer(layer_grade, league_grade_tex);
 				layer_grade.videoActive = true;
 			}
 
-			FontFootage font_footage_rank = league_button.FindTextLayer("JUNNI__TEXT");
+			FontFootage font_footage_rank = league_button.aePlayer.FindTextLayer("JUNNI__TEXT");
 			// A missing rank shows "---". Otherwise the rank number is followed by 位, for example
 			// 3 gives "3位".
 			if( ! in_league_data.Rank.HasValue ) {

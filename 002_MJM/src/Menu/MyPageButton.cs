@@ -1,6 +1,6 @@
 using AEU = DraveBex;
 
-using ZENROTOR;
+using MJM;
 using MJM.Sequence;
 
 using Menu.Internal;

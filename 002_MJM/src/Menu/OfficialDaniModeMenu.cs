@@ -203,12 +203,12 @@ namespace Menu
 
 			// Only the layers of the current table size stay visible; a base image without these
 			// layers is left as is.
-			var base3ma = baseImagePlayer.FindLayer("BASE_3MA");
+			var base3ma = DraveBex.AEFunctions.FindLayer(baseImagePlayer, "BASE_3MA");
 			if (base3ma != null)
 			{
 				(base3ma.sourceItem as AE.IComposition).SetVisibleAllLayerSwitch(isSanma);
 			}
-			var base4ma = baseImagePlayer.FindLayer("BASE_4MA");
+			var base4ma = DraveBex.AEFunctions.FindLayer(baseImagePlayer, "BASE_4MA");
 			if (base4ma != null)
 			{
 				(base4ma.sourceItem as AE.IComposition).SetVisibleAllLayerSwitch(!isSanma);
@@ -413,7 +413,7 @@ namespace Menu
 			ptParts.priority = priority;
 			ptParts.Play();
 
-			AEFunctions.SetAnchorPoint(ptParts, LayoutPivot.Center);
+			AEFunctions.SetAnchorPoint(ptParts, LayoutPivot.MiddleCenter);
 			AEFunctions.SnapToAELayer(baseImagePlayer, positionCompName, ptParts.transform);
 			return ptParts;
 		}

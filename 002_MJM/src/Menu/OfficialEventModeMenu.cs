@@ -220,7 +220,7 @@ namespace Menu
 
 
 
-			var tcBar = baseImagePlayer.FindLayer("TC_BAR");
+			var tcBar = DraveBex.AEFunctions.FindLayer(baseImagePlayer, "TC_BAR");
 			if (tcBar != null)
 			{
 				// Hidden from the start so it shows only once OnUpdate finds the notice due.
@@ -333,7 +333,7 @@ namespace Menu
 			plate.wrapMode = AEU.WrapMode.Loop;
 			plate.priority = 2;
 			plate.Play();
-			AEFunctions.SetAnchorPoint(plate, AEU.LayoutPivot.Center);
+			AEFunctions.SetAnchorPoint(plate, AEU.LayoutPivot.MiddleCenter);
 			// Priority 2 places the plate with the other buttons at the spot the missing button
 			// would fill.
 			AEFunctions.SnapToAELayer(baseImagePlayer, buttonCompName + "__POS", plate.transform);

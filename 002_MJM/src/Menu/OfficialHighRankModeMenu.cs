@@ -4,7 +4,7 @@ using AEWidget.Footage;
 using MJM;
 using MJM.CardItem;
 using MJM.Delivery;
-using MJM.LeagueUtil;
+using static MJM.LeagueUtil;
 using MJM.OfficialInfo;
 using MJM.Sequence;
 using Sound;
@@ -291,10 +291,10 @@ namespace Menu
             basePartsPlayar.priority = priority;
             basePartsPlayar.Play();
             // パーツ位置をAEで指定可能に
-            basePartsPlayar.SetAnchorPoint(AEU.LayoutPivot.MIDDLE);
+            DraveBex.AEFunctions.SetAnchorPoint(basePartsPlayar, AEU.LayoutPivot.MiddleCenter);
             // The part follows the position layer in the base image, so its placement is set in
             // the AE data, not in code.
-            baseImagePlayer.SnapToAELayer(positionCompName, basePartsPlayar.transform);
+            DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionCompName, basePartsPlayar.transform);
             return basePartsPlayar;
         }
     }

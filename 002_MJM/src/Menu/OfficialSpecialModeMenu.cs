@@ -252,7 +252,7 @@ namespace Menu
 			public ButtonImpl(SpecialModeData spModeData, string buttonCompName, string positionLayerName, DraveBex.AEPlayer baseImagePlayer, AEAuthFileSet fileSet)
 				: base(fileSet, buttonCompName, 2, MenuAEManager.Instance.UserScreenManager)
 			{
-				DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, LayoutPivot.Center);
+				DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, LayoutPivot.MiddleCenter);
 				AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, this.transform);
 
 				// Registered in the constructor and fires once, writing mode, attribute, table and

@@ -54,7 +54,7 @@ namespace Menu
 		PlayerProfileWindow profileWindow = null;							// プロフィールウィンドウ
 		ChipGoldButton chipGoldButton = null;								// チップ・ゴールド（購入ボタン）
 		EquipCard equipCard = null;											// 装備プレート
-		PlayerProfileData profile = null;									// プレーヤ情報更新用
+		PlayerProfileData profile;									// プレーヤ情報更新用
 		bool isDisposed = false;
 		DispMode dispMode = DispMode.DEFAULT;
 		//--------------------
@@ -1428,7 +1428,7 @@ namespace Menu
 				{
 					// With no game mode stored, the higher of the four-player and three-player
 					// levels is shown; this relies on DaniLevel values rising with rank.
-					return (DaniLevel)Math.Max( (int)profile.Dani4nin.daniLevel, (int)profile.Dani3nin.daniLevel);
+					return (DaniLevel)System.Math.Max( (int)profile.Dani4nin.daniLevel, (int)profile.Dani3nin.daniLevel);
 				}
 
 				// 三人麻雀なら
@@ -1538,7 +1538,7 @@ namespace Menu
 			// アバター・プレートの表示位置を調整
 			private void adjustPosition( AEU.SpriteBase aeItem, DraveBex.AEPlayer basePlayer )
 			{
-				DraveBex.AEFunctions.SetAnchorPoint( aeItem, AEU.LayoutPivot.TOP_LEFT );
+				DraveBex.AEFunctions.SetAnchorPoint( aeItem, AEU.LayoutPivot.TopLeft );
 				DraveBex.AEFunctions.SnapToAELayer( basePlayer, "AVATAR__POS", aeItem );
 			}
 
@@ -1656,7 +1656,7 @@ namespace Menu
 				UserDataManager.SetData( UserDataType.AvatarSurface_NamePlate, ItemDispUtil.duplicateTexture( defaultSurfaceTex_NamePlate, "changed nameplate surface" ) );
 
 				// メモリー破棄(起動時のテクスチャは破棄しない)
-				Resources.UnloadUnusedAssets();
+				UnityEngine.Resources.UnloadUnusedAssets();
 				System.GC.Collect();
 			}
 
@@ -1933,8 +1933,8 @@ namespace Menu
 				});				
 
 				// キャンペーンレイヤーの探索
-				campaignNowLayer = FindLayerByName("CAMPAIGN");
-				campaignEndLayer = FindLayerByName("CAMPAIGN_END");
+				campaignNowLayer = aePlayer.composition.FindLayerByName("CAMPAIGN");
+				campaignEndLayer = aePlayer.composition.FindLayerByName("CAMPAIGN_END");
 				updateCampaignLayer();
 			}
 

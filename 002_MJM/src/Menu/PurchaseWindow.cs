@@ -633,7 +633,7 @@ namespace Menu
 				});
 			}
 
-			private readonly ProductID product = null;
+			private readonly ProductID product;
 			private readonly int price = 0;
 
 			/// <summary>
@@ -711,7 +711,7 @@ namespace Menu
 		/// Full-screen touch area that takes touches so lower buttons get none; Dispose removes it
 		/// only once.
 		/// </summary>
-		private class TouchMask : TouchArea, IDisposable{
+		private class TouchMask : TouchWrapper.TouchArea, IDisposable{
 			private bool isDisposed = false;
 			public TouchMask(TouchAreaGroupName touchGroup, int priority)
 			: base("TouchMask", new RectCollider(new Rect(0,0,Screen.width,Screen.height)), priority){

@@ -9,10 +9,11 @@ using DraveBex.FileManage;
 using UnityEngine;
 
 using Menu.Internal;
-using ZENROTOR;
+using MJM;
 using MJM.Sequence;
 using MJM.OfficialInfo;
 using DraveBex.FileSets.MENU;
+using AEWidget;
 
 
 
@@ -47,7 +48,7 @@ namespace Menu
         public void Start() 
         {
             // The base loops at priority 5, and the buttons use 6 so they are drawn above it.
-            rec_base.wrapMode = AEImport.WrapMode.Loop;
+            rec_base.wrapMode = DraveBex.WrapMode.Loop;
             rec_base.priority = 5;
 
             // Of the two title layers, only VS_TITLE is shown.
@@ -85,7 +86,7 @@ namespace Menu
                 6,
                 Menu.Internal.MenuAEManager.Instance.UserScreenManager)
             {
-                AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.TOP_CENTER);
+                AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.TopCenter);
                 // Snaps the button to the layer named buttonCompName + "__POS", for example
                 // "BUTTON_REC__POS".
                 AEFunctions.SnapToAELayer(basePlayer, buttonCompName + "__POS", this.transform);

@@ -110,7 +110,7 @@ namespace Menu
 					}
 					else {
 						// 選べないのでチェックのレイヤを少し暗くする
-						ILayer checkBox = window.FindLayerByName("CHECKBOX__POS");
+						ILayer checkBox = window.aePlayer.composition.FindLayerByName("CHECKBOX__POS");
 						if (checkBox == null) {
 							throw new ApplicationException("TicketWindow : CHECKBOX__POS not found!");
 						}
@@ -120,10 +120,10 @@ namespace Menu
 					
 					AEFunctions.SnapToAELayer(layout, FileSets.MENU.GAME_ONLINE.CompList.TOGGLE_TICKET_WINDOW + "__POS", window.aeItem);
 					
-					var ticketText = window.FindTextLayer("TICKET_COUNT__TEXT");
+					var ticketText = window.aePlayer.FindTextLayer("TICKET_COUNT__TEXT");
 					// ticket.Value is safe here because dispTicketInfo needs a non-null ticket.
 					ticketText.Text = "×" + ticket.Value.Count.ToString();
-					var tickets = window.FindLayerByName("TICKETS");
+					var tickets = window.aePlayer.composition.FindLayerByName("TICKETS");
 					if (tickets == null) {
 						throw new ApplicationException("TicketWindow : TICKETS not found!");
 					}

@@ -380,7 +380,7 @@ namespace Menu
             this.ShouhiText = $"×{modeMenuParam.SellTicketNum}";
             AEWidget.LoopPushMarkerButton item = new AEWidget.LoopPushMarkerButton(this.BaseImageFileSet, "BUY_BTN", this.BASE_PRIORITY, Menu.Internal.MenuAEManager.Instance.UserScreenManager);
             DraveBex.AEFunctions.SnapToAELayer(this.BaseImagePlayer, "ENTRY_SET/TOUR_ENTRY_BTN__POS", item.aeItem);
-            item.FindTextLayer("TICKET_GOLD__TEXT").Text = $"{modeMenuParam.TotalTicketPrice}G";
+            item.aePlayer.FindTextLayer("TICKET_GOLD__TEXT").Text = $"{modeMenuParam.TotalTicketPrice}G";
             item.OnPush.AddOnceEventListener(delegate (object sender) {
                 SoundManager.requestSystemSE(Sound.SoundDefines.SYS_SE_BUTTON_TYPE3, SoundManager.SourceCategory.SE_2D, false, 0f, null);
             });
@@ -411,7 +411,7 @@ namespace Menu
             }
             AEWidget.LoopPushMarkerButton item = new AEWidget.LoopPushMarkerButton(this.BaseImageFileSet, "BUTTON_PAY", this.BASE_PRIORITY, Menu.Internal.MenuAEManager.Instance.UserScreenManager);
             DraveBex.AEFunctions.SnapToAELayer(this.BaseImagePlayer, "BUTTON_OK__POS", item.aeItem);
-            item.FindTextLayer("TICKET_GOLD__TEXT").Text = $"{modeMenuParam.TotalTicketPrice}G";
+            item.aePlayer.FindTextLayer("TICKET_GOLD__TEXT").Text = $"{modeMenuParam.TotalTicketPrice}G";
             item.OnPush.AddOnceEventListener(delegate (object sender) {
                 SoundManager.requestSystemSE(Sound.SoundDefines.SYS_SE_BUTTON_TYPE3, SoundManager.SourceCategory.SE_2D, false, 0f, null);
             });

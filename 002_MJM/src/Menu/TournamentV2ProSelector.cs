@@ -312,7 +312,7 @@ namespace Menu {
 				AEPlayer auth = AEItemCreator.CreateAEPlayar(
 					DraveBex.FileSets.MENU.GAME_ONLINE.CompList.TOUR_PRO, DraveBex.AEScreens.User);
 				auth.priority = BASE_PRIORITY;
-				auth.wrapMode = AE.UI.WrapMode.Loop;
+				auth.wrapMode = DraveBex.WrapMode.Loop;
 				auth.Play();
 				DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, string.Format("TOUR_PRO{0}__POS", in_snap_id + 1), auth);
 
@@ -344,7 +344,7 @@ namespace Menu {
 					AEPlayer change_now = AEItemCreator.CreateAEPlayar(
 						DraveBex.FileSets.MENU.GAME_ONLINE.CompList.PRO_CHANGE_NOW, DraveBex.AEScreens.User);
 					change_now.priority = BASE_PRIORITY + 2;
-					change_now.wrapMode = AE.UI.WrapMode.Loop;
+					change_now.wrapMode = DraveBex.WrapMode.Loop;
 					change_now.Play();
 
 					DraveBex.AEFunctions.SnapToAELayer(m_base_auth, "PRO_CHANGE_BTN__POS", change_now);

@@ -163,7 +163,7 @@ namespace Menu
 				if(param.EntryStatus == TournamentV2ModeMenuParam.EntryStat.JOINED)
 				{
 					MoveSequenceButton_GrayMarker button = new MoveSequenceButton_GrayMarker(baseImagePlayer, parent, BaseImageFileSet, btnImageName, BASE_PRIORITY, TournamentV2ModeMenu.Create(parent, tournamentType));
-					button.Button.FindTextLayer("MAPMES__TEXT").Text = data.Schedule.RemainDay;
+					button.Button.aePlayer.FindTextLayer("MAPMES__TEXT").Text = data.Schedule.RemainDay;
 					buttons.Add(button);
 
 					aeBase = button.Button.aeItem;
@@ -171,7 +171,7 @@ namespace Menu
 				else if(param.EntryStatus == TournamentV2ModeMenuParam.EntryStat.NONE || param.EntryStatus == TournamentV2ModeMenuParam.EntryStat.OUT_OF_QUALIFY)
 				{
 					MoveSequenceButton_GrayMarker button = new MoveSequenceButton_GrayMarker(baseImagePlayer, parent, BaseImageFileSet, btnImageName, BASE_PRIORITY,TournamentV2EntryMenu.Create(parent, tournamentType));
-					button.Button.FindTextLayer("MAPMES__TEXT").Text = data.Schedule.RemainDay;
+					button.Button.aePlayer.FindTextLayer("MAPMES__TEXT").Text = data.Schedule.RemainDay;
 					buttons.Add(button);
 
 					aeBase = button.Button.aeItem;
@@ -188,7 +188,7 @@ namespace Menu
 							MJM.Item.ItemDispUtil.requestWarnDialog("受付時間外です");
 						}
 					);
-					button.FindTextLayer("MAPMES__TEXT").Text = data.Schedule.RemainDay;
+					button.aePlayer.FindTextLayer("MAPMES__TEXT").Text = data.Schedule.RemainDay;
 					button_list.Add(button);
 
 					aeBase = button.aeItem;

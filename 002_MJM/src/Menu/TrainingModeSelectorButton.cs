@@ -4,7 +4,6 @@
 using UnityEngine;
 using AEU = DraveBex;
 using AE=AE;
-using DraveBex = DraveBex;
 using MJM.RichText;
 using AEWidget;
 using AEWidget.Impl;
@@ -32,7 +31,7 @@ namespace Menu
 				)
 			{
 
-				var text_layer = FindTextLayer("BUTTON_TITLE__TEXT");
+				var text_layer = aePlayer.FindTextLayer("BUTTON_TITLE__TEXT");
 
 				if(text_layer != null){
 					text_layer.Text = in_title;

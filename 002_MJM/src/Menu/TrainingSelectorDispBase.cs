@@ -8,7 +8,6 @@ using MJM.OfficialInfo;
 using MJM;
 using AEU = DraveBex;
 using AE=AE;
-using DraveBex=DraveBex;
 
 using DraveBex.FileManage;
 using DraveBex.SpriteDB;

@@ -270,7 +270,7 @@ public class AgariResult
 	{
 		bool ret = false;
 		// Ren hou sits in the yakuman range of the enum but is never treated as a yakuman.
-		if((chk_yaku >= YakuName.YN_YAKUMAN_BGN) && (chk_yaku != YakuName.YN_REN_HOU))
+		if((chk_yaku >= (YakuName)YakuNameBorder.YN_YAKUMAN) && (chk_yaku != YakuName.YN_REN_HOU))
 		{
 			ret = true;
 		}
@@ -331,7 +331,7 @@ public class AgariResult
 
 		this.yaku[nb_yaku].yaku = yaku;
 		this.yaku[nb_yaku].han  = han;
-		if(yaku >= YakuName.YN_YAKUMAN_BGN)
+		if(yaku >= (YakuName)YakuNameBorder.YN_YAKUMAN)
 		{
 			if(yaku != YakuName.YN_REN_HOU)
 			{

@@ -67,7 +67,7 @@ namespace ObjDisp
 			for (int seat = 0; seat < 4; ++seat) {
 				// The seat whose wind is TON deals first; when none matches, seat 0 is used.
 				MahjongDefine.Kaze tKaze = (MahjongDefine.Kaze)BribeVex.SpAPI.GetKaze(seat);
-				if( tKaze == MahjongDefine.Kaze.TON ) {
+				if( tKaze == MahjongDefine.Kaze.Ton ) {
 					firstSeat = BribeVex.SpAPI.GetSeat(seat);
 					break;
 				}

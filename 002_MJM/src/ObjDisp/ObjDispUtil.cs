@@ -191,7 +191,7 @@ namespace ObjDisp {
 		}
 
 		/// <summary>メッシュの頂点色を一色で上書きする（子孫も）</summary>
-		public static void overwriteMeshVertexColor(GameObject in_gobj, Color in_color) {
+		public static void overwriteMeshVertexColor(this GameObject in_gobj, Color in_color) {
 			if (in_gobj == null) {
 				return;
 			}

@@ -1,3 +1,4 @@
+using MJM;
 using MJM.Sequence;
 using MJM.OfficialInfo;
 

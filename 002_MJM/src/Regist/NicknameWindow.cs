@@ -4,6 +4,7 @@ using System.Linq;
 using AE;
 using AEU = DraveBex;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEWidget;
 using MJM.Network;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using AEU = DraveBex;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using System;
 using System.Collections.Generic;
 using AEWidget;

@@ -1,4 +1,5 @@
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace Regist
 {

@@ -1,4 +1,5 @@
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using MJM;
 using MJM.Network;
 using MJM.Sequence;

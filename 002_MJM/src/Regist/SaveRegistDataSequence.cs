@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using MJM.OfficialInfo;
+using MJM;
 using MJM.Sequence;
 using MJM.Network.Account;
 using MJM.Network;

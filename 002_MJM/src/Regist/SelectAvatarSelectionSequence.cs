@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using MJM;
 using MJM.Sequence;
 using MJM.OfficialInfo;
 

@@ -4,6 +4,7 @@ namespace Result
     using AE;
     using AEU = DraveBex;
     using DraveBex;
+    using FileSets = DraveBex.FileSets;
     using AEWidget;
     using UnityEngine;
 
@@ -284,7 +285,7 @@ namespace Result
                 highlight = AEItemCreator.CreateAEPlayar(FileSets.RESULT.SEISEKI.CompList.GOKEI_LIGHT, m_screen_manager);
             }
 
-            highlight.wrapMode = AeLa.Utility.WrapMode.Loop;
+            highlight.wrapMode = AEU.WrapMode.Loop;
             // Drawn above the arrow (base + 2) and the match light so the total's highlight sits
             // on top.
             highlight.priority = m_base_auth.priority + 3;
@@ -315,7 +316,7 @@ namespace Result
                 arrow = AEItemCreator.CreateAEPlayar(FileSets.RESULT.SEISEKI.CompList.ARROW_EVEN, m_screen_manager);
             }
 
-            arrow.wrapMode = AeLa.Utility.WrapMode.Loop;
+            arrow.wrapMode = AEU.WrapMode.Loop;
             arrow.priority = m_base_auth.priority + 2;
 
             AEFunctions.SnapToAELayer(m_base_auth, "ARROW__POS", arrow);
@@ -347,7 +348,7 @@ namespace Result
                         // 更新した得点数を点滅表示
                         m_hikari_auth = AEItemCreator.CreateAEPlayar(FileSets.RESULT.SEISEKI.CompList.SIAI_LIGHT, m_screen_manager);
 
-                        m_hikari_auth.wrapMode = AeLa.Utility.WrapMode.Loop;
+                        m_hikari_auth.wrapMode = AEU.WrapMode.Loop;
                         m_hikari_auth.priority = m_base_auth.priority + 2;
 
                         AEFunctions.SnapToAELayer(m_base_auth, this.getSiaiLightLayer(m_update_game_num), m_hikari_auth);

@@ -1,6 +1,7 @@
 using AE;
 using AEU = DraveBex;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEWidget;
 using Sound;
 using System;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using MJM;
-using MJM.Network.Playdata.GameResultReceiveData;
+using HighDaniData = MJM.Network.Playdata.GameResultReceiveData.HighDaniData;
 
 namespace Result
 {

@@ -6,14 +6,14 @@ namespace Result
 {
 	public class IkkyokuData
 	{
-		public readonly SpecialModeData.IkkyokuData.RewardType RewardType;
+		public readonly MJM.SpMode.SpecialModeData.IkkyokuData.RewardType RewardType;
 		public readonly int RewardChip;
 
 		private IkkyokuData()
 		{
 
 		}
-		public IkkyokuData(SpecialModeData.IkkyokuData.RewardType rewardType, int rewardChip)
+		public IkkyokuData(MJM.SpMode.SpecialModeData.IkkyokuData.RewardType rewardType, int rewardChip)
 		{
 			this.RewardType = rewardType;
 			this.RewardChip = rewardChip;

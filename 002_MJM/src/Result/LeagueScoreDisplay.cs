@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using Sound;
 using AEU = DraveBex;
 

@@ -261,12 +261,12 @@ namespace Result
                 return;
             }
 
-            parent.resultParam.SetNetworkParam(PlayCertify.Data.result);
+            parent.resultParam.SetNetworkParam(MJM.PlayCertify.Data.result);
 
             if (parent.resultParam.cardEvent != null && parent.resultParam.cardEvent.cardItem != null)
             {
                 // *.データ取得完了→ポップアップ状態へ
-                Game.GameCardItemDisplay.SetRenewAction(parent.resultParam.cardEvent.cardItem, CardItemIcon.PopScene.Result);
+                Game.GameCardItemDisplay.SetRenewAction(parent.resultParam.cardEvent.cardItem, MJM.CardItem.CardItemIcon.PopScene.Result);
             }
 
             if (parent.resultParam.eventResult != null)

@@ -463,7 +463,7 @@ namespace Result
             // Avatar and rank graphics are placed on the part's AVATAR__POS layer, above the main
             // sequence's priority.
             avatars[seat].SetPriority((int)ChipPriority.Avatar);
-            DraveBex.AEFunctions.SetAnchorPoint(avatars[seat].AeItem, AEU.LayoutPivot.Middle);
+            DraveBex.AEFunctions.SetAnchorPoint(avatars[seat].AeItem, AEU.LayoutPivot.MiddleCenter);
             DraveBex.AEFunctions.SnapToAELayer(
                 tmp, "AVATAR__POS", avatars[seat].AeItem);
 
@@ -580,7 +580,7 @@ namespace Result
 
                 int addMjChip = this.mjChipGold.addChipByGame[seat];
 
-                this.dispParam.addChipNum[seat].InitCountUp(0, addMjChip, dispParam.chipCountUpTime);
+                this.dispParam.addChipNum[seat].InitCountUp(0, addMjChip, dispParam.chipCountUpTime, 1);
 
                 if (seat == 0)
                 {
@@ -592,12 +592,12 @@ namespace Result
                     this.dispParam.playerChip.InitCountUp(
                         this.mjChipGold.beforeChipNum,
                         this.mjChipGold.beforeChipNum + difToMjChip,
-                        dispParam.chipCountUpTime);
+                        dispParam.chipCountUpTime, 1);
 
                     this.dispParam.playerGold.InitCountUp(
                         this.mjChipGold.beforeGoldNum,
                         this.mjChipGold.afterGoldNum,
-                        dispParam.chipCountUpTime);
+                        dispParam.chipCountUpTime, 1);
 
                     // Player totals take the seat's signed change only so updateCountUp's sign
                     // test puts them in the same phase as seat 0.

@@ -1,5 +1,6 @@
 using AE;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using DraveBex.FileManage;
 using AEWidget;
 using AEWidget.Footage;
@@ -132,7 +133,7 @@ namespace Result {
 			else
 			{	
 				makeAuthParam(highDaniEvent, this.mode);
-				authController.setAuthParams(FileSets.RESULT.GAUGE.FileSet, mainAuthParam, null);
+				authController.setAuthParams(FileSets.RESULT.GAUGE.FileSet, mainAuthParam, null, 0);
 				// The first step waits on rest time only, so exitStart runs after the delay set in
 				// entryStart.
 				manager.SetNext(entryStart, manager.IsFinishRestTime, exitStart);
@@ -479,8 +480,8 @@ namespace Result {
 
 			// The counters are set to their targets before the fields are changed below. Skip and
 			// update read the counters, while the next pass reads the fields.
-			hendoCountUp.InitCountUp(hendoWater, hendoWater - setWater);
-			gaugeCountUp.InitCountUp(gaugeWater, gaugeWater + setWater);
+			hendoCountUp.InitCountUp(hendoWater, hendoWater - setWater, 1.5f, 1);
+			gaugeCountUp.InitCountUp(gaugeWater, gaugeWater + setWater, 1.5f, 1);
 
 			hendoWater -= setWater;
 			gaugeWater += setWater;
@@ -933,10 +934,10 @@ namespace Result {
 		{
 			sequence = (int)Sequence.DownGaugeMove;
 
-			// downCountFrame and CountFrame slow the demotion count so it reads as a separate step
+			// A step of 1 and CountFrame slow the demotion count so it reads as a separate step
 			// from the water pass.
-			hendoCountUp.InitCountUp(highDaniEvent.rankDownInfo.addExp, 0, downCountFrame: 1);
-			gaugeCountUp.InitCountUp(highDaniEvent.rankDownInfo.beforeExp, highDaniEvent.rankDownInfo.afterExp, downCountFrame: 1);
+			hendoCountUp.InitCountUp(highDaniEvent.rankDownInfo.addExp, 0, 1);
+			gaugeCountUp.InitCountUp(highDaniEvent.rankDownInfo.beforeExp, highDaniEvent.rankDownInfo.afterExp, 1);
 
 			hendoCountUp.CountFrame = 3; // 降段の表示速度を遅くする為の暫定対応
 			gaugeCountUp.CountFrame = 3; // 降段の表示速度を遅くする為の暫定対応

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MJGameStateMachine;
 using MJM;
 using UnityEngine;
 using Game;

@@ -518,7 +518,7 @@ namespace Result
 		/// Looks up the open event only for event game modes. For every other mode, openEventInfo
 		/// stays null.
 		/// </summary>
-		public EventResult(MJM.Event.EventSyumokuResult syumokuResult, MJM.GameMode mode)
+		public EventResult(MJM.Event.EventSyumokuResult? syumokuResult, MJM.GameMode mode)
 		{
 			this.syumokuResult = syumokuResult;
 			this.openEventInfo = null;

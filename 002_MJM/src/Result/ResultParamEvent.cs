@@ -59,7 +59,7 @@ namespace Result
 			
 			// Stores a new value built from the fields of the one passed in, so later changes to
 			// the caller's variable do not affect the stored value.
-			results[(int)modeNo] = new EventSyumokuResult(result.eventId, result.syumokuNo, result.playerData, result.rewardData, result.resultData, result.scoreVariation, result.bestScoreVariation, result.zanteiFlag);
+			results[(int)modeNo] = new EventSyumokuResult(result.eventId, result.syumokuNo, result.playerData, result.resultData, result.scoreVariation, result.bestScoreVariation, result.treasureChanceResult, result.scoreDetail, result.scoreType);
 		}
 		
 		/// <summary>

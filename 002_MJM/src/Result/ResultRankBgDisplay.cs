@@ -1,5 +1,6 @@
 using System;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using MJM;
 using AEU = DraveBex;
 

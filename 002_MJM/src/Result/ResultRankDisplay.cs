@@ -71,7 +71,6 @@ namespace Result
         /// <summary>SequenceAuthController用のメイン演出Param。</summary>
         MJM.SequenceAuthController.AuthParam mainAuthParam = new MJM.SequenceAuthController.AuthParam(
             "MAIN_SEQUENCE",
-            MJM.SequenceAuthController.SnapMode.Restart,
             AEU.WrapMode.Loop, false, false);
 
         /// <summary>表示優先度</summary>
@@ -570,7 +569,7 @@ namespace Result
             if(source == null) { return; }
 
             avatars[seat].SetPriority((int)RankPriority.Avatar);
-            DraveBex.AEFunctions.SetAnchorPoint(avatars[seat].AeItem, AEU.LayoutPivot.Center);
+            DraveBex.AEFunctions.SetAnchorPoint(avatars[seat].AeItem, AEU.LayoutPivot.MiddleCenter);
             // The avatar and its rank plate both follow the AVATAR__POS layer, so they move with
             // the animation part.
             DraveBex.AEFunctions.SnapToAELayerPermanent(source, "AVATAR__POS", avatars[seat].AeItem, false);

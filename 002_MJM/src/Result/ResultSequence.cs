@@ -373,7 +373,7 @@ namespace Result
         }
         #endregion //OnEntry, OnExit
 
-        public static TreasureChanceDisplay CreateTreasureChanceResult(MJM.Event.EventResult result)
+        public static TreasureChanceDisplay CreateTreasureChanceResult(EventResult result)
         {
             // Returns null unless the event result carries both a category result and a treasure
             // chance result inside it.
@@ -1233,12 +1233,12 @@ namespace Result
                 }
                 else
                 {
-                    dialog = new MessageDialog("エラーが発生しました。", MessageDialog.ButtonType.Close);
+                    dialog = new MessageDialog("エラーが発生しました。", MessageDialog.ButtonType.OK);
                 }
             }
             else
             {
-                dialog = new MessageDialog("サーバーと通信できません。", MessageDialog.ButtonType.Close);
+                dialog = new MessageDialog("サーバーと通信できません。", MessageDialog.ButtonType.OK);
             }
             // Only the failure paths create a dialog here; in the success-with-reward path dialog
             // is still null from the first listener.
@@ -1375,7 +1375,7 @@ namespace Result
             // dialog's button clears the field.
             if (messages.Count > 0 && dialog == null)
             {
-                dialog = new MessageDialog(messages.Dequeue(), MessageDialog.ButtonType.Close);
+                dialog = new MessageDialog(messages.Dequeue(), MessageDialog.ButtonType.OK);
 
                 dialog.OnPush.AddEventListener((MessageDialog.ButtonType btn) =>
                 {

@@ -75,7 +75,7 @@ namespace Result
             {
                 // Window start game number: with 10 games played and a 4-game regulation, the
                 // table shows games 7..10; with 2 played it starts at 1.
-                int startGameNum = Mathf.Max(spModeData.UserScore!.TotalGames - spModeData.RegulationGameNum, 0);
+                int startGameNum = Mathf.Max(spModeData.UserScore.TotalGames - spModeData.RegulationGameNum, 0);
                 // Rows that hold a played game, capped at the regulation count; the rest of the
                 // table gets "—" placeholders.
                 int negotiateCount = Mathf.Min(spModeData.UserScore.TotalGames, spModeData.RegulationGameNum);
@@ -83,7 +83,7 @@ namespace Result
                 // The last played row is left blank so the game just finished appears only after
                 // the light effect; earlier rows keep their scores and colours.
                 return Enumerable.Range(0, negotiateCount)
-                    .Select(i => new ScoreTableData(startGameNum + i + 1, toScoreString(spModeData.UserScore.ScoreHistory![i]), spModeData.UserScore.ScoreHistory[i] >= 0 ? Design.ColorDefines.ScorePlus : Design.ColorDefines.ScoreMinus))
+                    .Select(i => new ScoreTableData(startGameNum + i + 1, toScoreString(spModeData.UserScore.ScoreHistory[i]), spModeData.UserScore.ScoreHistory[i] >= 0 ? Design.ColorDefines.ScorePlus : Design.ColorDefines.ScoreMinus))
                     .Take(Mathf.Max(negotiateCount - 1, 0))
                     .Concat(Enumerable.Range(Mathf.Max(negotiateCount - 1, 0), 1).Select(i => new ScoreTableData(startGameNum + i + 1, string.Empty, UnityEngine.Color.white)))
                     .Concat(Enumerable.Range(negotiateCount, spModeData.RegulationGameNum - negotiateCount).Select(i => new ScoreTableData(startGameNum + i + 1, "—", UnityEngine.Color.white))).ToArray();
@@ -95,11 +95,11 @@ namespace Result
             /// </summary>
             public static ScoreTableData[] CreateScoreTableDataAfterGame(SpecialModeData spModeData)
             {
-                int startGameNum = Mathf.Max(spModeData.UserScore!.TotalGames - spModeData.RegulationGameNum, 0);
+                int startGameNum = Mathf.Max(spModeData.UserScore.TotalGames - spModeData.RegulationGameNum, 0);
                 int negotiateCount = Mathf.Min(spModeData.UserScore.TotalGames, spModeData.RegulationGameNum);
 
                 // Scores of zero or more use the plus colour, negative ones the minus colour.
-                return Enumerable.Range(0, negotiateCount).Select(i => new ScoreTableData(startGameNum + i + 1, toScoreString(spModeData.UserScore.ScoreHistory![i]), spModeData.UserScore.ScoreHistory[i] >= 0 ? Design.ColorDefines.ScorePlus : Design.ColorDefines.ScoreMinus))
+                return Enumerable.Range(0, negotiateCount).Select(i => new ScoreTableData(startGameNum + i + 1, toScoreString(spModeData.UserScore.ScoreHistory[i]), spModeData.UserScore.ScoreHistory[i] >= 0 ? Design.ColorDefines.ScorePlus : Design.ColorDefines.ScoreMinus))
                     .Concat(Enumerable.Range(negotiateCount, spModeData.RegulationGameNum - negotiateCount).Select(i => new ScoreTableData(startGameNum + i + 1, "—", UnityEngine.Color.white))).ToArray();
             }
         }
@@ -120,7 +120,7 @@ namespace Result
         public bool IsFinish { get; private set; }
 
         /// <summary>表示中に発生した例外を取得</summary>
-        public Exception? LastException { get; private set; }
+        public Exception LastException { get; private set; }
 
         /// <summary>
         /// Only requests the interrupt; actual release happens in OnComplete on the coroutine side.
@@ -178,7 +178,7 @@ namespace Result
             // still inside the first regulation run, so the position is the running score minus
             // this game's change and is shown as provisional; otherwise it is the previous best
             // (best minus its change).
-            var beforePositionData = spModeData.UserScore!.TotalGames <= spModeData.RegulationGameNum ?
+            var beforePositionData = spModeData.UserScore.TotalGames <= spModeData.RegulationGameNum ?
                 new BunpuPositionData(spModeData.UserScore.CurrentScore - spModeData.ScoreVariation, true) :
                 new BunpuPositionData(spModeData.UserScore.BestScore - spModeData.BestScoreVariation, false);
             // After the game the comparison is strict: once TotalGames reaches the regulation
@@ -207,7 +207,7 @@ namespace Result
                 .ContinueWith(() => this.waitSecTask(new TimeSpan(0, 0, 1)))
                 .ContinueWith(() => this.dispScoreAfterGameTask(afterScoreTableData, spModeData))
                 .ContinueWith(() => this.waitSecTask(new TimeSpan(0, 0, 1)))
-                .ContinueWith(() => this.dispTotalScoreTask(spModeData.UserScore!, spModeData.ScoreVariation))
+                .ContinueWith(() => this.dispTotalScoreTask(spModeData.UserScore, spModeData.ScoreVariation))
                 .ContinueWith(() => this.waitSecTask(new TimeSpan(0, 0, 0, 0, 500)))
                 .ContinueWith(() => this.dispBestScoreTask(spModeData, afterPositionData))
                 .ContinueWith(() => this.waitSecTask(new TimeSpan(0, 0, 15)))
@@ -317,7 +317,7 @@ namespace Result
             {
                 // Border items are boxed to object and cast back to BorderData for each entry; the
                 // graph starts with no "you" marker until a position is set.
-                this.bunpu = new MJM.BunpuGraph.BunpuGraph(new Event.EventScoreDistribution(spModeData.Bunpu.MinScore, spModeData.Bunpu.MaxScore, spModeData.Bunpu.Distribution, spModeData.Bunpu.SplitScores, DateTime.Parse(spModeData.Bunpu.UpdateTime)), System.Array.ConvertAll(spModeData.Bunpu.Borders, b => (object)b).Select(b => new Event.EventBorder(0, ((SpecialModeBunpuData.BorderData)b).Name, ((SpecialModeBunpuData.BorderData)b).Score)).ToArray(), 0, MJM.BunpuGraph.YouType.None, (int)Priority.BunpuGraph, SeisekiSet.FileSet);
+                this.bunpu = new MJM.BunpuGraph.BunpuGraph(new Event.EventScoreDistribution(spModeData.Bunpu.MinScore, spModeData.Bunpu.MaxScore, spModeData.Bunpu.Distribution, spModeData.Bunpu.SplitScores, DateTime.Parse(spModeData.Bunpu.UpdateTime)), System.Array.ConvertAll(spModeData.Bunpu.Borders, b => (object)b).Select(b => new Event.EventBorder(0, ((SpecialModeBunpuData.BorderData)b).Name, ((SpecialModeBunpuData.BorderData)b).Score, null)).ToArray(), 0, MJM.BunpuGraph.YouType.None, (int)Priority.BunpuGraph, SeisekiSet.FileSet);
                 this.bunpu.Start();
 
                 // 文蒲グラフの座標をベースプレーヤーから取る
@@ -338,15 +338,15 @@ namespace Result
             // 文蒲グラフの座標を対局前のものと入れ替える
             if (spModeData.Bunpu != null && this.bunpu != null)
             {
-                this.bunpu.SetYouPos(beforePositionData.PositionScore, beforePositionData.IsProvisionalScore ? MJM.BunpuGraph.YouType.Provisional : MJM.BunpuGraph.YouType.Normal);
+                this.bunpu.SetYouPos(beforePositionData.PositionScore, beforePositionData.IsProvisionalScore ? MJM.BunpuGraph.YouType.Expect : MJM.BunpuGraph.YouType.You);
             }
 
-            var scoreBestLayer = this.baseTablePlayer!.FindTextLayer("SCORE_BEST__TEXT");
+            var scoreBestLayer = this.baseTablePlayer.FindTextLayer("SCORE_BEST__TEXT");
             scoreBestLayer.Layer.videoActive = true;
             scoreBestLayer.FontColor = UnityEngine.Color.white;
             // TotalGames includes the game just played, so TotalGames - 1 is the count before it;
             // below the regulation count there was no best yet.
-            if (spModeData.UserScore!.TotalGames - 1 < spModeData.RegulationGameNum)
+            if (spModeData.UserScore.TotalGames - 1 < spModeData.RegulationGameNum)
             {
                 scoreBestLayer.Text = "—"; // もし、このモードの最初の半荘なら、ベストスコアだけは—にすること
             }
@@ -366,7 +366,7 @@ namespace Result
             {
                 // The light moves toward the row of the latest game; the loop ends when Update
                 // reports completion or a skip is pending.
-                eff.Prepare(spModeData.UserScore!.TotalGames, 8, DraveBex.AEScreens.User);
+                eff.Prepare(spModeData.UserScore.TotalGames, 8, DraveBex.AEScreens.User);
                 eff.Start();
                 // Also registered for exit disposal; the using block disposes it first, so dispose
                 // may run on it twice.
@@ -385,7 +385,7 @@ namespace Result
             var waku = DraveBex.AEItemCreator.CreateAEPlayar(wakuCompName, SeisekiSet.FileSet, DraveBex.AEScreens.User);
             waku.wrapMode = AEU.WrapMode.Loop;
             waku.priority = (int)Priority.ScoreWaku;
-            DraveBex.AEFunctions.SnapToAELayer(this.baseTablePlayer!, $"SIAI_LIGHT{wakuIndex:00}__POS", waku);
+            DraveBex.AEFunctions.SnapToAELayer(this.baseTablePlayer, $"SIAI_LIGHT{wakuIndex:00}__POS", waku);
             waku.Play();
             this.itemsToDisposeOnExit.Add(waku);
 
@@ -400,7 +400,7 @@ namespace Result
         {
             this.skipRequested = false; // スキップ要求をリセット
 
-            var scoreGokeiLayer = this.baseTablePlayer!.FindTextLayer("SCORE_GOKEI__TEXT");
+            var scoreGokeiLayer = this.baseTablePlayer.FindTextLayer("SCORE_GOKEI__TEXT");
             scoreGokeiLayer.Text = toScoreString(userScoreData.CurrentScore);
             scoreGokeiLayer.FontColor = userScoreData.CurrentScore < 0 ? Design.ColorDefines.ScoreMinus : Design.ColorDefines.ScorePlus;
 
@@ -437,11 +437,11 @@ namespace Result
         {
             this.skipRequested = false; // スキップ要求をリセット
 
-            var scoreBestLayer = this.baseTablePlayer!.FindTextLayer("SCORE_BEST__TEXT");
+            var scoreBestLayer = this.baseTablePlayer.FindTextLayer("SCORE_BEST__TEXT");
             scoreBestLayer.FontColor = UnityEngine.Color.white;
 
             // Best stays "—" while fewer than the regulation number of games are finished.
-            if (spModeData.UserScore!.TotalGames < spModeData.RegulationGameNum)
+            if (spModeData.UserScore.TotalGames < spModeData.RegulationGameNum)
             {
                 scoreBestLayer.Text = "—"; // もし、このモードの最初の半荘なら、ベストスコアだけは—にすること
             }
@@ -474,7 +474,7 @@ namespace Result
             // 文蒲グラフの座標を対局後のものと入れ替える
             if (spModeData.Bunpu != null && this.bunpu != null)
             {
-                this.bunpu.SetYouPos(afterPositionData.PositionScore, afterPositionData.IsProvisionalScore ? MJM.BunpuGraph.YouType.Provisional : MJM.BunpuGraph.YouType.Normal);
+                this.bunpu.SetYouPos(afterPositionData.PositionScore, afterPositionData.IsProvisionalScore ? MJM.BunpuGraph.YouType.Expect : MJM.BunpuGraph.YouType.You);
             }
 
             yield break;
@@ -501,7 +501,7 @@ namespace Result
         {
             // Both game-number and score columns are cleared by pattern, covering every row of
             // whichever window size was chosen.
-            this.baseTablePlayer!.FindTextLayers(new Regex(@"^SIAI\d\d__TEXT$")).ForEach(layer => layer.Text = string.Empty);
+            this.baseTablePlayer.FindTextLayers(new Regex(@"^SIAI\d\d__TEXT$")).ForEach(layer => layer.Text = string.Empty);
             this.baseTablePlayer.FindTextLayers(new Regex(@"^SCORE\d\d__TEXT$")).ForEach(layer => layer.Text = string.Empty);
         }
 
@@ -510,10 +510,10 @@ namespace Result
         {
             for (int i = 0; i < scores.Length; i++)
             {
-                var gameNumLayer = this.baseTablePlayer!.OverrideTextLayer($"SIAI{i + 1:00}__TEXT", scores[i].GameNum.ToString());
+                var gameNumLayer = this.baseTablePlayer.OverrideTextLayer($"SIAI{i + 1:00}__TEXT", scores[i].GameNum.ToString());
                 // The returned layer is the score layer, not the game-number one; only the score
                 // text gets the row colour, and a missing score layer is logged.
-                gameNumLayer = this.baseTablePlayer!.OverrideTextLayer($"SCORE{i + 1:00}__TEXT", scores[i].Score);
+                gameNumLayer = this.baseTablePlayer.OverrideTextLayer($"SCORE{i + 1:00}__TEXT", scores[i].Score);
                 if (gameNumLayer != null)
                 {
                     gameNumLayer.FontColor = scores[i].Color;
@@ -549,10 +549,10 @@ namespace Result
                 }
 
                 int fontSize = Mathf.CeilToInt(24 * MJM.ScreenUtil.getResolutionScale());
-                GUIStyle? scrollStyle = new GUIStyle(GUI.skin.textArea) { font = FontRender.FontRenderStyle.GetDefaultFont(), fontSize = fontSize };
+                GUIStyle scrollStyle = new GUIStyle(GUI.skin.textArea) { font = FontRender.FontRenderStyle.GetDefaultFont(), fontSize = fontSize };
                 var rectSize = new UnityEngine.Vector2(700f, 500f) * MJM.ScreenUtil.getResolutionScale();
                 var rect = new UnityEngine.Rect((MJM.ScreenUtil.TARGET_WIDTH - rectSize.x) * 0.5f, (MJM.ScreenUtil.TARGET_HEIGHT - rectSize.y) * 0.5f, rectSize.x, rectSize.y);
-                GUIContent? content = new GUIContent(this.jsonText ?? "special_table_event is null");
+                GUIContent content = new GUIContent(this.jsonText ?? "special_table_event is null");
                 UnityEngine.Vector2 textSize = scrollStyle.CalcSize(content);
                 var view = new UnityEngine.Rect(0, 0, Mathf.Max(textSize.x, rectSize.x - 20 * MJM.ScreenUtil.getResolutionScale()), textSize.y);
                 this.scrollPos = GUI.BeginScrollView(rect, this.scrollPos, view, false, true);
@@ -567,14 +567,14 @@ namespace Result
 
         private List<IDisposable> itemsToDisposeOnExit = new List<IDisposable>();
         private List<DraveBex.FileManage.AEFileSetManager> managers = new List<DraveBex.FileManage.AEFileSetManager>();
-        private AEWidget.AEWidgetPlayer? baseTablePlayer;
-        private MJM.BunpuGraph.BunpuGraph? bunpu;
+        private AEWidget.AEWidgetPlayer baseTablePlayer;
+        private MJM.BunpuGraph.BunpuGraph bunpu;
         private bool skipRequested = false;
         private bool isInterruptRequested = false;
         private bool isDisposed = false;
 
         private bool dispGUI = false;
-        private string? jsonText;
+        private string jsonText;
         private UnityEngine.Vector2 scrollPos = UnityEngine.Vector2.zero;
 
         #endregion

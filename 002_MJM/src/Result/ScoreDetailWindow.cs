@@ -6,7 +6,6 @@ namespace Result
     using UnityEngine.UI;
     using Prj;
     using MJM.Event;
-    using ProduceStory;
     using MJM;
 
 

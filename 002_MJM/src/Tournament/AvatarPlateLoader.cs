@@ -67,8 +67,8 @@ namespace Tournament
 
             public string ToJSONString()
             {
-                static string GetTypeString(UserAccountType t) => ((int)t).ToString();
-                static string GetDaniString(DaniLevel t) => ((int)t).ToString();
+                string GetTypeString(UserAccountType t) => ((int)t).ToString();
+                string GetDaniString(DaniLevel t) => ((int)t).ToString();
                 var JsonString = string.Format
                 (
                     "{{\"user_id\":{0}, \"nickname\":\"{1}\", \"account_type\":{2}, \"dani\":{3}, \"waku_item_id\":{4}, \"bg_item_id\":{5}, \"surface_item_id\":{6}, \"tournament_id\":{7}}}",

@@ -96,7 +96,7 @@ namespace Tournament
 
             setLayerText(m_base_auth, "MY_BORDER__TEXT", my_border_score);
 
-            AE.ILayer ken_nai_layer = m_base_auth.FindLayer("KENNAI");
+            AE.ILayer ken_nai_layer = DraveBex.AEFunctions.FindLayer(m_base_auth, "KENNAI");
             if (ken_nai_layer != null)
             {
                 ken_nai_layer.videoActive = is_kennai;

@@ -81,7 +81,7 @@ namespace Tournament
         IEnumerator dlTask()
         {
             var cache_key_list = new List<LocalItemDB.AvatarImageCacheKey>();
-            if (tournamentType == TournamentV2Type.Ton)
+            if (tournamentType == TournamentV2Type.Tonpu)
             {
                 TournamentV2ModeMenuData tournament_data_ton;
                 if (UserDataManager.GetData<TournamentV2ModeMenuData>(UserDataType.TournamentV2ModeMenuDataTon, out tournament_data_ton))

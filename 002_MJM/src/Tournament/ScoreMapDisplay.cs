@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Result.ResultEffect;
-using Result.TournamentData;
+using static Result.TournamentData;
 using DraveBex;
 using AEU = DraveBex;
 using FileSets = DraveBex.FileSets;

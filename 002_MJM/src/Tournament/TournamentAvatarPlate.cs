@@ -32,7 +32,7 @@ namespace Tournament
 			UserID = in_user_id;
             CacheRoundID = in_cache_round_id;
 
-			DraveBex.AEFunctions.SetAnchorPoint( aeItem, AEU.LayoutPivot.Center );
+			DraveBex.AEFunctions.SetAnchorPoint( aeItem, AEU.LayoutPivot.MiddleCenter );
 		}
 
 		/// <summary>

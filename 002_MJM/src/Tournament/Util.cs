@@ -86,7 +86,7 @@ namespace Tournament
         /// </summary>
         static public bool GetTournamentModeDatas(TournamentV2Type in_type, out TournamentV2ModeMenuData data, out TournamentV2ModeMenuParam param)
         {
-            if (in_type == TournamentV2Type.Ton)
+            if (in_type == TournamentV2Type.Tonpu)
             {
                 data = UserDataManager.GetData<TournamentV2ModeMenuData>(UserDataType.TournamentV2ModeMenuDataTon);
                 param = UserDataManager.GetData<TournamentV2ModeMenuParam>(UserDataType.TournamentV2ModeMenuParamTon);
@@ -118,7 +118,7 @@ namespace Tournament
         /// </summary>
         static public bool SetTournamentModeParam(TournamentV2Type in_type, TournamentV2ModeMenuParam param)
         {
-            if (in_type == TournamentV2Type.Ton)
+            if (in_type == TournamentV2Type.Tonpu)
             {
                 UserDataManager.SetData(UserDataType.TournamentV2ModeMenuParamTon, param);
                 return true;

@@ -246,7 +246,7 @@ namespace MJM
 				// button as its child.
 				player.wrapMode = AEU.WrapMode.Loop; 
 				player.priority = 2; 
-				DraveBex.AEFunctions.SetAnchorPoint(player, AEU.LayoutPivot.CENTER_CENTER);
+				DraveBex.AEFunctions.SetAnchorPoint(player, AEU.LayoutPivot.MiddleCenter);
 				player.transform.parent = this.transform;
 				player.transform.localPosition = new Vector3(0, 0);
 				player.Play();

@@ -176,7 +176,7 @@ namespace MJM.ReloadButtonImpl
 
 			SetState (loopState);
 
-			DraveBex.AEFunctions.SetAnchorPoint (aePlayer, AEU.LayoutPivot.Right);
+			DraveBex.AEFunctions.SetAnchorPoint (aePlayer, AEU.LayoutPivot.MiddleRight);
 
 			Global.StatusBar.SnapReloadButton (this);
 		}

@@ -17,7 +17,7 @@ namespace AEWidget.Footage
         {
             material = new Material(Shader.Find("AEAuth/Default"));
 
-            Texture t = Resources.Load("ChipTexture/WINDOW", typeof(Texture)) as Texture;
+            Texture t = UnityEngine.Resources.Load("ChipTexture/WINDOW", typeof(Texture)) as Texture;
             material.mainTexture = t;
         }
 

@@ -13,7 +13,7 @@ namespace AEWidget.State {
 		AEWidget.Impl.SpriteBase aeItem;
 		bool visible;
 
-		public VisibleSpriteState (AEWidget.Impl.SpriteBase aeItem, bool visible) {
+		public VisibleSpriteState (AEWidget.Impl.SpriteBase aeItem, bool visible = true) {
 			this.aeItem = aeItem;
 			this.visible = visible;
 			// Every instance shares this name, so the name does not tell instances apart.

@@ -1,6 +1,3 @@
-using CAS.Master;
-using Cute;
-using SlotMachine;
 using MJM.Casino;
 
 namespace Casino.TTSD

@@ -6,6 +6,7 @@ using CasinoSound;
 using AE;
 using MJM;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace CasinoDisp.Selnolix
 {

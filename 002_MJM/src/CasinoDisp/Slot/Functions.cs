@@ -112,15 +112,15 @@ namespace CasinoDisp.Slot
 			return new SpinResult3x3( reel_result_list, new List<LineResult>() );
 		}
 
-		public static JokerSymbol.JokerType GetJokerTypeForRule(ZENROTOR.Casino.SlotRule in_rule)
+		public static JokerSymbol.JokerType GetJokerTypeForRule(MJM.Casino.SlotRule in_rule)
 		{
 			switch(in_rule){
-			case ZENROTOR.Casino.SlotRule.TimeToSpinWild:
+			case MJM.Casino.SlotRule.TimeToSpinWild:
 				return JokerSymbol.JokerType.WILD;
 
-			case ZENROTOR.Casino.SlotRule.TimeToSpinExtreme:
-			case ZENROTOR.Casino.SlotRule.TimeToSpinDouble:
-			case ZENROTOR.Casino.SlotRule.TimeToSpinRush:
+			case MJM.Casino.SlotRule.TimeToSpinExtreme:
+			case MJM.Casino.SlotRule.TimeToSpinDouble:
+			case MJM.Casino.SlotRule.TimeToSpinRush:
 				return JokerSymbol.JokerType.DOUBLE;
 			}
 			return JokerSymbol.JokerType.WILD;

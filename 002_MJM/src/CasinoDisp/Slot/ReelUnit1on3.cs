@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using CasinoSlot;
 
 using AEU = DraveBex;
 
@@ -320,9 +319,9 @@ namespace CasinoDisp.Slot
         public bool IsDoubleUpPlayerReelStopped()
         {
             // リールの停止状態を監視
-            if (!m_reel_list[(int)SlotDefines.ReelPlacement1on3.DoubleUp1].IsStopped) return false;
-            if (!m_reel_list[(int)SlotDefines.ReelPlacement1on3.DoubleUp2].IsStopped) return false;
-            if (!m_reel_list[(int)SlotDefines.ReelPlacement1on3.DoubleUp3].IsStopped) return false;
+            if (!m_reel_list[(int)SlotDefines.ReelPlacement1on3.Player1].IsStopped) return false;
+            if (!m_reel_list[(int)SlotDefines.ReelPlacement1on3.Player2].IsStopped) return false;
+            if (!m_reel_list[(int)SlotDefines.ReelPlacement1on3.Player3].IsStopped) return false;
 
             return true;
         }

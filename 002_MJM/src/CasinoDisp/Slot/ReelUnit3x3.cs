@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using CasinoSlot;
 
 using AEU = DraveBex;
 
@@ -266,7 +265,7 @@ namespace CasinoDisp.Slot
             foreach (var param in m_reel_list.Select((reel, i) => new { reel = reel, i = i }))
             {
                 // In free spin the centre reel uses its own spin that lands on the joker.
-                if (m_usage == Usage.FreeSpin && param.i == (int)SlotDefines.ReelPlacement3x3.Joker)
+                if (m_usage == Usage.FreeSpin && param.i == (int)SlotDefines.ReelPlacement3x3.MiddleCenter)
                 {
                     // フリースピンの真ん中はジョーカー確定なのでそれ用にする。（通常は邪魔過ぎるので）
                     param.reel.StartSpinForCenterJoker();

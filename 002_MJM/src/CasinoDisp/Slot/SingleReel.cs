@@ -171,7 +171,7 @@ namespace CasinoDisp.Slot {
 				if(data.info == null) {
 					continue;
 				}
-				if(data.info.Symbol == SlotDefines.SymbolID.NONE) {
+				if(data.info.Symbol == SlotDefines.SymbolID.BLANK) {
 					continue;
 				}
 				// If more than two symbols pass the filter, the extra ones are not drawn.
@@ -244,7 +244,7 @@ namespace CasinoDisp.Slot {
 		/// </summary>
 		/// <param name="in_stop_index">止めるturn位置.</param>
 		/// <param name="in_stop_time">停止させるのにかける時間</param>
-		public void RequestStop(int in_stop_index, float in_stop_time){
+		public void RequestStop(int in_stop_index, float in_stop_time = 0f){
 			// A stop is only accepted while the reel is still spinning freely. Once adjusting, or
 			// when idle, the call is ignored.
 			if ( (m_step != RotStep.SPINBACK1) && (m_step != RotStep.SPINFORWARD))

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Prj;
-using ZENROTOR;
 
 namespace CasinoDisp.Slot
 {
@@ -9,11 +8,11 @@ namespace CasinoDisp.Slot
 	/// </summary>
 	public class SlotConfig
 	{
-		public readonly Casino.SlotRule Rule;
+		public readonly MJM.Casino.SlotRule Rule;
 		public readonly BetParam Bet;
 		public readonly ReelParam Reel;
 
-		public SlotConfig( Casino.SlotRule rule, BetParam bet, ReelParam reel )
+		public SlotConfig( MJM.Casino.SlotRule rule, BetParam bet, ReelParam reel )
 		{
 			Rule = rule;
 			Bet = bet;

@@ -9,6 +9,7 @@ using Casino;
 using MJM.Casino;
 using BribeVex;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace CasinoDisp.Slot {
     /// <summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Prj;
 using CasinoDisp;
 using DraveBex;
-using ZENROTOR;
+using FileSets = DraveBex.FileSets;
 
 namespace CasinoDisp.Slot
 {
@@ -80,13 +80,13 @@ namespace CasinoDisp.Slot
 		//すべてのセットアップの完了するまで待機
 			//そこにあるUIから先に生成すると、ボタンが透過してしまう（オブジェクトの順序が最前面にならない）ので、先にすべてのセットアップが終了するまで待機
 			{
-				if( slotConfig.Rule == Casino.SlotRule.TimeToSpinDouble ){
+				if( slotConfig.Rule == MJM.Casino.SlotRule.TimeToSpinDouble ){
 					CommonDisp.CreateTitle( "TIME_TO_SPIN_D" );
-				}else if( slotConfig.Rule == Casino.SlotRule.TimeToSpinWild ){
+				}else if( slotConfig.Rule == MJM.Casino.SlotRule.TimeToSpinWild ){
 					CommonDisp.CreateTitle( "TIME_TO_SPIN_W" );
-				}else if( slotConfig.Rule == Casino.SlotRule.TimeToSpinRush ){
+				}else if( slotConfig.Rule == MJM.Casino.SlotRule.TimeToSpinRush ){
 					CommonDisp.CreateTitle( "TIME_TO_SPIN_R" );
-				}else if( slotConfig.Rule == Casino.SlotRule.TimeToSpinExtreme ){
+				}else if( slotConfig.Rule == MJM.Casino.SlotRule.TimeToSpinExtreme ){
 					CommonDisp.CreateTitle( "TIME_TO_SPIN_E" );
 				}
 				CommonDisp.CreateHelpButton();
@@ -104,7 +104,7 @@ namespace CasinoDisp.Slot
 						// limit; other text stays as authored.
 						text_layer.Text = text_layer.Text.Replace( "100000", slotConfig.Bet.WinLimit.ToString() );
 					}
-					ReplaceSubMessage ( info_text_player, DraveBex.AEU.WrapMode.Loop );
+					ReplaceSubMessage ( info_text_player, DraveBex.WrapMode.Loop );
 				}
 			}
 
@@ -317,15 +317,15 @@ namespace CasinoDisp.Slot
 		/// Renders each symbol composition once into a Texture2D and keeps them for Dispose to
 		/// destroy.
 		/// </summary>
-		void createReelSymbols( Casino.SlotRule in_rule )
+		void createReelSymbols( MJM.Casino.SlotRule in_rule )
 		{
 			m_tex_list = new List<Texture>();
 			
 			m_symbol_dic = new Dictionary<SlotDefines.SymbolID, Texture >();
 
 			
-			var tuple_list = new List< Tuple<SlotDefines.SymbolID, string> >();
-			tuple_list.Add( TupleUtil.Make( SlotDefines.SymbolID.BLANK, string.Empty ) );
+			var tuple_list = new List< Tuple<SlotDefines.SymbolID, DraveBex.FileManage.CompData> >();
+			tuple_list.Add( TupleUtil.Make( SlotDefines.SymbolID.BLANK, default(DraveBex.FileManage.CompData) ) );
 			tuple_list.Add( TupleUtil.Make( SlotDefines.SymbolID.BARx1, FileSets.CASINO.CASINO_SLOT.CompList.SYMBOL_1BAR ) );
 			tuple_list.Add( TupleUtil.Make( SlotDefines.SymbolID.BARx2, FileSets.CASINO.CASINO_SLOT.CompList.SYMBOL_2BAR ) );
 			tuple_list.Add( TupleUtil.Make( SlotDefines.SymbolID.BARx3, FileSets.CASINO.CASINO_SLOT.CompList.SYMBOL_3BAR ) );

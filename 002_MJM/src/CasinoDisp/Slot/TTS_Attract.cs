@@ -2,6 +2,7 @@ namespace CasinoDisp.Slot
 {
     using System.Collections;
     using AEU = DraveBex;
+    using FileSets = DraveBex.FileSets;
     using DraveBex;
     using Casino;
     using UnityEngine;

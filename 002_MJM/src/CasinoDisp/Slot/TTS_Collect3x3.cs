@@ -2,6 +2,7 @@ namespace CasinoDisp.Slot
 {
     using AE;
     using AEU = DraveBex;
+    using FileSets = DraveBex.FileSets;
     using DraveBex;
     using Casino;
     using BribeVex;

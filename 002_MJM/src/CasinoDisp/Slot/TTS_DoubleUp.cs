@@ -348,7 +348,7 @@ namespace CasinoDisp.Slot
 											
 					m_parent.ReplaceMainMessage(DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_SLOT.CompList.TEXT_DOUBLE_UP, DraveBex.AEScreens.User), AEU.WrapMode.Loop);
 					m_main_compo.ReelUnit.RequestReadyForSpin();
-					Functions.DisposeSkipTouchMask();
+					Casino.Functions.DisposeSkipTouchMask();
 
 					m_sub_mode = SubMode.WAIT_SELECT;
 					break;
@@ -517,7 +517,7 @@ namespace CasinoDisp.Slot
 						// The flag is reset before the mask is made so a skip from an earlier demo
 						// does not cut this one short. Each demo loop checks the flag.
 						m_is_skip_demo = false;
-						Functions.CreateSkipTouchMask(() => {
+						Casino.Functions.CreateSkipTouchMask(() => {
 							m_is_skip_demo = true;
 						});
 						CoroutineBeh.StartCoroutine(m_demo_task);
@@ -537,7 +537,7 @@ namespace CasinoDisp.Slot
 
     	public override void Dispose()
 		{
-			Functions.DisposeSkipTouchMask();
+			Casino.Functions.DisposeSkipTouchMask();
 			
 			stopBlinkTryNumTask();
 
@@ -561,7 +561,7 @@ namespace CasinoDisp.Slot
 			SoundManager.stopBGM();
 			
 			m_parent.CommonDisp.StopFundageLitEffect();			
-			Functions.StopWinJingle();
+			Casino.Functions.StopWinJingle();
 			
 			m_general_status.Reel.TurnOff();
 			
@@ -638,7 +638,7 @@ namespace CasinoDisp.Slot
 							
 						m_parent.ReserveDispBusyAuth();
 							
-						Functions.StopWinJingle();
+						Casino.Functions.StopWinJingle();
 						SoundManager.requestSceneAddonSound(CasinoSound.Defines.CASINO_SE_DOUBLEUP_PUSH, SoundManager.SourceCategory.SE_2D);	
 					    m_sub_mode = SubMode.WAIT_DEALER_RESULT;
 					}
@@ -684,7 +684,7 @@ namespace CasinoDisp.Slot
 			
 			m_parent.CancelDispBusyAuth();
 			
-		    Functions.StopWinJingle();
+		    Casino.Functions.StopWinJingle();
             stopBlinkTryNumTask();
 			
 			var old_player_status = m_general_status.PlayerStatus;
@@ -809,12 +809,12 @@ namespace CasinoDisp.Slot
 		{
 			m_parent.ReplaceMainMessage(DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_SLOT.CompList.TEXT_PUSH_WITH_BONUS, DraveBex.AEScreens.User), AEU.WrapMode.Loop);	
 			
-			Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
+			Casino.Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
 			if(m_general_status.LatestResult_DoubleUp.BonusID != 0)
 			{
 				m_main_compo.RequestBonusPlateLit(m_general_status.LatestResult_DoubleUp.BonusID);
 			}			
-			while( !m_is_skip_demo && Functions.IsWinJingleBusy)
+			while( !m_is_skip_demo && Casino.Functions.IsWinJingleBusy)
 			{
 				yield return new WaitForEndOfFrame();			
 			}			
@@ -831,14 +831,14 @@ namespace CasinoDisp.Slot
 			
 			m_parent.ReplaceMainMessage(DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_SLOT.CompList.TEXT_JACKPOT, DraveBex.AEScreens.User), AEU.WrapMode.Loop);			
 			
-			Functions.RequestJackpotJingle();
+			Casino.Functions.RequestJackpotJingle();
 			
 			if(m_general_status.LatestResult_DoubleUp.BonusID != 0)
 			{
 				m_main_compo.RequestBonusPlateLit(m_general_status.LatestResult_DoubleUp.BonusID);
 			}			
 			
-			while( !m_is_skip_demo && Functions.IsWinJingleBusy )
+			while( !m_is_skip_demo && Casino.Functions.IsWinJingleBusy )
 			{
 				yield return new WaitForEndOfFrame();			
 			}			
@@ -856,8 +856,8 @@ namespace CasinoDisp.Slot
 		{
 			m_parent.ReplaceMainMessage(DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_SLOT.CompList.TEXT_PLAYER_WINS, DraveBex.AEScreens.User), AEU.WrapMode.Loop);	
 
-			Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
-			while( !m_is_skip_demo && Functions.IsWinJingleBusy)
+			Casino.Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
+			while( !m_is_skip_demo && Casino.Functions.IsWinJingleBusy)
 			{
 				yield return new WaitForEndOfFrame();			
 			}			
@@ -870,12 +870,12 @@ namespace CasinoDisp.Slot
 		{
 			m_parent.ReplaceMainMessage(DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_SLOT.CompList.TEXT_WIN_WITH_BONUS, DraveBex.AEScreens.User), AEU.WrapMode.Loop);	
 			
-			Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
+			Casino.Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
 			if(m_general_status.LatestResult_DoubleUp.BonusID != 0)
 			{
 				m_main_compo.RequestBonusPlateLit(m_general_status.LatestResult_DoubleUp.BonusID);
 			}			
-			while( !m_is_skip_demo && Functions.IsWinJingleBusy)
+			while( !m_is_skip_demo && Casino.Functions.IsWinJingleBusy)
 			{
 				yield return new WaitForEndOfFrame();			
 			}			
@@ -902,8 +902,8 @@ namespace CasinoDisp.Slot
 				m_main_compo.RequestBonusPlateLit(m_general_status.LatestResult_DoubleUp.BonusID);
 			}
 			
-			Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
-			while( !m_is_skip_demo && Functions.IsWinJingleBusy)
+			Casino.Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
+			while( !m_is_skip_demo && Casino.Functions.IsWinJingleBusy)
 			{
 				yield return new WaitForEndOfFrame();			
 			}			
@@ -944,7 +944,7 @@ namespace CasinoDisp.Slot
 			if(m_general_status.Config.Rule == MJM.Casino.SlotRule.TimeToSpinRush)
 			{
 			 	m_parent.changeChanceZoneSkin( in_dealer_result.chance );
-				m_general_status.ZoneLevel = (int)in_dealer_result.chance;
+				m_general_status.ZoneLevel = in_dealer_result.chance;
 			}
 		}
 		
@@ -970,7 +970,7 @@ namespace CasinoDisp.Slot
 			if(m_general_status.Config.Rule == MJM.Casino.SlotRule.TimeToSpinRush)
 			{
 			 	m_parent.changeChanceZoneSkin( in_result.chance );
-				m_general_status.ZoneLevel = (int)in_result.chance;
+				m_general_status.ZoneLevel = in_result.chance;
 			}
 			
 			createGameResult_Player(in_result);
@@ -1042,7 +1042,7 @@ namespace CasinoDisp.Slot
 		{
 			// The server result is held back for a time that depends on win, lose or draw before
 			// the reels are told where to stop.
-			float waitTime = Functions.LagAdjustmentTime((CasinoAPI.VsResult) in_result.result);
+			float waitTime = Casino.Functions.LagAdjustmentTime((CasinoAPI.VsResult) in_result.result);
 			
 			yield return new WaitForSeconds( waitTime );
 			

@@ -6,6 +6,7 @@ using MJM.Casino;
 using BribeVex;
 using CasinoSound;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 using DraveBex;
 
 namespace CasinoDisp.Slot {
@@ -1027,7 +1028,7 @@ namespace CasinoDisp.Slot {
 		{
 			if (in_result.stop.Count != in_result.symbols.Count)
 			{
-				Debug.LogError("シンボルの数が停止結果の数と合いません。" +
+				UnityEngine.Debug.LogError("シンボルの数が停止結果の数と合いません。" +
 					"停止結果の数:" + in_result.stop.Count +
 					" / シンボルリストの数:" + in_result.symbols.Count
 					
@@ -1042,7 +1043,7 @@ namespace CasinoDisp.Slot {
 			{
 				if (in_pos < 0 || in_pos >= bool_position_arr.Length)
 				{
-					Debug.LogError("想定外の位置情報です。" +
+					UnityEngine.Debug.LogError("想定外の位置情報です。" +
 						"想定範囲:0~" + (bool_position_arr.Length - 1) +
 						" / 受信数値:" + in_pos
 						

@@ -2,11 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 using DraveBex;
-using CasinoDefinition;
 using CasinoSound;
 using BribeVex;
-using SlotDefines = CasinoDefinition.Slot3x3Defines;
 
 namespace CasinoDisp.Slot
 {

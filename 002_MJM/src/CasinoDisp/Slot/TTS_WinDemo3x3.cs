@@ -1,8 +1,8 @@
 using UnityEngine;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 using DraveBex;
 using CasinoSound;
-using SlotDefines = CasinoDefinition.Slot3x3Defines;
 
 namespace CasinoDisp.Slot
 {

@@ -529,12 +529,12 @@ namespace DraveBex.FileManage
 
             {
                 var asyncTar = AsyncTarFile.Read(bytes);
-                while(asyncTar.CurrentStatus == AsyncTarFile.Status.Running)
+                while(asyncTar.CurrentStatus == AsyncTarFile.Status.Reading)
                 {
                     yield return new WaitForEndOfFrame();
                 }
 
-                if(asyncTar.CurrentStatus != AsyncTarFile.Status.Done)
+                if(asyncTar.CurrentStatus != AsyncTarFile.Status.Ready)
                 {
                     throw new AEDebug.AEAssertException(string.Format("{0}.readTarEntryTask : read tar failed", GetType().Name));
                 }
@@ -625,7 +625,7 @@ namespace DraveBex.FileManage
             }
 
             var resourcesPath = string.Format("{0}/{1}", aeResourcesPath, Name);
-            var fileSet = Resources.Load(resourcesPath, typeof(AEAuthFileSet)) as AEAuthFileSet;
+            var fileSet = UnityEngine.Resources.Load(resourcesPath, typeof(AEAuthFileSet)) as AEAuthFileSet;
             if (fileSet == null)
             {
                 throw new AEDebug.AEAssertException(string.Format("{0}.loadResourcesTask : Resources.Load() returns null.", GetType().Name));

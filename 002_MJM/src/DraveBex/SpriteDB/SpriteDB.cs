@@ -5,6 +5,7 @@ using AE;
 using AEWidget;
 
 namespace DraveBex.SpriteDB {
+	using ClipTexture = AEWidget.ClipTexture;
 
 	class SpriteDB : IDisposable {
 		

@@ -289,7 +289,7 @@ namespace Game.Console
                     continue;
                 }
                 // The cursor starts at the first occupied east seat.
-                if (m_front_param.m_seat[seat].m_kaze == MahjongDefine.Kaze.TON)
+                if (m_front_param.m_seat[seat].m_kaze == MahjongDefine.Kaze.Ton)
                 {
                     m_front_param.m_cursor_seat = seat;
                     break;

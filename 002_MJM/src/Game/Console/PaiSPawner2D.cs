@@ -1,7 +1,5 @@
 using UnityEngine;
 using DraveBex;
-using AEAuthScreenManager = DraveBex.AEScreenManager<DraveBex.AEScreens>;
-using AEAuthLayerManager = DraveBex.AEScreenLayerManager<DraveBex.AELayers, DraveBex.AEScreens>;
 using AEU = DraveBex;
 
 namespace Game.Console

@@ -4,8 +4,6 @@ using DraveBex;
 using AEWidget;
 using MJM.Item;
 using MJM.SystemUI;
-using AEAuthScreenManager = DraveBex.AEScreenManager<DraveBex.AEScreens>;
-using AEAuthLayerManager = DraveBex.AEScreenLayerManager<DraveBex.AELayers, DraveBex.AEScreens>;
 
 namespace Game.Console
 {

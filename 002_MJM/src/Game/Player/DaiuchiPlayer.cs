@@ -525,7 +525,7 @@ namespace Game.Player
 							AIAIM_MODE aimMode = check_chitoi_or_kokushi(dahaiList, min_shanten);
 							int isshoku = searchIsshoku(dahaiList, max_shanten, min_shanten);
 							bool yakuhaiAim = false;
-							if (aimMode == AIAIM_MODE.NONE)
+							if (aimMode == AIAIM_MODE.NORMAL)
 							{
 								yakuhaiAim = searchYakuhai(ref ai_aim_pon);
 							}
@@ -540,14 +540,14 @@ namespace Game.Player
 							// Take the tenpai discard and aim for reach only when not pushing or
 							// folding, the hand is closed, and the wait is either not furiten or
 							// has at least 10 tiles left.
-							if (oshihiki == AIAIM_OSHIHIKI.NONE && tenpaiIndex != -1 && tehai.IsMenzen && (!dahaiList[tenpaiIndex].nani_kiru.furiten || dahaiList[tenpaiIndex].nani_kiru.tump_machi_remain >= 10))
+							if (oshihiki == AIAIM_OSHIHIKI.OSHI && tenpaiIndex != -1 && tehai.IsMenzen && (!dahaiList[tenpaiIndex].nani_kiru.furiten || dahaiList[tenpaiIndex].nani_kiru.tump_machi_remain >= 10))
 							{
 								selected = tenpaiIndex;
 								reachAim = true;
 							}
 							else
 							{
-								if (oshihiki != AIAIM_OSHIHIKI.NONE)
+								if (oshihiki != AIAIM_OSHIHIKI.OSHI)
 								{
 									setPrioFromAnpai(ref oshihiki, ref dahaiList, kiru_paiNumList, morau_paiNumList, min_shanten);
 								}
@@ -572,7 +572,7 @@ namespace Game.Player
 									// shanten compete, so priority never trades away progress. In
 									// other modes every discard competes, so a safe tile can win
 									// out.
-									if ((oshihiki == AIAIM_OSHIHIKI.NONE || oshihiki == AIAIM_OSHIHIKI.MAWASHI) && dahaiList[j].nani_kiru.min_shanten != min_shanten)
+									if ((oshihiki == AIAIM_OSHIHIKI.OSHI || oshihiki == AIAIM_OSHIHIKI.MAWASHI) && dahaiList[j].nani_kiru.min_shanten != min_shanten)
 									{
 										continue;
 									}

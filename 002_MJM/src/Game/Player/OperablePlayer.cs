@@ -175,7 +175,7 @@ namespace Game.Player
             {
                 return; //  Init中はデリゲート処理対象外
             }
-            if( kaze == NORLATEC.MahjongDefine.Kaze.TON && junme == 0 ) {
+            if( kaze == NORLATEC.MahjongDefine.Kaze.Ton && junme == 0 ) {
             	SyncDaiuchiFlag();
             }
 
@@ -276,7 +276,7 @@ namespace Game.Player
                       // gives 0.87. In riichi the delay is always exactly 0.5 s.
                       AutoTsumogiriTime = 0.5f;
 
-                      if (tehai.IsReach == Tehai.Reach.NONE)
+                      if (tehai.IsReach == 0)
                       {
                           float rand = Random.Range(0.0f, 0.4f);
                           AutoTsumogiriTime += rand;
@@ -882,7 +882,7 @@ namespace Game.Player
                     // the discard think kind.
                     bool extendFlg = actionState.IsTsumoAgariEnable
                                     || actionState.Is99Enable;
-                    playerTime.Awake(extendFlg ? PlayerTime.ThinkKind.AutoOrRiichi : PlayerTime.ThinkKind.Dahai);
+                    playerTime.Awake(extendFlg ? PlayerTime.ThinkKind.Agari : PlayerTime.ThinkKind.Dahai);
                 }
 
                 //-- ClickEventを確実に拾うために、ツモ時間よりも先に実施 
@@ -923,7 +923,7 @@ namespace Game.Player
                     actionState.IsKanEnable == false &&
                     actionState.IsActionRequested == false)
                 {
-                    if (tehai.IsReach != Tehai.Reach.NONE ||
+                    if (tehai.IsReach != 0 ||
                         (isAutoActiveForTsumo && actionButton.IsAutoAgari))
                     {
                         isAutoTsumogiri = true;

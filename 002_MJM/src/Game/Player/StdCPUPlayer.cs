@@ -340,7 +340,7 @@ namespace Game.Player
                                 // Riichi is declared straight away, skipping scoring, when not
                                 // folding, a ready discard exists and the hand is closed. A
                                 // furiten wait still counts if at least 10 winning tiles remain.
-                                if(oshihiki == AIAIM_OSHIHIKI.NORMAL  && tempai_sele != -1 && tehai.IsMenzen) {
+                                if(oshihiki == AIAIM_OSHIHIKI.OSHI  && tempai_sele != -1 && tehai.IsMenzen) {
                                     if(!ai_lst[tempai_sele].nani_kiru.furiten 
                                     || ai_lst[tempai_sele].nani_kiru.tump_machi_remain >= 10) {
                                         max_sele_index = tempai_sele;
@@ -351,7 +351,7 @@ namespace Game.Player
                                 }
                                 // Any stance other than NORMAL weights tiles by how safe they look
                                 // against opponents' discards.
-                                if(oshihiki != AIAIM_OSHIHIKI.NORMAL) {
+                                if(oshihiki != AIAIM_OSHIHIKI.OSHI) {
                                     setPrioFromAnpai(ref oshihiki, ref ai_lst, oppAnpaiList, oppTsumoList, min_shanten);
                                 }
                                 // When folding (HIKI), only safety counts, so hand-shape and yaku
@@ -382,7 +382,7 @@ namespace Game.Player
                                 for(int j = 0; j < ai_lst.Count; j++) {
                                     // When pushing or going round, only discards that keep the
                                     // best shanten are allowed; folding looks at all of them.
-                                    if(oshihiki == AIAIM_OSHIHIKI.NORMAL 
+                                    if(oshihiki == AIAIM_OSHIHIKI.OSHI 
                                     || oshihiki == AIAIM_OSHIHIKI.MAWASHI) {
                                         if(ai_lst[j].nani_kiru.min_shanten != min_shanten) {
                                             continue;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using AEU = DraveBex;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace MJM.Avatar{
   /// <summary>
@@ -26,7 +27,7 @@ namespace MJM.Avatar{
       {
         // An invalid grade leaves the plate with no badge, and the priority and visibility setters
         // then do nothing.
-        if (in_league_data.Grade == LeagueGradeType.Invalid) {
+        if (in_league_data.Grade == LeagueGrade.Unknown) {
           m_league_plate = null;
           return;
         }

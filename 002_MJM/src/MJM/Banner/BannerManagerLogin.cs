@@ -43,7 +43,7 @@ namespace MJM.Banner
         protected override void adjustPosition()
         {
             // Anchored to the top-left of the safe area, then shifted by the status bar offset.
-            AEFunctions.SetAnchorPoint(this.player.gameObject, AEU.LayoutPivot.TOP_LEFT);
+            AEFunctions.SetAnchorPoint(this.player.gameObject, AEU.LayoutPivot.TopLeft);
             AEFunctions.ConnectToLayoutPivot(this.player.gameObject, DraveBex.AEScreens.User, DraveBex.LayoutBase.TOP_LEFT, DraveBex.LayoutMode.SAFE_AREA);
             // Example: an offset of 30 pixels at resolution scale 4 gives -7.5, and Mathf.Ceil
             // makes it -7.

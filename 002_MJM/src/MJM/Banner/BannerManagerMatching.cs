@@ -1,5 +1,6 @@
 using UnityEngine;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEU = DraveBex;
 
 namespace MJM.Banner
@@ -37,7 +38,7 @@ namespace MJM.Banner
 		
 		protected override void adjustPosition()
 		{
-			AEFunctions.SetAnchorPoint(player.gameObject,AEU.LayoutPivot.CENTER_Y_TOP);
+			AEFunctions.SetAnchorPoint(player.gameObject,AEU.LayoutPivot.TopCenter);
 			AEFunctions.ConnectToLayoutPivot(player.gameObject,AEScreens.User,LayoutBase.MIDDLE_CENTER,LayoutMode.SAFE_AREA);
 			// Distance from screen centre up to just below the status bar, in screen pixels;
 			// dividing by the resolution scale converts it to layout units.

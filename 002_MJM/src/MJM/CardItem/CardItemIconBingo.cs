@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEU = DraveBex;
 
 namespace MJM.CardItem

@@ -1,5 +1,6 @@
 using UnityEngine;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEU = DraveBex;
 
 namespace MJM.CardItem

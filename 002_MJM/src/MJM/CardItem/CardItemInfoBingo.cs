@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEU = DraveBex;
 
 namespace MJM.CardItem

@@ -753,7 +753,7 @@ namespace MJM.Item
 				
 				m_screen = DraveBex.AEItemCreator.CreateAESprite( "BLACK_SCREEN" , Screen.width , Screen.height , in_screen );
 				m_screen.priority = in_priority;
-				DraveBex.AEFunctions.SetAnchorPoint( m_screen.gameObject , AEU.LayoutPivot.MID_CENTER );
+				DraveBex.AEFunctions.SetAnchorPoint( m_screen.gameObject , AEU.LayoutPivot.MiddleCenter );
 				m_screen.color = in_color;
 			}
 

@@ -848,10 +848,10 @@ namespace MJM.Item {
 
                 // Polls once per frame until the texture is ready or reports an error. There is no
                 // timeout here.
-                while (asyncTex.IsReady == false && asyncTex.Error == AsyncTexture.Error.None) {
+                while (asyncTex.IsReady == false && asyncTex.Error == AsyncTexture.AsyncError.None) {
                     yield return new WaitForEndOfFrame();
                 }
-                if (asyncTex.Error != AsyncTexture.Error.None) {
+                if (asyncTex.Error != AsyncTexture.AsyncError.None) {
                     asyncTex.Dispose();
                     onReceive(header, null);
                     yield break;

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.IO;
+using MJM.Network.Internal;
 using System.Collections.Generic;
 using System.Linq;
 

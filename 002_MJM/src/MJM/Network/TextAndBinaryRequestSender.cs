@@ -3,6 +3,7 @@ using System.Linq;
 
 using System.Net;
 using System.IO;
+using MJM.Network.Internal;
 
 namespace MJM.Network
 {

@@ -20,7 +20,7 @@ namespace MJM.OfficialInfo
         /// no transition leaves grey.
         /// </summary>
         public OfficialInfoButton(bool isWindowOpenEnable)
-            : base("OfficialInfoButton", ButtonFrameID.Normal, StatusBarAEManager.Instance.BarScreenManager)
+            : base("OfficialInfoButton", 1, StatusBarAEManager.Instance.BarScreenManager)
         {
             AE.IComposition composition = DraveBex.FileManager.LoadComposition(StatusBarAEManager.Instance.StatusBarAEFileSet, "INFO_BUTTON");
 
@@ -51,7 +51,7 @@ namespace MJM.OfficialInfo
             OnPushAnimEnded.AddEventListener(_ => TouchWrapper.TouchManager.IsIgnoreTouchesByButton = false);
 
             // 位置を調整
-            DraveBex.AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.RIGHT_BOTTOM);
+            DraveBex.AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.BottomRight);
             StatusBar.SnapOfficialButton(this);
         }
 

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using AEWidget;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEU = DraveBex;
 
 namespace MJM.SystemUI {
@@ -41,13 +42,13 @@ public class WarnMessageWindow: System.IDisposable
 		upperTextLabel = new TextLabel(upperMessage,upperFontSize,manager);
 		upperTextLabel.Alignment = TextAlignment.Center;
 		upperTextLabel.aeItem.priority = priority + 1;
-		AEFunctions.SetAnchorPoint(upperTextLabel.aeItem,AEU.LayoutPivot.Center);
+		AEFunctions.SetAnchorPoint(upperTextLabel.aeItem,AEU.LayoutPivot.MiddleCenter);
 		// アイコン
 		iconPlayer = AEItemCreator.CreateAEPlayar(FileSets.SYSTEM.MESSAGE.CompList.WARNING,manager);
 		iconPlayer.wrapMode = AEU.WrapMode.ClampForever;
 		iconPlayer.priority = priority + 2;
 		iconPlayer.Play();
-		AEFunctions.SetAnchorPoint(iconPlayer,AEU.LayoutPivot.Center);
+		AEFunctions.SetAnchorPoint(iconPlayer,AEU.LayoutPivot.MiddleCenter);
 		AEFunctions.ConnectToLayoutPivot(iconPlayer.gameObject,manager,LayoutBase.TOP_LEFT,LayoutMode.SAFE_AREA);
 		// 最大幅の計算
 		maxwidth = upperTextLabel.Width + iconSize.x;
@@ -67,7 +68,7 @@ public class WarnMessageWindow: System.IDisposable
 		lineTextLabel = new TextLabel(lineString,lineFontSize,manager);
 		lineTextLabel.Alignment = TextAlignment.Center;
 		lineTextLabel.aeItem.priority = priority + 1;
-		AEFunctions.SetAnchorPoint(lineTextLabel.aeItem,AEU.LayoutPivot.Center);
+		AEFunctions.SetAnchorPoint(lineTextLabel.aeItem,AEU.LayoutPivot.MiddleCenter);
 		if (maxwidth < lineTextLabel.Width) maxwidth = lineTextLabel.Width;
 		height += lineTextLabel.Height;
 		writeLog(string.Format("line width {0}",lineTextLabel.Width));
@@ -76,7 +77,7 @@ public class WarnMessageWindow: System.IDisposable
 		underTextLabel = new TextLabel(underMessage,underFontSize,manager);
 		underTextLabel.Alignment = TextAlignment.Center;
 		underTextLabel.aeItem.priority = priority + 1;
-		AEFunctions.SetAnchorPoint(underTextLabel.aeItem,AEU.LayoutPivot.Center);
+		AEFunctions.SetAnchorPoint(underTextLabel.aeItem,AEU.LayoutPivot.MiddleCenter);
 		if (maxwidth < underTextLabel.Width) maxwidth = underTextLabel.Width;
 		height += underTextLabel.Height;
 		writeLog(string.Format("under width{0}",underTextLabel.Width));
@@ -85,7 +86,7 @@ public class WarnMessageWindow: System.IDisposable
 		int windowHeight = (int)height + marginHeight * 2;
 		writeLog(string.Format("window size {0}, {1}",windowWidth,windowHeight));
 		window = new TexturedTouchableRect(upperMessage,windowWidth,windowHeight,priority,manager,null);
-		AEFunctions.SetAnchorPoint(window.aeItem,AEU.LayoutPivot.Center);
+		AEFunctions.SetAnchorPoint(window.aeItem,AEU.LayoutPivot.MiddleCenter);
 		
 		//　親子設定
 		upperTextLabel.transform.parent = window.transform;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using AEWidget;
-using MJM.GameMode;
 using MJM.SystemUI;
 using AEU = DraveBex;
 
@@ -56,7 +55,7 @@ namespace Menu.Config
 		protected void setupPageBase(DraveBex.AEPlayer in_player)
 		{
 			this.pageImagePlayer = in_player;
-			this.pageImagePlayer.priority = (int)DraveBex.AEPriority.CONFIG_PAGE;
+			this.pageImagePlayer.priority = (int)DispPriority.PageBase;
 			this.pageImagePlayer.Pause();
 		}
 
@@ -66,11 +65,11 @@ namespace Menu.Config
 		/// </summary>
 		protected ConfigContentsButton createContentsButton(string in_comp_name, string in_snap_layer)
 		{
-			var contents_button = new ConfigContentsButton(DraveBex.FileSets.MENU.SETTING_NEW.FileSet, in_comp_name, (int)DraveBex.AEPriority.CONFIG_CONTENTS_BUTTON, this.aeManager);
+			var contents_button = new ConfigContentsButton(DraveBex.FileSets.MENU.SETTING_NEW.FileSet, in_comp_name, (int)DispPriority.PageButton, this.aeManager);
 			contents_button.OnPush.AddEventListener((sender) => {
 				SoundManager.requestSystemSE(Sound.SoundDefines.SYS_SE_BUTTON_TYPE2, SoundManager.SourceCategory.SE_2D);
 			});
-			contents_button.Priority = (int)DraveBex.AEPriority.CONFIG_CONTENTS_BUTTON;
+			contents_button.Priority = (int)DispPriority.PageButton;
 			DraveBex.AEFunctions.SnapToAELayer(this.pageImagePlayer, in_snap_layer, contents_button.aeItem);
 			this.buttonList.Add(contents_button);
 			return contents_button;
@@ -100,21 +99,21 @@ namespace Menu.Config
 			/// </summary>
 			public void toggleDiamondIcon(bool in_flag)
 			{
-				var iconLayer = this.FindLayerByName("MEMBERONLY__POS");
+				var iconLayer = this.aePlayer.composition.FindLayerByName("MEMBERONLY__POS");
 				if(iconLayer != null){
 					iconLayer.videoActive = in_flag;
 				}
 			}
 			public void toggleEquipIcon(bool in_flag)
 			{
-				var iconLayer = this.FindLayerByName("EQUIPED__POS");
+				var iconLayer = this.aePlayer.composition.FindLayerByName("EQUIPED__POS");
 				if(iconLayer != null){
 					iconLayer.videoActive = in_flag;
 				}
 			}
 			public void setText(string in_text)
 			{
-				var footage = this.FindTextLayer("LABEL__TEXT");
+				var footage = this.aePlayer.FindTextLayer("LABEL__TEXT");
 				if(footage != null){
 					footage.Text = in_text;
 				}
@@ -163,7 +162,7 @@ namespace Menu.Config
 		{
 			private static readonly int WIDTH = 460;
 
-			public Slider(DraveBex.AEPlayer baseImagePlayer, string snapLayerName) : base(DraveBex.AEScreens.ItemMenu, WIDTH, 32, (int)DraveBex.AEPriority.CONFIG_CONTENTS_BUTTON, (int)DraveBex.AEPriority.CONFIG_CONTENTS_BUTTON + 1, "Texture/GUI/SLIDER_BASE", "Texture/GUI/SLIDER_NOB")
+			public Slider(DraveBex.AEPlayer baseImagePlayer, string snapLayerName) : base(DraveBex.AEScreens.ItemMenu, WIDTH, 32, (int)DispPriority.PageButton, (int)DispPriority.PageButton + 1, "Texture/GUI/SLIDER_BASE", "Texture/GUI/SLIDER_NOB")
 			{
 				SetSnapCounts(0);
 				// This widens the touch area of the knob beyond its drawn size, by 40 on the left
@@ -181,7 +180,7 @@ namespace Menu.Config
 
 		public class CheckBox : AEWidget.AEWidgetCheckBoxByComp
 		{
-			public CheckBox(bool isChecked, DraveBex.AEPlayer baseImagePlayer, string snapLayerName, AEAuthScreenManager aeManager) : base(isChecked, DraveBex.FileSets.MENU.SETTING_NEW.FileSet, "CHECKBOX", (int)DraveBex.AEPriority.CONFIG_CONTENTS_BUTTON, aeManager)
+			public CheckBox(bool isChecked, DraveBex.AEPlayer baseImagePlayer, string snapLayerName, AEAuthScreenManager aeManager) : base(isChecked, DraveBex.FileSets.MENU.SETTING_NEW.FileSet, "CHECKBOX", (int)DispPriority.PageButton, aeManager)
 			{
 				base.OnChecked.AddEventListener((sender) => {
 					SoundManager.requestSystemSE(Sound.SoundDefines.SYS_SE_BUTTON_TYPE2, SoundManager.SourceCategory.SE_2D);

@@ -18,14 +18,14 @@ namespace Menu.Config
 		/// </summary>
 		protected struct ButtonParam
 		{
-			public ButtonParam(string in_comp_name, string in_button_name, string in_button_text, string in_snap_layer, string in_description_text, bool is_member_only, int in_config_value)
+			public ButtonParam(string in_comp_name, string in_button_name, string in_button_text, string in_snap_layer, string in_description_text, bool isInitial, int in_config_value)
 			{
 				this.compName = in_comp_name;
 				this.buttonName = in_button_name;
 				this.buttonText = in_button_text;
 				this.snapLayer = in_snap_layer;
 				this.descriptionText = in_description_text;
-				this.isMemberOnly = is_member_only;
+				this.isMemberOnly = isInitial;
 				this.configValue = in_config_value;
 			}
 			public string compName;

@@ -57,7 +57,7 @@ namespace Menu.Config
 		private void createButton(string in_text, ConfigMenuWindow.ConfigPage in_dst_page, string in_snap_layer)
 		{
 			var button = this.createChangePageButton("BTN_GREEN_LARGE", in_dst_page, in_snap_layer);
-			var text_layer = button.FindTextLayer("LABEL__TEXT");
+			var text_layer = button.aePlayer.FindTextLayer("LABEL__TEXT");
 			// No null check here: the BTN_GREEN_LARGE composition must contain LABEL__TEXT.
 			text_layer.Text = in_text;
 		}
@@ -65,9 +65,9 @@ namespace Menu.Config
 		private class LicenseButton : AEWidget.LoopPushMarkerButton
 		{
 			public LicenseButton(AEU.PlayerBase basePlayer, AEAuthScreenManager manager)
-				: base(DraveBex.FileSets.MENU.SETTING_NEW.FileSet, DraveBex.FileSets.MENU.SETTING_NEW.CompList.BTN_GREEN_LARGE, (int)DraveBex.AEPriority.CONFIG_PAGE, manager)
+				: base(DraveBex.FileSets.MENU.SETTING_NEW.FileSet, DraveBex.FileSets.MENU.SETTING_NEW.CompList.BTN_GREEN_LARGE, (int)DispPriority.PageBase, manager)
 			{
-				this.FindTextLayer("LABEL__TEXT").Text = "権利表記";
+				this.aePlayer.FindTextLayer("LABEL__TEXT").Text = "権利表記";
 
 				// BTN_7 belongs to the licence button and BTN_6 to the age button, separate from
 				// BTN_1 to BTN_5 used by the page buttons.
@@ -86,9 +86,9 @@ namespace Menu.Config
 		private class ConfirmAgeButton : AEWidget.LoopPushMarkerButton
 		{
 			public ConfirmAgeButton(AEU.PlayerBase basePlayer, AEAuthScreenManager manager)
-				: base(DraveBex.FileSets.MENU.SETTING_NEW.FileSet, DraveBex.FileSets.MENU.SETTING_NEW.CompList.BTN_GREEN_LARGE, (int)DraveBex.AEPriority.CONFIG_PAGE, manager)
+				: base(DraveBex.FileSets.MENU.SETTING_NEW.FileSet, DraveBex.FileSets.MENU.SETTING_NEW.CompList.BTN_GREEN_LARGE, (int)DispPriority.PageBase, manager)
 			{
-				this.FindTextLayer("LABEL__TEXT").Text = "年齢登録";
+				this.aePlayer.FindTextLayer("LABEL__TEXT").Text = "年齢登録";
 
 				DraveBex.AEFunctions.SnapToAELayer(basePlayer, "BTN_6__POS", this.aeItem);
 

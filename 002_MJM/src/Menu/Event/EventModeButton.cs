@@ -121,9 +121,9 @@ namespace Menu.Event
 			/// </summary>
 			public ButtonImpl(string buttonCompName, string positionLayerName, DraveBex.AEPlayer baseImagePlayer, AEAuthFileSet fileSet) : base(fileSet, buttonCompName, 2, Menu.Internal.MenuAEManager.Instance.UserScreenManager)
 			{
-				aePlayer.SetAnchorPoint(AEU.LayoutPivot.Center);
+				DraveBex.AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.MiddleCenter);
 
-				baseImagePlayer.SnapToAELayer(positionLayerName, transform);
+				DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, transform);
 
 				OnPush.AddEventListener(
 					_ => SoundManager.requestSystemSE(Sound.SoundDefines.SYS_SE_BUTTON_TYPE3)
@@ -150,7 +150,7 @@ namespace Menu.Event
 
 			public void SnapTo(AEU.PlayerBase target, string layerName)
 			{
-				target.SnapToAELayer(layerName, icon);
+				DraveBex.AEFunctions.SnapToAELayer(target, layerName, icon);
 			}
 
 			public bool Visible

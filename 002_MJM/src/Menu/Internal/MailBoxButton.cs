@@ -4,6 +4,7 @@ using MJM.Sequence;
 using MJM.SystemUI;
 using MJM.SystemUI.Notification;
 using UnityEngine;
+using MailNotification = MJM.SystemUI.MailNotification;
 
 namespace Menu.Internal {
     /// <summary>

@@ -48,7 +48,7 @@ namespace Menu.Internal
 			public ButtonImpl(string buttonCompName, string positionLayerName, DraveBex.AEPlayer baseImagePlayer, AEAuthFileSet fileSet)
 				: base(fileSet, buttonCompName, (int)MenuAEManager.Priority.MenuButton, MenuAEManager.Instance.UserScreenManager)
 			{
-				DraveBex.AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.CENTER);
+				DraveBex.AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.MiddleCenter);
 				DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, positionLayerName, transform);
 				OnPush.AddEventListener(sender =>
 				{

@@ -182,7 +182,7 @@ namespace Menu.Item
 				// When the price yields no preferred medal kind, Gold is shown; RequestCheckDialog
 				// applies the same fallback so the dialog price matches the tag.
 				MJM.Item.MedalKind preferred_medal_type = ItemEquipUtil.getPreferredMedalKind(produce.Price);
-				if (preferred_medal_type == MJM.Item.MedalKind.UNKNOWN)
+				if (preferred_medal_type == MJM.Item.MedalKind.Unknown)
 				{
 					preferred_medal_type = MJM.Item.MedalKind.Gold;
 				}
@@ -297,7 +297,7 @@ namespace Menu.Item
 			MJM.Item.Treasure.TreasureDisp.PriceTagState state = MJM.Item.Treasure.TreasureDisp.PriceTagState.NOTENOUGH;
 			MJM.SystemUI.MessageDialog.ButtonType[] button_types;
 			MJM.Item.MedalKind preferred_medal_type = ItemEquipUtil.getPreferredMedalKind(in_item.Price);
-			if (preferred_medal_type == MJM.Item.MedalKind.UNKNOWN)
+			if (preferred_medal_type == MJM.Item.MedalKind.Unknown)
 			{
 				preferred_medal_type = MJM.Item.MedalKind.Gold;
 			}

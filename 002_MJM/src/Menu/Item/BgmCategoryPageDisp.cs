@@ -10,6 +10,7 @@ using MJM.Item;
 using MJM.Item.Treasure;
 using MJM.Network.UserCustomize;
 using FileSets = DraveBex.FileSets;
+using TreasureDisp = MJM.Item.Treasure.TreasureDisp;
 
 namespace Menu.Item
 {

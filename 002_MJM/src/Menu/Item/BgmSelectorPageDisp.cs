@@ -411,7 +411,7 @@ namespace Menu.Item
 				BitArray zero_filter = new BitArray( 0 );
 				
 				string button_text;
-				if ( m_bgm_kind == BgmKind.DEFAULT )
+				if ( m_bgm_kind == BgmKind.BGM_DEFAULT )
 				{
 					button_text = "デフォルト(対局中)";
 				}

@@ -151,7 +151,7 @@ namespace Menu.Item
                 textField.OnTextChange.AddEventListener(onTextChange);
                 
                 // Shown only while the field is empty; onTextChange toggles it.
-                blankNotice = textField.FindTextLayer("BLANK_NOTICE__TEXT");
+                blankNotice = textField.aePlayer.FindTextLayer("BLANK_NOTICE__TEXT");
 
                 SnapToLayerInBG("TEXTFIELD__POS", textField.aeItem);
             }

@@ -440,19 +440,19 @@ namespace Menu.Item
                 SoundManager.requestSystemSE(SoundDefines.SYS_SE_BUTTON_TYPE2);
 
                 // A special character opens the dialog only when an avatar texture exists. Other
-                // characters need only the NEW state.
+                // characters need only the NONE state.
                 if (tmp_header.CharacterType == CharacterType.Special)
                 {
                     Texture2D texture = ItemDispUtil.getItemTextureForAvatar(linfo.m_item_textures);
                     if (texture == null) { }
-                    else if (ItemEquipUtil.calcEquipState_CharacterItem(m_my_item_info, linfo) == EquipStates.NEW)
+                    else if (ItemEquipUtil.calcEquipState_CharacterItem(m_my_item_info, linfo) == EquipStates.NONE)
                     {
                         ItemEquipUtil.requestChangeCharacterDialog(m_my_item_info, m_player_window, tmp_header, linfo.m_item_textures);
                     }
                 }
                 else
                 {
-                    if (ItemEquipUtil.calcEquipState_CharacterItem(m_my_item_info, linfo) == EquipStates.NEW)
+                    if (ItemEquipUtil.calcEquipState_CharacterItem(m_my_item_info, linfo) == EquipStates.NONE)
                     {
                         ItemEquipUtil.requestChangeCharacterDialog(m_my_item_info, m_player_window, tmp_header);
                     }
@@ -488,8 +488,8 @@ namespace Menu.Item
                         {
                             var state = ItemEquipUtil.calcEquipState_CharacterItem(m_my_item_info, linfo);
                             // A plus character can reopen its dialog while equipped (CURRENT) as
-                            // well as when NEW. Ordinary characters allow NEW only.
-                            if (state == EquipStates.NEW || state == EquipStates.CURRENT)
+                            // well as when NONE. Ordinary characters allow NONE only.
+                            if (state == EquipStates.NONE || state == EquipStates.CURRENT)
                             {
                                 //　ダイアログを生成して表示
                                 ItemEquipUtil.requestChangeCharacterPlusDialog(m_my_item_info, m_player_window
@@ -499,7 +499,7 @@ namespace Menu.Item
                     }
                     else
                     {
-                        if (ItemEquipUtil.calcEquipState_CharacterItem(m_my_item_info, linfo) == EquipStates.NEW)
+                        if (ItemEquipUtil.calcEquipState_CharacterItem(m_my_item_info, linfo) == EquipStates.NONE)
                         {
                             ItemEquipUtil.requestChangeCharacterDialog(m_my_item_info, m_player_window, tmp_header);
                         }

@@ -439,7 +439,7 @@ namespace Menu.Item
 			requestCopyrightConflictDialog_Inner(copyrightConflictListForWarningDisp);
 		}
 
-		public static void requestChangeCharacterDialog(MyItemInfo in_my_item_info, PlayerInfoWindow in_player_window, ItemHeader in_change_item_header, Texture2D[] in_change_texture)
+		public static void requestChangeCharacterDialog(MyItemInfo in_my_item_info, PlayerInfoWindow in_player_window, ItemHeader in_change_item_header, Texture2D[] in_change_texture = null)
 		{
 			if (m_dialog == null && !IsEquipChangeForbidden())
 			{

@@ -202,7 +202,7 @@ namespace Menu.Item
 								{
 									return;
 								}
-								if( shop_icon.Error != AsyncTexture.E_ERROR.NONE )
+								if( shop_icon.Error != AsyncTexture.AsyncError.None )
 								{
 									return;
 								}
@@ -290,7 +290,7 @@ namespace Menu.Item
 		private LocationInMenu m_loc_in_menu;
 
 		// いつもの保管場所の情報
-		public ItemLocation m_item_location = null;
+		public ItemLocation m_item_location;
 
 		// コンストラクタ
 		public MyItemLocation(LocationInMenu in_loc_in_menu, ItemLocation in_item_location)
@@ -318,7 +318,7 @@ namespace Menu.Item
 	{
 		private LocationInMenu m_loc_in_menu;
 
-		public ShopData m_shop = null;
+		public ShopData m_shop;
 
 		public ShopLocation( LocationInMenu in_loc_in_menu, ShopData in_shop )
 		{

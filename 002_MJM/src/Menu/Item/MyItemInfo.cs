@@ -718,7 +718,7 @@ namespace Menu.Item
         /// drops the shop-cart entry of that category so the closet choice becomes the preferred
         /// one.
         /// </summary>
-        public void fitNewEquipItem_Closet(ItemCategory itemCategory, ItemHeader in_header, Texture2D[] in_textures)
+        public void fitNewEquipItem_Closet(ItemCategory itemCategory, ItemHeader in_header, Texture2D[] in_textures = null)
         {
             m_fitting_equip[(int)itemCategory].clear();
 
@@ -797,7 +797,7 @@ namespace Menu.Item
         /// Fits unconditionally, even when the item is already shown, so character items always
         /// become an explicit fitting.
         /// </summary>
-        public void fitNewEquipItem_Character(ItemCategory itemCategory, ItemHeader in_header, Texture2D[] in_textures)
+        public void fitNewEquipItem_Character(ItemCategory itemCategory, ItemHeader in_header, Texture2D[] in_textures = null)
         {
             m_fitting_equip[(int)itemCategory].clear();
             m_fitting_equip[(int)itemCategory].set( in_header.ID, ItemDispUtil.createEmptyMyItemLocation(LocationInMenu.NONE), in_header, default( MedalExchangeShopPrice), in_textures);

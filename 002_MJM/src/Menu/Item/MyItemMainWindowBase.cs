@@ -78,7 +78,7 @@ namespace Menu.Item
             return m_auth_file_set;
         }
 
-        protected void RequestBG(string in_bg_auth_name, int in_priority)
+        protected void RequestBG(string in_bg_auth_name, int in_priority = 1)
         {
             // If creation fails, m_bg_auth stays null. Every later method that needs the
             // background then quietly does nothing.
@@ -132,7 +132,7 @@ namespace Menu.Item
                 );
         }
 
-        protected void SetDirectoryText(string in_str1, string in_str2, string in_str3)
+        protected void SetDirectoryText(string in_str1, string in_str2 = null, string in_str3 = null)
         {
             if (null == m_bg_auth) { return; }
 

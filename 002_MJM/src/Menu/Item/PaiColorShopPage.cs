@@ -11,6 +11,7 @@ using MJM.Network.MedalExchange;
 using MJM.OfficialInfo;
 using MJM.Sequence;
 using MJM.SystemUI;
+using EventHandler = AEWidget.EventHandler;
 
 namespace Menu.Item
 {
@@ -298,7 +299,7 @@ namespace Menu.Item
 					MedalKind cheapMedalKind = ItemEquipUtil.getPreferredMedalKind(h.Price);
 					// If no preferred kind is given, Gold is used, so the indexer always gets a
 					// concrete kind.
-					if (cheapMedalKind == MedalKind.None)
+					if (cheapMedalKind == MedalKind.Unknown)
 					{ cheapMedalKind = MedalKind.Gold; }
 
 					PriceTagState priceTagState = PriceTagState.NOTENOUGH;
@@ -434,7 +435,7 @@ namespace Menu.Item
 
 			//表示する値段カラム
 			MedalKind cheapMedalKind = ItemEquipUtil.getPreferredMedalKind(in_item.Price);
-			if (cheapMedalKind == MedalKind.None)
+			if (cheapMedalKind == MedalKind.Unknown)
 			{ cheapMedalKind = MedalKind.Gold; }
 
 			PriceTagState state = PriceTagState.NOTENOUGH;

@@ -7,6 +7,7 @@ using AEWidget;
 using MJM;
 using MJM.Sequence;
 using MJM.Item;
+using EventHandler = AEWidget.EventHandler;
 
 namespace Menu.Item
 {

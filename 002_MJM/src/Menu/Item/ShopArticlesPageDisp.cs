@@ -183,7 +183,7 @@ namespace Menu.Item
 					// The price is shown in one medal kind. Gold is used when no kind is
 					// preferred.
 					MJM.Item.MedalKind preferd_kind = ItemEquipUtil.getPreferredMedalKind(md_header.Price);
-					if(preferd_kind==MJM.Item.MedalKind.NONE) { preferd_kind = MJM.Item.MedalKind.Gold; }
+					if(preferd_kind==MJM.Item.MedalKind.Unknown) { preferd_kind = MJM.Item.MedalKind.Gold; }
 
 					MJM.Item.Treasure.TreasureDisp.PriceTagState price_tag_state
 						= MJM.Item.Treasure.TreasureDisp.PriceTagState.NOTENOUGH;

@@ -6,6 +6,7 @@ using AEWidget;
 
 using Sound;
 using FileSets = DraveBex.FileSets;
+using EventHandler = AEWidget.EventHandler;
 
 namespace Menu.Item
 {

@@ -435,7 +435,7 @@ namespace Menu.Item
         // ---------------------------
         // Instance Variables
 
-        private MJM.Item.ItemLocation m_item_location = null;
+        private MJM.Item.ItemLocation m_item_location;
         private MyItemInfo m_my_item_info = null;
         private PlayerInfoWindow m_player_window = null;
 

@@ -11,6 +11,8 @@ using MJM.Item;
 using MJM.Item.Treasure;
 using DLFileList;
 using Sound;
+using MJM.Item.Treasure.TreasureDisp;
+using TreasureDisp = MJM.Item.Treasure.TreasureDisp;
 
 namespace Menu.Item
 {

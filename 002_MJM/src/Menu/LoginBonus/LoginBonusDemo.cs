@@ -184,7 +184,7 @@ namespace Menu.LoginBonus {
 						}
 						if( kind == BonusItemKind.NONE ) {
 							continue;
-						} else if( rewardData.treasureBoxKind == TreasureBoxKind.None ) {
+						} else if( rewardData.treasureBoxKind == TreasureBoxKind.Unknown ) {
 							ItemNaked tmp = new ItemNaked( kind, 1, item.NameJP, null, finalColor, location );
 							getItemList.Add( tmp );
 						} else {
@@ -203,7 +203,7 @@ namespace Menu.LoginBonus {
 						}
 						name += card.ShortName;
 
-						if( rewardData.treasureBoxKind == TreasureBoxKind.None ) {
+						if( rewardData.treasureBoxKind == TreasureBoxKind.Unknown ) {
 							ItemNaked tmp = new ItemNaked( kind, 1, name, null, finalColor, location );
 							getItemList.Add( tmp );
 						} else {
@@ -232,7 +232,7 @@ namespace Menu.LoginBonus {
 						}
 						if( kind == BonusItemKind.NONE ) {
 							continue;
-						} else if( rewardData.treasureBoxKind == TreasureBoxKind.None ) {
+						} else if( rewardData.treasureBoxKind == TreasureBoxKind.Unknown ) {
 							ItemNaked tmp = new ItemNaked( kind, medal.AddMedalNum, medalName, null, finalColor, location );
 							getItemList.Add( tmp );
 						} else {
@@ -273,7 +273,7 @@ namespace Menu.LoginBonus {
 						}
 						if (kind == BonusItemKind.NONE) {
 							continue;
-						}else if (rewardData.treasureBoxKind == TreasureBoxKind.None) {
+						}else if (rewardData.treasureBoxKind == TreasureBoxKind.Unknown) {
 							// Only loose tickets are merged. A ticket the same as one already
 							// listed raises that entry's multiplier by 1 instead of adding a new
 							// entry. Tickets in a treasure box are never merged.
@@ -298,7 +298,7 @@ namespace Menu.LoginBonus {
 					case TreasureItemType.MJChip:
 						kind = BonusItemKind.CHIP;
 						TreasureMJChip chip = (TreasureMJChip)rewardData.rewardData.Treasure;
-						if( rewardData.treasureBoxKind == TreasureBoxKind.None ) {
+						if( rewardData.treasureBoxKind == TreasureBoxKind.Unknown ) {
 							ItemNaked tmp = new ItemNaked( kind, chip.AddMJChip, MjWords.MJCHIP, null, finalColor, location );
 							getItemList.Add( tmp );
 						} else {
@@ -309,7 +309,7 @@ namespace Menu.LoginBonus {
 					case TreasureItemType.CasinoChip:
 						kind = BonusItemKind.CASINO_CHIP;
 						TreasureCasinoChip chip2 = (TreasureCasinoChip)rewardData.rewardData.Treasure;
-						if( rewardData.treasureBoxKind == TreasureBoxKind.None ) {
+						if( rewardData.treasureBoxKind == TreasureBoxKind.Unknown ) {
 							ItemNaked tmp = new ItemNaked( kind, chip2.AddCasinoChip, MjWords.CASINO_CHIP, null, finalColor, location );
 							getItemList.Add( tmp );
 						} else {
@@ -340,7 +340,7 @@ namespace Menu.LoginBonus {
 						else
 						{
 							ItemHeader header = (ItemHeader)rewardData.rewardData.Treasure;
-							if (rewardData.treasureBoxKind == TreasureBoxKind.None)
+							if (rewardData.treasureBoxKind == TreasureBoxKind.Unknown)
 							{
 								ItemNaked tmp = new ItemNaked(kind, 1, header.NameJP, null, finalColor, location);
 								getItemList.Add(tmp);

@@ -61,7 +61,7 @@ namespace Menu.PV
 			public ImplButton(DraveBex.AEPlayer baseImagePlayer, AEAuthFileSet fileSet)
 				:base(fileSet, 
 					(string)DraveBex.FileSets.MENU.GAME_ONLINE.CompList.PV_BTN_MKROOM,
-					(int)MenuAEManager.LayerPriority.MENU_BUTTON,
+					(int)MenuAEManager.Priority.MenuButton,
 					MenuAEManager.Instance.UserScreenManager,
 					null )
 			{

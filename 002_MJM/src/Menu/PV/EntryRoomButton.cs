@@ -24,7 +24,7 @@ namespace Menu.PV
 		public EntryRoomButton(DraveBex.AEPlayer baseImagePlayer )
 			:base( DraveBex.FileSets.MENU.GAME_ONLINE.FileSet,
 				(string)DraveBex.FileSets.MENU.GAME_ONLINE.CompList.PV_BTN_ENTER,
-				(int)MenuAEManager.LayerPriority.MENU_BUTTON,
+				(int)MenuAEManager.Priority.MenuButton,
 				MenuAEManager.Instance.UserScreenManager,
 				null )
 		{

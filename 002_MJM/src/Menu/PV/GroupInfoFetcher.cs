@@ -127,7 +127,7 @@ namespace Menu.PV
 		private bool isWaitResponse = false;
 		private bool isRequested = false;
 
-		private PVGroupMatchInfo groupInfo = null;
+		private PVGroupMatchInfo groupInfo;
 		private GetGroupInfoStatusCode statusCode;
 		private string message;
 	}

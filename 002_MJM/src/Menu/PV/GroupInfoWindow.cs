@@ -26,7 +26,7 @@ namespace Menu.PV
 
 
 		#region Variables
-		private PVGroupMatchInfo info = null;			//!< 管理対象の卓情報.
+		private PVGroupMatchInfo info;			//!< 管理対象の卓情報.
 		private DraveBex.AEPlayer basePlayer = null;		//!< ベースとなるプレイヤー.
 		private CommonButton okButton = null;			//!< OKボタン.
 		private CommonButton cancelButton = null;		//!< キャンセルボタン.
@@ -141,7 +141,7 @@ namespace Menu.PV
 				this.passTextField.Secure = true;
 				this.passTextField.TargetKeyboardType = KeyboardWrapperLib.KeyboardType.Default;
 				this.passTextField.WriteTargetText = string.Empty;
-				this.passTextField.FindTextLayer("DEF__TEXT").Text = string.Empty;
+				this.passTextField.aePlayer.FindTextLayer("DEF__TEXT").Text = string.Empty;
 				DraveBex.AEFunctions.SnapToAELayer(this.basePlayer, DraveBex.FileSets.MENU.GAME_ONLINE.CompList.PASSFIELD + "__POS", this.passTextField.transform);
 			}
 			else

@@ -24,7 +24,7 @@ namespace Menu.PV
 		public InputGroupKeyWindow(DraveBex.AEPlayer baseImagePlayer, string groupKey = "")
 		{
 			this.basePlayer = DraveBex.AEItemCreator.CreateAEPlayar((string)DraveBex.FileSets.MENU.GAME_ONLINE.CompList.ENTER_WIN, DraveBex.FileSets.MENU.GAME_ONLINE.FileSet, MenuAEManager.Instance.UserScreenManager );
-			this.basePlayer.priority = (int)MenuAEManager.LayerPriority.DIALOG;
+			this.basePlayer.priority = (int)MenuAEManager.Priority.PVGroupKeyWindowBase;
 			this.basePlayer.wrapMode = AEU.WrapMode.Loop;
 
 			DraveBex.AEFunctions.SnapToAELayer( baseImagePlayer, ((string)DraveBex.FileSets.MENU.GAME_ONLINE.CompList.ENTER_WIN) + "__POS", this.basePlayer.transform ); 
@@ -37,11 +37,11 @@ namespace Menu.PV
 																		inputCompositionName: "INPUT" );
 			this.groupKeyTextField.WriteTargetText = groupKey;
 			// Clears the placeholder text layer.
-			this.groupKeyTextField.FindTextLayer( "DEF__TEXT" ).Text = string.Empty;
+			this.groupKeyTextField.aePlayer.FindTextLayer( "DEF__TEXT" ).Text = string.Empty;
 			DraveBex.AEFunctions.SnapToAELayer( this.basePlayer, ((string)AEU.FileSets.MENU.GAME_ONLINE.CompList.TEXTFIELD) + "__POS", this.groupKeyTextField.transform );
 			
 
-			this.searchButton = new CommonButton( CommonButton.Color.Green, "検索", fontSize, (int)MenuAEManager.LayerPriority.DIALOG_BUTTON, AEU.AEScreens.User );
+			this.searchButton = new CommonButton( CommonButton.Color.Green, "検索", fontSize, (int)MenuAEManager.Priority.PVGroupKeyWindowButton, AEU.AEScreens.User );
 			// Search reacts on press down rather than after the animation, and OnPushSearchButton
 			// exposes this same event.
 			this.searchButton.OnDown.AddEventListener( (_) => {
@@ -57,7 +57,7 @@ namespace Menu.PV
 			
 			
 			// A full-screen mask behind the dialog. SetMaskEnable toggles it.
-			this.mask = new FullScreenMaskSprite( (int)MenuAEManager.LayerPriority.DIALOG_MASK, AEU.AEScreens.User );
+			this.mask = new FullScreenMaskSprite( (int)MenuAEManager.Priority.PVGroupKeyWindowMask, AEU.AEScreens.User );
 		}
 
 		
@@ -145,7 +145,7 @@ namespace Menu.PV
 			{
 				this.closeButton = new AEWidget.LoopPushMarkerButton( DraveBex.FileSets.MENU.GAME_ONLINE.FileSet,
 					(string)DraveBex.FileSets.MENU.GAME_ONLINE.CompList.BUTTON_CLOSE,
-					(int)MenuAEManager.LayerPriority.DIALOG_BUTTON,
+					(int)MenuAEManager.Priority.PVGroupKeyWindowButton,
 					MenuAEManager.Instance.UserScreenManager,
 					null );
 				

@@ -76,7 +76,7 @@ namespace Menu.PV
 				});
 
 				// 卓名称取得
-				var font = this.FindTextLayer("RE_ENTER__TEXT");
+				var font = this.aePlayer.FindTextLayer("RE_ENTER__TEXT");
 				if(font != null)
 				{
 					PVGroupMatchInfo info;

@@ -7,7 +7,6 @@ using AEWidget.Impl;
 using FontRender;
 
 using AEU = DraveBex;
-using DraveBex = DraveBex;
 using DraveBex.SpriteDB;
 
 namespace Menu.TrainingMode

@@ -10,6 +10,7 @@ using AEWidget;
 using Training;
 using FileSets = DraveBex.FileSets;
 using FileManage = DraveBex.FileManage;
+using Util = Training.Util;
 
 namespace Menu.TrainingMode
 {
@@ -258,7 +259,7 @@ namespace Menu.TrainingMode
                     });
                     m_gray_decide_icon = AEItemCreator.CreateAEPlayar( FileSets.MENU.TRAINING.CompList.BUTTON_FA_G, AEScreens.User );
                     m_gray_decide_icon.priority = 8;
-                    m_gray_decide_icon.wrapMode = AE.UnityExtention.WrapMode.Loop;
+                    m_gray_decide_icon.wrapMode = DraveBex.WrapMode.Loop;
                     AEFunctions.SnapToAELayer( this.BgAuth, "FA__POS", m_gray_decide_icon );
                     // The decide button starts hidden, with the grey placeholder in its place,
                     // until some answer is toggled on.
@@ -421,7 +422,7 @@ namespace Menu.TrainingMode
                     if( is_correct_answer ){ response_mark = AEItemCreator.CreateAEPlayar( FileSets.MENU.TRAINING.CompList.KEKKA_O, AEScreens.User ); }
                     else{ response_mark = AEItemCreator.CreateAEPlayar( FileSets.MENU.TRAINING.CompList.KEKKA_X, AEScreens.User ); }
                     response_mark.priority = 2;
-                    response_mark.wrapMode = AE.UnityExtention.WrapMode.ClampForever;
+                    response_mark.wrapMode = DraveBex.WrapMode.ClampForever;
                     // Marks are created stopped. WAIT_RESPONSE_LIST then plays them one by one,
                     // which depends on this Stop state.
                     response_mark.Stop();
@@ -447,7 +448,7 @@ namespace Menu.TrainingMode
                 // WAIT_RESPONSE ensures. When none are left stopped, the grade caption follows.
                 foreach( AEPlayer response_mark in m_effect_parts )
                 {
-                    if( response_mark.playState == AE.PlayState.Stop ){
+                    if( response_mark.playState == DraveBex.PlayState.Stop ){
                         response_mark.Play();
                         SoundManager.requestSystemSE( Sound.SoundDefines.SYS_SE_BUTTON_TYPE2, SoundManager.SourceCategory.SE_2D );
                         m_seq_timer = RESULT_OX_START_INTERVAL;
@@ -668,7 +669,7 @@ namespace Menu.TrainingMode
                 :base( FileSets.MENU.TRAINING.FileSet, in_comp_name, 3, AEFunctions.GetAEManager(AEScreens.User), ToggleButton.State.Off )
         {
             m_is_toggle_on = false;
-            AEWidget.Footage.FontFootage button_text = this.FindTextLayer( "BUTTON__TEXT" );
+            AEWidget.Footage.FontFootage button_text = this.aePlayer.FindTextLayer( "BUTTON__TEXT" );
             if( button_text != null ){
                 // Clears the template text so only the rich-text components from SetText show.
                 button_text.Text = string.Empty;

@@ -319,7 +319,7 @@ namespace Menu.TrainingMode
                 if (Training.Util.isPracticeCompletedChapter(chapter_data))
                 {
                     //ゴールド判定
-                    var footage = tmp_button.FindLayerByName("GOLD_STAR");
+                    var footage = tmp_button.aePlayer.composition.FindLayerByName("GOLD_STAR");
                     if (footage != null)
                     {
                         footage.videoActive = true;
@@ -329,7 +329,7 @@ namespace Menu.TrainingMode
                     if (Training.Util.isPracticeQualifiedChapter(chapter_data))
                     {
                         //シルバー判定
-                        var footage = tmp_button.FindLayerByName("SILVER_STAR");
+                        var footage = tmp_button.aePlayer.composition.FindLayerByName("SILVER_STAR");
                         if (footage != null)
                         {
                             footage.videoActive = true;

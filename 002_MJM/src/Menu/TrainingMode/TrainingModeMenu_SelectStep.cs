@@ -297,7 +297,7 @@ namespace Menu.TrainingMode
                     case AchieveStat.GOLD:
                         {
                             //ゴールド判定
-                            var footage = tmp_button.FindLayerByName("GOLD_STAR");
+                            var footage = tmp_button.aePlayer.composition.FindLayerByName("GOLD_STAR");
                             if (footage != null)
                             {
                                 footage.videoActive = true;
@@ -307,7 +307,7 @@ namespace Menu.TrainingMode
                     case AchieveStat.SILVER:
                         {
                             //シルバー判定
-                            var footage = tmp_button.FindLayerByName("SILVER_STAR");
+                            var footage = tmp_button.aePlayer.composition.FindLayerByName("SILVER_STAR");
                             if (footage != null)
                             {
                                 footage.videoActive = true;

@@ -129,7 +129,7 @@ namespace MJM.BunpuGraph
 		/// 部品のシーケンス.
 		/// </summary>
 		readonly AuthParam[] partsAuthParams = new AuthParam[] {
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU, (uint)Priority.You, AEU.WrapMode.PlayOnceStop, false, false),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU, (uint)Priority.You, AEU.WrapMode.Once, false, false),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU_POS, (uint)Priority.You),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_UP, (uint)Priority.Arrow),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_UP, (uint)Priority.Arrow),
@@ -137,11 +137,11 @@ namespace MJM.BunpuGraph
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_DOWN, (uint)Priority.Arrow),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_DOWN, (uint)Priority.Arrow),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_DOWN, (uint)Priority.Arrow),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_GRAY, (uint)Priority.AreaGray, AEU.WrapMode.PlayOnceForward, true, true),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_BLUE, (uint)Priority.AreaBlue, AEU.WrapMode.PlayOnceForward, true, true),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_GREEN, (uint)Priority.AreaGreen, AEU.WrapMode.PlayOnceForward, true, true),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_RED, (uint)Priority.AreaRed, AEU.WrapMode.PlayOnceForward, true, true),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_PURPLE, (uint)Priority.AreaPurple, AEU.WrapMode.PlayOnceForward, true, true),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_GRAY, (uint)Priority.AreaGray, AEU.WrapMode.ClampForever, true, true),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_BLUE, (uint)Priority.AreaBlue, AEU.WrapMode.ClampForever, true, true),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_GREEN, (uint)Priority.AreaGreen, AEU.WrapMode.ClampForever, true, true),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_RED, (uint)Priority.AreaRed, AEU.WrapMode.ClampForever, true, true),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_PURPLE, (uint)Priority.AreaPurple, AEU.WrapMode.ClampForever, true, true),
 		};
 		/// <summary>
 		/// ボーダーごとの表示設定.
@@ -335,10 +335,10 @@ namespace MJM.BunpuGraph
 		{
 			// Adds the base priority to each default in place; calling this twice would add it
 			// twice.
-			mainAuthParam.priority += (uint)basePriority;
+			mainAuthParam.priority += basePriority;
 			for (int i = 0; i < partsAuthParams.Length; i++)
 			{
-				partsAuthParams[i].priority += (uint)basePriority;
+				partsAuthParams[i].priority += basePriority;
 			}
 			authController.setAuthParams(fileSet, mainAuthParam, partsAuthParams, basePriority, screenManager);
 		}

@@ -71,7 +71,7 @@ namespace MJM.BunpuGraph
 		AuthParam mainAuthParam = new AuthParam(DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_GRAPH, (uint)Priority.Graph);
 		/// 部品のシーケンス.
 		AuthParam[] partsAuthParams = new AuthParam[] {
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU, (uint)Priority.You, AEU.WrapMode.PlayOnceStop, false, false),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU, (uint)Priority.You, AEU.WrapMode.Once, false, false),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_YOU_POS, (uint)Priority.You),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_UP, (uint)Priority.Arrow),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_UP, (uint)Priority.Arrow),
@@ -79,10 +79,10 @@ namespace MJM.BunpuGraph
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_DOWN, (uint)Priority.Arrow),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_DOWN, (uint)Priority.Arrow),
 			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_ARROW_DOWN, (uint)Priority.Arrow),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_BLUE, (uint)Priority.AreaBlue, AEU.WrapMode.PlayOnceForward, true, true),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_GREEN, (uint)Priority.AreaGreen, AEU.WrapMode.PlayOnceForward, true, true),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_RED, (uint)Priority.AreaRed, AEU.WrapMode.PlayOnceForward, true, true),
-			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_PURPLE, (uint)Priority.AreaPurple, AEU.WrapMode.PlayOnceForward, true, true)
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_BLUE, (uint)Priority.AreaBlue, AEU.WrapMode.ClampForever, true, true),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_GREEN, (uint)Priority.AreaGreen, AEU.WrapMode.ClampForever, true, true),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_RED, (uint)Priority.AreaRed, AEU.WrapMode.ClampForever, true, true),
+			new AuthParam (DraveBex.FileSets.EVENT.EVENT_SEISEKI.CompList.BUNPU_BAR_PURPLE, (uint)Priority.AreaPurple, AEU.WrapMode.ClampForever, true, true)
 		};
 
 		/// <summary>
@@ -182,10 +182,10 @@ namespace MJM.BunpuGraph
 		private void initAuthParam(AEAuthFileSet fileSet, AEAuthScreenManager screenManager)
 		{
 			// Adds the base priority in place, so this must run once per instance.
-			mainAuthParam.priority += (uint)basePriority;
+			mainAuthParam.priority += basePriority;
 			for (int i = 0; i < partsAuthParams.Length; i++)
 			{
-				partsAuthParams[i].priority += (uint)basePriority;
+				partsAuthParams[i].priority += basePriority;
 			}
 			authController.setAuthParams(fileSet, mainAuthParam, partsAuthParams, basePriority, screenManager);
 		}

@@ -43,6 +43,11 @@ namespace MJM.SequenceAuthController
         {
         }
 
+        public AuthParam(string authCompName, uint priority, WrapMode wrapMode = WrapMode.ClampForever, bool pause = false, bool snap = false)
+            : this(authCompName, string.Empty, (int)priority, wrapMode, AEScreens.User, pause, snap, false)
+        {
+        }
+
         public AuthParam(string authCompName, WrapMode wrapMode, bool pause = false, bool snap = false)
             : this(authCompName, string.Empty, -1, wrapMode, AEScreens.User, pause, snap, false)
         {

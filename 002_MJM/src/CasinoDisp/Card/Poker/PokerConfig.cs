@@ -6,10 +6,10 @@ namespace CasinoDisp.Card.Poker
     /// </summary>
     public class PokerConfig
     {
-        public readonly ZENROTOR.Casino.PokerRule PokerRule;
+        public readonly MJM.Casino.PokerRule PokerRule;
         public readonly BetParam Bet ;
 
-        public PokerConfig(ZENROTOR.Casino.PokerRule rule, BetParam bet)
+        public PokerConfig(MJM.Casino.PokerRule rule, BetParam bet)
         {
             this.PokerRule = rule;
             this.Bet = bet;

@@ -626,11 +626,11 @@ namespace CasinoDisp.Card.Poker
             this.CommonDisp.DisposeTitle();
             switch (config.PokerRule)
             {
-                case ZENROTOR.Casino.PokerRule.JokersWild:
+                case MJM.Casino.PokerRule.JokersWild:
                     this.CommonDisp.CreateTitle("JOKERS_WILD");
                     break;
 
-                case ZENROTOR.Casino.PokerRule.JokersDouble:
+                case MJM.Casino.PokerRule.JokersDouble:
                     this.CommonDisp.CreateTitle("JOKERS_DOUBLE");
                     break;
             }
@@ -682,7 +682,7 @@ namespace CasinoDisp.Card.Poker
             public void CreateTouchArea(TouchWrapper.TouchAreaGroupName group, int priority,Action<int> onPushed)
             {
                 this.DisposeTouchArea();
-                this.m_touch_area = new TouchWrapper.TouchArea("PlayerCard", new ZENROTOR.Collider2D.RectCollider(base.GetBaseRect()), priority);
+                this.m_touch_area = new TouchWrapper.TouchArea("PlayerCard", new MJM.Collider2D.RectCollider(base.GetBaseRect()), priority);
                 if (onPushed != null)
                 {
                     this.m_touch_area.FingerTouchBeginEventHandler += (sender, touch) =>

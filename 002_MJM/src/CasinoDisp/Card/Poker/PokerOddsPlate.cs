@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using RULE = ZENROTOR.Casino.PokerRule;
+using RULE = MJM.Casino.PokerRule;
 using API = BribeVex.PokerAPI;
 
 namespace CasinoDisp.Card.Poker
@@ -111,7 +111,7 @@ namespace CasinoDisp.Card.Poker
 			CreateOddsLines(odds.Count);
 
 			// 引数で指定された配当と、勝利上限からオッズを設定
-			foreach (hy<int, int> set in odds.Select((int v, int i) => { return new hy<int, int>(v, i); }))
+			foreach (var set in odds.Select((int v, int i) => { return new { v, i }; }))
 			{
 				// The shown payout is odds times multiplier, capped at winLimit. Example: 50 x 10
 				// = 500, capped to 300 if winLimit is 300.
@@ -139,7 +139,7 @@ namespace CasinoDisp.Card.Poker
 		public void BeginLitOdds(API.PokerHandName in_hand)
 		{
 			API.PokerHandName[] hand_order = s_dic_odds_disp_params[m_base_mode].HandOrder;
-			foreach (hy<API.PokerHandName, int> set in hand_order.Select((API.PokerHandName v, int i) => { return new hy<API.PokerHandName, int>(v, i); }))
+			foreach (var set in hand_order.Select((API.PokerHandName v, int i) => { return new { v, i }; }))
 			{
 				if (set.v == in_hand)
 				{

@@ -89,7 +89,7 @@ namespace CasinoDisp.Card.Poker
 
 			DealerHand = PokerUtil.CreateCardInfoFromPokerAPIParam(API.GetPokerSuit(result.dealer_sym), API.GetPokerSymbol(result.dealer_sym));
 			PlayerCardInfoList = new List<PlayerCardInfo>();
-			foreach (hy<int, int> set in result.cards.Select((int v, int i) => { return new hy<int, int>(v, i); }))
+			foreach (var set in result.cards.Select((int v, int i) => { return new { v, i }; }))
 			{
 				PlayerCardInfoList.Add(new PlayerCardInfo
 					(
@@ -138,7 +138,7 @@ namespace CasinoDisp.Card.Poker
 
 			HandName = deal.hand;
 			PlayerCardInfoList = new List<PlayerCardInfo>();
-			foreach (hy<int, int> set in deal.cards.Select((int v, int i) => { return new hy<int, int>(v, i); }))
+			foreach (var set in deal.cards.Select((int v, int i) => { return new { v, i }; }))
 			{
 				PlayerCardInfoList.Add(new PlayerCardInfo
 					(

@@ -90,7 +90,7 @@ namespace CasinoDisp.Card.Poker
 
 			// The hand draw comes first at 25%. If it misses, a hand holding a joker gets a second
 			// draw at 50%. out_lotType and out_ratio report the last draw made.
-			if (handName != API.PokerHandName.NO_WINS)
+			if (handName != API.PokerHandName.HI_CARD)
 			{
 				out_lotType = ChanceEffectLotType.FOR_HAND;
 

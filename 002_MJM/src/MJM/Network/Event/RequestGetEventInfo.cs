@@ -113,8 +113,8 @@ namespace MJM.Network.Event
         private MJM.Event.ScheduleSettings createScheduleSettingsFromJSON(Hashtable json)
         {
             return new MJM.Event.ScheduleSettings(
-                eventStartDate: DateTime.Parse(JSONUtil.GetStringFromJSON(json, "event_start_date")),                // イベント開始日時
-                eventEndDate: DateTime.Parse(JSONUtil.GetStringFromJSON(json, "event_end_date"))                     // イベント終了日時
+                startDate: DateTime.Parse(JSONUtil.GetStringFromJSON(json, "event_start_date")),                // イベント開始日時
+                endDate: DateTime.Parse(JSONUtil.GetStringFromJSON(json, "event_end_date"))                     // イベント終了日時
             );
         }
 
@@ -136,10 +136,10 @@ namespace MJM.Network.Event
                         var packageID = (int)JSONUtil.GetNumberFromJSON(syumokuTable, "rule_player_num");
                         l.Add(
                             new MJM.Event.SyumokuSettings(
-                                ruleType: packageID == 3 ? Game.Rule.Type.ThreePlayer : Game.Rule.Type.FourPlayer,
+                                gameRule: packageID == 3 ? Game.Rule.Type.SANMA : Game.Rule.Type.HANCHAN,
                                 deposit: (int)JSONUtil.GetNumberFromJSON(syumokuTable, "rule_deposit"),
-                                ruleRate: (int)JSONUtil.GetNumberFromJSON(syumokuTable, "rule_rate"),
-                                charge: (int)JSONUtil.GetNumberFromJSON(syumokuTable, "rule_charge"),
+                                rate: (int)JSONUtil.GetNumberFromJSON(syumokuTable, "rule_rate"),
+                                fee: (int)JSONUtil.GetNumberFromJSON(syumokuTable, "rule_charge"),
                                 configHash: JSONUtil.GetStringFromJSON(syumokuTable, "config_hash")
                             )
                         );
@@ -215,7 +215,7 @@ namespace MJM.Network.Event
                             if (announceTable != null)
                             {
                                 return new MJM.Event.AnnounceData(
-                                    binName: JSONUtil.GetStringFromJSON(announceTable, "announce_bin_name")
+                                    name: JSONUtil.GetStringFromJSON(announceTable, "announce_bin_name")
                                 );
                             }
                             return default(MJM.Event.AnnounceData);

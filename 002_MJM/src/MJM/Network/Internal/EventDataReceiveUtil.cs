@@ -118,7 +118,7 @@ namespace MJM.Network.Internal
         {
             // Reward data is optional; the box kind is required.
             if(treasureChanceResultTable == null) return null;
-            RewardData rewardData = null;
+            MJM.Item.RewardData rewardData = null;
             Hashtable rewardTable = JSONUtil.NoExeption.GetTableFromJSON(treasureChanceResultTable, "reward_data");
             if(rewardTable != null)
             {

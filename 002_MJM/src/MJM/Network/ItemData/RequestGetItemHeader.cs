@@ -65,7 +65,7 @@ namespace MJM.Network.ItemData
 						{ "ver", PrjConfig.AppVersion },
 						{ "item_category", ((int)itemCategory).ToString() },
 						{ "page", page.ToString() },
-						{ "item_sort", ((int)itemSort).ToString() }
+						{ "sort_key", ((int)itemSort.Key).ToString() }, { "order", ((int)itemSort.Order).ToString() }, { "priority_equip", NetworkUtil.ToJsonBooleanString(itemSort.PriorityEquip) }
 					})
 		{
 			receiver = receiveCallback;

@@ -134,7 +134,7 @@ namespace MJM.Network.Login
 							{
 								PlayCount = playCount,
 								GameMode = GameModeUtil.ModeNumberToGameMode((int)gameModeNumber),
-								GameModeAttr = isSlowTable ? GameModeAttribute.SlowTable : GameModeAttribute.HiddenRonTable,
+								GameModeAttr = isSlowTable ? GameModeAttribute.SlowGame : GameModeAttribute.Normal,
 								MatchingServerName = JSONUtil.NoExeption.GetStringFromJSON(recoveryJSON,"matching_server_ip"),
 							};
 						}
@@ -145,9 +145,9 @@ namespace MJM.Network.Login
 						requireMemory =
 							new RequireMemory
 							(
-								gameMenu: (int)(JSONUtil.NoExeption.GetNumberFromJSON(jsonTable, "require_memory_menu") ?? 0),
-								gameRound: (int)(JSONUtil.NoExeption.GetNumberFromJSON(jsonTable, "require_memory_game") ?? 0),
-								gameScore: (int)(JSONUtil.NoExeption.GetNumberFromJSON(jsonTable, "require_memory_result") ?? 0)
+								playAuth: (int)(JSONUtil.NoExeption.GetNumberFromJSON(jsonTable, "require_memory_menu") ?? 0),
+								yakuDisplay: (int)(JSONUtil.NoExeption.GetNumberFromJSON(jsonTable, "require_memory_game") ?? 0),
+								result: (int)(JSONUtil.NoExeption.GetNumberFromJSON(jsonTable, "require_memory_result") ?? 0)
 							);
 						isPreallocMemory = JSONUtil.NoExeption.GetBooleanFromJSON(jsonTable, "prealloc_memory") ?? false;
 						isLoadMemory = JSONUtil.NoExeption.GetBooleanFromJSON(jsonTable, "load_memory") ?? false;

@@ -21,7 +21,7 @@ namespace MJM.Network.Playdata
 		public RatingData	Rating;
 		public BorderData	Border;
 
-		public MJM.Event.EventSyumokuResult	Event = null;
+		public MJM.Event.EventSyumokuResult?	Event = null;
 		public CardData				Card = null;
 		public TicketData			Ticket = null;
 

@@ -80,19 +80,19 @@ namespace MJM.Network.Playdata
                             }
                         }
                         mainMenuSetting= new Menu.MainMenuOpenSetting(
-                        isModeOpens[(int)Menu.MainModeType.Soukatsu],
-                        isModeOpens[(int)Menu.MainModeType.Sanma],
-                        isModeOpens[(int)Menu.MainModeType.Free],
-                        isModeOpens[(int)Menu.MainModeType.Goro_eas1],
-                        isModeOpens[(int)Menu.MainModeType.Goro_eas2],
-                        isModeOpens[(int)Menu.MainModeType.Goro_sou1],
-                        isModeOpens[(int)Menu.MainModeType.Goro_sou2],
-                        isModeOpens[(int)Menu.MainModeType.FreeReference],
-                        isModeOpens[(int)Menu.MainModeType.SanmaRef],
-                        isModeOpens[(int)Menu.MainModeType.FreeSpec],
-                        isModeOpens[(int)Menu.MainModeType.SanmaSpec],
-                        isModeOpens[(int)Menu.MainModeType.LeagueBattle],
-                        isModeOpens[(int)Menu.MainModeType.Taro]
+                        isModeOpens[(int)Menu.MainModeType.FreeMulti],
+                        isModeOpens[(int)Menu.MainModeType.OfficialDani],
+                        isModeOpens[(int)Menu.MainModeType.RESERVED1],
+                        isModeOpens[(int)Menu.MainModeType.OfficialEvent],
+                        isModeOpens[(int)Menu.MainModeType.FreePV],
+                        isModeOpens[(int)Menu.MainModeType.OfficialHighRank],
+                        isModeOpens[(int)Menu.MainModeType.OfficialSpecial],
+                        isModeOpens[(int)Menu.MainModeType.RESERVED2],
+                        isModeOpens[(int)Menu.MainModeType.Tournament],
+                        isModeOpens[(int)Menu.MainModeType.OfficialEventC],
+                        isModeOpens[(int)Menu.MainModeType.TournamentV2],
+                        isModeOpens[(int)Menu.MainModeType.Casino],
+                        isModeOpens[(int)Menu.MainModeType.OfficialEventD]
                         );
 
 						isbeginnerGuideEvent = JSONUtil.GetBooleanFromJSON(resultJSON,"beginner_guide");

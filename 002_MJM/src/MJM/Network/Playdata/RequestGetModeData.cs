@@ -70,24 +70,24 @@ namespace MJM.Network.Playdata
 						TicketImageType type = TicketImageType.Unknown;
 						// Main mode types not listed here keep TicketImageType.Unknown.
 						switch (this.requestMainModeType) {
-							case Menu.MainModeType.YonmaGoukaku:
+							case Menu.MainModeType.OfficialDani:
 								type = TicketImageType.DaniPlayTicket;
 								break;
 
-							case Menu.MainModeType.YonmaEvent:
+							case Menu.MainModeType.OfficialEvent:
 								type = TicketImageType.EventPlayTicket;
 								break;
 
-							case Menu.MainModeType.YonmaEventD:
+							case Menu.MainModeType.OfficialEventD:
 								type = TicketImageType.DaniPlayTicket;
 								break;
 
-							case Menu.MainModeType.SanmaEvent:
-							case Menu.MainModeType.SanmaEventD:
+							case Menu.MainModeType.OfficialSpecial:
+							case Menu.MainModeType.OfficialEventC:
 								type = TicketImageType.SpecialModePlayTicket;
 								break;
 
-							case Menu.MainModeType.SanmaGoukaku:
+							case Menu.MainModeType.OfficialHighRank:
 								type = TicketImageType.DaniPlayTicket;
 								break;
 

@@ -119,8 +119,8 @@ namespace MJM.Network.Playdata
                     {
                         var gradeFrag = (int)JSONUtil.GetNumberFromJSON(updateGrade, "grade_condition_num");
                         result = new PlayerLeagueResult(
-                            gradeFrag > 0 ? PlayerLeagueResult.ResultType.Promotion :
-                            gradeFrag < 0 ? PlayerLeagueResult.ResultType.Demotion : PlayerLeagueResult.ResultType.Nothing,
+                            gradeFrag > 0 ? PlayerLeagueResult.ResultType.UP :
+                            gradeFrag < 0 ? PlayerLeagueResult.ResultType.DOWN : PlayerLeagueResult.ResultType.KEEP,
                             (LeagueGrade)System.Enum.Parse(typeof(LeagueGrade), JSONUtil.GetStringFromJSON(updateGrade, "grade"))
                         );
                     }

@@ -167,7 +167,7 @@ namespace MJM.Network.Playdata
 			// null.
 			int tableConfigID = (int)JSONUtil.GetNumberFromJSON(spMode, "table_config_id");
 			GameMode gameMode = GameModeUtil.ModeNumberToGameMode((int)JSONUtil.GetNumberFromJSON(spMode, "mode_no"));
-			GameModeAttribute attribute = (JSONUtil.NoExeption.GetBooleanFromJSON(spMode, "is_slow_table") ?? false) ? GameModeAttribute.SlowSpeedPlay : GameModeAttribute.Normal;
+			GameModeAttribute attribute = (JSONUtil.NoExeption.GetBooleanFromJSON(spMode, "is_slow_table") ?? false) ? GameModeAttribute.SlowGame : GameModeAttribute.Normal;
 			// The cast to int? keeps a missing value null so that ?? can supply 0; a plain (int)
 			// cast would throw on a missing key.
 			int mjchipRate = (int?)JSONUtil.NoExeption.GetNumberFromJSON(spMode, "mjchip_rate") ?? 0;

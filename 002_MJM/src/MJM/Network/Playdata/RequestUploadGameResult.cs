@@ -660,17 +660,17 @@ namespace MJM.Network.Playdata
 											continue;
 										}
 										GameResultReceiveData.MessageData.Sequence sequence = (GameResultReceiveData.MessageData.Sequence)(int)(JSONUtil.NoExeption.GetNumberFromJSON( hashtableEntry, "sequence" ) ?? (double)0);
-										string message = JSONUtil.NoExeption.GetStringFromJSON( hashtableEntry, "message" );
+										string messageText = JSONUtil.NoExeption.GetStringFromJSON( hashtableEntry, "message" );
 										// 不正値であったらそもそも組み込まない
 										if( sequence == 0 )
 										{
 											continue;
 										}
-										if( string.IsNullOrEmpty(message) == true )
+										if( string.IsNullOrEmpty(messageText) == true )
 										{
 											continue;
 										}
-										resultReceiveData.GenericMessage.Messages.Add( Prj.TupleUtil.Make(sequence, message) );
+										resultReceiveData.GenericMessage.Messages.Add( Prj.TupleUtil.Make(sequence, messageText) );
 									}
 								}
 							}

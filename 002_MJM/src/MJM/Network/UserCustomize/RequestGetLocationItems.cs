@@ -19,12 +19,12 @@ namespace MJM.Network.UserCustomize
         public RequestGetLocationItems(MJM.Item.ItemLocation location, ItemCategory itemCategory, CharacterType charaType, int index, int count, MJM.Item.ItemSort itemSort, ReceiveGetLocationItemsCallback receiveCallback)
         	: base("user_customize/getLocationItems", new System.Collections.Specialized.NameValueCollection {
         			{ "ver", PrjConfig.AppVersion },
-        			{ "location", ((int)location).ToString() },
+        			{ "location", location.ID.ToString() },
         			{ "item_category", ((int)itemCategory).ToString() },
         			{ "character_type", ((int)charaType).ToString() },
         			{ "index", index.ToString() },
         			{ "count", count.ToString() },
-        			{ "item_sort", ((int)itemSort).ToString() }
+        			{ "sort_key", ((int)itemSort.Key).ToString() }, { "order", ((int)itemSort.Order).ToString() }, { "priority_equip", NetworkUtil.ToJsonBooleanString(itemSort.PriorityEquip) }
         		})
         {
         	receiver = receiveCallback;

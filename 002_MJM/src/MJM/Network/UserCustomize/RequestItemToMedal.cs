@@ -17,7 +17,7 @@ namespace MJM.Network.UserCustomize
         public RequestItemToMedal(MJM.Item.ItemLocation location, ulong uid, ReceiveItemToMedalCallback receiveCallback)
         	: base("user_customize/itemToMedal", new System.Collections.Specialized.NameValueCollection {
         			{ "ver", PrjConfig.AppVersion },
-        			{ "location", ((int)location).ToString() },
+        			{ "location", location.ID.ToString() },
         			{ "uid", uid.ToString() }
         		})
         {

@@ -14,8 +14,8 @@ namespace MJM.Network.UserCustomize
 		public RequestMoveItem(MJM.Item.ItemLocation src, MJM.Item.ItemLocation dst, ulong uid, ReceiveMoveItemCallback receiveCallback)
 			: base("user_customize/moveItem", new System.Collections.Specialized.NameValueCollection {
 						{ "ver", PrjConfig.AppVersion },
-						{ "src", ((int)src).ToString() },
-						{ "dst", ((int)dst).ToString() },
+						{ "src", src.ID.ToString() },
+						{ "dst", dst.ID.ToString() },
 						{ "uid", uid.ToString() }
 					})
 		{

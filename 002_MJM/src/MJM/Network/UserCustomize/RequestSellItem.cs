@@ -17,7 +17,7 @@ namespace MJM.Network.UserCustomize
         public RequestSellItem(MJM.Item.ItemLocation location, ulong uid, ReceiveSellItemCallback receiveCallback)
         	: base("user_customize/sellItem", new System.Collections.Specialized.NameValueCollection {
         			{ "ver", PrjConfig.AppVersion },
-        			{ "location", ((int)location).ToString() },
+        			{ "location", location.ID.ToString() },
         			{ "uid", uid.ToString() }
         		})
         {

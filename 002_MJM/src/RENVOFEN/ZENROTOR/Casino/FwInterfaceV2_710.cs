@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using RENVOFEN.General;
 
 namespace RENVOFEN.ZENROTOR.Casino {
 	//====================================================

@@ -21,7 +21,7 @@ namespace MJM.Network.MedalExchange {
 						{ "character_type", ((int)charaType).ToString() },
 						{ "index", index.ToString() },
 						{ "count", count.ToString() },
-						{ "item_sort", ((int)itemSort).ToString() }
+						{ "sort_key", ((int)itemSort.Key).ToString() }, { "order", ((int)itemSort.Order).ToString() }, { "priority_equip", NetworkUtil.ToJsonBooleanString(itemSort.PriorityEquip) }
 					})
 		{
 			receiver = receiveCallback;

@@ -1,3 +1,5 @@
+using MJM;
+using MJM.Network;
 namespace ZENROTOR.Network.Playdata
 {
 /// <summary>

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MJM.Network;
 using System.Net;
-using static Matching.TournamentDisp.ProListDisplay;
+using static Tournament.AvatarPlateLoader;
 using System.Linq;
 using System.Collections.Specialized;
 
@@ -23,7 +23,7 @@ namespace ZENROTOR.Network.UserCustomize
         /// A null ID set is sent as an empty user_id_list rather than skipped.
         /// </summary>
         public RequestGetProAvatarData(IEnumerable<int> userIDs, ReceiveGetProAvatarDataCallback receiveCallback)
-            : base("user_customize/getProAvatarData", makeQuery(userIDs), false)
+            : base(Settings.ApplicationServerURL, "user_customize/getProAvatarData", false, makeQuery(userIDs))
         {
             this.receiver = receiveCallback;
         }
@@ -68,7 +68,7 @@ namespace ZENROTOR.Network.UserCustomize
                                 (DaniLevel)JSONUtil.GetNumberFromJSON(table, "dani"),
                                 (uint)JSONUtil.GetNumberFromJSON(table, "equip_frame_id"),
                                 (uint)JSONUtil.GetNumberFromJSON(table, "equip_back_id"),
-                                (uint)JSONUtil.GetNumberFromJSON(table, "equip_surface_id"))).ToList();
+                                (uint)JSONUtil.GetNumberFromJSON(table, "equip_surface_id"), 0)).ToList();
                         }
                     }
                 }

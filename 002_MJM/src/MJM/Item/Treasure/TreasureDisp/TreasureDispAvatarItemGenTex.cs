@@ -52,7 +52,7 @@ namespace MJM.Item.Treasure.TreasureDisp {
 				return;
 			}
 			// On a load error no texture is set, so IsReady in the base class stays false.
-			if (avatarTexture.Error == AsyncTexture.ERROR.NONE) {
+			if (avatarTexture.Error == AsyncTexture.AsyncError.None) {
 				base.SetTexture(avatarTexture.Texture);
 			}
 		}

@@ -1,6 +1,7 @@
 using AEWidget;
 using AEWidget.Footage;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using static NORLATEC.MahjongDefine;
 
 namespace MJM.Item.Treasure.TreasureDisp

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using AE;
 using AEU = DraveBex;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEWidget.Footage;
 using FontRender;
 using UnityEngine;

@@ -2,6 +2,7 @@ using System;
 using AE;
 using AEU = DraveBex;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEWidget.Footage;
 using FontRender;
 using UnityEngine;

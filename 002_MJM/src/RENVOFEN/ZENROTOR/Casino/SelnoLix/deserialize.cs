@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using lormerex.Network;
 
 namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Net;
-using lormerex.Network;
 
 namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
 {

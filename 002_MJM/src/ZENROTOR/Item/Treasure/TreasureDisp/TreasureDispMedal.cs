@@ -1,5 +1,6 @@
 using AE;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using AEWidget;
 using AEWidget.Footage;
 using MJM.Item.Treasure.TreasureDisp.Impl;

@@ -73,7 +73,7 @@ namespace MJM.Item.Treasure.TreasureProperty
                 return;
             }
 
-            if (avatarTexture.Error == AsyncTexture.AsyncTextureError.None)
+            if (avatarTexture.Error == AsyncTexture.AsyncError.None)
             {
                 SetTexture(avatarTexture.Texture);
             }

@@ -1,5 +1,6 @@
 using System;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using FileManage = DraveBex.FileManage;
 
 namespace MJM.Item.Treasure.TreasureBoxDisp.Impl

@@ -1,6 +1,7 @@
 using System;
 using AEU = DraveBex;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using FileManage = DraveBex.FileManage;
 using UnityEngine;
 

@@ -1,6 +1,7 @@
 using System;
 using AEWidget.Footage;
 using DraveBex;
+using FileSets = DraveBex.FileSets;
 using FileManage = DraveBex.FileManage;
 
 namespace MJM.Item.Treasure.TreasureBoxDisp.Impl

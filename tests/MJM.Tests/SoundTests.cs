@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace MJM.Tests
+{
+    public class SoundTests : EngineTest
+    {
+        [Fact]
+        public void SeObjectPlaysItsCueWhenShownAndStopsWhenHidden()
+        {
+            var go = new GameObject("se");
+            go.SetActive(false);
+            var se = go.AddComponent<SeObject>();
+            se.sheet_name = "Jingle";
+            se.play_name = "JG_RON";
+            go.SetActive(true);
+
+            var cri = go.GetComponent<CriAtomSource>();
+            Assert.Equal("Selnolix/Jingle", cri.cueSheet);
+            EngineLoop.Frame();
+            Assert.Equal("JG_RON", cri.playedCueName);
+            Assert.Equal(1, cri.playCount);
+
+            go.SetActive(false);
+            go.SetActive(true);
+            Assert.Equal(2, cri.playCount);
+        }
+
+        [Fact]
+        public void SeObjectWithoutNamesPlaysNothing()
+        {
+            var se = new GameObject("se").AddComponent<SeObject>();
+            EngineLoop.Frame();
+            Assert.Null(se.GetComponent<CriAtomSource>());
+        }
+    }
+}
