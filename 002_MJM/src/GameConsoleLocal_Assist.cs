@@ -213,10 +213,9 @@ public partial class GameConsole : MonoBehaviour
 		// Disposes any earlier mask first so calling this twice does not leak a player.
 		disposeSideMask();
 
-		var fileset = AEU.FileSets.GAME.CONSOLE;
 
 		// プレイヤー生成
-		m_side_mask = DraveBex.AEItemCreator.CreateAEPlayar( fileset.CompList.WIDE_FADE, m_console_spawner.getScreenManager() );
+		m_side_mask = DraveBex.AEItemCreator.CreateAEPlayar( AEU.FileSets.GAME.CONSOLE.CompList.WIDE_FADE, m_console_spawner.getScreenManager() );
 
 		m_side_mask.priority = (int) GameConsole.Priority.PR_SIDE_MASK;
 		m_side_mask.wrapMode = AEU.WrapMode.Loop;

@@ -170,8 +170,8 @@ public partial class GameConsole : MonoBehaviour
 		// 矢印表示
 		for( int i=0; i<work.apb.Count; ++i ) {
 			AgariPatternBase apb = work.apb[i];
-			// PN_DUMMY means this pattern has no tile to discard, so it gets no arrow.
-			if( apb.amari_pai.paiNum != PaiNum.PN_DUMMY ) {
+			// PN_NULL means this pattern has no tile to discard, so it gets no arrow.
+			if( apb.amari_pai.paiNum != PaiNum.PN_NULL ) {
 				// 喰い替え牌は矢印表示しない
 				if( player.tehai.KuikaeCheck( apb.amari_pai ) == false ) {
 					// 矢印表示
@@ -359,8 +359,8 @@ public partial class GameConsole : MonoBehaviour
 
 
 		WarnWindow.Type reqtype = (success) ?
-			WarnWindow.Type.TRAINING_OK :
-			WarnWindow.Type.TRAINING_FAIL;
+			WarnWindow.Type.TRAINING_SUCCESS :
+			WarnWindow.Type.TRAINING_FAILED;
 
 		// Success or failure stays up for 10 seconds unless erased sooner.
 		m_training_window.reqWindow( reqtype , 10.0f );

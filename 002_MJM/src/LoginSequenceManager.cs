@@ -101,7 +101,7 @@ public class LoginSequenceManager : SequenceManager<LoginSequenceManager>
 	private static void printText( Vector2 pos, string text, int fontSize, TextAnchor align )
 	{
 		GUIContent content = new GUIContent( text );
-		ScreenUtil.LegacyGUIParam guiParam = ScreenUtil.CreateLegacyGUIParam( new ScreenUtil.ArgsForCreateLegacyGUIParam( GUI.skin.label, content, fontSize ) );
+		ScreenUtil.LegacyGUIParam guiParam = ScreenUtil.CreateLegacyGUIParam( new ScreenUtil.ArgsForCreateLegacyGUIParam( GUI.skin.label, content, fontSize, null, null ) );
 
 		Rect textRect = new Rect( pos.x, pos.y, guiParam.RectSize.x, guiParam.RectSize.y );
 		// The shadow is offset 2 pixels right and down, and it is drawn before the text so the

@@ -4,6 +4,7 @@ using MJM.Avatar;
 using MJM;
 using BribeVex;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 //----------------------------------------------------------------------
 /// @file Util/NamePlate.cs
 /// @brief NamePaleクラスファイル

@@ -6,6 +6,9 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using MJM;
 using MJM.Casino;
+#if !(UNITY_IOS || UNITY_ANDROID)
+using static CasinoSpwNative;
+#endif
 
 
 /// <summary>
@@ -19,6 +22,7 @@ public class SpCasino {
 	/// All imports use Cdecl. Parameter types and order must match the native exports exactly, or
 	/// the stack and arguments will be misread.
 	/// </summary>
+#if UNITY_IOS || UNITY_ANDROID
 	[DllImport("casino_spw", CallingConvention = CallingConvention.Cdecl)]
 	static extern SPW_RV spwInit_(Byte[] mname, Int32 mport, int[] data, int sz_data, Int32 id);
 	[DllImport("casino_spw", CallingConvention = CallingConvention.Cdecl)]
@@ -73,6 +77,11 @@ public class SpCasino {
 	static extern UInt32 spwGetWeekKey_();
 	[DllImport("casino_spw", CallingConvention = CallingConvention.Cdecl)]
 	static extern UInt32 spwGetBootID_();
+#else
+	static SPW_RV spwInit_(Byte[] mname, Int32 mport, int[] data, int sz_data, Int32 id) { return (SPW_RV)CasinoSpwNative.spwInit_(mname, mport, data, sz_data, id); }
+	static SPW_STAT spwCtrl_() { return (SPW_STAT)CasinoSpwNative.spwCtrl_(); }
+	static SPW_RV spwGetEventData_(int[] data) { return (SPW_RV)CasinoSpwNative.spwGetEventData_(data); }
+#endif
 
 	/// <summary>
 	/// Values must match the native return codes. SPW_BUSY is a third result, so do not treat a

@@ -13,7 +13,7 @@ public class TestKiraFootage : MonoBehaviour
 		// KiraMaterialManager supplies the material for this renderer and is updated every frame.
 		kiraManager = new KiraMaterialManager ();
 		
-		this.renderer.material = kiraManager.Material;
+		this.GetComponent<Renderer>().material = kiraManager.Material;
 	}
 	
 	// Update is called once per frame

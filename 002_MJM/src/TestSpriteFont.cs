@@ -36,7 +36,7 @@ public class TestSpriteFont : MonoBehaviour {
 		test.transform.Translate(200, -100, 0);
 		test.wrapMode = AEU.WrapMode.Loop;
 
-		Footage.FontFootage text = test.FindTextLayer("LABEL__TEXT");
+		AEWidget.Footage.FontFootage text = test.FindTextLayer("LABEL__TEXT");
 		text.SpriteFont = new SpriteFont(aeFileSet.NewComposition("SPRITES"));
 		text.Text = "123ABC";
 	}

@@ -30,7 +30,7 @@ namespace AEWidget
             get { return aePlayer != null && aePlayer.videoActive; }
             set { if (aePlayer != null) aePlayer.videoActive = value; }
         }
-        public int Priority
+        public virtual int Priority
         {
             get { return aePlayer != null ? aePlayer.priority : 0; }
             set { if (aePlayer != null) aePlayer.priority = value; }
@@ -46,6 +46,18 @@ namespace AEWidget
         public virtual void Dispose()
         {
             aeWidgetCore.Dispose();
+        }
+
+        /// <summary>
+        /// Layer lookups in the widget's composition; null when the widget shows nothing.
+        /// </summary>
+        public AE.ILayer FindLayerByName(string layerName)
+        {
+            return (aePlayer != null && aePlayer.composition != null) ? aePlayer.composition.FindLayerByName(layerName) : null;
+        }
+        public Footage.FontFootage FindTextLayer(string layerName)
+        {
+            return aePlayer != null ? aePlayer.FindTextLayer(layerName) : null;
         }
 
         public void AddTransition(StateMachine.IState state, Command command, StateMachine.IState next)

@@ -35,7 +35,7 @@ namespace AEWidget
 			throw new ArgumentOutOfRangeException(string.Format("AEWidget.TouchArea.AEScreensToTouchAreaGroupName : 対応するTouchAreaGroupNameが無い (screen : {0}",screen));
 		}
 		
-		public TouchArea(IAEWidgetable touchableItem, int priority, TouchAreaGroupName group = TouchAreaGroupName.User, bool isAutoExpandArea = true) : base(touchableItem.name, new ZENROTOR.Collider2D.RectCollider(new Rect()), priority)
+		public TouchArea(IAEWidgetable touchableItem, int priority, TouchAreaGroupName group = TouchAreaGroupName.User, bool isAutoExpandArea = true) : base(touchableItem.name, new MJM.Collider2D.RectCollider(new Rect()), priority)
 		{
 			this.group = group;
 			this.touchableItem = touchableItem;

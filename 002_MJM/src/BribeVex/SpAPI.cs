@@ -399,6 +399,7 @@ namespace BribeVex
 			isConnect = !isVsNetwork;
 			reason_of_interruption = ROI.NONE;
 			baData = new BaData();
+			baData.kyoku = 1;
 			pdPlayers = new PDplayer[PLAYER_MAX];
 			for (int i = 0; i < PLAYER_MAX; i++) {
 				baData.score[i] = start_point;
@@ -657,7 +658,7 @@ namespace BribeVex
 		public static bool IsAllLast(int kyoku, NORLATEC.MahjongDefine.Kaze kaze)
 		{
 			int lastKaze = Game.Rule.GetLength() == Game.Rule.Length.TONPUU ? 0 : 1;
-			return (int)kaze >= lastKaze && kyoku >= PLAYER_MAX - 1;
+			return (int)kaze >= lastKaze && kyoku >= Game.Rule.GetPlayers();
 		}
 
 		public static void GetHaipai(int player_id, int[] tarr)
@@ -678,7 +679,68 @@ namespace BribeVex
 			kyokuCount++;
 			gsKyokuCount++;
 			totalKyokuCount++;
+			if (!isVsNetwork) {
+				advanceBa();
+			}
 		}
+
+		/// <summary>
+		/// 次の局へ: the dealer keeps the seat on a renchan (one more honba); otherwise the deal
+		/// moves on, the honba resetting after a win. The game ends past the last wind or when a
+		/// player goes below zero.
+		/// </summary>
+		private static void advanceBa()
+		{
+			int players = Game.Rule.GetPlayers();
+			if (pendingRenchan) {
+				baData.honba++;
+			} else {
+				baData.honba = pendingAgari ? 0 : baData.honba + 1;
+				baData.kyoku++;
+				if (baData.kyoku > players) {
+					baData.kyoku = 1;
+					baData.ba_kaze++;
+				}
+			}
+			int chichaSeat = GetSeat(baData.chicha);
+			oyaID = GetPlayerIdBySeat((chichaSeat + baData.kyoku - 1) % players);
+			int lastKaze = Game.Rule.GetLength() == Game.Rule.Length.TONPUU ? 0 : 1;
+			if (baData.ba_kaze > lastKaze || IsExistTobisho()) {
+				isGameFinish = true;
+			}
+		}
+
+		private static bool pendingRenchan;
+		private static bool pendingAgari;
+
+		/// <summary>局の精算: each player's balance is added to the scores.</summary>
+		public static void SettleKyoku(int[] balance, bool renchan, bool agari)
+		{
+			for (int i = 0; i < PLAYER_MAX && i < balance.Length; i++) {
+				baData.score[i] += balance[i];
+			}
+			pendingRenchan = renchan;
+			pendingAgari = agari;
+			MakeAbsoluteRank();
+		}
+
+		/// <summary>リーチ棒を供託に出す</summary>
+		public static void AddKyoutaku(int player_id)
+		{
+			baData.score[player_id] -= 1000;
+			baData.kyoutaku++;
+		}
+
+		/// <summary>供託を取る（本数を返す）</summary>
+		public static int TakeKyoutaku()
+		{
+			int k = baData.kyoutaku;
+			baData.kyoutaku = 0;
+			return k;
+		}
+
+		public static void SetScoreDisplayParam(Game.ScoreDisplayParam param) { scoreDisplayParam = param; }
+		public static void SetYakuDisplayParam(Game.YakuDisplayParam param) { yakuDisplayParam = param; }
 
 		public static void SendIsFinish() { isGameFinish = true; }
 		public static void SetSequenceDisconnect(MjSequence seq) { disconnectSequence = seq; }
@@ -818,21 +880,21 @@ namespace BribeVex
 		}
 
 		/// <summary>表ドラ表示牌（王牌の5枚目から）</summary>
-		public static List<PaiNum> GetDoraDispList()
+		public static List<PaiData> GetDoraDispList()
 		{
-			var list = new List<PaiNum>();
+			var list = new List<PaiData>();
 			for (int i = 0; i < doraOpenCount && 4 + i * 2 < wanpai.Count; i++) {
-				list.Add(wanpai[4 + i * 2].paiNum);
+				list.Add(wanpai[4 + i * 2]);
 			}
 			return list;
 		}
 
 		/// <summary>裏ドラ表示牌</summary>
-		public static List<PaiNum> GetUraDoraDispList()
+		public static List<PaiData> GetUraDoraDispList()
 		{
-			var list = new List<PaiNum>();
+			var list = new List<PaiData>();
 			for (int i = 0; i < doraOpenCount && 5 + i * 2 < wanpai.Count; i++) {
-				list.Add(wanpai[5 + i * 2].paiNum);
+				list.Add(wanpai[5 + i * 2]);
 			}
 			return list;
 		}

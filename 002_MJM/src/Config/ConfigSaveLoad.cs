@@ -14,28 +14,28 @@ public class ConfigSaveLoad
     /// </summary>
     public static ConfigSetting DefaultSetting = new ConfigSetting(
         //--------------device--------------//
-        bgmVol: 100,
-        seVol: 100,
-        commentVol: 100,
-        commentSW: true,
-        isNoActiveSound: true,
-        doramekuriFrequency: DeviceSetting.EffectFrequency.MIDDLE,
-        godhandFrequency: DeviceSetting.EffectFrequency.MIDDLE,
-        isHideNickname: false,
+        System_MaxBGMVolute: 100,                                                                    // System_BGMの最大音量
+        System_MaxSEVolute: 100,                                                                     // System_SEの最大音量
+        System_MaxVoiceVolute: 100,                                                                  // System_音声の最大音量
+        GameSEEnable: true,                                                                          // ゲーム効果音のオン・オフ
+        SurfaceVibrationEnable: true,                                                                // 液状面振動のオン・オフ
+        SurfaceVibrationFrequency: DeviceSetting.EffectFrequency.MIDDLE,                             // 液状面振動の激しさ
+        PachinkoVibrationFrequency: DeviceSetting.EffectFrequency.MIDDLE,                            // パチンコ振動の激しさ
+        IsAttractControl: false,                                                                     // 呼び込みの制御
         //--------------addon--------------//
-        commentStatus: AddonEnable.Unknown,
-        spVoiceStatus: AddonEnable.Unknown,
-        plusVoiceStatus: AddonEnable.Unknown,
-        vibrationEffectSW: true,
-        doraColorSW: true,
-        agariEffectUser: DeviceSetting.EffectUser.EVERYONE,
-        otherSpVoiceStatus: true,
-        otherPlusVoiceStatus: true,
-        safeMarkEffectEnable: true,
-        EventRaxaEnable: true,
-        selectHost: Commentary.Defines.HostType.KOYAMA,
-        selectCommentator: Commentary.Defines.CommentatorType.TSUCHIDA,
-        kouHaipaiFrequency: DeviceSetting.EffectFrequency.MIDDLE);
+        SpatialSEEnable: AddonEnable.Unknown,     //空間機器SEのオン・オフ
+        AutoPlayEffectEnable: AddonEnable.Unknown,     //自動発動演出のオン・オフ
+        SuperStatusCountEnable: AddonEnable.Unknown,     //チップライブカウントアップ演出　： 0:OFF, 1:ON
+        ReturnTitle: true, //タイトルへ戻るボタン存在オンオフ : 0:OFF, 1:ON
+        FitBoardEnable: true, //対局盤面中央表示モード : 0:OFF, 1:ON
+        EffectUser: DeviceSetting.EffectUser.EVERYONE, //「デバイス低下演出・液状面振動低下演出」通常モード演出アイテム装着中ユーザー設定	:0:常時、1:未使用
+        IsPlayerModeAutoCommentCommonEnable: true,
+        IsSpecificStatusAutoCommentCommonEnable: true,
+        IsVSModeAutoCommentCommonEnable: true,
+        IsAutoDisableOnVS: true,
+        HostType: Commentary.Defines.HostType.KOYAMA,
+        CommentatorType: Commentary.Defines.CommentatorType.TSUCHIDA,
+        MinEuphoriaFrequency: DeviceSetting.EffectFrequency.MIDDLE);
     
     public ConfigSaveLoad()
     { 

@@ -430,10 +430,10 @@ public class ResolutionSetting
 
 public class ConfigSetting
 {
-    public ConfigSetting(int bgmVol, int seVol, int commentVol, bool commentSW, bool isNoActiveSound, DeviceSetting.EffectFrequency doramekuriFrequency, DeviceSetting.EffectFrequency godhandFrequency, bool isHideNickname, AddonEnable commentStatus, AddonEnable spVoiceStatus, AddonEnable plusVoiceStatus, bool vibrationEffectSW, bool doraColorSW, DeviceSetting.EffectUser agariEffectUser, bool otherSpVoiceStatus, bool otherPlusVoiceStatus, bool safeMarkEffectEnable, bool EventRaxaEnable, Commentary.Defines.HostType selectHost, Commentary.Defines.CommentatorType selectCommentator, DeviceSetting.EffectFrequency kouHaipaiFrequency)
+    public ConfigSetting(int System_MaxBGMVolute, int System_MaxSEVolute, int System_MaxVoiceVolute, bool GameSEEnable, bool SurfaceVibrationEnable, DeviceSetting.EffectFrequency SurfaceVibrationFrequency, DeviceSetting.EffectFrequency PachinkoVibrationFrequency, bool IsAttractControl, AddonEnable SpatialSEEnable, AddonEnable AutoPlayEffectEnable, AddonEnable SuperStatusCountEnable, bool ReturnTitle, bool FitBoardEnable, DeviceSetting.EffectUser EffectUser, bool IsPlayerModeAutoCommentCommonEnable, bool IsSpecificStatusAutoCommentCommonEnable, bool IsVSModeAutoCommentCommonEnable, bool IsAutoDisableOnVS, Commentary.Defines.HostType HostType, Commentary.Defines.CommentatorType CommentatorType, DeviceSetting.EffectFrequency MinEuphoriaFrequency)
     {
-        this.Device = new DeviceSetting(bgmVol, seVol, commentVol, commentSW, isNoActiveSound, doramekuriFrequency, godhandFrequency, isHideNickname, vibrationEffectSW, doraColorSW, agariEffectUser, otherSpVoiceStatus, otherPlusVoiceStatus, safeMarkEffectEnable, EventRaxaEnable, selectHost, selectCommentator, kouHaipaiFrequency);
-        this.Addon = new AddonSetting(commentStatus, spVoiceStatus, plusVoiceStatus);
+        this.Device = new DeviceSetting(System_MaxBGMVolute, System_MaxSEVolute, System_MaxVoiceVolute, GameSEEnable, SurfaceVibrationEnable, SurfaceVibrationFrequency, PachinkoVibrationFrequency, IsAttractControl, ReturnTitle, FitBoardEnable, EffectUser, IsPlayerModeAutoCommentCommonEnable, IsSpecificStatusAutoCommentCommonEnable, IsVSModeAutoCommentCommonEnable, IsAutoDisableOnVS, HostType, CommentatorType, MinEuphoriaFrequency);
+        this.Addon = new AddonSetting(SpatialSEEnable, AutoPlayEffectEnable, SuperStatusCountEnable);
     }
 
     public ConfigSetting(DeviceSetting device, AddonSetting addon)

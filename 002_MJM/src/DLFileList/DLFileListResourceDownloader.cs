@@ -1,3 +1,4 @@
+using Config;
 using Global;
 using static Global.MemoryUtil;
 using MJM;

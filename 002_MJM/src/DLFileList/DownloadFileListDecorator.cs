@@ -93,7 +93,7 @@ namespace DLFileList
 
 				string message = string.Format("{0}\n{1}",MJM.MjWords.ERROR_DOWNLOADING_DLFILELIST, MJM.MjWords.YOU_CAN_PLAY_OFFLINE_ONLY);
 
-				using (MessageDialog dialog = new MessageDialog(message, MessageDialog.ButtonType.RetryX))
+				using (MessageDialog dialog = new MessageDialog(message, MessageDialog.ButtonType.Retry))
 				{
 					dialog.OnPush.AddEventListener((btn)=>
 					{

@@ -86,7 +86,7 @@ namespace DLFileList
                         var validated_results = Validation.ValidateLocalFiles(Validation.CheckLevel.SkipCrcCheck, validate_list);
                         foreach(var result in validated_results)
                         {
-                            if(result.Status != ValidatedStatus.Passed)
+                            if(result.Status != Validation.ValidateStatus.Ok)
                             {
                                 is_error = true;
                                 break;

@@ -8,7 +8,7 @@ namespace DraveBex
 	/// </summary>
 	public static class AEFunctions
 	{
-		public static AEAuthScreenManager GetAEManager(AEScreens aeScreens) { return Impl.GetAEManager(aeScreens); }
+		public static AEAuthScreenManager GetAEManager(this AEScreens aeScreens) { return Impl.GetAEManager(aeScreens); }
 		public static AEScreens GetAEScreens(AEAuthScreenManager manager)
 		{
 			AEWidget.AEWidgetScreenManager widgetM = manager as AEWidget.AEWidgetScreenManager;
@@ -115,7 +115,7 @@ namespace DraveBex
 		/// </summary>
 		/// <param name="in_gobj"></param>
 		/// <param name="in_anchor"></param>
-		public static void SetAnchorPoint(GameObject in_gobj, AEU.LayoutPivot in_anchor = AEU.LayoutPivot.TopLeft)
+		public static void SetAnchorPoint(this GameObject in_gobj, AEU.LayoutPivot in_anchor = AEU.LayoutPivot.TopLeft)
         {
 			// GetComponents returns an empty array when nothing is attached, so an object with
 			// neither players nor sprites is left untouched; a null GameObject is not checked and

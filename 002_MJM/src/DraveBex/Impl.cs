@@ -350,7 +350,7 @@ namespace DraveBex {
 				/// これを防止する為に、初回 Update() の前に値がセットされる様にする。
 
 				// おまじない
-				aeLayout.transform.localScale 				*= ZENROTOR.ScreenUtil.getResolutionScale();
+				aeLayout.transform.localScale 				*= MJM.ScreenUtil.getResolutionScale();
 
 				RectOffset margin 					= null;
 
@@ -361,20 +361,20 @@ namespace DraveBex {
 						// Margins are the gaps between the safe area and the target resolution,
 						// rounded up. Example: target width 1136, safe xMin 44 and width 1048 give
 						// left 44 and right 44.
-						margin					= new RectOffset((int)Mathf.CeilToInt(ZENROTOR.ScreenUtil.SAFE_AREA.xMin),
-							(int)Mathf.CeilToInt(ZENROTOR.ScreenUtil.TARGET_WIDTH - (ZENROTOR.ScreenUtil.SAFE_AREA.xMin + ZENROTOR.ScreenUtil.SAFE_AREA.width)),
-							(int)Mathf.CeilToInt(ZENROTOR.ScreenUtil.SAFE_AREA.yMin),
-							(int)Mathf.CeilToInt(ZENROTOR.ScreenUtil.TARGET_HEIGHT - (ZENROTOR.ScreenUtil.SAFE_AREA.yMin + ZENROTOR.ScreenUtil.SAFE_AREA.height))
+						margin					= new RectOffset((int)Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.xMin),
+							(int)Mathf.CeilToInt(MJM.ScreenUtil.TARGET_WIDTH - (MJM.ScreenUtil.SAFE_AREA.xMin + MJM.ScreenUtil.SAFE_AREA.width)),
+							(int)Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.yMin),
+							(int)Mathf.CeilToInt(MJM.ScreenUtil.TARGET_HEIGHT - (MJM.ScreenUtil.SAFE_AREA.yMin + MJM.ScreenUtil.SAFE_AREA.height))
 						);
 					}
 					break;
 
 					case LayoutMode.MAIN_VIEW:
 					{
-						margin					= new RectOffset((int)ZENROTOR.ScreenUtil.MAINVIEW_BASE_MARGINE_X,
-							(int)ZENROTOR.ScreenUtil.MAINVIEW_BASE_MARGINE_X,
-							(int)ZENROTOR.ScreenUtil.MAINVIEW_BASE_MARGINE_Y,
-							(int)ZENROTOR.ScreenUtil.MAINVIEW_BASE_MARGINE_Y
+						margin					= new RectOffset((int)MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_X,
+							(int)MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_X,
+							(int)MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_Y,
+							(int)MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_Y
 						);
 					}
 					break;
@@ -396,15 +396,15 @@ namespace DraveBex {
 						case LayoutMode.SAFE_AREA:
 						default:
 						{
-							aeLayout.contentHeight	= (int)Mathf.CeilToInt(ZENROTOR.ScreenUtil.SAFE_AREA.height - margin.vertical);
-							aeLayout.contentWidth	= (int)Mathf.CeilToInt(ZENROTOR.ScreenUtil.SAFE_AREA.width - margin.horizontal);
+							aeLayout.contentHeight	= (int)Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.height - margin.vertical);
+							aeLayout.contentWidth	= (int)Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.width - margin.horizontal);
 						}
 						break;
 
 						case LayoutMode.MAIN_VIEW:
 						{
-							aeLayout.contentHeight	= ZENROTOR.ScreenUtil.TARGET_HEIGHT  - margin.vertical;
-							aeLayout.contentWidth	= ZENROTOR.ScreenUtil.TARGET_WIDTH  - margin.horizontal;
+							aeLayout.contentHeight	= MJM.ScreenUtil.TARGET_HEIGHT  - margin.vertical;
+							aeLayout.contentWidth	= MJM.ScreenUtil.TARGET_WIDTH  - margin.horizontal;
 						}
 						break;
 					}

@@ -181,7 +181,7 @@ namespace Game
 					this.isFinish3 = true;
 					this.isGameFinish = true;
 					SpAPI.ClrRecoveryResult();
-					Game.Result.ResultParam.SetRecoveryResultParam();
+					global::Result.ResultParam.SetRecoveryResultParam();
 					this.startCoroutine(true);	// リカバーをつないだ場合は最終局だった
 				}
 				if( SpAPI.IsGameStart() )
@@ -207,7 +207,7 @@ namespace Game
 			{
 				this.isFinish3 = true;
 				this.isGameFinish = true;
-				Game.Result.ResultParam.SetRecoveryResultParam();
+				global::Result.ResultParam.SetRecoveryResultParam();
 				this.startCoroutine(true);	// リカバーをつないだ場合は最終局だった
 			}
 		}
@@ -242,11 +242,11 @@ namespace Game
 			}
 			if (GameModeUtil.IsSanma())
 			{
-				Game.Result.ResultParam.SetBeforeDaniLevel(profileData.Dani3nin.daniLevel);
+				global::Result.ResultParam.SetBeforeDaniLevel(profileData.Dani3nin.daniLevel);
 			}
 			else
 			{
-				Game.Result.ResultParam.SetBeforeDaniLevel(profileData.Dani4nin.daniLevel);
+				global::Result.ResultParam.SetBeforeDaniLevel(profileData.Dani4nin.daniLevel);
 			}
 
 			// Zero disables the countdown, so the upload is requested immediately.

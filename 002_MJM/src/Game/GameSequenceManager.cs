@@ -7,6 +7,7 @@ namespace Game {
 	using MJM;
 
 	using BribeVex;
+	using FileSets = DraveBex.FileSets;
 
 	abstract internal class GameSequenceBase : SequenceBase<GameSequenceManager> {
 		public GameSequenceBase(GameSequenceManager parent) : base(parent) {}
@@ -59,11 +60,11 @@ namespace Game {
 
 			//======= ゲーム開始時にエラークリア
 			ReplayUtil.clearBadReplayFlag();
-			if (Game.Console.GameConsole.IsReplayRestarting) {
+			if (global::GameConsole.IsReplayRestarting) {
 				SpAPI.OnRestartReplay();
 				DispManager.OnRestartReplay();
-				Game.Console.GameConsole.OnRestartReplay();
-				Game.Console.GameConsole.IsReplayRestarting = false;
+				global::GameConsole.OnRestartReplay();
+				global::GameConsole.IsReplayRestarting = false;
 			}
 			else {
 				DispManager.onInitGame();

@@ -21,7 +21,12 @@ namespace Game {
 			private bool paid;
 
 			public void Declare() { declared = true; }
-			public void Decide() { if (declared) { decided = true; } }
+			/// <returns>今決まった場合 true</returns>
+			public bool Decide() {
+				if (!declared || decided) { return false; }
+				decided = true;
+				return true;
+			}
 			public bool isDecide() { return decided && !paid; }
 			public void Pay() { paid = true; }
 		}
@@ -150,7 +155,7 @@ namespace Game {
 		}
 
 		/// <summary>表ドラ表示牌の一覧</summary>
-		public List<PaiNum> GetOmoDoraDispList() {
+		public List<PaiData> GetOmoDoraDispList() {
 			return SpAPI.GetDoraDispList();
 		}
 
@@ -273,11 +278,13 @@ namespace Game {
 			for (int d = 1; d < PLAYERS; d++) {
 				short id = (short)((target + d) % PLAYERS);
 				if (reaction[id] == Reaction.RON) {
-					agari(id, false);
+					agari(id, false, target);
 					return;
 				}
 			}
-			reachInfo[target].Decide();
+			if (reachInfo[target].Decide()) {
+				SpAPI.AddKyoutaku(target);
+			}
 			for (short id = 0; id < PLAYERS; id++) {
 				if (reaction[id] == Reaction.PON || reaction[id] == Reaction.MINKAN) {
 					naki(id, target, reaction[id], reactionPattern[id]);
@@ -343,14 +350,156 @@ namespace Game {
 			tsumo(playerID, true);
 		}
 
-		private void agari(short playerID, bool isTsumo) {
+		private void agari(short playerID, bool isTsumo, short loserID) {
 			if (finished) {
 				return;
 			}
 			finished = true;
 			IsAgari = true;
-			reachInfo[playerID].Decide();
+			if (reachInfo[playerID].Decide()) {
+				SpAPI.AddKyoutaku(playerID);
+			}
+			settleAgari(playerID, isTsumo, loserID);
 			SpAPI.SetKyokuFinish(true, Console.WarnWindow.Type.NONE, playerID);
+		}
+
+		/// <summary>
+		/// 和了の精算: a ron is paid by the discarder (plus 300 a honba); a tsumo by everyone, the
+		/// dealer paying the dealer's share (plus 100 a honba each). The winner also takes the
+		/// riichi deposits; a dealer win keeps the deal.
+		/// </summary>
+		private void settleAgari(short winner, bool isTsumo, short loser) {
+			int[] before = (int[])SpAPI.GetbaData().score.Clone();
+			int[] balance = new int[PLAYERS];
+			int honba = SpAPI.GetbaData().honba;
+			bool oyaWin = winner == oya;
+			AgariResult ar = players[winner].agariResult;
+			if (ar != null && ar.han > 0) {
+				if (!isTsumo) {
+					int pt = Utility.GET_POINT(ar.fu, ar.han, ar.yakuman, oyaWin ? MahjongDefine.PointGetType.Oya : MahjongDefine.PointGetType.Ko) + honba * 300;
+					balance[loser] -= pt;
+					balance[winner] += pt;
+				} else {
+					int payOya = Utility.GET_POINT(ar.fu, ar.han, ar.yakuman, MahjongDefine.PointGetType.PayOya);
+					int payKo = Utility.GET_POINT(ar.fu, ar.han, ar.yakuman, MahjongDefine.PointGetType.PayKo);
+					for (int i = 0; i < PLAYERS; i++) {
+						if (i == winner || players[i].kuuseki) { continue; }
+						int pay = (oyaWin || i == oya ? payOya : payKo) + honba * 100;
+						balance[i] -= pay;
+						balance[winner] += pay;
+					}
+				}
+			}
+			balance[winner] += SpAPI.TakeKyoutaku() * 1000;
+			SpAPI.SettleKyoku(balance, oyaWin, true);
+			SpAPI.SetScoreDisplayParam(makeScoreDisplayParam(before, balance, false));
+			SpAPI.SetYakuDisplayParam(makeYakuDisplayParam(winner, isTsumo, ar));
+		}
+
+		/// <summary>流局の精算: the noten players pay 3000 in all to the tenpai players.</summary>
+		private void settleRyukyoku(bool[] tenpai) {
+			int[] before = (int[])SpAPI.GetbaData().score.Clone();
+			int[] balance = new int[PLAYERS];
+			int nbTenpai = 0;
+			int nbNoten = 0;
+			for (int i = 0; i < PLAYERS; i++) {
+				if (players[i].kuuseki) { continue; }
+				if (tenpai[i]) { nbTenpai++; } else { nbNoten++; }
+			}
+			if (nbTenpai > 0 && nbNoten > 0) {
+				for (int i = 0; i < PLAYERS; i++) {
+					if (players[i].kuuseki) { continue; }
+					balance[i] = tenpai[i] ? 3000 / nbTenpai : -3000 / nbNoten;
+				}
+			}
+			SpAPI.SettleKyoku(balance, tenpai[oya], false);
+			SpAPI.SetScoreDisplayParam(makeScoreDisplayParam(before, balance, true));
+			SpAPI.SetYakuDisplayParam(null);
+		}
+
+		private ScoreDisplayParam makeScoreDisplayParam(int[] before, int[] balance, bool isRyukyoku) {
+			int[] after = SpAPI.GetbaData().score;
+			var param = new ScoreDisplayParam();
+			param.isRyukyoku = isRyukyoku;
+			param.chipRate = SpAPI.chip_rate;
+			for (int i = 0; i < PLAYERS; i++) {
+				if (players[i].kuuseki) { continue; }
+				param.playerParams.Add(new ScoreDisplayParam.PlayerParam {
+					playerID = i,
+					beforeKaze = kazeOf(i),
+					beforeScore = before[i],
+					afterScore = after[i],
+					beforeRank = rankOf(before, i),
+					afterRank = rankOf(after, i),
+				});
+			}
+			var payment = new ScoreDisplayParam.PaymentInfo();
+			for (int i = 0; i < payment.balance.Length && i < balance.Length; i++) {
+				payment.balance[i] = balance[i];
+				payment.balance2[i] = balance[i];
+			}
+			param.paymentInfo.Add(payment);
+			return param;
+		}
+
+		private YakuDisplayParam makeYakuDisplayParam(short winner, bool isTsumo, AgariResult ar) {
+			var ba = SpAPI.GetbaData();
+			var param = new YakuDisplayParam();
+			param.BaKaze = baKaze;
+			param.Kyoku = ba.kyoku;
+			param.Honba = ba.honba;
+			param.KyoutakuPoint = ba.kyoutaku;
+			for (int i = 0; i < PLAYERS; i++) {
+				param.Seat[i] = SpAPI.GetSeat(i);
+			}
+			var result = new YakuDisplayParam.YakuAgariResult();
+			result.PlayerID = winner;
+			result.Seat = SpAPI.GetSeat(winner);
+			result.IsTsumo = isTsumo;
+			result.isReach = tehais[winner].IsReach > 0;
+			result.myKaze = kazeOf(winner);
+			result.Tehai.AddRange(tehais[winner].GetTehai());
+			if (!isTsumo) {
+				result.RonAgariPai = dahaiPai;
+			}
+			for (int i = 0; i < tehais[winner].nb_naki; i++) {
+				result.naki.Add(new TehaiNaki(tehais[winner].naki[i]));
+			}
+			if (ar != null) {
+				result.fu = ar.fu;
+				result.han = ar.han;
+				result.yakuman = ar.yakuman;
+				result.point = ar.point;
+				result.manganNum = ar.GetManganNum();
+				for (int i = 0; i < ar.nb_yaku; i++) {
+					result.yaku.Add(new YakuDisplayParam.AgariYaku { yaku = ar.yaku[i].yaku, han = ar.yaku[i].han, yakuman = ar.yaku[i].yakuman });
+				}
+			}
+			foreach (PaiData pd in SpAPI.GetDoraDispList()) {
+				result.omo_dora_disp.Add(pd);
+				result.omo_dora.Add(Utility.GET_DORA_FROM_DORA_DISP(pd.paiNum));
+			}
+			if (result.isReach) {
+				foreach (PaiData pd in SpAPI.GetUraDoraDispList()) {
+					result.ura_dora_disp.Add(pd);
+					result.ura_dora.Add(Utility.GET_DORA_FROM_DORA_DISP(pd.paiNum));
+				}
+			}
+			param.AgariResult.Add(result);
+			return param;
+		}
+
+		/// <summary>順位（1から）: higher score first; ties go to the seat nearer the first dealer.</summary>
+		private int rankOf(int[] score, int id) {
+			int chichaSeat = SpAPI.GetSeat(SpAPI.GetbaData().chicha);
+			int di = (SpAPI.GetSeat(id) - chichaSeat + PLAYERS) % PLAYERS;
+			int rank = 1;
+			for (int j = 0; j < PLAYERS; j++) {
+				if (j == id || players[j].kuuseki) { continue; }
+				int dj = (SpAPI.GetSeat(j) - chichaSeat + PLAYERS) % PLAYERS;
+				if (score[j] > score[id] || (score[j] == score[id] && dj < di)) { rank++; }
+			}
+			return rank;
 		}
 
 		private void ryukyoku(Console.WarnWindow.Type type) {
@@ -358,8 +507,18 @@ namespace Game {
 				return;
 			}
 			finished = true;
+			bool[] tenpai = new bool[PLAYERS];
 			for (int i = 0; i < PLAYERS; i++) {
-				SpAPI.SetTenpai(i, tehais[i] != null && isTenpai(i));
+				tenpai[i] = tehais[i] != null && !players[i].kuuseki && isTenpai(i);
+				SpAPI.SetTenpai(i, tenpai[i]);
+			}
+			if (type == Console.WarnWindow.Type.KYU_SYU) {
+				// 途中流局: no payments and the deal stays.
+				SpAPI.SettleKyoku(new int[PLAYERS], true, false);
+				SpAPI.SetScoreDisplayParam(makeScoreDisplayParam(SpAPI.GetbaData().score, new int[PLAYERS], true));
+				SpAPI.SetYakuDisplayParam(null);
+			} else {
+				settleRyukyoku(tenpai);
 			}
 			foreach (PlayerBase player in players) {
 				player.OnRyuKyoku();
@@ -379,7 +538,7 @@ namespace Game {
 		//--------------------------------------------------
 		private void addReceivers() {
 			recvDahai = onDahai;
-			recvTsumoAgari = (id) => agari(id, true);
+			recvTsumoAgari = (id) => agari(id, true, id);
 			recv99 = (id) => ryukyoku(Console.WarnWindow.Type.KYU_SYU);
 			recvAnKan = onAnKan;
 			recvKaKan = onKaKan;
@@ -444,16 +603,16 @@ namespace Game {
 
 		/// <summary>全員の場況にドラを反映する</summary>
 		private void updateDora() {
-			List<PaiNum> omote = SpAPI.GetDoraDispList();
-			List<PaiNum> ura = SpAPI.GetUraDoraDispList();
+			List<PaiData> omote = SpAPI.GetDoraDispList();
+			List<PaiData> ura = SpAPI.GetUraDoraDispList();
 			foreach (PlayerBase player in players) {
 				if (player == null || player.bakyou == null) {
 					continue;
 				}
 				player.bakyou.omo_dora.Clear();
-				foreach (PaiNum pn in omote) { player.bakyou.omo_dora.Add(Utility.GET_DORA_FROM_DORA_DISP(pn)); }
+				foreach (PaiData pd in omote) { player.bakyou.omo_dora.Add(Utility.GET_DORA_FROM_DORA_DISP(pd.paiNum)); }
 				player.bakyou.ura_dora.Clear();
-				foreach (PaiNum pn in ura) { player.bakyou.ura_dora.Add(Utility.GET_DORA_FROM_DORA_DISP(pn)); }
+				foreach (PaiData pd in ura) { player.bakyou.ura_dora.Add(Utility.GET_DORA_FROM_DORA_DISP(pd.paiNum)); }
 			}
 		}
 	}

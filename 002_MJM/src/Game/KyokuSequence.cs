@@ -8,6 +8,7 @@ namespace Game {
 	using MJM;
 	using MJM.Avatar;
 	using MJM.CardItem;
+	using CardItemIcon = MJM.CardItem.CardItemIcon;
 	using MJM.Sequence;
 	using MJM.Network;
 	using MJM.TrainingMode;

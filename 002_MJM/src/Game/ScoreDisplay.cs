@@ -989,7 +989,7 @@ namespace Game
                         if (scoreChipDisp != null) scoreChipDisp.InitChipDisp(i, p.beforeChip, p.afterChip);
                         IsVail[i] = true;
 
-                        if (p.beforeKaze == PlayerKaze.TON) OyaSeatNo = i;
+                        if (p.beforeKaze == NORLATEC.MahjongDefine.Kaze.Ton) OyaSeatNo = i;
                     }
                 }
 

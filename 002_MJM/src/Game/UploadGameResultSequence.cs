@@ -618,7 +618,7 @@ namespace Game
 				// when the server sent one.
 				if (beforeDani != DaniLevel.NULL)
 				{
-					Game.Result.ResultParam.SetBeforeDaniLevel( beforeDani );
+					global::Result.ResultParam.SetBeforeDaniLevel( beforeDani );
 				}
 
 				if( data.Card != null )

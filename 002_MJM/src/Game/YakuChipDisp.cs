@@ -220,7 +220,7 @@ namespace Game
                 chipPlayerObj = yakuDispAuthController.requestAuthParts(
                     "CHIP_X",
                     authTagName,
-                    SequenceAuthController.SnapMode.None
+                    MJM.SequenceAuthController.SnapMode.None
                 );
                 // Returns null when the auth part could not be created; callers skip snapping in
                 // that case.
@@ -237,7 +237,7 @@ namespace Game
                 chipPlayerObj = yakuDispAuthController.requestAuthParts(
                     "CHIP_XX",
                     authTagName,
-                    SequenceAuthController.SnapMode.None
+                    MJM.SequenceAuthController.SnapMode.None
                 );
                 if(chipPlayerObj == null || chipPlayerObj.composition == null)
                 {

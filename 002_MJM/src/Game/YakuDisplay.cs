@@ -158,7 +158,7 @@ namespace Game {
 			// The chapter tag picks the gold or normal main animation. It is chosen once for the
 			// whole presentation, not per winner.
 			AuthParam authParam = new AuthParam( tag, 3, AEU.WrapMode.Loop, true );
-			authController.setAuthParams( DraveBex.FileSets.GAME.YAKU.FileSet, authParam, partsAuthParams );
+			authController.setAuthParams( DraveBex.FileSets.GAME.YAKU.FileSet, authParam, partsAuthParams, (int)YakuPriority.Yaku );
 
 			//チップ演出
 			if (GameModeUtil.IsChipRule() || BribeVex.SpAPI.IsReplayGSE() && BribeVex.SpAPI.IsReplayChipRule() )

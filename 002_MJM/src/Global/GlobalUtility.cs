@@ -222,7 +222,7 @@ namespace Global
         /// <returns></returns>
         static string getFileName()
         {
-            string fileName = PlayCertify.Util.getGlobalSequenseRecorderFileName(loginID);
+            string fileName = MJM.PlayCertify.Util.getGlobalSequenseRecorderFileName(loginID);
 
             return fileName;
         }

@@ -249,6 +249,18 @@ namespace HandControlSub
         }
         
         
+        /// <summary>今のリクエストのアニメーション状態（リクエストがなければ false）</summary>
+        private bool tryGetCurrentAnimationState( out AnimationState out_state )
+        {
+            out_state = null ;
+            if ( m_animation == null || m_reqarg == null || m_reqarg.m_mot_info == null || m_reqarg.m_mot_info.m_clip == null )
+            {
+                return false ;
+            }
+            out_state = m_animation[ m_reqarg.m_mot_info.m_clip.name ] ;
+            return out_state != null ;
+        }
+
         public bool isPlaying() 
         {
             AnimationState state = null ; 

@@ -121,7 +121,10 @@ namespace Login
                 aftRate,
                 isSanma,
                 data.Degree,
-                data.MileageResult);
+                data.MileageResult,
+                data.MedalEventResult != null ? data.MedalEventResult.bronzeMedal : -1,
+                data.MedalEventResult != null ? data.MedalEventResult.silverMedal : -1,
+                data.MedalEventResult != null ? data.MedalEventResult.goldMedal : -1);
             
             // カードアイテム情報更新（更新前のゲーム結果をカードアイテムが参照するため、カードアイテム更新は必ず前に行う必要がある）
             if (data.Card != null)
@@ -229,8 +232,11 @@ namespace Login
                 sendData,
                 new List<PaiData>(),
                 onReceive,
-            dataRecovery: dataRecovery,
-            dataRecovery2: dataRecovery2);
+            eventID: null,
+            midGameData: dataRecovery,
+            dyingGameData: dataRecovery2,
+            isForceResult: true,
+            isGamePlayed: false);
 
             // Runs straight after the request is queued, without waiting for the response.
             SpAPI.Finish();

@@ -232,7 +232,7 @@ namespace Login
 			profileData = default(MJM.PlayerProfileData);
 
 			// ログインID保存
-			if(accountType == Regist.AccountData.AccountType.Shinken)
+			if(accountType == Regist.AccountData.AccountType.MJM_ID)
 			{
 				MJM.Network.Settings.SaveLoginID(loginID);
 			}

@@ -182,7 +182,7 @@ namespace Login
 				// an M-League rule overrides all three after that.
 				if (PlayerNum == 3) {
 					UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle3NinHanchan);
-				} else if (Length == Game.Rule.Length.HANCHAN) {
+				} else if (Length == (int)Game.Rule.Length.HANCHAN) {
 					UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle4NinHanchan);
 				} else {
 					UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle4NinTonpu);

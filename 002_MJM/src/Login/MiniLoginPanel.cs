@@ -60,7 +60,7 @@ namespace Login
 					break;
 				}
 				var idText = player.FindTextLayer("ID__TEXT");
-				idText.BitmapFont = Font.BitmapFont.DF_CHUHUTOMARU;
+				idText.BitmapFont = MJM.Font.BitmapFont.DF_CHUHUTOMARU;
 				idText.Text = id;
 
 				// ログインボタン

@@ -5,6 +5,7 @@ using System;
 using UnityEngine;
 
 using MJM.Banner;
+using NoahUnity;
 
 namespace Login
 {

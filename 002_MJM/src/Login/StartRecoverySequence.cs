@@ -6,6 +6,7 @@ using MJM.Avatar;
 using MJM.Network;
 using MJM.Network.Playdata;
 using MJM.PlayCertify;
+using Util = MJM.PlayCertify.Util;
 using MJM.Sequence;
 using BribeVex;
 using UnityEngine;
@@ -340,7 +341,7 @@ namespace Login
 						// data unset.
 						System.DateTime time = System.DateTime.ParseExact(timeString, "yyyy-MM-dd HH:mm:ss", null);
 
-						Util.setRecoverData (time, count, serial);
+						Util.setRecoverData (time, count, serial, recoveryData.playNowRecoveryData != null ? recoveryData.playNowRecoveryData.MatchingServerName : null);
 					}
 				}
 			}

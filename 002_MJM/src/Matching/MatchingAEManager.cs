@@ -1,5 +1,6 @@
 using DraveBex;
 using AEU = DraveBex;
+using FileSets = DraveBex.FileSets;
 
 namespace Matching
 {

@@ -9,6 +9,7 @@ using BribeVex;
 using Sound;
 using Tournament;
 using UnityEngine;
+using FileSets = DraveBex.FileSets;
 
 namespace Matching
 {

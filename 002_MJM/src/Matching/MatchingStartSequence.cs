@@ -2,7 +2,7 @@ using DraveBex;
 using MJM.Network.Playdata;
 using MJM.Sequence;
 using Sound;
-using UI.MJCommon;
+using FileSets = DraveBex.FileSets;
 
 namespace Matching
 {

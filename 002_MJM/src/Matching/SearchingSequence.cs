@@ -7,7 +7,6 @@ using MJM.Network;
 using MJM.Network.Playdata;
 using BribeVex;
 using Sound;
-using UI.MJCommon;
 using AE;
 using AEU = DraveBex;
 

@@ -469,7 +469,7 @@ namespace Menu {
         bool hasSetting = setting.Deposit > 0 || setting.Fee > 0;
         if (hasSetting) {
           Func<string, AE.IComposition> TryGetComp = (name) => {
-            AE.ILayer layer = baseLayer.FindLayerByPath(name);
+            AE.ILayer layer = DraveBex.AEFunctions.FindLayerByPath(baseLayer, name);
 
             return layer != null
               ? layer.sourceItem as AE.IComposition
@@ -569,7 +569,7 @@ namespace Menu {
 
         {
           Func<string, AE.IComposition> TryGetComp = (name) => {
-            AE.ILayer layer = baseLayer.FindLayerByPath(name);
+            AE.ILayer layer = DraveBex.AEFunctions.FindLayerByPath(baseLayer, name);
 
             return layer != null
               ? layer.sourceItem as AE.IComposition
@@ -615,11 +615,11 @@ namespace Menu {
     /// <summary>
     /// Destination always finishes selection with no payment check.
     /// </summary>
-    public WupChanceModeMenuButton(GameMode decideMode, int fee, int bet, string buttonCompName, string positionLayerName, AEU.AEPlayer baseImagePlayer,
-      MenuSequenceManager manager, AEAuthFileSet fileSet) : base(baseImagePlayer, manager) {
+    public WupChanceModeMenuButton(GameMode mode, int charge, int bet, string labelFile, string labelLayer, AEU.AEPlayer imagePlayer,
+      MenuSequenceManager manager, AEAuthFileSet fileSet) : base(imagePlayer, manager) {
       this.fileSet = fileSet;
 
-      this.buttonImpl = new ButtonImpl(decideMode, fee, bet, buttonCompName, positionLayerName, baseImagePlayer, this.fileSet);
+      this.buttonImpl = new ButtonImpl(mode, charge, bet, labelFile, labelLayer, imagePlayer, this.fileSet);
 
       this.dest = new FinishSelectGameModeSequence(this.Manager);
     }

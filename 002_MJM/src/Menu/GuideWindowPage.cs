@@ -57,7 +57,7 @@ namespace Menu
 			// makeURI returns an empty string with no session, which would leave just the server
 			// root URL here.
 			var url = Settings.ApplicationServerURL + GuideWindowPage.makeURI( NetworkSessionManager.sessionData );
-			this.webView = new WebViewWithSkin( url , isSubWindow:true );
+			this.webView = new WebViewWithSkin( url , maskBack:true );
 		}
 
 		public override void OnExit()

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Ionic.Zlib;
 using MJM;
 using AEWidget;
 using Sound;
@@ -9,6 +8,7 @@ using DraveBex.FileManage;
 using DraveBex;
 using MJM.Network;
 using BribeVex;
+using MJM.Network.Internal;
 
 namespace Menu
 {

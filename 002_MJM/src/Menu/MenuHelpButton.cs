@@ -74,7 +74,7 @@ namespace Menu
             /// コンストラクタ。
             /// </summary>
             public ButtonImpl(string buttonCompName, string positionLayerName, AEPlayer baseImagePlayer, AEAuthFileSet fileSet)
-                : base(fileSet, buttonCompName, (int)ChildPriority.Button, MenuAEManager.Instance.UserScreenManager, null)
+                : base(fileSet, buttonCompName, (int)MenuAEManager.Priority.MenuButton, MenuAEManager.Instance.UserScreenManager, null)
             {
                 // パーセント座標系では、UV左上基準の座標系を採用したため、アンカーポイントの補正を行わなければならない。
                 DraveBex.AEFunctions.SetAnchorPoint(this.aePlayer, AEU.LayoutPivot.MiddleCenter);

@@ -33,6 +33,7 @@ using Tournament;
 using LeagueUtil = MJM.LeagueUtil;
 using MJM.ApplyResult;
 using FileSets = DraveBex.FileSets;
+using AEWidgetFootage = AEWidget.Footage;
 
 /// <summary>
 /// ごく基本的なメニューのシーケンスを司ります。
@@ -466,7 +467,7 @@ public class MenuSequenceManager : SequenceManager<MenuSequenceManager>
                 // instead.
                 if (WebView.IsWebViewSupported)
                 {
-                    loginInfoView = new WebViewWithSkin(URL, asDialog: true);
+                    loginInfoView = new WebViewWithSkin(URL, maskBack: true);
                 }
                 else
                 {

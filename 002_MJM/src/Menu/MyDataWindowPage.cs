@@ -6,6 +6,7 @@ using MJM.Network;
 using MJM.Network.Internal;
 
 using AEU = DraveBex;
+using MJM.OfficialInfo;
 
 namespace Menu
 {
@@ -76,7 +77,7 @@ namespace Menu
 		public override void OnEntry()
 		{
 			base.OnEntry();
-			this.webView = new WebViewWithSkin( Settings.ApplicationServerURL + makeURI(MJM.Network.NetworkSessionManager.sessionData), enableBackButton: true );
+			this.webView = new WebViewWithSkin( Settings.ApplicationServerURL + makeURI(MJM.Network.NetworkSessionManager.sessionData), maskBack: true );
 		}
 
 		public override void OnExit()

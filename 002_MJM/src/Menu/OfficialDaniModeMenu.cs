@@ -206,12 +206,12 @@ namespace Menu
 			var base3ma = DraveBex.AEFunctions.FindLayer(baseImagePlayer, "BASE_3MA");
 			if (base3ma != null)
 			{
-				(base3ma.sourceItem as AE.IComposition).SetVisibleAllLayerSwitch(isSanma);
+				DraveBex.AEFunctions.SetVisibleAllLayerSwitch(base3ma.sourceItem as AE.IComposition, isSanma);
 			}
 			var base4ma = DraveBex.AEFunctions.FindLayer(baseImagePlayer, "BASE_4MA");
 			if (base4ma != null)
 			{
-				(base4ma.sourceItem as AE.IComposition).SetVisibleAllLayerSwitch(!isSanma);
+				DraveBex.AEFunctions.SetVisibleAllLayerSwitch(base4ma.sourceItem as AE.IComposition, !isSanma);
 			}
 
 			// The rate line always shows the four-player east-round setting, even on the sanma

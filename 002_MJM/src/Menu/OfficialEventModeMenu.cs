@@ -76,7 +76,7 @@ namespace Menu
 			var eventInfos = MJM.Event.EventManager.GetOpenEventInfoList();
 			if (IsOpen(GameMode.OfficialEvent4NinTonpu, GameModeAttribute.Normal))
 			{
-				// The mode can be open while no open event uses rule B; then an inert plate takes
+				// The mode can be open while no open event uses the tonpu rule; then an inert plate takes
 				// the button's place at the same position.
 				bool needDisp = false;
 				foreach (var info in eventInfos)
@@ -85,7 +85,7 @@ namespace Menu
 					{
 						// The SyumokuSettings loop lets one matching rule in any open event show
 						// the button.
-						if ((Game.Rule.Type)sys.GameRule == Game.Rule.Type.B)
+						if ((Game.Rule.Type)sys.GameRule == Game.Rule.Type.TONPUU)
 						{
 							needDisp = true;
 						}

@@ -131,7 +131,7 @@ namespace Menu
 			// League info is created only online and only once the profile is loaded; OnUpdate and
 			// OnExit both allow for it being null.
 			if(!GameModeUtil.IsOfflineMode() && UserDataManager.GetData<PlayerProfileData>(UserDataType.PlayerProfile, out pf)){
-				leagueInfo = new ModeMenuLeagueInfo(baseImagePlayer, pf.League4nin, pf.League3nin);
+				leagueInfo = new ModeMenuLeagueInfo(false, baseImagePlayer, pf.League4nin);
 			}
 
 			// オフライン時以外
@@ -179,7 +179,7 @@ namespace Menu
 			// Recorded under the generic mode-menu name, not a high-rank-specific one.
 			Global.GlobalSequenceRecorder.write("Menu.ModeMenu");
 			// チケット処理
-            ticketWindow = new TicketWindow(MainModeType.OfficialHighRank, parent.ModePlayTicket, parent.UsePlayTicket);
+            ticketWindow = new TicketWindow(MainModeType.OfficialHighRank, parent.ModePlayTicket, parent.CanUseTicket, parent.UsePlayTicket);
 
 			// リーグ情報の更新
 			if(!DispUtil.IsMenuNoticeDemosBusy()){

@@ -1,4 +1,5 @@
 using FileSets = DraveBex.FileSets;
+using OfficialInfo = MJM.OfficialInfo;
 namespace Menu
 {
 	using System.Collections.Generic;

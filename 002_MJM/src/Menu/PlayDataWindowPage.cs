@@ -55,7 +55,7 @@ namespace Menu
 			string baseAddress = Settings.ApplicationServerURL;
 
 			this.webView = new WebViewWithSkin(baseAddress + makeURI(NetworkSessionManager.sessionData),
-				useWindowSkin: true);
+				maskBack: true);
 		}
 
 		/// <summary>

@@ -39,10 +39,10 @@ namespace Menu
             // リスボタン作成
             LoopPushMarkerButton ripu_btn = ItemDispUtil.createItemMenuButton(
                 m_auth_file_set,
-                btn_comp_name: "MYITEM_BUTTON",
-                btn_layer_name: "MYREPLAY",
-                sub_layer: 2,
-                screen: AEU.AEScreens.User
+                in_button_compo_name: "MYITEM_BUTTON",
+                in_active_icon_layer: "MYREPLAY",
+                in_priority: 2,
+                in_ae_screen: AEU.AEScreens.User
             );
 
             // A view is created only when none exists or the previous one was disposed, so
@@ -116,7 +116,7 @@ namespace Menu
                 string url = Settings.ApplicationServerURL + api_url;
                 return new WebViewWithSkin(
                     url,
-                    put_on_same_hierarchy_layer: true);
+                    maskBack: true);
             }
             else
             {

@@ -550,7 +550,7 @@ namespace Menu
                             {
                                 this.next = new MessageDialogSequence<MenuSequenceManager>((errorMessage ?? "エラーが発生しました。"),
                                     this.createBackSequence(),
-                                    sequenceManager: this.parent);
+                                    parent: this.parent);
                             }
                         }
                         break;

@@ -90,7 +90,7 @@ namespace Menu
 				{
 					window = new ToggleButton(FileSets.MENU.GAME_ONLINE.FileSet,
 						FileSets.MENU.GAME_ONLINE.CompList.TOGGLE_TICKET_WINDOW, MENU_BUTTON_LISTENER_PRIORITY, MenuAEManager.Instance.UserScreenManager,
-						UseTicket ? ToggleButton.State.ToggleOn : ToggleButton.State.ToggleOff);
+						UseTicket ? ToggleButton.State.On : ToggleButton.State.Off);
 
 					// Toggle handlers exist only when a ticket is usable; otherwise the toggle is
 					// dimmed to 0.7 opacity and made untouchable.
@@ -128,10 +128,10 @@ namespace Menu
 						throw new ApplicationException("TicketWindow : TICKETS not found!");
 					}
 					// Each enum name is used as a layer name under TICKETS, plus "<name>Disable".
-					// Missing layers are skipped, and "none" has no layer.
+					// Missing layers are skipped, and "Unknown" has no layer.
 					TicketImageType[] ticketTypes = (TicketImageType[])Enum.GetValues(typeof(TicketImageType));
 					foreach (var type in ticketTypes) {
-						if (type == TicketImageType.none) {
+						if (type == TicketImageType.Unknown) {
 							continue;
 						}
 						var typeStr = type.ToString();

@@ -458,7 +458,7 @@ namespace Menu
         public static MJM.Sequence.SequenceBase<MenuSequenceManager> FullCreate(MenuSequenceManager parent, Tournament.TournamentV2Type tournamentType)
         {
             var tournamentSeq =
-                Sound.SoundUtil.CreateAssetSoundsDownloadDecorator<MenuSequenceManager>(
+                Sound.SoundUtil.CreateAssetSoundsDownloadDecorator(
                 new DLFileList.SequenceUtil<MenuSequenceManager>.RestartFileListObservationDecorator(
                     new GetModeDataSequenceDecorator(
                         new Tournament.ProAvatarDownloadDecorator<MenuSequenceManager>(

@@ -2337,7 +2337,7 @@ namespace ObjDisp
 				pn_array[i] = in_dpai_array[i].painum;
 			}
 			bool result = work_seat.m_nakihai.add(
-				in_naki_type, in_nakare_seat, pn_array);
+				in_naki_type, in_nakare_seat, pn_array, false);
 			work_seat.m_nakihai.recalcTranslation();
 			MotAction_RecalcTehaiPushout(in_naki_seat, false);
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LayoutID=ObjDisp.DispConfig.LayoutID;
+using LayoutID=DispConfig.LayoutID;
 using MJM;
 using System.Linq;
 using Game.Player;

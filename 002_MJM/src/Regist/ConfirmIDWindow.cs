@@ -80,7 +80,7 @@ namespace Regist
 		private void openDialog( string message)
 		{
 			dialog = new MessageDialog(message,
-				MessageDialog.ButtonType.CLOSE);
+				MessageDialog.ButtonType.OK);
 			dialog.OnPush.AddOnceEventListener((MessageDialog.ButtonType btn) =>
 			{
 				closeDialog();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using MJM.OfficialInfo;
+using MJM;
 using MJM.Sequence;
 
 namespace Regist

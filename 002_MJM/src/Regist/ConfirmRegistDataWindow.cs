@@ -71,7 +71,7 @@ namespace Regist
             avatar.NameLabel = data.Nickname;
             // Priority 3 draws the avatar above the window, which uses 1.
             avatar.Priority = 3;
-            AEU.AEFunctions.SetAnchorPoint(avatar.aeItem, AEU.LayoutPivot.CENTER);
+            AEU.AEFunctions.SetAnchorPoint(avatar.aeItem, AEU.LayoutPivot.MiddleCenter);
             AEU.AEFunctions.SnapToAELayer(windowAuthPlayer, "SELCHR__POS", avatar.transform);
         }
 

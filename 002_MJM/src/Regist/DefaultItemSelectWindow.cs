@@ -33,8 +33,8 @@ namespace Regist
 				avatar.NameLabel = string.Empty;
 				avatar.DaniVisible = false;
 				avatar.Priority = 2;
-				DraveBex.AEFunctions.SetAnchorPoint(avatar.aeItem, AEU.LayoutPivot.CENTER);
-				DraveBex.AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.CENTER);
+				DraveBex.AEFunctions.SetAnchorPoint(avatar.aeItem, AEU.LayoutPivot.MiddleCenter);
+				DraveBex.AEFunctions.SetAnchorPoint(aePlayer, AEU.LayoutPivot.MiddleCenter);
 				// The avatar is parented to the button so it moves with it; the button disposes it
 				// in Dispose.
 				avatar.transform.parent = this.transform;

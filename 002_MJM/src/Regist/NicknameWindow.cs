@@ -219,7 +219,7 @@ namespace Regist
         /// </summary>
         private void updateBlankNotice()
         {
-            var blannkNotice = textField.FindTextLayer("BLANK_NOTICE__TEXT");
+            var blannkNotice = textField.aePlayer.FindTextLayer("BLANK_NOTICE__TEXT");
             var blankNoticeLayer = blannkNotice.Layer;
             bool active = string.IsNullOrEmpty(textField.WriteTargetText);
             blannkNotice.Layer.videoActive = active;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MJM;
 using MJM.Sequence;
 using MJM.OfficialInfo;
 

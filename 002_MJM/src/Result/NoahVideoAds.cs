@@ -1,11 +1,6 @@
 using AEU = DraveBex;
 
 using ZENROTOR;
-using ZENROTOR.TapjoyUtil;
-using ZENROTOR.Ams;
-using ZENROTOR.DebugUtil;
-using Network.ServerRequest;
-using Network.ServerRequest.Request;
 
 using System;
 using System.Collections;
@@ -109,9 +104,9 @@ namespace Result
         static VideoRewardCallback rewardCallback;
 
         /// <summary>
-        /// Read once, when the class is first used, so glossom_zones must already hold at least one
+        /// Read once, when the class is first used, so zoneIds must already hold at least one
         /// entry.
         /// </summary>
-        public static String ZoneId = NoahHandler.glossom_zones[0];
+        public static String ZoneId = NoahVideoAdsUnity.NoahVideoAdsHandler.zoneIds[0];
     }
 }

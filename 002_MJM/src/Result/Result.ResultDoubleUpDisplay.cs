@@ -1,16 +1,10 @@
 using AE;
 using AEU = DraveBex;
 using DraveBex;
-using DraveBex.AEItem;
+using FileSets = DraveBex.FileSets;
 using DraveBex.FileManage;
 using MJM.SequenceAuthController;
-using MJM.SequenceAuthController.Auths;
-using MJM.Sound.SoundDefines;
-using MJM.Sound;
-using MJM.TableSelect;
-using MJM.UserData;
 using AEWidget.Footage;
-using AEWidget.WidgetUtil;
 using MJM;
 
 

@@ -235,12 +235,12 @@ namespace Result
 					,eventTypeId
 					,new[]
 					{
-						new EventBorder(0,"優勝",1000)
-						,new EventBorder(1,"ランクイン",800)
-						,new EventBorder(2,"暫定入賞圏",700)
-						,new EventBorder(3,"暫定入選圏",500)
-						,new EventBorder(4,"暫定予選通過圏",300)
-						,new EventBorder(5,"参加賞",-1000)
+						new EventBorder(0,"優勝",1000,null)
+						,new EventBorder(1,"ランクイン",800,null)
+						,new EventBorder(2,"暫定入賞圏",700,null)
+						,new EventBorder(3,"暫定入選圏",500,null)
+						,new EventBorder(4,"暫定予選通過圏",300,null)
+						,new EventBorder(5,"参加賞",-1000,null)
 					}
 					,new EventScoreDistribution(
 						 -100	// 最小値
@@ -298,289 +298,288 @@ namespace Result
 				)	// resultData
 				,new int?(today[today.Length - 1])	// 今日のスコア
 				,new int?(100)						// 開催中の期間内の総獲得スコア
-				,false								// はじめて昇格
-				,new TreasureChanceResult(TreasureBoxKind.Wood, null)	
+				,new TreasureChanceResult(TreasureBoxKind.Wood, null), null, null	
 			);
 			
 			// eventId and eventTypeId are shared with syumokuResult, so the event info matches the
 			// result above.
 			param.eventResult.openEventInfo = new EventInfo(
 				    id: eventId
-					,title: "てすと全国大会"
-					,schedule: new ScheduleSettings(start: new DateTime(2013, 3, 22), end: new DateTime(2013, 3, 29))
-					,eventBorders: null
-					,eventBorderDisplayCount: (int?)8
-					,isRecord: true
-					,eventTypeId: eventTypeId
-					,groupType: 0
-					,resultAnnounceDates: new Prj.Tuple<DateTime, DateTime>[0]
-					,eventPoint: 0
-					,chanceBoxPoint: 0);
+					,name: "てすと全国大会"
+					,schedule: new ScheduleSettings(startDate: new DateTime(2013, 3, 22), endDate: new DateTime(2013, 3, 29))
+					,syumokuSettings: null
+					,minimumGameCount: 8
+					,isDantai: false
+					,packageID: eventTypeId
+					,nextEventID: 0
+					,treasureChanceSchedule: new Prj.Tuple<DateTime, DateTime>[0]
+					,stage: 0
+					,eventNo: 0);
 
 			param.mileageData = new MileageData(1, 4, 1, MemberRank.Normal, MemberRank.Normal);
 			param.spModeData = new SpecialModeData(
-				bunpuEventId: 8
-				, myData: new SpecialModeUserScoreData(
+				regulationGameNum: 8
+				, userScore: new SpecialModeUserScoreData(
 					1,
 					50,
 					0,
 					new int[] { 50, 0, 0, 0, 0, 0, 0, 0 },
 					"2014-09-29 10:00:00")
-				, othersData: null
-				, totalScore: 0
-				, bunpuJicha: 0);
+				, bunpu: null
+				, scoreVariation: 0
+				, bestScoreVariation: 0);
 
 			// beforeData and afterData list the same ten players. In afterData the player with
 			// suffix 123 moves up to first place.
 			param.leagueData = new LeagueData(
-				melonBonus : new LeagueData.GoodOrderScoreData(
-					last : 4,
-					score : new int[]{ 40, 30, 20, 10 },
-					first : 3, 
-					scoreup : 1234, 
-					scoredown : 4567
+				score : new LeagueData.GoodOrderScoreData(
+					regulationGameNum : 4,
+					scores : new int[]{ 40, 30, 20, 10 },
+					currentScoreIndex : 3, 
+					bestScore : 1234, 
+					bestScoreVariation : 4567
 				),
-				betweenRanking : new LeagueData.RankingData(
-					msgDisplay : "20位まであと",
-					lineScore : 50,
-					memberData : new LeagueData.RankingData.MemberData[] {
+				ranking : new LeagueData.RankingData(
+					borderMessage : "20位まであと",
+					leftScoreForBorder : 50,
+					members : new LeagueData.RankingData.MemberData[] {
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 6452 
-								, playerIdSuffix : 0
-								, playerName : "リーグ1"
-								, daniData : new DaniData(DaniLevel.DAN_10)),
+								userID : 6452 
+								, cpuID : 0
+								, nickname : "リーグ1"
+								, dani : new DaniData(DaniLevel.DAN_10)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 8755
-								,playerIdSuffix : 0
-								, playerName : "リーグ2"
-								, daniData : new DaniData(DaniLevel.DAN_9)),
+								userID : 8755
+								,cpuID : 0
+								, nickname : "リーグ2"
+								, dani : new DaniData(DaniLevel.DAN_9)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 8704 
-								, playerIdSuffix : 0
-								, playerName : "リーグ3"
-								, daniData : new DaniData(DaniLevel.DAN_8)),
+								userID : 8704 
+								, cpuID : 0
+								, nickname : "リーグ3"
+								, dani : new DaniData(DaniLevel.DAN_8)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 0 
-								, playerIdSuffix : 123
-								, playerName : "リーグ4"
-								, daniData : new DaniData(DaniLevel.DAN_7)),
+								userID : 0 
+								, cpuID : 123
+								, nickname : "リーグ4"
+								, dani : new DaniData(DaniLevel.DAN_7)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 0 
-								, playerIdSuffix : 456
-								, playerName : "リーグ5"
-								, daniData : new DaniData(DaniLevel.DAN_6)),
+								userID : 0 
+								, cpuID : 456
+								, nickname : "リーグ5"
+								, dani : new DaniData(DaniLevel.DAN_6)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 8707 
-								, playerIdSuffix : 0
-								, playerName : "リーグ6"
-								, daniData : new DaniData(DaniLevel.DAN_5)),
+								userID : 8707 
+								, cpuID : 0
+								, nickname : "リーグ6"
+								, dani : new DaniData(DaniLevel.DAN_5)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 8708 
-								, playerIdSuffix : 0
-								, playerName : "リーグ7"
-								, daniData : new DaniData(DaniLevel.DAN_4)),
+								userID : 8708 
+								, cpuID : 0
+								, nickname : "リーグ7"
+								, dani : new DaniData(DaniLevel.DAN_4)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 0 
-								, playerIdSuffix : 0 
-								, playerName : "リーグ8"
-								, daniData : new DaniData(DaniLevel.DAN_3)),
+								userID : 0 
+								, cpuID : 0 
+								, nickname : "リーグ8"
+								, dani : new DaniData(DaniLevel.DAN_3)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 8403 
-								, playerIdSuffix : 0
-								, playerName : "リーグ9"
-								, daniData : new DaniData(DaniLevel.DAN_2)),
+								userID : 8403 
+								, cpuID : 0
+								, nickname : "リーグ9"
+								, dani : new DaniData(DaniLevel.DAN_2)),
 							new LeagueData.RankingData.MemberData(
-								playerIdInt : 8404 
-								, playerIdSuffix : 0
-								, playerName : "リーグ10"
-								, daniData : new DaniData(DaniLevel.KYU_5))
+								userID : 8404 
+								, cpuID : 0
+								, nickname : "リーグ10"
+								, dani : new DaniData(DaniLevel.KYU_5))
 					}
-					, beforeData : new LeagueData.RankingData.RankingElement [] {
+					, before : new LeagueData.RankingData.RankingElement [] {
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 6452
-								,playerIdSuffix : 0
-								,isCurrent : true
-								,isDeleteUser : false
-								,betweenPt : 5000
-								,presePt : 1000
+								userID : 6452
+								,cpuID : 0
+								,promotion : true
+								,demotion : false
+								,score : 5000
+								,chip : 1000
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8755
-								,playerIdSuffix : 0
-								,isCurrent : true
-								,isDeleteUser : false
-								,betweenPt : 4000
-								,presePt : 500
+								userID : 8755
+								,cpuID : 0
+								,promotion : true
+								,demotion : false
+								,score : 4000
+								,chip : 500
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8704
-								,playerIdSuffix : 0
-								,isCurrent : true
-								,isDeleteUser : false
-								,betweenPt : 3000
-								,presePt : 100
+								userID : 8704
+								,cpuID : 0
+								,promotion : true
+								,demotion : false
+								,score : 3000
+								,chip : 100
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 0
-								,playerIdSuffix : 123
-								,isCurrent : false
-								,isDeleteUser : false
-								,betweenPt : 2000
-								,presePt : 0
+								userID : 0
+								,cpuID : 123
+								,promotion : false
+								,demotion : false
+								,score : 2000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 0
-								,playerIdSuffix : 456
-								,isCurrent : false
-								,isDeleteUser : false
-								,betweenPt : 1000
-								,presePt : 0
+								userID : 0
+								,cpuID : 456
+								,promotion : false
+								,demotion : false
+								,score : 1000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8707
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : false
-								,betweenPt : 1000
-								,presePt : 0
+								userID : 8707
+								,cpuID : 0
+								,promotion : false
+								,demotion : false
+								,score : 1000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8708
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : false
-								,betweenPt : 0
-								,presePt : 0
+								userID : 8708
+								,cpuID : 0
+								,promotion : false
+								,demotion : false
+								,score : 0
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8402
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : true
-								,betweenPt : -1000
-								,presePt : 0
+								userID : 8402
+								,cpuID : 0
+								,promotion : false
+								,demotion : true
+								,score : -1000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8403
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : true
-								,betweenPt : -2000
-								,presePt : 0
+								userID : 8403
+								,cpuID : 0
+								,promotion : false
+								,demotion : true
+								,score : -2000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8404
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : true
-								,betweenPt : -3000
-								,presePt : 0
+								userID : 8404
+								,cpuID : 0
+								,promotion : false
+								,demotion : true
+								,score : -3000
+								,chip : 0
 							)
 						},
-					afterData : new LeagueData.RankingData.RankingElement [] {
+					after : new LeagueData.RankingData.RankingElement [] {
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 0
-								,playerIdSuffix : 123
-								,isCurrent : true
-								,isDeleteUser : false
-								,betweenPt : 2000
-								,presePt : 0
+								userID : 0
+								,cpuID : 123
+								,promotion : true
+								,demotion : false
+								,score : 2000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 6452
-								,playerIdSuffix : 0
-								,isCurrent : true
-								,isDeleteUser : false
-								,betweenPt : 5000
-								,presePt : 1000
+								userID : 6452
+								,cpuID : 0
+								,promotion : true
+								,demotion : false
+								,score : 5000
+								,chip : 1000
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8755
-								,playerIdSuffix : 0
-								,isCurrent : true
-								,isDeleteUser : false
-								,betweenPt : 4000
-								,presePt : 500
+								userID : 8755
+								,cpuID : 0
+								,promotion : true
+								,demotion : false
+								,score : 4000
+								,chip : 500
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8704
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : false
-								,betweenPt : 3000
-								,presePt : 100
+								userID : 8704
+								,cpuID : 0
+								,promotion : false
+								,demotion : false
+								,score : 3000
+								,chip : 100
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 0
-								,playerIdSuffix : 456
-								,isCurrent : false
-								,isDeleteUser : false
-								,betweenPt : 1000
-								,presePt : 0
+								userID : 0
+								,cpuID : 456
+								,promotion : false
+								,demotion : false
+								,score : 1000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8707
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : false
-								,betweenPt : 1000
-								,presePt : 0
+								userID : 8707
+								,cpuID : 0
+								,promotion : false
+								,demotion : false
+								,score : 1000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8708
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : false
-								,betweenPt : 0
-								,presePt : 0
+								userID : 8708
+								,cpuID : 0
+								,promotion : false
+								,demotion : false
+								,score : 0
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8402
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : true
-								,betweenPt : 123
-								,presePt : 123
+								userID : 8402
+								,cpuID : 0
+								,promotion : false
+								,demotion : true
+								,score : 123
+								,chip : 123
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8403
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : true
-								,betweenPt : -2000
-								,presePt : 0
+								userID : 8403
+								,cpuID : 0
+								,promotion : false
+								,demotion : true
+								,score : -2000
+								,chip : 0
 							),
 							new LeagueData.RankingData.RankingElement(
-								playerIdInt : 8404
-								,playerIdSuffix : 0
-								,isCurrent : false
-								,isDeleteUser : true
-								,betweenPt : -3000
-								,presePt : 0
+								userID : 8404
+								,cpuID : 0
+								,promotion : false
+								,demotion : true
+								,score : -3000
+								,chip : 0
 							)
 						}
 				),
-				rankLevel : MJM.LeagueGrade.B3, 
-				status : "残り1日",
-				isRecord : true
+				grade : MJM.LeagueGrade.B3, 
+				timeLimitMessage : "残り1日",
+				isShowRankingFirst : true
 			);
 
 			// afterData holds the same ten IDs as beforeData. Player 6452 drops from first to
 			// last, for testing how the ranking animates.
 			param.tournamentV2Data = new TournamentV2Data(
 				new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData(
-					schedule: new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2ScheduleData(
-						id: 0,
-						stage: Tournament.StageID.Stage1,
-						state: "あと3日"
+					scheduleData: new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2ScheduleData(
+						tournamentID: 0,
+						currentStageID: Tournament.StageID.Stage1,
+						remainDay: "あと3日"
 					)
 					, goodOrderScore: new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2GoodOrderScoreData(
 						new[] { 80, 70, 60, 50, 40, 30, 20, 10 },
-						top: 3,
-						needLast: 360,
-						needFirst: 50
+						currentScoreIndex: 3,
+						bestScore: 360,
+						bestScoreVariation: 50
 					)
-					, ranking: new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData(
+					, rankingData: new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData(
 						new[] { 
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2MemberData(6452, "ひつじ５", MJM.DaniLevel.KING_HAOU, 12, 5500),
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2MemberData(8755, "ひつじ真", MJM.DaniLevel.DAN_9, 1, 1001),
@@ -593,7 +592,7 @@ namespace Result
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2MemberData(8403, "ひつじB", MJM.DaniLevel.RYU_FUKURYU, 16, 1008),
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2MemberData(8404, "ひつじC", MJM.DaniLevel.MONO_HAJYA, 0, 1009),
 						}
-						, beforeData: new[] { 
+						, before: new[] { 
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(6452, true),
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(8755, true),
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(8709, true),
@@ -605,7 +604,7 @@ namespace Result
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(8403, false),
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(8404, false),
 						}
-						, afterData: new[] { 
+						, after: new[] { 
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(8755, true),
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(8709, true),
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(8704, true),
@@ -617,9 +616,9 @@ namespace Result
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(8404, false),
 							new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(6452, false),
 						}
-						, self: new[] { 987, 876, 765 }
+						, rank_reward_list: new[] { 987, 876, 765 }
 					)
-					, proVsData: new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2ProVsInfoData(playerIdInt: 8704, score: 2500)
+					, proVsInfo: new MJM.Network.Playdata.GameResultReceiveData.TournamentV2ResultData.V2ProVsInfoData(proUserID: 8704, rewardChip: 2500)
 				)
 			);
 			// isShowAnimation is false, so the double-up screen shows its values without playing

@@ -1,4 +1,3 @@
-using CommonPacket;
 using MJM;
 using MJM.Network;
 using MJM.Network.Playdata;
@@ -36,7 +35,7 @@ namespace Result
         /// Throws only when the whole packet is null. Each missing section becomes a null field
         /// rather than an empty object, so callers can tell "not sent" apart from "sent but empty".
         /// </summary>
-        public TournamentData(GameResultReceiveData.TournamentResultData networkParam)
+        public TournamentData(TournamentResultData networkParam)
         {
             if (networkParam == null) { throw new ArgumentNullException(); }
             Schedule = networkParam.Schedule == null ? null : new ScheduleData(networkParam.Schedule);
@@ -95,7 +94,7 @@ namespace Result
             /// Throws if the server sent a null multiplier list, because ToArray is called before
             /// the null check in the private constructor runs.
             /// </summary>
-            public ScheduleData(GameResultReceiveData.TournamentResultData.ScheduleData networkParam)
+            public ScheduleData(TournamentResultData.ScheduleData networkParam)
                 : this(networkParam.CurrentStageID, networkParam.RemainDay, networkParam.ScoreMultiplierList.ToArray(), networkParam.ScoreRule)
             {
             }
@@ -148,7 +147,7 @@ namespace Result
             /// A null RankHistoryList from the server throws here, before the private constructor
             /// can treat it as empty.
             /// </summary>
-            public UserScore(GameResultReceiveData.TournamentResultData.UserScore networkParam)
+            public UserScore(TournamentResultData.UserScore networkParam)
                 : this(networkParam.RankHistoryList.ToArray(), networkParam.TotalScoreBefore, networkParam.LastGameScore)
             {
             }
@@ -183,7 +182,7 @@ namespace Result
                 BorderScore = borderScore;
             }
 
-            public BorderData(GameResultReceiveData.TournamentResultData.BorderData networkParam)
+            public BorderData(TournamentResultData.BorderData networkParam)
                 : this(networkParam.LastUpdateTime, networkParam.BorderScore)
             {
             }
@@ -231,7 +230,7 @@ namespace Result
             /// Each server list is converted element by element. A null list from the server throws
             /// in Select, rather than becoming empty.
             /// </summary>
-            public RankingData(GameResultReceiveData.TournamentResultData.RankingData networkParam)
+            public RankingData(TournamentResultData.RankingData networkParam)
                 : this(networkParam.Members.Select(a => new MemberData(a)).ToArray(),
                     networkParam.Before.Select(a => new RankingElement(a)).ToArray(),
                     networkParam.After.Select(a => new RankingElement(a)).ToArray())
@@ -273,7 +272,7 @@ namespace Result
                 /// Only the dani level is taken from the server's dani data; a new DaniData is
                 /// built from it.
                 /// </summary>
-                public MemberData(GameResultReceiveData.TournamentResultData.RankingData.MemberData networkParam)
+                public MemberData(TournamentResultData.RankingData.MemberData networkParam)
                     : this(networkParam.UserID, networkParam.Nickname, networkParam.Dani.daniLevel, networkParam.StagePlayCount)
                 {
                 }
@@ -300,7 +299,7 @@ namespace Result
                     IsCurrentRankWin = isCurrentRankWin;
                 }
 
-                public RankingElement(GameResultReceiveData.TournamentResultData.RankingData.RankingElement networkParam)
+                public RankingElement(TournamentResultData.RankingData.RankingElement networkParam)
                     : this(networkParam.UserID, networkParam.IsCurrentRankWin)
                 {
                 }

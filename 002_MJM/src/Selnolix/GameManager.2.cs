@@ -227,7 +227,7 @@ namespace Selnolix
 			// 初期化
 			this.mShotCount = 0;
 			// A pending mode different from the current one goes to ModeChange without waiting for
-			// Start; otherwise this waits until the main button reaches Start.
+			// the button; otherwise this waits until the main button flow has gone back to None.
 			if( this.mGamaModeBetNext != this.mGameMode )
 			{
 				// モード変更
@@ -235,7 +235,7 @@ namespace Selnolix
 			}
 			else
 			{
-				while( this.mMainButtonType != MainButtonType.Start )
+				while( this.mMainButtonType != MainButtonType.None )
 				{
 					yield return null;
 				}

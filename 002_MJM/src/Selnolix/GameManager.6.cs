@@ -588,7 +588,7 @@ namespace Selnolix
                 {
                     mNaviWant[i] = 0;
                 }
-                YakuNavi.churen(mPais, mNaviValue, mNaviWant);
+                YakuNavi.churen(mPais, mNaviValue, mNaviWant, ChurenNaviType());
             }
             else
             {
@@ -810,9 +810,9 @@ namespace Selnolix
             SetEntry(EntryId.UI_Dora, "Dora", EntryId.UI_Right);
             SetEntry(EntryId.UI_Ura_Dora_Obj, "LayerMiddle/DoraUra", EntryId.UI_Dora);
             SetAnimeTrigger(EntryId.UI_Dora, -1073631086, true, true);
-            mSideNumImages = new NumImage[(int)SideNumType.Max];
-            mSideNumImages[(int)SideNumType.Parsentage] = new NumImage(common_asset, "UI", "UI_Tumo", "D1");
-            mSideNumImages[(int)SideNumType.Syanten] = new NumImage(common_asset, "UI", "UI_Reach", "D1", 0, 8);
+            mSideNumImages = new NumImage[(int)SideNumGrafic.Num];
+            mSideNumImages[(int)SideNumGrafic.BallCount] = new NumImage(common_asset, "UI", "UI_Tumo", "D1");
+            mSideNumImages[(int)SideNumGrafic.Syanten] = new NumImage(common_asset, "UI", "UI_Reach", "D1", 0, 8);
             SetEntry(EntryId.BT_reach, "LayerMiddle/ReachWaku", EntryId.UI_Reach);
             SetEntry(EntryId.BT_shanten, "LayerMiddle/Reach_XX", EntryId.UI_Reach);
             SetEntry(EntryId.WS_WD_ball, "LayerMiddle/Tumo_XX", EntryId.UI_Tumo);
@@ -865,13 +865,13 @@ namespace Selnolix
             // counter, so the default of 99 hides it.
             if (0 < num && num < 9)
             {
-                NumImage num_image = mSideNumImages[((int)SideNumType.Syanten)];
+                NumImage num_image = mSideNumImages[((int)SideNumGrafic.Syanten)];
                 SetImage(wk_BT_shanten, num_image.getImage(num % 10));
                 SyantenOn();
             }
             else if ( num <= 0)
             {
-                NumImage num_image = mSideNumImages[((int)SideNumType.Syanten)];
+                NumImage num_image = mSideNumImages[((int)SideNumGrafic.Syanten)];
                 SetImage(wk_BT_shanten, num_image.getImage(0));
                 wk_BT_shanten.SetActive(true);
                 SyantenOn();

@@ -15,7 +15,6 @@ using Selnolix.Mahjong;
 using Selnolix.Mahjong.Image;
 using CasinoDisp.Selnolix;
 using BribeVex;
-using SphingoUtility;
 
 
 namespace Selnolix

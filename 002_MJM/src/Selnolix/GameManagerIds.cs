@@ -2,7 +2,9 @@ namespace Selnolix
 {
 	/// <summary>
 	/// Ids of the scene objects of the Selnolix game that GameManager registers (SetEntry) and
-	/// looks up (GetEntry). NullPrefab and NyukyuNumList01 start runs of numbered entries.
+	/// looks up (GetEntry). NyukyuNumList01 (one per tile id), Tehai_1, NullPrefab, Tehai_Ef_01,
+	/// Tehai_Ef_Stream_01 and Tehai_Ef_thund_01 (one per hand slot) start runs of numbered entries;
+	/// Null_1 names the hand-slot anchors null_XX, the same objects as the NullPrefab run.
 	/// </summary>
 	public enum EntryId
 	{
@@ -12,7 +14,7 @@ namespace Selnolix
 		UnderCanvas,
 		BT_shot_eff,
 		NyukyuNumList01,
-		Tumo_Effect = NyukyuNumList01 + 32,
+		Tumo_Effect = NyukyuNumList01 + 34,
 		Tumo_Telop,
 		Tehai_Effect,
 		Tehai_Effect_End,
@@ -62,8 +64,8 @@ namespace Selnolix
 		WS_WD_ball,
 		UI_Tumo,
 		Tehai_1,
-		Null_1,
-		Casino_Gold,
+		Null_1 = NullPrefab,
+		Casino_Gold = Tehai_1 + 14,
 		Casino_Mj,
 		Casino_Cp,
 		BT_Bet_Num,
@@ -73,10 +75,10 @@ namespace Selnolix
 		Now_Loading,
 		Tehai_Ef_Base,
 		Tehai_Ef_01,
-		Tehai_Ef_Stream_01,
-		Thunder_Flash,
+		Tehai_Ef_Stream_01 = Tehai_Ef_01 + 14,
+		Thunder_Flash = Tehai_Ef_Stream_01 + 14,
 		Tehai_Ef_thund_01,
-		Tehai_Chance,
+		Tehai_Chance = Tehai_Ef_thund_01 + 14,
 		NullPrefab,
 		BT_Base = NullPrefab + 32,
 		BT_Button,

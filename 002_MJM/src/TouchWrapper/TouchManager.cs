@@ -382,7 +382,7 @@ namespace TouchWrapper {
                 }
 
                 // 再生中でなくなったプレイヤーをキューから消す
-                while (playings.Count > 0 && playings.Peek().playState == AEU.PlayState.Stop) {
+                while (playings.Count > 0 && playings.Peek().playState == AEU.PlayState.Stopped) {
                     playings.Dequeue();
                 }
 
@@ -409,7 +409,7 @@ namespace TouchWrapper {
                         continue;
                     }
 
-                    if (purgePlayer.playState != AEU.PlayState.Stop) {
+                    if (purgePlayer.playState != AEU.PlayState.Stopped) {
                         purgePlayer.Stop();
                     }
                 }
@@ -444,7 +444,7 @@ namespace TouchWrapper {
                 player.wrapMode = AEU.WrapMode.Once;
                 // OK effects draw above NG ones.
                 player.priority = isAreaTouched ? 1001 : 1000;
-                player.SetAnchorPoint(AEU.LayoutPivot.Center);
+                AEU.AEFunctions.SetAnchorPoint(player, AEU.LayoutPivot.MiddleCenter);
                 player.Stop();
 
                 return player;
@@ -458,7 +458,7 @@ namespace TouchWrapper {
                 DraveBex.AEPlayer[] players = isAreaTouched ? okTouchPlayers : ngTouchPlayers;
 
                 for (int i = 0; i < players.Length; i++) {
-                    if (players[i].playState == AEU.PlayState.Stop) {
+                    if (players[i].playState == AEU.PlayState.Stopped) {
                         return players[i];
                     }
                 }

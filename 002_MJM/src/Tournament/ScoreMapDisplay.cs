@@ -172,7 +172,7 @@ namespace Tournament
 				, (m_user_score.RankHistoryList.Count == m_disp_data.ScoreMultiplierList.Count));
 
 			// HARDモードの説明は不要なので表示しない
-			if (m_disp_data.ScoreRule == ScoreRule.HardMode)
+			if (m_disp_data.ScoreRule == ScoreRule.PositiveOnly)
 			{
 				var inst_text = m_base_auth.FindTextLayer("INST__TEXT");
 				if (inst_text != null)

@@ -55,6 +55,22 @@ namespace Tournament
         }
 
         /// <summary>
+        /// Cache round ID of the pro avatars shown while matching: the tournament ID of the stored
+        /// menu data for the game being entered (sanma or ton). 0 when this is no TournamentV2 game
+        /// or the menu data is missing.
+        /// </summary>
+        static public int GetCacheRoundID_ForMatchingProAvatar()
+        {
+            if (!IsTournamentV2Game())
+            {
+                return 0;
+            }
+            var tournament_data = UserDataManager.GetData<TournamentV2ModeMenuData>(
+                GameModeUtil.IsSanma() ? UserDataType.TournamentV2ModeMenuData3ma : UserDataType.TournamentV2ModeMenuDataTon);
+            return (tournament_data != null) ? tournament_data.Schedule.TournamentID : 0;
+        }
+
+        /// <summary>
         /// Keeps images only for the tournament IDs of the ton and sanma menu data still stored,
         /// and deletes pro avatar, pro parts and avatar images for every other tournament. If
         /// neither menu data exists, the list passed on is empty.

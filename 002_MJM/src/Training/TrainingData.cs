@@ -171,7 +171,7 @@ namespace Training
 				{
 					practice_list.Add(StepData.CreateFromJSONObject(json));
 				}
-				if (tag == Util.TrainingDataTag.None)
+				if (tag == Util.TrainingDataTag.UNKNOWN)
 				{
                     OnDecodeError(code.FileName, "tagが不明");
 				}

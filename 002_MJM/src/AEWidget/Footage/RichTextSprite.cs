@@ -270,7 +270,7 @@ namespace AEWidget.Footage
 						break;
 
 					case ContentsType.Pai:
-						PaiNum pai = ((RichTextParam_Pai)p).PaiNum;
+						MJM.PaiNum pai = ((RichTextParam_Pai)p).PaiNum;
 						RichTextParam_Pai.Posture posture = ((RichTextParam_Pai)p).PaiPosture;
 						string pai_parts_name = RichTextUtil.PaiNumToRichTextPartsName(pai, posture);
 						RichTextSpriteParam param;

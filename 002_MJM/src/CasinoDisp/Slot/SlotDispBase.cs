@@ -192,7 +192,7 @@ namespace CasinoDisp.Slot {
             else {
                 // When no button exists yet, it is created in the matching untouchable state with
                 // no action.
-                AutoSpinButton.State state = (in_is_visible == true) ? AutoSpinButton.State.UntouchableVisible : AutoSpinButton.State.UntouchableInvisible;
+                AutoSpinButton.State state = (in_is_visible == true) ? AutoSpinButton.State.Disable : AutoSpinButton.State.Invisible;
                 m_auto_spin_button = new AutoSpinButton(-43, AEFunctions.GetAEManager(AEScreens.User), state, null);
             }
             adjustAutoSpinButton(m_auto_spin_button.gameObject, m_auto_spin_button.aeItem);

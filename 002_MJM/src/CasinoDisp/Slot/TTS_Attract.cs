@@ -31,7 +31,7 @@ namespace CasinoDisp.Slot
             // Funds and level come from the session data only in this recovery mode; the mode is
             // deleted afterwards so it is applied once.
             if (recovery_mode != null &&
-                    recovery_mode.mode == BribeVex.CasinoAPI.EMode.E_RECOVERY_MODE_CARGUE)
+                    recovery_mode.mode == (int)BribeVex.CasinoAPI.RecoveryMode.Attract)
             {
                 var sess = api.GetSpSessionData();
                 var fundage = new Defines.Fundage(sess.mjchip, sess.gold, sess.cchip);

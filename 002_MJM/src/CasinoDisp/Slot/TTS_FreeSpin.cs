@@ -115,7 +115,7 @@ namespace CasinoDisp.Slot {
             // In recovery the last server result is replayed through createGameResult before
             // anything reads LatestResult_FreeSpin below; the order matters because that call
             // overwrites PlayerStatus and LatestResult_FreeSpin.
-            bool is_recovery = checkResult != null && checkResult.mode == CasinoAPI.SlotMode.FREE_RECOVERY;
+            bool is_recovery = checkResult != null && checkResult.mode == (int)CasinoAPI.RecoveryMode.FreeSpin;
             if (is_recovery)
             {
                 CasinoAPI.spGameResult in_result = api.GetSpGameResult();
@@ -195,7 +195,7 @@ namespace CasinoDisp.Slot {
 
 			// Recovery is checked again here because the recovery save is deleted only in this
 			// method, after the constructor has already used it.
-			bool      is_recovery  =     (recovery_data != null)    && (recovery_data.mode == CasinoAPI.SlotMode.FREE_RECOVERY); // リカバリーモードを取得。そもそもnullならfalseになる
+			bool      is_recovery  =     (recovery_data != null)    && (recovery_data.mode == (int)CasinoAPI.RecoveryMode.FreeSpin); // リカバリーモードを取得。そもそもnullならfalseになる
 
 			if (is_recovery == true) {
 				m_parent.SetupUntouchableAutoSpinButton(false);
@@ -1111,7 +1111,7 @@ namespace CasinoDisp.Slot {
 
 
 			// 次のシーケンスを登録する
-			m_general_status.NextNextSequence = ConvertFunctions.GetHeadSequence(in_result.next_mode);
+			m_general_status.NextNextSequence = ConvertFunctions.GetHeadSequence(in_result.next_mode, false);
 		}
 
 		/**

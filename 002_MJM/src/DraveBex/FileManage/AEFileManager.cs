@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using AE;
-using ZENROTOR;
+using MJM;
 using MJM.Delivery;
 
 namespace DraveBex.FileManage

@@ -1,7 +1,7 @@
 using UnityEngine;
 using DraveBex;
 using TouchWrapper;
-using WrapMode = AEU.WrapMode;
+using WrapMode = DraveBex.WrapMode;
 
 namespace Game.Console
 {

@@ -529,7 +529,7 @@ namespace Game.Console
 			}
 			else
 			{
-				if (m_base_window.playState != AEU.PlayState.Stop)
+				if (m_base_window.playState != AEU.PlayState.Stopped)
 				{
 					m_base_window.Stop();
 				}
@@ -754,7 +754,7 @@ namespace Game.Console
 			//ON要求される場合は大きい方を使うようにする.
 			if (!isAgariButtonActive())
 			{
-				m_agari_button.SetUseAgariButtonKind(m_is_agari_effect_yakuman ? AgariButton.ButtonKind.YAKUMAN : AgariButton.ButtonKind.NORMAL);
+				m_agari_button.SetUseAgariButtonKind(m_is_agari_effect_yakuman ? AgariButton.ButtonKind.Yakuman : AgariButton.ButtonKind.Normal);
 			}
 			reqAgariButtonInner(
 				m_agari_button.GetCurrentKindActionButton(),
@@ -808,7 +808,7 @@ namespace Game.Console
 			//ON要求される場合は大きい方を使うようにする.
 			if (!isDummyAgariButtonActive())
 			{
-				m_dummy_agari_button.SetUseAgariButtonKind(m_is_agari_effect_yakuman ? AgariButton.ButtonKind.YAKUMAN : AgariButton.ButtonKind.NORMAL);
+				m_dummy_agari_button.SetUseAgariButtonKind(m_is_agari_effect_yakuman ? AgariButton.ButtonKind.Yakuman : AgariButton.ButtonKind.Normal);
 			}
 			reqAgariButtonInner(
 				m_dummy_agari_button.GetCurrentKindActionButton(),
@@ -1102,7 +1102,7 @@ namespace Game.Console
 			{
 				return false;
 			}
-			if (m_base_window.playState == AEU.PlayState.Stop)
+			if (m_base_window.playState == AEU.PlayState.Stopped)
 			{
 				return false;
 			}

@@ -46,7 +46,7 @@ namespace Game.Console
 		public SeatMachihai( int in_seat)
 		{
 			m_root_gobj = new GameObject("MachiWindowRoot" + in_seat);
-			Game.Console.GameConsole.ConnectToLayoutPivot( m_root_gobj, DraveBex.AEScreens.GameConsole,
+			global::GameConsole.ConnectToLayoutPivot( m_root_gobj, DraveBex.AEScreens.GameConsole,
                 DraveBex.LayoutBase.MIDDLE_CENTER, DraveBex.LayoutMode.SAFE_AREA);
 			if( m_root_gobj.transform.localScale != Vector3.one)
 			{
@@ -71,9 +71,9 @@ namespace Game.Console
                 (
                     MJM.PaiNum.PN_HAKU
                     , Vector2.zero
-                    , priority: 41
-                    , dravebex_pivot: AEU.LayoutPivot.MiddleCenter
-                    , layout_base: DraveBex.LayoutBase.MIDDLE_CENTER
+                    , 41
+                    , AEU.LayoutPivot.MiddleCenter
+                    , DraveBex.LayoutBase.MIDDLE_CENTER
                     ); 
                 ObjDisp.ObjDispUtil.attachToParent_Origin(m_pai[i].getGameObject(), m_root_gobj);
 
@@ -252,7 +252,7 @@ namespace Game.Console
 
 				m_base_window = new AEWidget.TexturedRect( window_w, window_h, DraveBex.AEScreens.User, null);
                 DraveBex.AEFunctions.SetAnchorPoint( m_base_window.gameObject, AEU.LayoutPivot.MiddleCenter);
-				Game.Console.GameConsole.ConnectToLayoutPivot( m_base_window.gameObject, DraveBex.AEScreens.GameConsole,
+				global::GameConsole.ConnectToLayoutPivot( m_base_window.gameObject, DraveBex.AEScreens.GameConsole,
                     DraveBex.LayoutBase.MIDDLE_CENTER, DraveBex.LayoutMode.SAFE_AREA);
                 m_base_window.aeItem.priority = 40;
                 ObjDisp.ObjDispUtil.attachToParent_Origin( m_base_window.gameObject, m_root_gobj);

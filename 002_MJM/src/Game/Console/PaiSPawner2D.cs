@@ -1,6 +1,7 @@
 using UnityEngine;
 using DraveBex;
 using AEU = DraveBex;
+using SpriteDB = DraveBex.SpriteDB;
 
 namespace Game.Console
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using AEU = DraveBex;
 using DraveBex;
 using AEWidget;
+using EventHandler = AEWidget.EventHandler;
 using MJM.Item;
 using MJM.SystemUI;
 

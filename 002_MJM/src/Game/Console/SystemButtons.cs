@@ -167,7 +167,7 @@ public class SystemButtons
                 "SETTING_NAKIARI_LOOP",
                 "SETTING_NAKINASHI_IN",
                 "SETTING_NAKINASHI_LOOP",
-                "SETTING_NAKIARI_IN");
+                "SETTING_NAKIARI_IN", string.Empty);
  
             // ボタンのレイアウトを決定
             setupButtonTransform(
@@ -545,7 +545,7 @@ public class SystemButtons
             }
             else
             {
-                GameConsole.clearMachiWindow();
+                GameConsole.clearMachiWindow(0);
             }
         } 
         );
@@ -712,7 +712,7 @@ public class SystemButtons
         }
         else
         {
-            GameConsole.clearMachiWindow();
+            GameConsole.clearMachiWindow(0);
         }
     }    
     

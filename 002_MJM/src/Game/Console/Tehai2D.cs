@@ -292,7 +292,7 @@ public class Tehai2D
         UNSELECTED,
     }
     
-    public Prj.Pai2D            m_pai;
+    public Pai2D            m_pai;
     /// <summary>
     /// Read directly by Player; only stateReset sets it here.
     /// </summary>

@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using ObjDisp;
 using Game.Player;
+using PlayerBase = Game.Player.PlayerBase;
 using MJM;
 using NORLATEC;
 using DraveBex;

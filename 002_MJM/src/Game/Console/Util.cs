@@ -7,6 +7,20 @@ namespace Game.Console
 {
 	public class Util
 	{
+		/// <summary>コンソールへのログ出力</summary>
+		public static class LogUtil
+		{
+			public static void WriteConsoleLog(string msg)
+			{
+				UnityEngine.Debug.Log(msg);
+			}
+
+			public static void WriteConsoleErrorLog(string msg)
+			{
+				UnityEngine.Debug.LogError(msg);
+			}
+		}
+
 		public enum GodhandCondition
 		{
 			YAKUMAN_TSUMO,
@@ -76,7 +90,7 @@ namespace Game.Console
 		{
 			float ret_ratio = 0.0f;
 
-			if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+			if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 				ret_ratio = 0.0f;
 			}
 			else
@@ -196,7 +210,7 @@ namespace Game.Console
 					return	0.125f;
 				}
 				else
-				if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+				if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 					return	0.0f;
 				}
 			}
@@ -213,7 +227,7 @@ namespace Game.Console
 					return	0.25f;
 				}
 				else
-				if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+				if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 					return	0.0f;
 				}
 			}
@@ -251,7 +265,7 @@ namespace Game.Console
 						return	0.1f;
 					}
 					else
-					if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+					if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 						return	0.0f;
 					}
 					break;
@@ -268,7 +282,7 @@ namespace Game.Console
 						return	0.2f;
 					}
 					else
-					if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+					if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 						return	0.0f;
 					}
 					break;
@@ -290,7 +304,7 @@ namespace Game.Console
 						return	0.3f;
 					}
 					else
-					if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+					if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 						return	0.0f;
 					}
 					break;
@@ -307,7 +321,7 @@ namespace Game.Console
 						return	0.2f;
 					}
 					else
-					if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+					if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 						return	0.0f;
 					}
 					break;
@@ -324,7 +338,7 @@ namespace Game.Console
 						return	0.3f;
 					}
 					else
-					if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+					if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 						return	0.0f;
 					}
 					break;
@@ -343,7 +357,7 @@ namespace Game.Console
 					return	0.5f;
 				}
 				else
-				if( in_freq == Config.DeviceSetting.EffectFrequency.NONE ) {	// 出ない
+				if( in_freq == Config.DeviceSetting.EffectFrequency.OFF ) {	// 出ない
 					return	0.0f;
 				}
 			}

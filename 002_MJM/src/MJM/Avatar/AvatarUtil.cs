@@ -577,8 +577,8 @@ namespace MJM.Avatar
                         avatars[i].profileData.AvatarData.BGItemID = vpd.bg_item_id;
                         avatars[i].profileData.AvatarData.SurfaceItemID = vpd.surface_item_id;
                         avatars[i].profileData.AvatarData.CharacterItemID = vpd.chara_item_id;
-                        avatars[i].profileData.League4nin = new PlayerLeagueData((LeagueGrade)vpd.league);
-                        avatars[i].profileData.League3nin = new PlayerLeagueData((LeagueGrade)vpd.league);
+                        avatars[i].profileData.League4nin = new PlayerLeagueData((LeagueGrade)vpd.league, false, false, null);
+                        avatars[i].profileData.League3nin = new PlayerLeagueData((LeagueGrade)vpd.league, false, false, null);
                     }
                     else
                     {

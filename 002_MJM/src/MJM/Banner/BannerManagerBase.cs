@@ -6,6 +6,7 @@ using MJM.Network;
 using TouchWrapper;
 using AEU = DraveBex;
 using AEWidget;
+using TouchArea = AEWidget.TouchArea;
 
 namespace MJM.Banner
 {

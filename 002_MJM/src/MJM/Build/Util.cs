@@ -20,20 +20,20 @@ namespace MJM.Build
 			for (int i = 0; i < sceneNames.Length; i++) {
 				// The loader scene is added only when sceneLoader is true; otherwise it falls
 				// through to the generic path rule.
-				if(i==(int)SceneName.BootSceneLoader && sceneLoader){
+				if(i==(int)SceneName.Boot && sceneLoader){
 					scenePaths.Add("Assets/MJM/Scenes/"+sceneNames[i]+"/BootSceneLoader.unity");
 				}else if(i==(int)SceneName.SelnolixGameImpl){
 					scenePaths.Add("Assets/Selnolix/SelnolixGameImpl.unity");
 				}else{
 					// These scenes live under the Casino subfolder, all others directly under
 					// Scenes.
-					bool mjmCasino_Scene=i==(int)SceneName.BootSelectScene
-						                                    	|| i==(int)SceneName.SlotReelScene
-						                                    	|| i==(int)SceneName.BonusSelectScene
-						                                    	|| i==(int)SceneName.RecordSelectScene
-						                                    	|| i==(int)SceneName.StampScene
-						                                    	|| i==(int)SceneName.OnlyBanboDrawScene
-						                                    	|| i==(int)SceneName.BanboDrawNormalScene;
+					bool mjmCasino_Scene=i==(int)SceneName.TimeToSpinDouble
+						                                    	|| i==(int)SceneName.TimeToSpinWild
+						                                    	|| i==(int)SceneName.TimeToSpinRush
+						                                    	|| i==(int)SceneName.TimeToSpinExtreme
+						                                    	|| i==(int)SceneName.JokersDouble
+						                                    	|| i==(int)SceneName.JokersWild
+						                                    	|| i==(int)SceneName.SelnolixGame;
 					
 					string path="Assets/MJM/Scenes/";
 					if(mjmCasino_Scene){

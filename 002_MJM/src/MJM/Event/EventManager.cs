@@ -266,9 +266,9 @@ namespace MJM.Event
 				throw new System.NullReferenceException( "event info manager is null" );
             }
             
-			// Sanma takes precedence over Hanchan. A mode that is neither maps to Undefined, which
-			// matches only settings whose rule is Undefined.
-			Game.Rule.Type rule = GameModeUtil.IsSanma( mode ) ? Game.Rule.Type.Sanma : GameModeUtil.IsHanchan( mode ) ? Game.Rule.Type.Hanchan : Game.Rule.Type.Undefined;
+			// Sanma takes precedence over Hanchan. A mode that is neither maps to TONPUU, as in
+			// Rule.SetRule.
+			Game.Rule.Type rule = GameModeUtil.IsSanma( mode ) ? Game.Rule.Type.SANMA : GameModeUtil.IsHanchan( mode ) ? Game.Rule.Type.HANCHAN : Game.Rule.Type.TONPUU;
             
 			List<EventInfo> result = FindEventInfoByGameRule( rule );
             
@@ -331,7 +331,7 @@ namespace MJM.Event
 				throw new System.NullReferenceException( "event info manager is null" );
 			}
 
-			Game.Rule.Type rule = GameModeUtil.IsSanma( mode ) ? Game.Rule.Type.Sanma : GameModeUtil.IsHanchan( mode ) ? Game.Rule.Type.Hanchan : Game.Rule.Type.Undefined;
+			Game.Rule.Type rule = GameModeUtil.IsSanma( mode ) ? Game.Rule.Type.SANMA : GameModeUtil.IsHanchan( mode ) ? Game.Rule.Type.HANCHAN : Game.Rule.Type.TONPUU;
 			IEnumerable<EventInfo> openEvents = GetOpenEventInfoList();
 			foreach( EventInfo info in openEvents )
 			{

@@ -359,7 +359,7 @@ namespace MJM.Item
 			{
 				message_body_layer.videoActive = true;
 				message_body_layer.audioActive = true;
-				Footage.FontFootage text =
+				AEWidget.Footage.FontFootage text =
 					in_button.FindTextLayer( "LABEL__TEXT" );
 				if( text != null )
 				{
@@ -710,7 +710,7 @@ namespace MJM.Item
 		public static void requestWarnDialog( string in_message )
 		{
 			disposeWarnDialog();
-			m_dialog = new Menu.MessageDialog_IgnoreBackKey( in_message , MJM.SystemUI.MessageDialog.ButtonType.YES );
+			m_dialog = new Menu.MessageDialog_IgnoreBackKey( in_message , MJM.SystemUI.MessageDialog.ButtonType.Yes );
 			// The once-listener disposes the dialog on any button. A new request first disposes
 			// any dialog already showing, so only one exists at a time.
 			m_dialog.OnPush.AddOnceEventListener(

@@ -228,7 +228,7 @@ namespace MJM.Item {
 					var tar = AsyncTarFile.Read(fileName);
 
 					// 非同期が終わるのを待つ
-					while (tar.CurrentStatus == AsyncTarFile.Status.Process) {
+					while (tar.CurrentStatus == AsyncTarFile.Status.Reading) {
 						yield return new WaitForEndOfFrame();
 					}
 
@@ -446,11 +446,11 @@ namespace MJM.Item {
 				var fileNames = Directory.GetFiles(itemDataPath);
 				foreach (string fileName in fileNames) {
 					// Files are read one at a time. Each read is polled once per frame until it
-					// leaves the Process state.
+					// leaves the Reading state.
 					var tar = AsyncTarFile.Read(fileName);
 
 					// 非同期が終わるのを待つ
-					while (tar.CurrentStatus == AsyncTarFile.Status.Process) {
+					while (tar.CurrentStatus == AsyncTarFile.Status.Reading) {
 						yield return new WaitForEndOfFrame();
 					}
 

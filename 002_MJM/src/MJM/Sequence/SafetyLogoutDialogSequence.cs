@@ -110,7 +110,6 @@ namespace MJM.Sequence {
                         case SceneName.SelnolixGame:
                             leaveCasinoScene(currentScene.Value);
                             break;
-                        case SceneName.ReplayGame:
                         case SceneName.Boot:
                             break;
                     }

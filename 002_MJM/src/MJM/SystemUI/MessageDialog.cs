@@ -131,6 +131,7 @@ namespace MJM.SystemUI
         for (int i = 0; i < buttonTypes.Length; i++)
         {
           Button btn = null;
+          if (buttonTypes[i] == ButtonType.None) continue;
           // Custom with null data falls back to the Custom table entry, which has empty text and a
           // gray colour.
           if (buttonTypes[i] == ButtonType.Custom && this.customButtonData != null)
@@ -395,7 +396,9 @@ namespace MJM.SystemUI
       Exit,
       StartDownload,
       Quit,
-      Custom
+      Custom,
+      /// <summary>No button: a dialog made with only None shows just its message.</summary>
+      None
     }
     private class Button : CommonButton
     {

@@ -87,7 +87,7 @@ namespace Matching.TournamentDisp
         /// <summary>
         /// プレートに設定を反映する
         /// </summary>
-        public void applyAvatarInfo(ProListDisplay.AvatarInfo in_info)
+        public void applyAvatarInfo(Tournament.AvatarPlateLoader.AvatarInfo in_info)
         {
             // Every apply and update method does nothing once Dispose has run.
             if (m_plate == null) return;

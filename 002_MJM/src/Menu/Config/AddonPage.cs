@@ -47,7 +47,7 @@ namespace Menu.Config
 						{
 							// Any non-success result turns the setting off and unchecks the box,
 							// so the setting matches the downloaded data.
-							if (result != ConfigSoundDownloader.DLResult.Success)
+							if (result != ConfigSoundDownloader.DLResult.Ok)
 							{
 								Commentary.Config.IsSystemEnable = false;
 								in_setting.Addon.CommentEnable = global::Config.AddonEnable.Off;

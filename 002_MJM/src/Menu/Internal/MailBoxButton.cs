@@ -21,7 +21,7 @@ namespace Menu.Internal {
 
         public MailBoxButton() : base( "受信BOX", IconType.MailBox ) {
             OnPush.AddEventListener(delegate( object sender ) {
-                Sound.SoundDefines.kSysSEs se = Sound.SoundDefines.SYS_SE_BUTTON_TYPE2;
+                string se = Sound.SoundDefines.SYS_SE_BUTTON_TYPE2;
                 SoundManager.requestSystemSE(
                     se, SoundManager.SourceCategory.SE_2D );
             });

@@ -184,7 +184,7 @@ namespace Menu.Internal
 		protected bool IsOpen(MJM.GameMode gameMode, MJM.GameModeAttribute gameModeAttr)
 		{
 			// These two modes are open without checking the server or the settings.
-			if (gameMode == MJM.GameMode.Main || gameMode == MJM.GameMode.FreeSingle3NinHanchan)
+			if (gameMode == MJM.GameMode.FreeSingle4NinTonpu || gameMode == MJM.GameMode.FreeSingle3NinHanchan)
 			{
 				return true;
 			}
@@ -217,7 +217,7 @@ namespace Menu.Internal
 				{
 					switch (gameModeAttr)
 					{
-						case MJM.GameModeAttribute.FastGame:
+						case MJM.GameModeAttribute.Normal:
 							return src.IsOpen;
 						case MJM.GameModeAttribute.SlowGame:
 							return src.IsOpenSlowTable;
@@ -240,7 +240,7 @@ namespace Menu.Internal
 			return tables.Count() > 0 ? tables.First() : (MainModeType?)null;
 		}
 		// テーブル内容を追加・変更した場合PlayData.csのMainModeTypeも追加・変更が必要。
-		private static readonly Tuple<Type, MainModeType>[] MainModeTypeTable = {
+		private static readonly Prj.Tuple<Type, MainModeType>[] MainModeTypeTable = {
 			TupleUtil.Make(typeof(FreeMultiModeMenu), MainModeType.FreeMulti),
 			TupleUtil.Make(typeof(FreeSingleModeMenu), MainModeType.FreeSingle),
 			TupleUtil.Make(typeof(FreePVModeMenu), MainModeType.FreePV),

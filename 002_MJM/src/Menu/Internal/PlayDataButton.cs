@@ -7,7 +7,7 @@ namespace Menu.Internal
 		private bool isDisposed;
 
 		public PlayDataButton()
-			: base("プレイデータ", IconType.PlayData)
+			: base("プレイデータ", IconType.Record)
 		{
 			// Every push plays the button sound, whether the play data then opens in a web view or
 			// in the browser.

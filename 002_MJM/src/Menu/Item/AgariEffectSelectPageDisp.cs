@@ -271,7 +271,7 @@ namespace Menu.Item
 		private TreasureDispAgariEffect CreateIconButton(int in_content_id, ItemHeader in_header, bool in_isDefault = false)
 		{
 			// アイコン作成
-			TreasureDispAgariEffect item_icon = new TreasureDispAgariEffect(in_content_id, in_header, in_isDefault, ItemUIManager.ConstData.LAYER_ORDER_LEVEL_1ST, DraveBex.AEScreens.User);
+			TreasureDispAgariEffect item_icon = new TreasureDispAgariEffect(in_content_id, in_header, in_isDefault, 10, DraveBex.AEScreens.User);
 			DraveBex.AEFunctions.ConnectToLayoutPivot(item_icon.gameObject, DraveBex.AEScreens.User, DraveBex.LayoutBase.CONTENT_CENTER, DraveBex.LayoutMode.SAFE_AREA);
 			SnapToContentLayer(in_content_id, item_icon.aeItem, "BASE");
 			return item_icon;

@@ -276,7 +276,7 @@ namespace Menu.Item
 				(sender) =>
 				{
 					// 未装備状態のみダイアログを表示
-					if (in_button.EquipState == TreasureDispAgariEffect.EquipStates.NotEquipped)
+					if (in_button.EquipState == MJM.Item.Treasure.TreasureDisp.EquipStates.NONE)
 					{
 						this.RequestCheckDialog(in_item, in_button.loadedItem);
 					}

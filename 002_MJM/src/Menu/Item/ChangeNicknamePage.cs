@@ -407,7 +407,7 @@ namespace Menu.Item
             if (display != null && !isValid)
             {
                 busy = true;
-                using (var dialog = new MessageDialog("不適切な文字が含まれています", MessageDialog.ButtonType.Close))
+                using (var dialog = new MessageDialog("不適切な文字が含まれています", MessageDialog.ButtonType.OK))
                 {
                     dialog.OnPush.AddEventListener(btn =>
                     {
@@ -523,7 +523,7 @@ namespace Menu.Item
 
         IEnumerator showResultTask(string message)
         {
-            using (var dialog = new MessageDialog(message, MessageDialog.ButtonType.Close))
+            using (var dialog = new MessageDialog(message, MessageDialog.ButtonType.OK))
             {
                 bool busy = true;
                 dialog.OnPush.AddEventListener( (btn)=>

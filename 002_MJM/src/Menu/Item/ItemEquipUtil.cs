@@ -1073,6 +1073,34 @@ namespace Menu.Item
 			return result;
 		}
 
+		/// <summary>
+		/// 下取り価格（銅メダル）。ヘッダーの売値がそのまま枚数になる。売値の無いアイテムは false。
+		/// </summary>
+		public static bool getItemRecyclePrice(ItemHeader in_header, out MedalExchangeShopPrice out_price)
+		{
+			out_price = new MedalExchangeShopPrice(0, 0, 0);
+			if (in_header.SellingPrice <= 0)
+			{
+				return false;
+			}
+			out_price = new MedalExchangeShopPrice(in_header.SellingPrice, 0, 0);
+			return true;
+		}
+
+		/// <summary>
+		/// カードの下取り価格（銅メダル）。ヘッダーの下取り値が枚数になる。値の無いカードは false。
+		/// </summary>
+		public static bool getCardRecyclePrice(CardItemHeader in_header, out MedalExchangeShopPrice out_price)
+		{
+			out_price = new MedalExchangeShopPrice(0, 0, 0);
+			if (in_header == null || in_header.TradeinPrice <= 0)
+			{
+				return false;
+			}
+			out_price = new MedalExchangeShopPrice(in_header.TradeinPrice, 0, 0);
+			return true;
+		}
+
 		public static bool isItemRecycleEnable(ItemHeader in_header)
 		{
 			if (in_header.IsGoldItem)

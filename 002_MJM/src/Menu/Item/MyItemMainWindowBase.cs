@@ -90,6 +90,24 @@ namespace Menu.Item
             m_bg_auth.Play();
         }
 
+        /// <summary>
+        /// Screen rectangle of the background's WEBVIEW__POS layer, with y measured from the top of
+        /// the screen as the web view expects. False, with an empty rectangle, when there is no
+        /// background or no such layer.
+        /// </summary>
+        protected bool getWebViewScreenRectFromBG(out UnityEngine.Rect dst_rect)
+        {
+            dst_rect = new UnityEngine.Rect();
+            if (m_bg_auth == null || m_bg_auth.composition == null) { return false; }
+
+            var ae_layer = m_bg_auth.composition.FindLayerByName("WEBVIEW__POS");
+            if (ae_layer == null) { return false; }
+
+            dst_rect = DraveBex.Conversion.AELayerToRect(m_bg_auth, ae_layer);
+            dst_rect.y = UnityEngine.Screen.height - dst_rect.yMax;
+            return true;
+        }
+
         protected void SetReferenceToBG(DraveBex.AEPlayer in_bg_auth)
         {
             // The first background wins. A reference is taken only if RequestBG or an earlier call
@@ -736,7 +754,7 @@ namespace Menu.Item
                 isAndroidButtonAdded = false;
             }
 
-            public override void Update()
+            public void Update()
             {
                 // 追加されていなければ追加する。
                 if (!isAndroidButtonAdded)

@@ -358,7 +358,7 @@ namespace Menu.Item
 		{
 			//アイコンのひな型を作成する
 			TreasureDispPaiColor paiColorIconDisp =
-				new TreasureDispPaiColor(in_header, isDefault: isDefault, depth_offset: 10, screen_id: AEScreens.User);
+				new TreasureDispPaiColor(in_header, isDefault: isDefault, priority: 10, aeScreens: AEScreens.User);
 
 			//画面設定
 			AEFunctions.ConnectToLayoutPivot(paiColorIconDisp.gameObject, AEScreens.User, LayoutBase.CONTENT_CENTER,

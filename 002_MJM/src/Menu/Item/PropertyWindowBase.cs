@@ -12,6 +12,7 @@ using MJM.SystemUI;
 using System.Collections.Generic;
 using System.Net;
 using UnityEngine;
+using TreasureProperty = MJM.Item.Treasure.TreasureProperty;
 
 namespace Menu.Item
 {

@@ -408,7 +408,7 @@ namespace Menu.Item
 
                     // Both the trade check and the recycle check can force discard; either one
                     // hides the price.
-                    if (item_header.CanTrade == false)
+                    if (item_header.IsPresentOK == false)
                     {
                         args.m_sell_mode = PropertyWindowBase.PropertyArgs.SellMode.DISCARD;
                         args.m_disp_price = false;

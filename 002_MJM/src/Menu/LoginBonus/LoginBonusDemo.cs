@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using MJM.Item;
 
 using MJM;
+using Avatar = MJM.Avatar;
+using CardItem = MJM.CardItem;
 
 namespace Menu.LoginBonus {
 	public static class LoginBonusDemo {

@@ -32,9 +32,9 @@ namespace Menu.PV
 			
 			this.groupKeyTextField = new AEWidget.AEWidgetTextField(	DraveBex.FileSets.MENU.GAME_ONLINE.FileSet, (string)DraveBex.FileSets.MENU.GAME_ONLINE.CompList.TEXTFIELD,
 																		12, MenuAEManager.Instance.UserScreenManager,
-																		targetLayerName: "MAIN__TEXT",
-																		loopCompositionName: "LOOP",
-																		inputCompositionName: "INPUT" );
+																		textLayerName: "MAIN__TEXT",
+																		loopMarkerName: "LOOP",
+																		pushMarkerName: "INPUT" );
 			this.groupKeyTextField.WriteTargetText = groupKey;
 			// Clears the placeholder text layer.
 			this.groupKeyTextField.aePlayer.FindTextLayer( "DEF__TEXT" ).Text = string.Empty;

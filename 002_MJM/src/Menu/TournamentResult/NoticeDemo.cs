@@ -88,7 +88,7 @@ namespace Menu.TournamentResult
         // コルーチン
         private IEnumerator m_demo_task;
         //-----------------------------------------
-        public NoticeDemo(NoticeDemo.Args in_args)
+        public NoticeDemo(Args in_args)
         {
             // The coroutine starts as soon as the object is built. Callers then poll IsFinished.
             // The handle is kept so that Dispose can stop the coroutine if the object is torn down
@@ -99,7 +99,7 @@ namespace Menu.TournamentResult
 
         public bool IsFinished { get { return this.m_is_finished; } }
 
-        private IEnumerator DemoTask(NoticeDemo.Args in_args)
+        private IEnumerator DemoTask(Args in_args)
         {
             // 共通パラメータ
             int base_prio = 31;
@@ -345,8 +345,8 @@ namespace Menu.TournamentResult
                     //===============================
                     // 結果
                     bool is_win = in_args.MyRank < in_args.ProRank;
-                    FileManage.CompData comp = is_win ? FileSets.MENU.TOUR_KEKKA.CompList.STAGE_WIN : FileSets.MENU.TOUR_KEKKA.CompList.STAGE_LOSE;
-                    win_auth = AEItemCreator.CreateAEPlayar(comp, AEScreens.ItemMenu);
+                    FileManage.CompData result_comp = is_win ? FileSets.MENU.TOUR_KEKKA.CompList.STAGE_WIN : FileSets.MENU.TOUR_KEKKA.CompList.STAGE_LOSE;
+                    win_auth = AEItemCreator.CreateAEPlayar(result_comp, AEScreens.ItemMenu);
                     win_auth.priority = base_prio + m_prio_ofs_win;
                     win_auth.wrapMode = AEU.WrapMode.Once;
                     AEFunctions.SnapToAELayer(main_auth, "WIN_LOSE__POS", win_auth);

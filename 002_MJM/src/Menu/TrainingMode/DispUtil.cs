@@ -13,6 +13,24 @@ namespace Menu.TrainingMode
 {
 	internal static class DispUtil
 	{
+		/// <summary>
+		/// 指定レイヤの矩形（テキストを置くワールド座標）。レイヤが無ければ空の矩形で false。
+		/// </summary>
+		public static bool getTextRect(AEWidgetPlayer in_player, string in_layer_name, out Rect out_rect)
+		{
+			out_rect = new Rect();
+			if (in_player == null || in_player.composition == null) { return false; }
+			AE.ILayer layer = in_player.composition.FindLayerByName(in_layer_name);
+			if (layer == null) { return false; }
+
+			Bounds bounds = AEU.Conversion.GetLayerBounds(in_player, layer);
+			Matrix4x4 to_world = in_player.transform.localToWorldMatrix;
+			Vector3 a = to_world.MultiplyPoint3x4(bounds.min);
+			Vector3 b = to_world.MultiplyPoint3x4(bounds.max);
+			out_rect = Rect.MinMaxRect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y));
+			return true;
+		}
+
 		public static string removeLineFeed(string in_text)
 		{
 			if (string.IsNullOrEmpty(in_text)){
@@ -55,6 +73,7 @@ namespace Menu.TrainingMode
 
 			SpriteDB db;
 
+			using (AE.IComposition composition = DraveBex.FileSets.MENU.TRAINING.FileSet.NewComposition("SPRITES"))
 			{
 				if (composition == null)
 				{

@@ -448,7 +448,7 @@ namespace Menu.TrainingMode
                 // WAIT_RESPONSE ensures. When none are left stopped, the grade caption follows.
                 foreach( AEPlayer response_mark in m_effect_parts )
                 {
-                    if( response_mark.playState == DraveBex.PlayState.Stop ){
+                    if( response_mark.playState == DraveBex.PlayState.Stopped ){
                         response_mark.Play();
                         SoundManager.requestSystemSE( Sound.SoundDefines.SYS_SE_BUTTON_TYPE2, SoundManager.SourceCategory.SE_2D );
                         m_seq_timer = RESULT_OX_START_INTERVAL;

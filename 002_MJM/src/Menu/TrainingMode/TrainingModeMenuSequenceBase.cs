@@ -35,7 +35,7 @@ internal class TrainingModeMenuSequenceBase : SequenceBase<MenuSequenceManager> 
 
 	private IEnumerator loadChapterTask(OnLoadChapterEnded in_func) {
 		using(var loader = new Training.ChapterDataLoader()) {
-			loader.LoadFromResources(Training.Util.CHAPTER_DATA_ROOT_DIR);
+			loader.LoadFromResources(GlobalTrainingStatus.BookMark.ChapterDataRootDir);
 			// Waits frame by frame until the loader either finishes or fails; neither flag is set
 			// yet at this point.
 			while(!loader.IsLoaded && !loader.IsError) {

@@ -1,4 +1,3 @@
-using AEAnimation;
 using DraveBex;
 using DraveBex.FileSets;
 using AEWidget;

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using MJM.Network;
 using MJM.Network.Playdata;
-using CommonPacket;
-using AE.Widget.Footage;
-using AEUI;
 using AEWidget;
-using AEAnimation;
 using AEWidget.Footage;
 using AE;
 using MJM;
-using AEAssets.FileSets;
 using DraveBex;
 using DraveBex.FileSets;
+using FileSets = DraveBex.FileSets;
 using Result;
 
 namespace Result.Ranking

@@ -1,12 +1,8 @@
 using System;
 using UnityEngine;
-using MJM.PlayerPrefsAccessor;
 using MJM.SequenceAuthController;
-using Cmn.Data;
 using Sound;
 
-using MJM.CardItem.Bingo;
-using MJM.CardItem.Challenge;
 
 namespace Result.ResultCardItem
 {

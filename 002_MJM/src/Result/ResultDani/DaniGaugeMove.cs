@@ -35,7 +35,7 @@ namespace Result.ResultDani
 		public float Exp { get; private set; }
 
 		/// <summary>Exp still to be poured into the gauge.</summary>
-		public int AddExp { get { return (int)this.restAddExp; } }
+		public int AddExp { get { return Mathf.RoundToInt(this.restAddExp); } }
 
 		/// <summary>Set while counting when the counter SE is due; the caller clears it.</summary>
 		public bool RequestSeFlag { get; set; }

@@ -63,21 +63,21 @@ namespace Result.ResultDani
         private MJM.SequenceAuthController.AuthParam mainAuthParam = new MJM.SequenceAuthController.AuthParam(AEU.FileSets.RESULT.GAUGE.CompList.WINDOW_GAUGE, 0, AEU.WrapMode.ClampForever, true, false );
         private MJM.SequenceAuthController.AuthParam[] partsAuthParams = new MJM.SequenceAuthController.AuthParam[]
         {
-            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.RAINBOW,        AEU.WrapMode.Once, false, false ),
+            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.RAINBOW,        AEU.WrapMode.Loop, false, false ),
             new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.ARROW,          AEU.WrapMode.ClampForever, true, false ),
-            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.FLAG_UP,        AEU.WrapMode.Once, true, false ),
-            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.FLAG_ZERO,      AEU.WrapMode.Once, true, false ),
-            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.FLAG_DOWN,      AEU.WrapMode.Once, true, false ),
+            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.FLAG_UP,        AEU.WrapMode.Loop, true, false ),
+            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.FLAG_ZERO,      AEU.WrapMode.Loop, true, false ),
+            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.FLAG_DOWN,      AEU.WrapMode.Loop, true, false ),
             new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.EXP_WAKU_COLOR, AEU.WrapMode.ClampForever, false, false ),
             new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.EXP_WAKU_COLOR, AEU.WrapMode.ClampForever, false, false ),
             new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.EXP_WAKU_COLOR, AEU.WrapMode.ClampForever, false, false ),
             new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.EXP_WAKU_COLOR, AEU.WrapMode.ClampForever, false, false ),
             new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList._4MA_GAUGE_L,   AEU.WrapMode.ClampForever, false, false ),
             new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList._3MA_GAUGE_L,   AEU.WrapMode.ClampForever, false, false ),
-            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.AWA,            AEU.WrapMode.Once, false, false ),
+            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.AWA,            AEU.WrapMode.Loop, false, false ),
             new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.GAUGE_MASK,     AEU.WrapMode.ClampForever, true, false ),
-            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.WATER_MOV,      AEU.WrapMode.Once, true, false ),
-            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList._4MA_DAI,       AEU.WrapMode.Once, true, false ),
+            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList.WATER_MOV,      AEU.WrapMode.Loop, true, false ),
+            new MJM.SequenceAuthController.AuthParam( AEU.FileSets.RESULT.GAUGE.CompList._4MA_DAI,       AEU.WrapMode.ClampForever, true, false ),
         };
 
         public GaugeDisplay( GaugeStatus status, int priority )

@@ -3,9 +3,6 @@ using DraveBex;
 using AEWidget.Footage;
 using MJM;
 using MJM.SequenceAuthController;
-using MJM.SequenceAuthController.Auths;
-using MJM.Sound;
-using MJM.Sound.SoundDefines;
 
 
 namespace Result.ResultEffect
@@ -96,7 +93,7 @@ namespace Result.ResultEffect
 				this.partsAuthParams[i] = 
 					new AuthParam(this.compName,								
 								priority,
-							    AE.Unity.WrapMode.Once		,				//ループ
+							    DraveBex.WrapMode.Once		,				//ループ
 							    true,										// 始まったら進める
 							    false);										// SEピッチの連続性
 			}
@@ -136,7 +133,7 @@ namespace Result.ResultEffect
 				this.partsAuthParams[i] = 
 					new AuthParam(this.compName,								
 								priority,
-							    AE.Unity.WrapMode.Once		,				//ループ
+							    DraveBex.WrapMode.Once		,				//ループ
 							    true,										// 始まったら進める
 							    false);										// SEピッチの連続性
 			}
@@ -211,7 +208,7 @@ namespace Result.ResultEffect
 
 
 				// プレイが終了した奴は消してしまう
-				if( playr.playState == AE.Unity.PlayState.Playing )
+				if( playr.playState == DraveBex.PlayState.Playing )
 				{
 					is_finish = false;
 				}

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace Selnolix.Mahjong
 {
-    public class ExitButton : Selnolix.Mahjong.ButtonBase
+    public class ExitButton : ButtonBase
     {
         GameManager mGameManager;
         /// <summary>

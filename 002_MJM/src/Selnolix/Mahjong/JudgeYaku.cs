@@ -507,7 +507,7 @@ namespace Selnolix.Mahjong
             // 重複チェックする前にパターンを並び替え
             foreach (AgariPattern agari in tmp_agari)
             {
-                if (agari.type != AGARI.KOKUSI || agari.type != AGARI.THITOI || agari.type != AGARI.TEHAI)
+                if (agari.type != AGARI.KOKUSI || agari.type != AGARI.THITOI || agari.type != AGARI.NONE)
                 {
                     int[] swaping = new int[3];
                     for (i = 0; i < 3; i++)
@@ -554,11 +554,11 @@ namespace Selnolix.Mahjong
             // 重複したパターンの確認・除去
             List<AgariPattern> new_agari = new List<AgariPattern>();
 
-            // Patterns still of type TEHAI are the leftover workspaces that never reached 14
+            // Patterns still of type NONE are the leftover workspaces that never reached 14
             // tiles, so they are dropped. Identical type-plus-tile patterns are kept only once.
             foreach (AgariPattern agari in tmp_agari)
             {
-                if (agari.type != AGARI.TEHAI)
+                if (agari.type != AGARI.NONE)
                 {
                     bool flag = true;
 

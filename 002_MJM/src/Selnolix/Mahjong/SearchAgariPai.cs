@@ -11,7 +11,7 @@ namespace Selnolix.Mahjong
     {
         /// <summary>
         /// Distinct tile ids in the hand in ascending order, padded with 9999; every scan stops at
-        /// the first entry &gt;= PaiId.NUM.
+        /// the first entry &gt;= JanPai.TYPE_MAX.
         /// </summary>
         static int[]    PaiIndex;
         /// <summary>
@@ -53,18 +53,18 @@ namespace Selnolix.Mahjong
                 int[]   jihai_ids       = {
                     (int)PaiId.TON,
                     (int)PaiId.NAN,
-                    (int)PaiId.SHA,
+                    (int)PaiId.SHAH,
                     (int)PaiId.PE,
                     (int)PaiId.HAKU,
                     (int)PaiId.HATU,
-                    (int)PaiId.TYUN,
+                    (int)PaiId.CYUN,
                     
-                    (int)PaiId.S1,
-                    (int)PaiId.S9,
-                    (int)PaiId.W1,
-                    (int)PaiId.W9,
-                    (int)PaiId.P1,
-                    (int)PaiId.P9,
+                    (int)PaiId.SOZU_1,
+                    (int)PaiId.SOZU_9,
+                    (int)PaiId.MANZU_1,
+                    (int)PaiId.MANZU_9,
+                    (int)PaiId.PINZU_1,
+                    (int)PaiId.PINZU_9,
                 };
                 int blank_index = 0;
                 foreach ( var jihai_id in jihai_ids ) {
@@ -189,7 +189,7 @@ namespace Selnolix.Mahjong
         {
             int pai_id = PaiIndex[index];
             // Index points at padding, so there is no tile to remove.
-            if ( (int)PaiId.NUM <= pai_id ) {
+            if ( JanPai.TYPE_MAX <= pai_id ) {
                 return;
             }
             if ( 2 <= pai[pai_id] ) {
@@ -201,7 +201,7 @@ namespace Selnolix.Mahjong
         {
             for ( int i = index; i < PaiIndex.Length; ++i ) {
                 int pai_id = PaiIndex[i];
-                if ( (int)PaiId.NUM <= pai_id ) {
+                if ( JanPai.TYPE_MAX <= pai_id ) {
                     break;
                 }
                 if ( 3 <= pai[pai_id] ) {
@@ -215,12 +215,12 @@ namespace Selnolix.Mahjong
         {
             for ( int i = index; i < PaiIndex.Length; ++i ) {
                 int pai_id = PaiIndex[i];
-                if ( (int)PaiId.NUM <= pai_id ) {
+                if ( JanPai.TYPE_MAX <= pai_id ) {
                     break;
                 }
                 // Honours never form runs, and pai_id % 9 < 7 keeps start tiles at 1 to 7 of a
                 // suit, so pai_id + 2 stays inside the same suit.
-                if ( pai_id < (int)PaiId.Z1 && pai_id % 9 < 7 && 0 < pai[pai_id] && pai[pai_id + 1] != 0 && pai[pai_id + 2] != 0 ) {
+                if ( pai_id < (int)PaiId.TON && pai_id % 9 < 7 && 0 < pai[pai_id] && pai[pai_id + 1] != 0 && pai[pai_id + 2] != 0 ) {
                     pai[pai_id]--;
                     pai[pai_id + 1]--;
                     pai[pai_id + 2]--;
@@ -238,7 +238,7 @@ namespace Selnolix.Mahjong
             if ( pai_num <= 2 ) {
                 if ( pai_num <= 1 ) {
                     foreach ( int pai_id in PaiIndex ) {
-                        if ( (int)PaiId.NUM <= pai_id ) {
+                        if ( JanPai.TYPE_MAX <= pai_id ) {
                             break;
                         }
                         if ( 0 < pai[pai_id] ) {
@@ -249,7 +249,7 @@ namespace Selnolix.Mahjong
                     }
                 } else {
                     foreach ( int pai_id in PaiIndex ) {
-                        if ( (int)PaiId.NUM <= pai_id ) {
+                        if ( JanPai.TYPE_MAX <= pai_id ) {
                             break;
                         }
 
@@ -257,7 +257,7 @@ namespace Selnolix.Mahjong
                         if ( 2 == pai[pai_id] ) {
                             Agaripai[pai_id] = true;
                             break;
-                        } else if ( pai_id < (int)PaiId.Z1 && pai_id % 9 < 8 && 0 < pai[pai_id] ) {
+                        } else if ( pai_id < (int)PaiId.TON && pai_id % 9 < 8 && 0 < pai[pai_id] ) {
                             if ( 0 < pai[pai_id + 1] ) {
                                 // Two adjacent tiles: e.g. 4 and 5 wait on 3 and 6, while 1-2
                                 // waits only on 3 and 8-9 only on 7.
@@ -285,7 +285,7 @@ namespace Selnolix.Mahjong
         {
             int pai_num = 0;
             foreach ( int pai_id in PaiIndex ) {
-                if ( (int)PaiId.NUM <= pai_id ) {
+                if ( JanPai.TYPE_MAX <= pai_id ) {
                     break;
                 }
                 pai_num += pai[pai_id];

@@ -43,7 +43,7 @@ namespace MJM.CardItem
 	public static int PaiDataToBingoPaiValue(PaiData pd)
 	{
 		// An empty tile becomes FREE, whatever its aka flag.
-		if( pd.paiNum == PaiNum._Null )
+		if( pd.paiNum == PaiNum.PN_NULL )
 		{
 			return CardItemBingo.DataFree;
 		}

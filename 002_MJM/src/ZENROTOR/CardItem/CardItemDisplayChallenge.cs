@@ -697,7 +697,7 @@ namespace MJM.CardItem
 
         /// <summary>
         /// Decides whether the current match gets a stamp now. Chicha stamps only when the status
-        /// is not Normal and recovery mode is off. NoFurikomi stamps only on failure. Other types
+        /// is not Undecided and recovery mode is off. NoFurikomi stamps only on failure. Other types
         /// stamp when the card succeeded or failed, or the match score succeeded.
         /// </summary>
         private bool isStumpPush(ChallengeType challengeType, IScore current, bool isSuccess, bool isFail)
@@ -712,7 +712,7 @@ namespace MJM.CardItem
                     {
                         return false;
                     }
-                    if (chichaScore.MyStatus == MJM.CardItem.ChallengeScore.ChichaScore.Status.Normal)
+                    if (chichaScore.MyStatus == MJM.CardItem.ChallengeScore.ChichaScore.Status.Undecided)
                     {
                         return false;
                     }

@@ -81,7 +81,7 @@ namespace MJM.InAppPurchase
 			// On failure the shop reads as closed and the campaign as none, whatever the server
 			// sent.
 			IsOpen = success && isOpen;
-			Campaign = (success) ? campaignStat : CampaignStatus.none;
+			Campaign = (success) ? campaignStat : CampaignStatus.CAMPAIGN_NOT_BEEN;
 			isReceived = true;
 		}
 		

@@ -99,6 +99,7 @@ namespace MJM.SequenceAuthController
         AEAuthScreenManager screenManager;
         bool connectAuthPartsToMain;
         string[] notConnectAuthParts;
+        bool requestAuthPartsOnlyExistLayer;
 
         /// <summary>
         /// The parent player goes first, and the parts, which may be parented under its transform,
@@ -171,18 +172,23 @@ namespace MJM.SequenceAuthController
             this.screenManager = screenManager;
             this.connectAuthPartsToMain = connectAuthPartsToMain;
             this.notConnectAuthParts = notConnectAuthParts;
+            this.requestAuthPartsOnlyExistLayer = false;
         }
 
         /// <summary>
         /// AEファイル指定でパラメータセット
+        /// isDestroyMaterial: the players' compositions, with their materials, are released on
+        /// Dispose in any case. RequestAuthPartsOnlyExistLayer: a part requested with a tag whose
+        /// layer is missing from the main composition is not played.
         /// </summary>
-        public void setAuthParams(AEAuthFileSet fileAssets, AuthParam authPlayerParam, AuthParam[] authPartsParams, int authPartsBasePriority, AEAuthScreenManager screenManager = null, bool connectAuthPartsToMain = false, string[] notConnectAuthParts = null)
+        public void setAuthParams(AEAuthFileSet fileAssets, AuthParam authPlayerParam, AuthParam[] authPartsParams, int basePriority, AEAuthScreenManager screenManager = null, bool connectAuthPartsToMain = false, string[] NotConnectAuthParts = null, bool isDestroyMaterial = false, bool RequestAuthPartsOnlyExistLayer = false)
         {
             // The string overload clears fileAssets and the preload flag, so both must be set
             // again after the call, not before it.
-            this.setAuthParams(string.Empty, authPlayerParam, authPartsParams, authPartsBasePriority, screenManager, connectAuthPartsToMain, notConnectAuthParts);
+            this.setAuthParams(string.Empty, authPlayerParam, authPartsParams, basePriority, screenManager, connectAuthPartsToMain, NotConnectAuthParts);
             this.fileAssets = fileAssets;
             this.fileAssetsPreLoad = true;
+            this.requestAuthPartsOnlyExistLayer = RequestAuthPartsOnlyExistLayer;
         }
 
         void onAuthPlayEnd(object sender)
@@ -485,6 +491,8 @@ namespace MJM.SequenceAuthController
         public AEPlayer requestAuthParts(string authCompName, string tag = "", SnapMode snapMode = SnapMode.None)
         {
             if (this.authPartsPlayers == null) return null;
+            if (this.requestAuthPartsOnlyExistLayer && tag != string.Empty && this.authPlayer != null
+                && AEFunctions.FindLayerByPath(this.authPlayer.composition, tag) == null) return null;
             for (int i = 0; i < this.authPartsParams.Length; i++) {
                 if (this.authPartsParams[i].authCompName != authCompName) continue;
                 // With an empty tag the first slot with a matching comp is taken, even if it is in

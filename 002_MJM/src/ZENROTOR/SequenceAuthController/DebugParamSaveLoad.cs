@@ -57,7 +57,7 @@ namespace MJM.SequenceAuthController
             var date = DateTime.Now.ToString("yyyyMMdd HHmmss");
 
             //--ＩＤ取得
-            var id = BribeVex.SpAPI.get_arg_id();
+            var id = BribeVex.SpAPI.get_arg_id().ToString();
 
             //--ファイル名作成
             string fname = "";

@@ -5,6 +5,7 @@ using UnityEngine;
 using AEU = DraveBex;
 using DraveBex;
 using MJM;
+using FileSets = DraveBex.FileSets;
 
 namespace Game.Console.Impl.Effect
 {

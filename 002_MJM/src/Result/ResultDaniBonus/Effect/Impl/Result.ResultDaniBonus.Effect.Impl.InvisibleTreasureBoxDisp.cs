@@ -5,7 +5,6 @@ using MJM.Item;
 using MJM.Item.Treasure.TreasureBoxDisp;
 using MJM.Item.Treasure.TreasureBoxDisp.Impl;
 using MJM.SequenceAuthController;
-using MJM.SequenceAuthController.Auths;
 
 
 namespace Result.ResultDaniBonus.Effect.Impl

@@ -13,28 +13,28 @@ namespace MJM.Item.Treasure.TreasureDisp
             switch (treasure.ItemType)
             {
                 case TreasureItemType.CustomizeItem:
-                    // The "as" casts yield null when the data's runtime type does not match its
-                    // ItemType, and the null is passed on to the constructor.
-                    ItemHeader itemHeader = treasure as ItemHeader;
+                    // The data types are structs, so each is unboxed by a cast; a runtime type that does
+                    // not match its ItemType throws InvalidCastException. Cards are a class and use "as".
+                    ItemHeader itemHeader = (ItemHeader)treasure;
                     return new TreasureDispAvatarItemGenTex(itemHeader, isDefault, priority, aeManager);
                 case TreasureItemType.Card:
                     MJM.CardItem.CardItemHeader cardHeader = treasure as MJM.CardItem.CardItemHeader;
                     return CardTreasureDispCreator(cardHeader, priority, aeManager);
                 // Medals use the old medal display.
                 case TreasureItemType.Medal:
-                    TreasureMedal medal = treasure as TreasureMedal;
+                    TreasureMedal medal = (TreasureMedal)treasure;
                     return new TreasureDispMedalOld(medal, priority, aeManager);
                 case TreasureItemType.MJChip:
-                    TreasureMJChip mjChip = treasure as TreasureMJChip;
+                    TreasureMJChip mjChip = (TreasureMJChip)treasure;
                     return new TreasureDispChip(mjChip, priority, aeManager);
                 case TreasureItemType.CasinoChip:
-                    TreasureCasinoChip cashinoChip = treasure as TreasureCasinoChip;
+                    TreasureCasinoChip cashinoChip = (TreasureCasinoChip)treasure;
                     return new TreasureDispCasinoChip(cashinoChip, priority, aeManager);
                 case TreasureItemType.Voice:
-                    ItemHeader voiceHeader = treasure as ItemHeader;
+                    ItemHeader voiceHeader = (ItemHeader)treasure;
                     return new TreasureDispVoice(voiceHeader, priority, aeManager);
                 case TreasureItemType.BGM:
-                    ItemHeader bgmHeader = treasure as ItemHeader;
+                    ItemHeader bgmHeader = (ItemHeader)treasure;
                     return new TreasureDispBGM(bgmHeader, priority, aeManager);
                 default:
                     return null;

@@ -41,13 +41,13 @@ namespace MJM.Item.Treasure.TreasureDisp.Impl
 
 
 					//アニメーションステート定義
-					var waitAnim		= new AEWidget.State.MarkerAuthState( base.aePlayer , comp , WaitMarkerName , playAtRecordStart: true , stack: true , AEU.WrapMode.Loop , AEU.PlayState.Playing , 1f );
+					var waitAnim		= new AEWidget.State.MarkerAuthState( base.aePlayer , comp , WaitMarkerName , true , true , AEU.WrapMode.Loop , AEU.PlayState.Playing , 1f );
 					// loopAnim and btnLoopAnim play the same marker. Keeping them as separate
 					// states lets the idle loop and the touch-ready loop answer different
 					// commands.
-					var loopAnim		= new AEWidget.State.MarkerAuthState( base.aePlayer , comp , LoopMarkerName , playAtRecordStart: true , stack: true , AEU.WrapMode.Loop , AEU.PlayState.Playing , 1f );
-					var btnLoopAnim		= new AEWidget.State.MarkerAuthState( base.aePlayer , comp , LoopMarkerName , playAtRecordStart: true , stack: true , AEU.WrapMode.Loop , AEU.PlayState.Playing , 1f );
-					var pushAnim 		= new AEWidget.State.MarkerAuthState( base.aePlayer , comp , PushMarkerName , playAtRecordStart: true , stack: true , AEU.WrapMode.Once , AEU.PlayState.Playing , 1f );
+					var loopAnim		= new AEWidget.State.MarkerAuthState( base.aePlayer , comp , LoopMarkerName , true , true , AEU.WrapMode.Loop , AEU.PlayState.Playing , 1f );
+					var btnLoopAnim		= new AEWidget.State.MarkerAuthState( base.aePlayer , comp , LoopMarkerName , true , true , AEU.WrapMode.Loop , AEU.PlayState.Playing , 1f );
+					var pushAnim 		= new AEWidget.State.MarkerAuthState( base.aePlayer , comp , PushMarkerName , true , true , AEU.WrapMode.Once , AEU.PlayState.Playing , 1f );
 
 					//アニメーションのステート遷移
 					base.AddTransition( loopAnim	,	AEWidget.Command.OnDataChange , btnLoopAnim , sender => OnWaitEnded.Exec( this ));

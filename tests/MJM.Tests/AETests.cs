@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace MJM.Tests
+{
+    public class AETests : EngineTest
+    {
+        [Fact]
+        public void CompositionKeyFramesPlayOverTimeOnTheScreenManager()
+        {
+            var screen = new GameObject("screen").AddComponent<AEAuthScreenManager>();
+            var player = new GameObject("player").AddComponent<AEAuthPlayer>();
+            player.manager = screen;
+
+            var comp = new AE.Impl.Composition();
+            comp.duration = 1.0f; comp.frameRate = 60; comp.width = 200; comp.height = 100;
+            var layer = new AE.Impl.Layer();
+            layer.name = "MOVE";
+            layer.inPoint = 0; layer.duration = 1.0f; layer.stretchTime = 1.0f;
+            layer.layerFlags = AE.LayerFlags.VideoActive;
+            comp.AddLayer(layer);
+            layer.anchorPoint = Vector3.zero; layer.position = Vector3.zero; layer.orientation = Vector3.zero;
+            layer.rotate = Vector3.zero; layer.scale = new Vector3(100, 100, 100); layer.opacity = 100;
+            layer.SetAnimation(AE.CID.ADBE_PositionX, new[] { new AE.AnimKey(0, 0, 0, 0), new AE.AnimKey(0.5f, 300, 0, 0), new AE.AnimKey(1.0f, 100, 0, 0) });
+            comp.markers = new System.Collections.Generic.List<AE.Marker>();
+            player.composition = comp;
+            player.wrapMode = DraveBex.WrapMode.Once;
+            int ends = 0;
+            player.PlayEnd += s => ends++;
+            player.Play();
+
+            Assert.True(EngineLoop.RunUntil(() => player.currentTime >= 0.5f, 40));
+            Assert.InRange(layer.positionX, 299f, 300.01f);
+            Assert.Equal(DraveBex.PlayState.Playing, player.playState);
+            Assert.True(EngineLoop.RunUntil(() => ends == 1, 40));
+            Assert.Equal(DraveBex.PlayState.Stopped, player.playState);
+            Assert.InRange(layer.positionX, 99.9f, 100.1f);
+            EngineLoop.Run(10);
+            Assert.Equal(1, ends);
+        }
+    }
+}
