@@ -308,7 +308,7 @@ public class OverlayCutin : MonoBehaviour
 		m_cutin_plane.uv2 = new Vector2(0.0f, 0.0f);	// 左下
 		m_cutin_plane.uv3 = new Vector2(viewport.width, 0.0f);	// 右下
 		m_cutin_plane.priority = 10;
-		DraveBex.AEFunctions.SetAnchorPoint ( m_cutin_plane.gameObject, AEU.LayoutPivot.MIDDLE_CENTER );
+		DraveBex.AEFunctions.SetAnchorPoint ( m_cutin_plane.gameObject, AEU.LayoutPivot.MiddleCenter );
 		DraveBex.AEFunctions.ConnectToLayoutPivot ( m_cutin_plane.gameObject,
 		                                         DraveBex.AEScreens.GameConsole,
 		                                         DraveBex.LayoutBase.MIDDLE_CENTER,
@@ -333,7 +333,7 @@ public class OverlayCutin : MonoBehaviour
 		m_cutin_plane_small.uv2 = new Vector2(margin, 0.0f);	// 左下
 		m_cutin_plane_small.uv3 = new Vector2(viewport.width - margin, 0.0f);	// 右下
 		m_cutin_plane_small.priority = basePlanePriority;
-		DraveBex.AEFunctions.SetAnchorPoint ( m_cutin_plane_small.gameObject, AEU.LayoutPivot.MIDDLE_CENTER );
+		DraveBex.AEFunctions.SetAnchorPoint ( m_cutin_plane_small.gameObject, AEU.LayoutPivot.MiddleCenter );
 		DraveBex.AEFunctions.ConnectToLayoutPivot ( m_cutin_plane_small.gameObject,
 		                                         DraveBex.AEScreens.GameConsole,
 		                                         DraveBex.LayoutBase.MIDDLE_CENTER,
@@ -344,7 +344,7 @@ public class OverlayCutin : MonoBehaviour
 		m_kandora_waku_gold = createKandoraWaku("KANDORA_WAKU_GOLD", baseWakuPriority);
 		// テロップ
 		m_kandora_telop = GameConsole.spawnConsoleParts2D("KANDORA_MEKURI");
-		DraveBex.AEFunctions.SetAnchorPoint ( m_kandora_telop.gameObject, AEU.LayoutPivot.MIDDLE_CENTER );
+		DraveBex.AEFunctions.SetAnchorPoint ( m_kandora_telop.gameObject, AEU.LayoutPivot.MiddleCenter );
 		DraveBex.AEFunctions.ConnectToLayoutPivot( m_kandora_telop.gameObject, DraveBex.AEScreens.GameConsole, DraveBex.LayoutBase.MIDDLE_CENTER, DraveBex.LayoutMode.SAFE_AREA );
 		m_kandora_telop.wrapMode = AEU.WrapMode.Loop;
 		m_kandora_telop.priority = baseTelopPriority;
@@ -357,7 +357,7 @@ public class OverlayCutin : MonoBehaviour
 	// 槓ドラ演出用の枠を生成
 	DraveBex.AEPlayer createKandoraWaku(string in_auth_name, int in_priority) {
 		DraveBex.AEPlayer waku = GameConsole.spawnConsoleParts2D(in_auth_name);
-		DraveBex.AEFunctions.SetAnchorPoint ( waku.gameObject, AEU.LayoutPivot.MIDDLE_CENTER );
+		DraveBex.AEFunctions.SetAnchorPoint ( waku.gameObject, AEU.LayoutPivot.MiddleCenter );
 		DraveBex.AEFunctions.ConnectToLayoutPivot( waku.gameObject, DraveBex.AEScreens.GameConsole, DraveBex.LayoutBase.MIDDLE_CENTER, DraveBex.LayoutMode.SAFE_AREA );
 		waku.transform.localPosition = new Vector3(0, 60, 0);
 		waku.wrapMode = AEU.WrapMode.Loop;

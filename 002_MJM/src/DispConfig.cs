@@ -7,6 +7,8 @@ public class DispConfig : MonoBehaviour {
 
     public const int SeatMax = 4;
     public const int HandMax = 8;
+    public const int MAX_SEAT_NUM = SeatMax;
+    public const int YOU_SEAT = 0;
 
     #region レイヤー
     //!< LAYER.
@@ -162,6 +164,7 @@ public class DispConfig : MonoBehaviour {
     public enum GodhandBlurType : int {
         MESH_SCREEN = 0,    //!< メッシュをスクリーン解像度にして貼る.
         IMAGE_EFFECT,       //!< 基本の解像度でメッシュを貼ってカメラ全面にImageEffect.
+        OFF,
     }
     //!< 配色
     public enum TakuType : int {
@@ -179,6 +182,7 @@ public class DispConfig : MonoBehaviour {
 	public enum StartupMode : int {
 		DEFAULT = 0,
 		TEST_MODE,
+		BOOTLANCHER,
 	}
 
     #endregion
@@ -311,35 +315,35 @@ public class DispConfig : MonoBehaviour {
 		startup_mode = StartupMode.DEFAULT;
 
 		// サイズ設定
-		m_naki_size = new Vector3[(int)NORLATEC.NakiType.NUM];
+		m_naki_size = new Vector3[(int)NORLATEC.NakiType.MAX];
 
 		// A chi is three tiles with one turned sideways, so two upright widths plus one depth.
 		// With a tile size of (1, 1.4, 1.3) this gives x = 1*2 + 1.3 = 3.3.
-		m_naki_size[(int)NORLATEC.NakiType.NAKI_CHI] = new Vector3(
+		m_naki_size[(int)NORLATEC.NakiType.CHI] = new Vector3(
 			pai_size.x * 2.0f + pai_size.z * 1.0f,
 			pai_size.y,
 			pai_size.z
 		);
-		m_naki_size[(int)NORLATEC.NakiType.NAKI_PON] = new Vector3(
+		m_naki_size[(int)NORLATEC.NakiType.PON] = new Vector3(
 			pai_size.x * 2.0f + pai_size.z * 1.0f,
 			pai_size.y,
 			pai_size.z
 		);
 		// This uses the same width as a chi, but the depth is two tile widths instead of one tile
 		// depth. With x = 1 the depth comes out as 2.
-		m_naki_size[(int)NORLATEC.NakiType.NAKI_ANKAN_FRONT] = new Vector3(
+		m_naki_size[(int)NORLATEC.NakiType.KAKAN] = new Vector3(
 			pai_size.x * 2.0f + pai_size.z * 1.0f,
 			pai_size.y,
 			pai_size.x * 2.0f
 		);
 		// Four upright tiles side by side, so 4 * pai_size.x. With x = 1 the width is 4.
-		m_naki_size[(int)NORLATEC.NakiType.NAKI_KAKAN_PACK] = new Vector3(
+		m_naki_size[(int)NORLATEC.NakiType.ANKAN] = new Vector3(
 			pai_size.x * 4.0f,
 			pai_size.y,
 			pai_size.z
 		);
 		// Three upright widths plus one sideways depth. With x = 1 and z = 1.3 the width is 4.3.
-		m_naki_size[(int)NORLATEC.NakiType.NAKI_KAKAN_ADD] = new Vector3(
+		m_naki_size[(int)NORLATEC.NakiType.MINKAN] = new Vector3(
 			pai_size.x * 3.0f + pai_size.z * 1.0f,
 			pai_size.y,
 			pai_size.z

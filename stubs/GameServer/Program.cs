@@ -21,6 +21,7 @@ namespace GameServer
         public bool LicenseAgreed = true;
         public PlayData Play;   // null until account/createPlayData
         public string Session;  // the session cookie value given at the first login
+        public byte[] AvatarImage; // the PNG last sent by userdata/uploadAvatar
     }
 
     /// <summary>The play data created by account/createPlayData.</summary>
@@ -31,6 +32,12 @@ namespace GameServer
         public int CharaID;
         public Dictionary<string, long> Equip = new Dictionary<string, long>();
         public int PlayCount;
+        // Profile as playdata/getPlaydata reports it: a new player starts at 10 kyu (DaniLevel 0) with the starting chips.
+        public int Dani4 = 0, Dani3 = 0, DaniExp4, DaniExp3, Rating4 = 1500, Rating3 = 1500;
+        public int Chip = 1000, Gold, Bronze, Silver, GoldMedal, Mileage;
+        public int MemberRank = 1;           // MemberRank.Normal
+        public int PaiColorItem, AgariEffectItem;
+        public int ReportCount;
     }
 
     static class Program
@@ -67,12 +74,13 @@ namespace GameServer
             try
             {
                 string path = ctx.Request.Url.AbsolutePath.Trim('/');
+                byte[] upload = ReadBinaryBody(ctx.Request);
                 NameValueCollection q = ReadQuery(ctx.Request);
                 int status;
                 object body;
                 lock (gate)
                 {
-                    body = Handle(path, q, ctx, out status);
+                    body = Handle(path, q, upload, ctx, out status);
                 }
                 Console.WriteLine("{0} {1} -> {2}", ctx.Request.HttpMethod, path, status);
                 byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body));
@@ -119,10 +127,35 @@ namespace GameServer
             return new Dictionary<string, object> { { "status_code", "ERROR_SESSION" } };
         }
 
-        static object Handle(string path, NameValueCollection q, HttpListenerContext ctx, out int status)
+        /// <summary>The body of an application/octet-stream request (BinaryUploadHttpPost sends its fields in the query string), else null.</summary>
+        static byte[] ReadBinaryBody(HttpListenerRequest req)
+        {
+            if (!req.HasEntityBody || !(req.ContentType ?? "").StartsWith("application/octet-stream")) return null;
+            using (var ms = new MemoryStream())
+            {
+                req.InputStream.CopyTo(ms);
+                return ms.ToArray();
+            }
+        }
+
+        static object Handle(string path, NameValueCollection q, byte[] upload, HttpListenerContext ctx, out int status)
         {
             status = 200;
             Account me;
+            // Files the client fetches by URL (WWW): the add-on file lists under uploads/resource/, and avatar images.
+            if (path.StartsWith("uploads/resource/"))
+            {
+                // A file list ("DLFileList/...txt") is lines of "checksum<TAB>size<TAB>path"; no add-on is offered, so every list is empty.
+                if (path.StartsWith("uploads/resource/DLFileList/") && path.EndsWith(".txt")) return new byte[0];
+                status = 404;
+                return new Dictionary<string, object> { { "error_message", "no such resource: " + path } };
+            }
+            if (path.StartsWith("avatar_image/init/"))
+            {
+                // avatar_image/init/<character type>_<n>.png: the picture of the n-th first avatar offered by account/findInitAvatar.
+                string name = Path.GetFileNameWithoutExtension(path);
+                return Png.Solid(64, 64, (uint)name.GetHashCode());
+            }
             switch (path)
             {
                 // ---- before login ----
@@ -199,7 +232,9 @@ namespace GameServer
                 case "account/findInitAvatar":
                 {
                     int type = ParseInt(q["character_type"]);
-                    return new Dictionary<string, object> { { "avatars", new object[] { InitAvatar(type) } } };
+                    var avatar = InitAvatar(type);
+                    avatar["image"] = string.Format("http://{0}/avatar_image/init/{1}_0.png", ctx.Request.Url.Authority, type);
+                    return new Dictionary<string, object> { { "avatars", new object[] { avatar } } };
                 }
 
                 case "account/createPlayData":
@@ -262,6 +297,156 @@ namespace GameServer
                     if (me == null) return Unauthorized(out status);
                     return new Dictionary<string, object> { { "status_code", "OK" } };
 
+                // ---- before or after login: no session needed ----
+                case "event/getEventInfo":
+                    // No event is running: no current event, no announcements, no event downloads.
+                    return new Dictionary<string, object> { { "current_event", null }, { "announce", new object[0] }, { "download", new object[0] } };
+
+                case "config/getDownloadList":
+                    // Delivery files to fetch at boot: none.
+                    return new Dictionary<string, object> { { "status_code", "OK" }, { "download_list", new object[0] }, { "use_unity_http_download", false } };
+
+                case "config/getAssetBundleSoundList":
+                    // The asset file list asked for by list_type (BUNDLE_FILE_LIST, BGM_FILE_LIST, ...): no asset is offered, so the list is empty.
+                    return new byte[0];
+
+                // ---- after login ----
+                case "playdata/getPlaydata":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    var p = me.Play ?? new PlayData();
+                    return new Dictionary<string, object>
+                    {
+                        { "dani4ma", p.Dani4 }, { "dani3ma", p.Dani3 }, { "dani_exp4ma", p.DaniExp4 }, { "dani_exp3ma", p.DaniExp3 },
+                        { "rating4ma", p.Rating4 }, { "rating3ma", p.Rating3 },
+                        { "mj_chip_num", p.Chip }, { "mj_gold_num", p.Gold },
+                        { "bronze_medal", p.Bronze }, { "silver_medal", p.Silver }, { "gold_medal", p.GoldMedal },
+                        { "member_rank", p.MemberRank }, { "mileage", p.Mileage },
+                        { "official_account_type", 0 },
+                    };
+                }
+
+                case "playdata/gameModeSetting":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // Free play (multi, PV) and the rank modes, four- and three-player; the charge grows with the rule's length.
+                    var list = new List<object>();
+                    foreach (int mode in new[] { 211, 212, 241, 242, 243, 111, 112, 113, 141, 142, 143 })
+                    {
+                        bool sanma = mode % 10 == 2;
+                        bool hanchan = mode % 10 == 3 || sanma;
+                        list.Add(new Dictionary<string, object>
+                        {
+                            { "mode", mode }, { "deposit", hanchan ? 200 : 100 }, { "rate", 1 }, { "fee", hanchan ? 20 : 10 },
+                            { "open", true }, { "open_slowtable", false }, { "can_use_card_item", mode / 100 == 1 },
+                            { "config_hash", "mode" + mode },
+                        });
+                    }
+                    // Main menu buttons (Menu.MainModeType): free multi, free single, dani, event, PV, high rank and special open.
+                    var menu = new List<object>();
+                    for (int id = 0; id <= 13; id++)
+                    {
+                        menu.Add(new Dictionary<string, object> { { "menu_id", id }, { "open", id <= 7 && id != 3 } });
+                    }
+                    return new Dictionary<string, object>
+                    {
+                        { "setting_list", list }, { "menu_button_status", menu },
+                        { "beginner_guide", me.Play == null || me.Play.PlayCount == 0 },
+                        { "dani_mode_requirement", string.Empty }, { "joukyu_mode_requirement", string.Empty },
+                    };
+                }
+
+                case "playdata/getSpecialMode":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // No special, event C/D or double-up mode is scheduled.
+                    return new Dictionary<string, object> { { "special_mode_list", new object[0] } };
+
+                case "playdata/applyResult":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // No tournament result waits to be applied.
+                    return new Dictionary<string, object> { { "status_code", "OK" } };
+
+                case "playdata/sendPlayLog":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    return new Dictionary<string, object> { { "status_code", "OK" } };
+
+                case "report/index":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    if (me.Play != null) me.Play.ReportCount++;
+                    return new Dictionary<string, object> { { "next_report_count", me.Play != null ? me.Play.ReportCount : 0 }, { "clear_ok", true } };
+
+                case "report/mem_warn":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    return new Dictionary<string, object> { { "status_code", "OK" } };
+
+                case "user_customize/getUserEquipBgm":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    {
+                        // One set per rule kind (8); 0 means the default BGM, so nothing is downloaded.
+                        var sets = new List<object>();
+                        for (int i = 0; i < 8; i++) sets.Add(new Dictionary<string, object> { { "bgm_default", 0 }, { "reach_default", 0 } });
+                        return new Dictionary<string, object> { { "equipBgmList", sets } };
+                    }
+
+                case "user_customize/getUserEquipPaiColor":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    return new Dictionary<string, object> { { "item_id", me.Play != null ? me.Play.PaiColorItem : 0 } };
+
+                case "user_customize/getUserEquipAgariEffect":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    return new Dictionary<string, object> { { "item_id", me.Play != null ? me.Play.AgariEffectItem : 0 } };
+
+                case "userdata/uploadAvatar":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    if (upload != null && upload.Length > 0) me.AvatarImage = upload;
+                    return new Dictionary<string, object> { { "status_code", "OK" } };
+
+                case "userdata/downloadAvatar":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // Another player's picture when user_id names one, else the caller's own; the uploaded PNG, else one made from the user id.
+                    Account who = me;
+                    int uid = ParseInt(q["user_id"]);
+                    if (uid != 0)
+                    {
+                        who = null;
+                        foreach (var a in accounts.Values) if (a.UserID == uid) who = a;
+                        if (who == null) return new byte[0];
+                    }
+                    return who.AvatarImage ?? Png.Solid(128, 128, (uint)who.UserID);
+                }
+
+                case "avatar_parts/downloadAvatarParts":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // A tar of the part's textures: "<id>.png" and its name-plate version "<id>_name.png".
+                    string id = q["item_id"] ?? "0";
+                    uint seed = (uint)ParseLong(id) * 2654435761u + (uint)ParseInt(q["item_category"]);
+                    return Tar.Make(new[] { id + ".png", id + "_name.png" }, new[] { Png.Solid(64, 64, seed), Png.Solid(64, 16, seed ^ 0xffffff) });
+                }
+
+                case "avatar_parts/downloadPaiColorInfo":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // A tar holding the tile colour number of the item as text: the item id's last two digits.
+                    long item = ParseLong(q["item_id"]);
+                    return Tar.Make(new[] { item + ".txt" }, new[] { Encoding.ASCII.GetBytes((item % 100).ToString()) });
+                }
+
                 case "logout/index":
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
@@ -295,5 +480,124 @@ namespace GameServer
 
         static int ParseInt(string s) { int v; return int.TryParse(s, out v) ? v : 0; }
         static long ParseLong(string s) { long v; return long.TryParse(s, out v) ? v : 0; }
+    }
+
+    /// <summary>Writes PNG pictures (8-bit RGBA, no filter) of one colour.</summary>
+    static class Png
+    {
+        static readonly uint[] crcTable = MakeCrcTable();
+
+        static uint[] MakeCrcTable()
+        {
+            var t = new uint[256];
+            for (uint n = 0; n < 256; n++)
+            {
+                uint c = n;
+                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                t[n] = c;
+            }
+            return t;
+        }
+
+        static uint Crc(byte[] data, int start, int length)
+        {
+            uint c = 0xFFFFFFFFu;
+            for (int i = start; i < start + length; i++) c = crcTable[(c ^ data[i]) & 0xFF] ^ (c >> 8);
+            return c ^ 0xFFFFFFFFu;
+        }
+
+        static void BigEndian(Stream s, uint v)
+        {
+            s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v);
+        }
+
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            BigEndian(s, (uint)data.Length);
+            var typed = new byte[4 + data.Length];
+            Encoding.ASCII.GetBytes(type, 0, 4, typed, 0);
+            Array.Copy(data, 0, typed, 4, data.Length);
+            s.Write(typed, 0, typed.Length);
+            BigEndian(s, Crc(typed, 0, typed.Length));
+        }
+
+        /// <summary>A width x height picture filled with the colour taken from seed's low three bytes (opaque).</summary>
+        public static byte[] Solid(int width, int height, uint seed)
+        {
+            byte r = (byte)(seed >> 16), g = (byte)(seed >> 8), b = (byte)seed;
+            var raw = new byte[height * (1 + width * 4)];
+            for (int y = 0; y < height; y++)
+            {
+                int row = y * (1 + width * 4);
+                raw[row] = 0;
+                for (int x = 0; x < width; x++)
+                {
+                    int i = row + 1 + x * 4;
+                    raw[i] = r; raw[i + 1] = g; raw[i + 2] = b; raw[i + 3] = 255;
+                }
+            }
+            byte[] compressed;
+            using (var ms = new MemoryStream())
+            {
+                using (var z = new System.IO.Compression.ZLibStream(ms, System.IO.Compression.CompressionLevel.Optimal, true)) z.Write(raw, 0, raw.Length);
+                compressed = ms.ToArray();
+            }
+            using (var png = new MemoryStream())
+            {
+                png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
+                var ihdr = new MemoryStream();
+                BigEndian(ihdr, (uint)width); BigEndian(ihdr, (uint)height);
+                ihdr.WriteByte(8); ihdr.WriteByte(6); ihdr.WriteByte(0); ihdr.WriteByte(0); ihdr.WriteByte(0);
+                Chunk(png, "IHDR", ihdr.ToArray());
+                Chunk(png, "IDAT", compressed);
+                Chunk(png, "IEND", new byte[0]);
+                return png.ToArray();
+            }
+        }
+    }
+
+    /// <summary>Writes plain ustar archives, as the client's tar reader takes them.</summary>
+    static class Tar
+    {
+        const int Block = 512;
+
+        static void Octal(byte[] h, int offset, int length, long value)
+        {
+            string text = Convert.ToString(value, 8).PadLeft(length - 1, '0');
+            Encoding.ASCII.GetBytes(text, 0, length - 1, h, offset);
+            h[offset + length - 1] = 0;
+        }
+
+        public static byte[] Make(string[] names, byte[][] contents)
+        {
+            using (var ms = new MemoryStream())
+            {
+                for (int n = 0; n < names.Length; n++)
+                {
+                    var h = new byte[Block];
+                    Encoding.ASCII.GetBytes(names[n], 0, Math.Min(names[n].Length, 99), h, 0);
+                    Octal(h, 100, 8, Convert.ToInt64("644", 8));
+                    Octal(h, 108, 8, 0);
+                    Octal(h, 116, 8, 0);
+                    Octal(h, 124, 12, contents[n].Length);
+                    Octal(h, 136, 12, 0);
+                    h[156] = (byte)'0';
+                    Encoding.ASCII.GetBytes("ustar", 0, 5, h, 257);
+                    h[262] = 0;
+                    h[263] = (byte)'0'; h[264] = (byte)'0';
+                    for (int i = 148; i < 156; i++) h[i] = (byte)' ';
+                    long sum = 0;
+                    foreach (byte x in h) sum += x;
+                    Octal(h, 148, 7, sum);
+                    h[155] = (byte)' ';
+                    ms.Write(h, 0, Block);
+                    ms.Write(contents[n], 0, contents[n].Length);
+                    int pad = (Block - contents[n].Length % Block) % Block;
+                    ms.Write(new byte[pad], 0, pad);
+                }
+                ms.Write(new byte[Block * 2], 0, Block * 2);
+                return ms.ToArray();
+            }
+        }
     }
 }

@@ -108,6 +108,7 @@ namespace UnityEngine
 
         public static void Space(float pixels) { }
         public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(Texture image, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
@@ -119,6 +120,7 @@ namespace UnityEngine
         public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
+        public static int SelectionGrid(int selected, Texture[] images, int xCount, params GUILayoutOption[] options) { return selected; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return selected; }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }

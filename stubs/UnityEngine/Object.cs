@@ -79,7 +79,11 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(go)) list.Add(go);
                 foreach (var c in go.components) if (c && type.IsInstanceOfType(c)) list.Add(c);
             }
-            return list.ToArray();
+            // As in the engine, the array's element type is the type asked for, so "FindObjectsOfType(typeof(X)) as X[]" works.
+            if (!typeof(Object).IsAssignableFrom(type) || type == typeof(Object)) return list.ToArray();
+            var typed = (Object[])Array.CreateInstance(type, list.Count);
+            list.CopyTo(typed);
+            return typed;
         }
     }
 }

@@ -956,7 +956,7 @@ namespace BribeVex
 		public static bool GetReplayNextRichi() { return false; }
 		public static int GetReplayNextPlayer() { return -1; }
 		public static Cmd GetReplayNextCmd() { return Cmd.NONE; }
-		public static int[] GetBeforeDahaiCmd() { return new int[0]; }
+		public static int[] GetBeforeDahaiCmd() { return null; }
 
 		public static string GetReplayNicknameBySeat(int seat)
 		{

@@ -786,7 +786,7 @@ namespace Game
                 ILayer parent = AEFunctions.FindLayerByPath(MainAuth.composition, layerPath);
                 avatars[seat].Priority = (int)ScorePriority.Avatar;
                 if (avatars[seat] is AvatarPlate_Advanced) (avatars[seat] as AvatarPlate_Advanced).LeaguePlatePriority = (avatars[seat] as AvatarPlate_Advanced).Priority + 1;
-                AEFunctions.SetAnchorPoint(avatars[seat].aeItem, LayoutPivot.CenterCenter);
+                AEFunctions.SetAnchorPoint(avatars[seat].aeItem, LayoutPivot.MiddleCenter);
                 AEFunctions.SnapToAELayerPermanent(MainAuth, parent, avatars[seat].aeItem);
             }
         }

@@ -310,7 +310,7 @@ namespace Game
 
             if(isNakihai)
             {
-                AEFunctions.SetAnchorPoint(chipObjGo, AEU.LayoutPivot.bottomLeft);
+                AEFunctions.SetAnchorPoint(chipObjGo, AEU.LayoutPivot.BottomLeft);
 
                 // 鳴き牌横向き
                 if(pai2D.getGameObject().transform.localRotation.z == 0)
@@ -334,7 +334,7 @@ namespace Game
             }
             else
             {
-                AEFunctions.SetAnchorPoint(chipObjGo, AEU.LayoutPivot.bottomCenter);
+                AEFunctions.SetAnchorPoint(chipObjGo, AEU.LayoutPivot.BottomCenter);
                 chipObjGo.transform.localPosition = new Vector3(
                     (pai2D.getAESpriteBase() as AESprite).width / 2f,
                     (pai2D.getAESpriteBase() as AESprite).height + chipObj.anchorPoint.y / 2f,

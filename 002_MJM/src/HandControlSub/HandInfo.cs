@@ -603,7 +603,7 @@ namespace HandControlSub
             // The special hand materials are built only for seat 0 when god-hand blur is OFF. They
             // share the right hand's texture, and the original material is kept so
             // finishScreenGodHand() can put it back.
-            if ( DispConfig.getGodHandBlurType() == DispConfig.GodHandBlurType.OFF && 
+            if ( DispConfig.getGodHandBlurType() == DispConfig.GodhandBlurType.OFF && 
                 m_seat == 0 &&
                 m_righthand_gobj != null &&
                 m_righthand_gobj.GetComponent<Renderer>() != null ) 
@@ -967,7 +967,7 @@ namespace HandControlSub
         {
             // Material swaps happen only when god-hand blur is OFF and the materials were made in
             // initHandFirst(). Both the small and the full god-hand level use m_godhand_material.
-            if ( DispConfig.getGodHandBlurType() != DispConfig.GodHandBlurType.OFF ) 
+            if ( DispConfig.getGodHandBlurType() != DispConfig.GodhandBlurType.OFF ) 
             {
                 return false;
             }
@@ -1003,7 +1003,7 @@ namespace HandControlSub
         
         public bool finishScreenGodHand() 
         {
-            if ( DispConfig.getGodHandBlurType() != DispConfig.GodHandBlurType.OFF ) 
+            if ( DispConfig.getGodHandBlurType() != DispConfig.GodhandBlurType.OFF ) 
             {
                 return false;
             }

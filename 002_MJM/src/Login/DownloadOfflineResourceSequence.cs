@@ -54,8 +54,8 @@ namespace Login
         public static SequenceBase<LoginSequenceManager> Create(SequenceBase<LoginSequenceManager> next, LoginSequenceManager parent)
         {
 
-            return new ZENROTOR.OfficialInfo.OfficialInfoButtonDecorator<LoginSequenceManager>(
-                new ZENROTOR.Delivery.DownloadAddonResourceDecorator<LoginSequenceManager>(
+            return new MJM.OfficialInfo.OfficialInfoButtonDecorator<LoginSequenceManager>(
+                new MJM.Delivery.DownloadAddonResourceDecorator<LoginSequenceManager>(
                     new DownloadOfflineResourceSequence(next, parent),
                     new EntryLoginSequence(parent),
                     OfflineResourceDlList,

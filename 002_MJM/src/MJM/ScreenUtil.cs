@@ -15,6 +15,9 @@ namespace MJM
 		public static readonly int ORIGINAL_WIDTH = 960;
 		public static readonly int ORIGINAL_HEIGHT = 640;
 
+		// 卓の人数 (ネームプレートの数)
+		public const int PLAYER_MAX = 4;
+
 		// オリジナルアスペクト比
 		public static readonly float ORIGINAL_ASPECT = (float)ScreenUtil.ORIGINAL_WIDTH / (float)ScreenUtil.ORIGINAL_HEIGHT;
 

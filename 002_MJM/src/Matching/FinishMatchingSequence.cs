@@ -72,13 +72,13 @@ namespace Matching
 				{	
 					// Multiplayer uses the map opening with its own sound effect and stops the
 					// BGM; offline play uses the plainer offline opening instead.
-					this.matchingAuthPlayer = DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.MATCHING.JAPANMAP.FileSet.CompList.KAISHI, DraveBex.FileSets.MATCHING.JAPANMAP.FileSet, MatchingAEManager.Instance.UserScreenManager);
+					this.matchingAuthPlayer = DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.MATCHING.JAPANMAP.CompList.KAISHI, DraveBex.FileSets.MATCHING.JAPANMAP.FileSet, MatchingAEManager.Instance.UserScreenManager);
 					SoundManager.stopBGM();
 					SoundManager.requestSceneSE(Sound.SoundDefines.MATCHING_SE_FIREBALL, SoundManager.SourceCategory.SE_2D);
 				}
 				else
 				{
-					this.matchingAuthPlayer = DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.MATCHING.COMPLETE.FileSet.CompList.KAISHI_OFFLINE, DraveBex.FileSets.MATCHING.COMPLETE.FileSet, MatchingAEManager.Instance.UserScreenManager);
+					this.matchingAuthPlayer = DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.MATCHING.COMPLETE.CompList.KAISHI_OFFLINE, DraveBex.FileSets.MATCHING.COMPLETE.FileSet, MatchingAEManager.Instance.UserScreenManager);
 				}
 				// ClampForever holds the last frame, so the opening stays on screen until OnExit
 				// destroys it.

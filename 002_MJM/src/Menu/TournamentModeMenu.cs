@@ -11,7 +11,6 @@ using MJM.Sequence;
 using Menu.Internal;
 using Tournament;
 using System.Collections.Specialized;
-using FileSets = DraveBex.FileSets;
 
 namespace Menu
 {
@@ -496,7 +495,7 @@ namespace Menu
             parts.wrapMode = AEU.WrapMode.Loop;
             parts.priority = priority;
             parts.Play();
-            AEFunctions.SetAnchorPoint(parts, AEU.LayoutPivot.MiddleCenter);
+            AEFunctions.SetAnchorPoint(parts, AEU.LayoutPivot.Center);
             AEFunctions.SnapToAELayer(baseImagePlayer, positionCompName, parts.transform);
             return parts;
         }

@@ -374,7 +374,7 @@ namespace ObjDisp {
 					}
 					UnityEngine.Camera cap_camera = cam.getChildCamera(GameCamera.CameraLayerID.CAPTURE_PLANE);
 					if(cap_camera != null) {
-						cap_camera.depth = (float)(int)DispConfig.CameraDepth.DEPTH_PAI_SHADOW_PLANE;
+						cap_camera.depth = (float)(int)DispConfig.CameraDepth.DEPTH_SHADOW_PLANE;
 					}
 				}
 				//

@@ -77,11 +77,11 @@ namespace ObjDisp
                 if ( m_is_for_cutin )
                 {
                     // The cut-in copy goes on its own layer so it renders only in the cut-in view.
-                    obj.layer  = (int)DispConfig.Layer.CUTIN;
+                    obj.layer  = (int)DispConfig.ExtraLayer.LAYER_CUTIN_PAI;
                 }
                 else
                 {
-                    obj.layer  = (int)DispConfig.Layer.DEFAULT;
+                    obj.layer  = (int)DispConfig.ExtraLayer.LAYER_PAI;
                 }
 
                 total_pai_num                = 100;

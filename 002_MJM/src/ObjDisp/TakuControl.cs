@@ -99,6 +99,14 @@ namespace ObjDisp
 			yield return null;
 		}
 
+		/// <summary>
+		/// Drops the event table texture, so the next table shows the normal one.
+		/// </summary>
+		public static void ReleaseRaxaTexture()
+		{
+			s_event_raxa_texture = null;
+		}
+
 		public void activateTakuModel(DispConfig.LayoutID in_layout_id)
 		{
 			setActive(m_taku, in_layout_id, true);

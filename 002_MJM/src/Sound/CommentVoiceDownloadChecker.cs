@@ -29,7 +29,7 @@ namespace Sound
 			}
 			
 			// When voice download isn't possible, no check starts and busy stays false.
-			if (Config.isVoiceDownloadPossible() == false) {
+			if (Commentary.Config.isVoiceDownloadPossible() == false) {
 				return;
 			}
 			

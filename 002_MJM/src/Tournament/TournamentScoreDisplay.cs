@@ -5,7 +5,6 @@ using DraveBex;
 using AEWidget;
 using System;
 using AEU = DraveBex;
-using FileSets = DraveBex.FileSets;
 namespace Tournament
 {
     /// <summary>

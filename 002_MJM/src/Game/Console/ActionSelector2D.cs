@@ -99,7 +99,7 @@ namespace Game.Console
 			m_base_window = DraveBex.AEItemCreator.CreateAEPlayar("NAKIBASE", in_console_asset, DraveBex.AEScreens.User);
 			m_base_window.wrapMode = AEU.WrapMode.Loop;
 			m_base_window.anchorPoint = Vector3.zero;
-			DraveBex.AEFunctions.SetAnchorPoint(m_base_window.gameObject, AEU.LayoutPivot.Center);
+			DraveBex.AEFunctions.SetAnchorPoint(m_base_window.gameObject, AEU.LayoutPivot.MiddleCenter);
 			GameConsole.ConnectToLayoutPivot(m_base_window.gameObject, DraveBex.AEScreens.GameConsole, DraveBex.LayoutBase.BOTTOM_RIGHT, DraveBex.LayoutMode.SAFE_AREA);
 			m_base_window.priority = 0;
 			// Pausing keeps the window busy while the buttons are snapped to its layers; it is
@@ -131,7 +131,7 @@ namespace Game.Console
 			m_dummy_agari_button = new AgariButton(m_agari_spawner);
 			// 9種.
 			m_99_button = new ActionButton(ActionButton.Type.PUSH, m_console_spawner, "9S9H_LOOP", "9S9H_PUSH", string.Empty, string.Empty, string.Empty, true, null);
-			DraveBex.AEFunctions.SetAnchorPoint(m_99_button.getGameObject(), AEU.LayoutPivot.Center);
+			DraveBex.AEFunctions.SetAnchorPoint(m_99_button.getGameObject(), AEU.LayoutPivot.MiddleCenter);
 			GameConsole.ConnectToLayoutPivot(m_99_button.getGameObject(), DraveBex.AEScreens.GameConsole, DraveBex.LayoutBase.MIDDLE_CENTER, DraveBex.LayoutMode.SAFE_AREA);
 			// The nine-terminals button sits below the screen center by the same offset the win
 			// button uses.
@@ -168,7 +168,7 @@ namespace Game.Console
 			GameObject game_object = in_base_auth.gameObject;
 			// The names are crossed here: base_game_object is the button being placed, and
 			// game_object is the base window it is reparented under.
-			DraveBex.AEFunctions.SetAnchorPoint(base_game_object, AEU.LayoutPivot.Center);
+			DraveBex.AEFunctions.SetAnchorPoint(base_game_object, AEU.LayoutPivot.MiddleCenter);
 			GameConsole.ConnectToLayoutPivot(base_game_object, DraveBex.AEScreens.GameConsole, DraveBex.LayoutBase.BOTTOM_RIGHT, DraveBex.LayoutMode.SAFE_AREA);
 			DraveBex.AEFunctions.SnapToAELayer(in_base_auth, in_snap_str, base_game_object.transform);
 			// Parenting comes after the snap, so the snapped position is computed in layout space

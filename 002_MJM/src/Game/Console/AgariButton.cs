@@ -168,7 +168,7 @@ namespace Game.Console
 			
 			// Anchor is set before layout connection so the middle-centre pivot lines up with the
 			// offset below.
-			DraveBex.AEFunctions.SetAnchorPoint( ret.getGameObject(), AEU.LayoutPivot.MIDDLE_CENTER );
+			DraveBex.AEFunctions.SetAnchorPoint( ret.getGameObject(), AEU.LayoutPivot.MiddleCenter );
 			
 			GameConsole.ConnectToLayoutPivot(
 				ret.getGameObject(),

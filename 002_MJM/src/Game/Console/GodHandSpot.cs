@@ -70,7 +70,7 @@ namespace Game.Console
 			m_spot_sprite.priority	= m_disp_priority;
 			m_spot_sprite.material = m_spot_material;
 			var go = m_spot_sprite.gameObject;
-			AEFunctions.SetAnchorPoint( go, LayoutPivot.CENTER );
+			AEFunctions.SetAnchorPoint( go, LayoutPivot.MiddleCenter );
 			GameConsole.ConnectToLayoutPivot( go, m_disp_screen, LayoutBase.BOTTOM_LEFT, LayoutMode.SAFE_AREA );
 			go.transform.localPosition = Vector3.zero;
 			// The spot keeps its texture size in pixels, scaled by SPOT_SCALE; setPosition sizes
@@ -83,7 +83,7 @@ namespace Game.Console
 				// (w, h) fills a w-by-h rectangle from its position.
 				m_black_sprite[i] = AEItemCreator.CreateAESprite( "hand_spot_extention"+i, 1, 1, m_disp_screen );
 				go = m_black_sprite[i].gameObject;
-				AEFunctions.SetAnchorPoint( go, LayoutPivot.TOP_LEFT );
+				AEFunctions.SetAnchorPoint( go, LayoutPivot.TopLeft );
 				GameConsole.ConnectToLayoutPivot( go, m_disp_screen, LayoutBase.BOTTOM_LEFT, LayoutMode.SAFE_AREA );
 				go.transform.localPosition = Vector3.zero;
 				go.transform.localScale = Vector3.one;

@@ -1454,7 +1454,7 @@ namespace Game.Console
 			                                  AEScreens.GameConsole,
 			                                  LayoutBase.BOTTOM_CENTER,
 			                                  LayoutMode.MAIN_VIEW );
-			AEFunctions.SetAnchorPoint( m_rainbow_effect.gameObject, AEU.LayoutPivot.BOTTOM_CENTER );
+			AEFunctions.SetAnchorPoint( m_rainbow_effect.gameObject, AEU.LayoutPivot.BottomCenter );
 			// 116 is the effect's base height, scaled the same way as the hand base.
 			float default_height = 116 * ScreenUtil.getTehaiBaseScale();
 			float additional_height = ScreenUtil.MAINVIEW_HEIGHT - ScreenUtil.SAFE_AREA.yMax;

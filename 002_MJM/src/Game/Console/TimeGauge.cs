@@ -121,12 +121,12 @@ namespace Game.Console
             }
 
             m_gauge_auth.wrapMode = AEU.WrapMode.Loop;
-            DraveBex.AEFunctions.SetAnchorPoint(m_gauge_auth.gameObject, AEU.LayoutPivot.Center);
+            DraveBex.AEFunctions.SetAnchorPoint(m_gauge_auth.gameObject, AEU.LayoutPivot.MiddleCenter);
 
             m_glow_auth = GameConsole.spawnConsoleParts2D("TIMEGAUGE_GLOW");
             if (m_glow_auth != null)
             {
-                DraveBex.AEFunctions.SetAnchorPoint(m_glow_auth.gameObject, AEU.LayoutPivot.Center);
+                DraveBex.AEFunctions.SetAnchorPoint(m_glow_auth.gameObject, AEU.LayoutPivot.MiddleCenter);
                 GameConsole.ConnectToLayoutPivot(m_glow_auth.gameObject, DraveBex.AEScreens.GameConsole, DraveBex.LayoutBase.BOTTOM_RIGHT, DraveBex.LayoutMode.SAFE_AREA);
 
                 // The glow draws one priority level below its current one and rides on the gauge

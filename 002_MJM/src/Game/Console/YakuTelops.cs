@@ -117,7 +117,7 @@ namespace Game.Console
 				// clear() will not stop it.
 				return false;
 			}
-			DraveBex.AEFunctions.SetAnchorPoint(pivot_player.gameObject, LayoutPivot.BOTTOM_RIGHT);
+			DraveBex.AEFunctions.SetAnchorPoint(pivot_player.gameObject, LayoutPivot.BottomRight);
 			GameConsole.ConnectToLayoutPivot(pivot_player.gameObject, AEScreens.GameConsole, LayoutBase.BOTTOM_RIGHT, LayoutMode.SAFE_AREA);
 			DraveBex.AEFunctions.SnapToAELayer(pivot_player, "TELOP__POS", spr_player.transform);
 

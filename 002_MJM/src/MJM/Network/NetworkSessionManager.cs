@@ -2,9 +2,8 @@ using System.Collections;
 
 namespace MJM.Network {
 	/// <summary>
-	/// Keeps the current session in memory and persists the last one through injected storage;
-	/// SetPlayerPrefsDelegate must be called before Set or LoadLastSessionData, or those calls
-	/// throw on the null delegates.
+	/// Keeps the current session in memory and persists the last one in PlayerPrefs, or in the
+	/// storage given to SetPlayerPrefsDelegate.
 	/// </summary>
 	public static class NetworkSessionManager {
 		static readonly string SavePrefsKey = "LastSessionData";
@@ -96,9 +95,9 @@ namespace MJM.Network {
 			if(hasKey(SavePrefsKey)) return SessionData.FromJSONText(getString(SavePrefsKey));
             return null;
 		}
-		static SetStringDelegate setString;
-		static HasKeyDelegate hasKey;
-		static GetStringDelegate getString;
+		static SetStringDelegate setString = UnityEngine.PlayerPrefs.SetString;
+		static HasKeyDelegate hasKey = UnityEngine.PlayerPrefs.HasKey;
+		static GetStringDelegate getString = UnityEngine.PlayerPrefs.GetString;
 		public static void SetPlayerPrefsDelegate(
 			SetStringDelegate setStringDelegate,
 			HasKeyDelegate hasKeyDelegate,

@@ -32,7 +32,7 @@ namespace Matching.TournamentDisp
                     String.Format("pro avatar({0:D}", UserID),
                     DraveBex.AEScreens.User);
             DraveBex.AEFunctions.SetAnchorPoint(
-                    m_plate.aeItem, AEU.LayoutPivot.Center);
+                    m_plate.aeItem, AEU.LayoutPivot.MiddleCenter);
 
             // The image arrives through a callback, which may run after Dispose has already
             // cleared m_plate.

@@ -85,12 +85,12 @@ internal class SelectSteprDisp : TrainingSelectorDispBase {
 			var stat = GlobalTrainingStatus.Achievement.GetStatus(step_data.m_chapter_num, step_data.m_step_num);
 			// Steps that are neither gold nor silver show no star layer.
 			if(stat == Custom.Data.AchieveStatus.AchieveStat.GOLD) {
-				var gold_layer = sel_btn.aePlayer.composition.FindLayerByName("GOLD_STAR");
+				var gold_layer = sel_btn.FindLayerByName("GOLD_STAR");
 				if(gold_layer != null) {
 				    gold_layer.videoActive = true;
 				}
 			} else if(stat == Custom.Data.AchieveStatus.AchieveStat.SILVER) {
-				var silver_layer = sel_btn.aePlayer.composition.FindLayerByName("SILVER_STAR");
+				var silver_layer = sel_btn.FindLayerByName("SILVER_STAR");
 				if(silver_layer != null) {
 				    silver_layer.videoActive = true;
 				}

@@ -304,7 +304,7 @@ namespace TestScene.CharaChangeAPI
 				// Each slot takes the first equipped item of its category; the character slot uses
 				// the picked item instead of the equipped one.
 				var equipItemUID = new EquipItemUID(
-					myItems.FirstOrDefault(item => item.Category == ItemCategory.Mufler || item.Category == ItemCategory.Waku_EX).UItemUID,
+					myItems.FirstOrDefault(item => item.Category == ItemCategory.Waku || item.Category == ItemCategory.Waku_EX).UItemUID,
 					myItems.FirstOrDefault(item => item.Category == ItemCategory.BG || item.Category == ItemCategory.BG_EX).UItemUID,
 					myItems.FirstOrDefault(item => item.Category == ItemCategory.Head).UItemUID,
 					myItems.FirstOrDefault(item => item.Category == ItemCategory.Acce).UItemUID,

@@ -3,6 +3,7 @@ using System.Text;
 using System.Collections.Generic;
 using Prj;
 using UnityEngine;
+using MJM;
 using MJM.Item;
 
 namespace TestScene.VoiceChange

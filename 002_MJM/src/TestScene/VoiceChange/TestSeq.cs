@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ZENROTOR;
+using MJM;
 using MJM.Item;
 using MJM.Network;
 using MJM.Network.Userdata;
@@ -257,7 +257,7 @@ namespace TestScene.VoiceChange
                 // only the voice slot should change.
                 var equipItems = //装着アイテム
                     new EquipItemUID(
-                    myItems.FirstOrDefault((item) => { return item.Category == ItemCategory.Armor || item.Category == ItemCategory.Waku_EX; }).UItemUID    //ウインドウ枠
+                    myItems.FirstOrDefault((item) => { return item.Category == ItemCategory.Waku || item.Category == ItemCategory.Waku_EX; }).UItemUID    //ウインドウ枠
                     , myItems.FirstOrDefault((item) => { return item.Category == ItemCategory.BG || item.Category == ItemCategory.BG_EX; }).UItemUID           //背景
                     , myItems.FirstOrDefault((item) => { return item.Category == ItemCategory.Head; }).UItemUID             //頭
                     , acceItemUID      //アクセ

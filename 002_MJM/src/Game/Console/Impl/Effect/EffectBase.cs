@@ -119,7 +119,7 @@ namespace Game.Console.Impl.Effect
                 return;
             }
 
-            AEFunctions.SetAnchorPoint(this._player.gameObject, AEU.LayoutPivot.TOP_LEFT);
+            AEFunctions.SetAnchorPoint(this._player.gameObject, AEU.LayoutPivot.TopLeft);
             AEFunctions.ConnectToLayoutPivot(this._player.gameObject, AEScreens.GameConsole, LayoutBase.BOTTOM_LEFT, LayoutMode.SAFE_AREA);
             this._player.transform.localScale = new Vector3(scale, scale, 1);
             this._player.transform.localPosition = pos;

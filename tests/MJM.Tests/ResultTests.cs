@@ -1,0 +1,73 @@
+using MJM;
+using MJM.Network.Playdata;
+using Result.ResultDani;
+using Xunit;
+
+namespace MJM.Tests
+{
+    public class ResultTests : EngineTest
+    {
+        static GameResultReceiveData DaniResult(DaniLevel before, DaniLevel after, int beforeExp, int addExp, int afterExp)
+        {
+            var borders = new GameResultReceiveData.DaniData.Border[139];
+            for (int i = 0; i < borders.Length; i++) borders[i] = new GameResultReceiveData.DaniData.Border { Name = "D" + i, Promotion = 100, Demotion = 50 };
+            var rankExps = new int[139, 4];
+            rankExps[(int)before, 0] = 45; rankExps[(int)before, 3] = -30;
+            return new GameResultReceiveData
+            {
+                Dani = new GameResultReceiveData.DaniData
+                {
+                    BeforeDani = before, AfterDani = after, BeforeExp = beforeExp, AddExp = addExp, AfterExp = afterExp,
+                    Borders = borders, RankExps = rankExps,
+                },
+            };
+        }
+
+        static DaniGaugeMove Count(Result.ResultParam param)
+        {
+            var gauge = new DaniGaugeMove();
+            gauge.SetActData(param.daniEvent);
+            gauge.StartCountUp();
+            for (int frame = 0; frame < 2000 && !gauge.isFinish; frame++)
+            {
+                UnityEngine.StandIn.EngineLoop.Frame();
+                gauge.CountUp();
+                if (gauge.IsUpDown) { gauge.DaniUpDown(); gauge.StartCountUp(); }
+            }
+            Assert.True(gauge.isFinish);
+            return gauge;
+        }
+
+        [Fact]
+        public void DaniGaugeRisesToThePromotionBorderAndGoesOnInTheNextDan()
+        {
+            var param = new Result.ResultParam();
+            param.SetNetworkParam(DaniResult(DaniLevel.DAN_3, DaniLevel.DAN_4, 80, 45, 25));
+            Assert.Equal(45, param.daniEvent.daniExp.rank[0]);
+            Assert.Equal(100, param.daniEvent.daniList[(int)DaniLevel.DAN_3].promotion);
+
+            var gauge = Count(param);
+            Assert.Equal(DaniLevel.DAN_4, gauge.dani.daniLevel);
+            Assert.Equal(25f, gauge.Exp);
+            Assert.Equal(0, gauge.AddExp);
+        }
+
+        [Fact]
+        public void DaniGaugeFallsThroughTheDemotionBorder()
+        {
+            var param = new Result.ResultParam();
+            param.SetNetworkParam(DaniResult(DaniLevel.DAN_3, DaniLevel.DAN_2, -40, -30, -20));
+            var gauge = Count(param);
+            Assert.Equal(DaniLevel.DAN_2, gauge.dani.daniLevel);
+            Assert.Equal(-20f, gauge.Exp);
+        }
+
+        [Fact]
+        public void NoDaniInTheResultLeavesNoDaniEvent()
+        {
+            var param = new Result.ResultParam();
+            param.SetNetworkParam(new GameResultReceiveData());
+            Assert.Null(param.daniEvent);
+        }
+    }
+}
