@@ -5,10 +5,6 @@ namespace NoahVideoAdsUnity
 {
     public delegate void NoahVideoAdsCallback(Hashtable hashTable);
 
-    public interface NoahVideoAdsHandlerInterface
-    {
-    }
-
     public class NoahVideoAds
     {
         public enum FailConnectState { INVALID_INFO, SERVER_CONNECT_FAILED, UNKNOWN }

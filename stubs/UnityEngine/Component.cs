@@ -57,7 +57,8 @@ namespace UnityEngine
 
         internal override void DestroyNow()
         {
-            if (destroyed) return;
+            if (destroyed || destroying) return;
+            destroying = true;
             var mb = this as MonoBehaviour;
             if (mb != null) mb.Teardown();
             destroyed = true;

@@ -164,7 +164,8 @@ namespace UnityEngine
 
         internal override void DestroyNow()
         {
-            if (destroyed) return;
+            if (destroyed || destroying) return;
+            destroying = true;
             foreach (var child in transform.children.ToArray()) child.gameObject.DestroyNow();
             foreach (var c in components.ToArray()) c.DestroyNow();
             if (transform.parent != null) transform.parent.children.Remove(transform);

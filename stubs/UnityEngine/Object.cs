@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         static int nextId;
         readonly int instanceId = ++nextId;
-        internal bool destroyed;
+        internal bool destroyed, destroying;
 
         public string name { get; set; }
         public HideFlags hideFlags { get; set; }
@@ -28,7 +28,7 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { destroyed = true; }
 
-        public static void Destroy(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
+        public static void Destroy(Object obj) { if (!IsNull(obj) && !obj.destroying) obj.DestroyNow(); }
         public static void Destroy(Object obj, float t) { Destroy(obj); }
         public static void DestroyImmediate(Object obj) { Destroy(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Destroy(obj); }

@@ -4,6 +4,9 @@ using System.IO;
 using System.Text;
 using Prj.Coroutine;
 using Prj.Cryptography;
+using Prj.StateMachine;
+using Prj.StateMachine.Event;
+using Prj.StateMachine.State;
 using Prj.Tar;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -43,6 +46,72 @@ namespace MJM.Tests
             Assert.Equal("avatar/face.bin", back[0].Name);
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, back[0].Content);
             Assert.Equal(700, back[1].Content.Length);
+        }
+
+        [Fact]
+        public void JsonIsParsedAndWrittenBack()
+        {
+            var json = MJM.JSONUtil.ToJSONObject("{\"nickname\":\"ton\",\"chip\":1200,\"riichi\":true,\"hand\":[1,2,3]}");
+            Assert.Equal("ton", MJM.JSONUtil.GetStringFromJSON(json, "nickname"));
+            Assert.Equal(1200.0, MJM.JSONUtil.GetNumberFromJSON(json, "chip"));
+            Assert.True(MJM.JSONUtil.GetBooleanFromJSON(json, "riichi"));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, MJM.JSONUtil.GetNumberArrayFromJSON(json, "hand"));
+
+            var back = MJM.JSONUtil.ToJSONObject(MJM.JSONUtil.MakeIndentFormattedJSONString(json));
+            Assert.True(MJM.JSONUtil.CompareJSONObject(json, back));
+            Assert.Null(MJM.JSONUtil.ToJSONObject("[1,2]"));
+        }
+
+        [Fact]
+        public void JsonGettersThrowOnAMissingKeyWhereTheNoExceptionOnesAnswerNull()
+        {
+            var json = MJM.JSONUtil.ToJSONObject("{\"chip\":\"many\"}");
+            Assert.ThrowsAny<Exception>(() => MJM.JSONUtil.GetNumberFromJSON(json, "gold"));
+            Assert.ThrowsAny<Exception>(() => MJM.JSONUtil.GetNumberFromJSON(json, "chip"));
+            Assert.Null(MJM.JSONUtil.NoExeption.GetNumberFromJSON(json, "gold"));
+            Assert.Null(MJM.JSONUtil.NoExeption.GetNumberFromJSON(json, "chip"));
+        }
+
+        class Table : StateMachineBase<Table>
+        {
+            public bool Open;
+            public readonly System.Collections.Generic.List<string> Entered = new System.Collections.Generic.List<string>();
+            protected override Type InitialStateType { get { return typeof(Waiting); } }
+            protected override TransitionTable<Table> transitionTable
+            {
+                get
+                {
+                    return new TransitionTable<Table>(
+                        new TransitionRowWithGuard<Table, Waiting, Sit, Playing>(e => ((Sit)e).Seats > 0),
+                        new TransitionRow<Table, Playing, Sit, Waiting>(),
+                        new TransitionRowAnyState<Table, Close, Closed>());
+                }
+            }
+        }
+        class Sit : IEvent { public int Seats; }
+        class Close : IEvent { }
+        class Logged : StateBase<Table> { public override void OnEntry(IEvent e, Table m) { m.Entered.Add(GetType().Name); } }
+        class Waiting : Logged { }
+        class Playing : Logged { }
+        class Closed : Logged { }
+
+        [Fact]
+        public void StateMachineTakesItsTransitionsWhereTheGuardsAllow()
+        {
+            var table = new Table();
+            table.Start();
+            table.ProcessEvent(new Sit { Seats = 0 });
+            Assert.IsType<Waiting>(table.CurrentState);
+            table.ProcessEvent(new Close { });
+            Assert.IsType<Closed>(table.CurrentState);
+            table.ProcessEvent(new Sit { Seats = 4 });
+            Assert.IsType<Closed>(table.CurrentState);
+
+            var other = new Table();
+            other.Start();
+            other.ProcessEvent(new Sit { Seats = 4 });
+            other.ProcessEvent(new Sit { Seats = 4 });
+            Assert.Equal(new[] { "Waiting", "Playing", "Waiting" }, other.Entered);
         }
 
         class Runner : MonoBehaviour { }
