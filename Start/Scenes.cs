@@ -17,15 +17,19 @@ namespace Start
             ("Matching", new[] { "MatchingSequenceManager" }),
             ("Game", new[] { "GameSequenceManager" }),
             ("Result", new[] { "ResultSequenceManager" }),
-            ("TimeToSpinDouble", new string[0]),
-            ("TimeToSpinWild", new string[0]),
-            ("TimeToSpinRush", new string[0]),
-            ("TimeToSpinExtreme", new string[0]),
-            ("JokersDouble", new string[0]),
-            ("JokersWild", new string[0]),
-            ("SelnolixGame", new string[0]),
-            ("SelnolixGameImpl", new string[0]),
+            ("TimeToSpinDouble", new[] { "Casino.TTSD.TTSDSequenceManager" }),
+            ("TimeToSpinWild", new[] { "Casino.TTSW.TTSWSequenceManager" }),
+            ("TimeToSpinRush", new[] { "Casino.TTSR.TTSRSequenceManager" }),
+            ("TimeToSpinExtreme", new[] { "Casino.TTSE.TTSESequenceManager" }),
+            ("JokersDouble", new[] { "Casino.JokersDouble.JokersDoubleSequenceManager" }),
+            ("JokersWild", new[] { "Casino.JokersWild.JokersWildSequenceManager" }),
+            ("SelnolixGame", new[] { "Casino.Selnolix.SelnolixSequenceManager" }),
+            ("SelnolixGameImpl", new[] { "Selnolix.GameManager", "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager" }),
             ("Global", new[] { "GlobalSceneManager" }),
+            // the test scenes, after the game's own: each holds the behaviour of its name
+            ("SceneLoader", new[] { "SceneLoaderSequenceManager" }),
+            ("TestCharaChangeAPI", new[] { "TestCharaChangeAPI" }),
+            ("TestVoiceChange", new[] { "TestVoiceChange" }),
         };
 
         static readonly System.Reflection.Assembly game = System.Reflection.Assembly.Load("Assembly-CSharp");

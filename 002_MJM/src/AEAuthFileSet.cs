@@ -145,7 +145,56 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			if( composition != null )
 				return (AE.IComposition)_clone_item( m_project, composition );
 		}
+		// A file set with no assets (its art is missing) gives a blank composition of the name asked.
+		if( m_project == null && compName != null && (assets == null || assets.Length == 0) )
+			return new BlankComposition( compName );
 		return null;
+	}
+
+	/// <summary>
+	/// Stands for a composition whose art is missing: one second long, and each layer asked for by
+	/// name is there, blank (no time span, default transform), with a blank composition as its
+	/// source; each marker asked for by comment spans the whole composition.
+	/// </summary>
+	class BlankComposition : AE.Impl.Composition
+	{
+		public BlankComposition(string name)
+		{
+			this.name = name;
+			duration = workAreaDuration = 1f;
+			frameRate = 60f;
+			markers = new List<AE.Marker>();
+		}
+
+		public override AE.Marker FindMarkerByComment(string comment)
+		{
+			AE.Marker marker = base.FindMarkerByComment(comment);
+			if( marker == null && comment != null )
+			{
+				marker = new AE.Marker { comment = comment, duration = duration };
+				markers.Add( marker );
+			}
+			return marker;
+		}
+
+		public override AE.ILayer FindLayerByName(string name)
+		{
+			for( int i = 0 ; i < layerCount ; ++i )
+				if( GetLayer(i).name == name )
+					return GetLayer(i);
+			if( name == null )
+				return null;
+			AE.Impl.Layer layer = new AE.Impl.Layer();
+			layer.name = name;
+			foreach( AE.CID cid in new[]{ AE.CID.ADBE_AnchorPointX, AE.CID.ADBE_AnchorPointY, AE.CID.ADBE_AnchorPointZ, AE.CID.ADBE_PositionX, AE.CID.ADBE_PositionY, AE.CID.ADBE_PositionZ,
+				AE.CID.ADBE_OrientationX, AE.CID.ADBE_OrientationY, AE.CID.ADBE_OrientationZ, AE.CID.ADBE_RotateX, AE.CID.ADBE_RotateY, AE.CID.ADBE_RotateZ } )
+				layer.SetAnimation( cid, new AE.AnimKey[]{ new AE.AnimKey(0f, 0f, 0f, 0f) } );
+			foreach( AE.CID cid in new[]{ AE.CID.ADBE_ScaleX, AE.CID.ADBE_ScaleY, AE.CID.ADBE_ScaleZ, AE.CID.ADBE_Opacity } )
+				layer.SetAnimation( cid, new AE.AnimKey[]{ new AE.AnimKey(0f, 1f, 0f, 0f) } );
+			layer.sourceItem = new BlankComposition( name );
+			AddLayer( layer );
+			return layer;
+		}
 	}
 
 

@@ -50,7 +50,7 @@ namespace CasinoServer
         public int BetRate;
 
         /// <summary>(border level, bet) pairs of the bet menu.</summary>
-        public static readonly int[][] BetTable = { new[] { 1, 10 }, new[] { 1, 20 }, new[] { 2, 50 }, new[] { 3, 100 } };
+        public static readonly int[][] BetTable = { new[] { 1, 10 }, new[] { 1, 20 }, new[] { 1, 50 }, new[] { 1, 100 } };
 
         /// <summary>Slot line pays per chip bet, by combo.</summary>
         public static readonly Dictionary<int, int> SlotPays = new Dictionary<int, int> {

@@ -306,6 +306,10 @@ namespace GameServer
                     // Delivery files to fetch at boot: none.
                     return new Dictionary<string, object> { { "status_code", "OK" }, { "download_list", new object[0] }, { "use_unity_http_download", false } };
 
+                case "userdata/getNews":
+                    // The news ticker: no news; ask again in 180 seconds.
+                    return new Dictionary<string, object> { { "news_text", string.Empty }, { "news_timeout", 180 } };
+
                 case "config/getAssetBundleSoundList":
                     // The asset file list asked for by list_type (BUNDLE_FILE_LIST, BGM_FILE_LIST, ...): no asset is offered, so the list is empty.
                     return new byte[0];

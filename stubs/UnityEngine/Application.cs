@@ -16,7 +16,14 @@ namespace UnityEngine
         static string Dir(string sub) { var p = Path.Combine(Root, sub); Directory.CreateDirectory(p); return p; }
         public static string persistentDataPath { get { return Dir("persistent"); } }
         public static string temporaryCachePath { get { return Dir("cache"); } }
-        public static string dataPath { get { return Dir("data"); } }
+        // The project's Assets folder (beside MJM.csproj, found from the working or the program's folder), as in the editor.
+        public static string dataPath { get { return FindAssets(Directory.GetCurrentDirectory()) ?? FindAssets(AppContext.BaseDirectory) ?? Dir("data"); } }
+        static string FindAssets(string from)
+        {
+            for (var d = new DirectoryInfo(from); d != null; d = d.Parent)
+                if (File.Exists(Path.Combine(d.FullName, "MJM.csproj")) && Directory.Exists(Path.Combine(d.FullName, "Assets"))) return Path.Combine(d.FullName, "Assets");
+            return null;
+        }
         public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static bool isEditor { get { return false; } }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources, loading from the folder Application.dataPath/Resources; missing art is a blank placeholder, other missing assets are null as in the engine.
+// Stand-in for the Unity engine: Resources, loading from the folder Application.dataPath/Resources; missing art is a blank placeholder (a missing ScriptableObject asset, such as an animation file set, is a blank one of its type), other missing assets are null as in the engine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,13 +83,20 @@ namespace UnityEngine
             return o;
         }
 
-        // Textures and sprites that are missing are blank; so is a missing font. Asked untyped, a path naming a texture folder or file gets a blank texture.
+        // Textures and sprites that are missing are blank; so are a missing font and a missing ScriptableObject asset. Asked untyped, a path naming a texture folder or file gets a blank texture.
         internal static Object Placeholder(string name, Type type, string path)
         {
             bool texturePath = type == typeof(Object) && path != null && path.IndexOf("tex", StringComparison.OrdinalIgnoreCase) >= 0;
             if (type == typeof(Texture) || type == typeof(Texture2D) || texturePath) return Blank(name);
             if (type == typeof(Sprite)) { var s = Sprite.Create(Blank(name), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f)); s.name = name; return s; }
             if (type == typeof(Font)) return new Font(name);
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject) && !type.IsAbstract)
+            {
+                // A blank asset as the engine loads one: serialized fields at their defaults, then Awake and OnEnable.
+                var so = (ScriptableObject)Activator.CreateInstance(type, true);
+                SerializedDefaults.Fill(so); so.name = name; so.Message("Awake"); so.Message("OnEnable");
+                return so;
+            }
             return null;
         }
         static Texture2D Blank(string name) { return new Texture2D(8, 8, TextureFormat.ARGB32, false) { name = name }; }

@@ -7,7 +7,7 @@ namespace AEWidget
 
     /// <summary>
     /// Base of the widgets that show a composition: an AEWidgetPlayer on the screen, driven by a
-    /// state machine of Commands.
+    /// state machine of Commands (touches and the player's playback events).
     /// </summary>
     public abstract class AEWidgetBase : IAEWidget, IDisposable
     {
@@ -17,6 +17,13 @@ namespace AEWidget
         {
             aeWidgetCore = new AEWidgetCore<AEWidgetPlayer, Command>(name, aeManager);
             aeWidgetCore.aeWidget = this;
+            // The player's playback events drive the state machine's Play commands.
+            if (aePlayer != null)
+            {
+                aePlayer.PlayStart += sender => Transition(Command.PlayStart);
+                aePlayer.PlayEnd += sender => Transition(Command.PlayEnd);
+                aePlayer.PlayLooped += sender => Transition(Command.PlayLooped);
+            }
         }
 
         public string name { get { return aeWidgetCore.name; } set { aeWidgetCore.name = value; } }

@@ -9,8 +9,8 @@ using Global;
 /// <summary>
 /// The Global scene's own component. The Global scene is loaded additively once, by the first
 /// SequenceManager, and stays across scene loads. It runs the coroutines that must outlive a
-/// scene, owns the casino game manager and the delivery download list, and drives the status
-/// bar, the bottom bar and the quit state machine.
+/// scene, owns the casino game manager and the delivery download list, and drives the network's
+/// main-thread queue, the status bar, the bottom bar and the quit state machine.
 /// </summary>
 public class GlobalSceneManager : MonoBehaviour
 {
@@ -49,6 +49,8 @@ public class GlobalSceneManager : MonoBehaviour
         }
         instance = this;
         DontDestroyOnLoad(gameObject);
+        // The Shift-JIS table that nicknames and the casino link encode with.
+        MJM.SJISEncoder.Start();
     }
 
     void Start()
@@ -65,6 +67,9 @@ public class GlobalSceneManager : MonoBehaviour
     void Update()
     {
         if (instance != this) return;
+
+        // The network's main-thread queue: request answers run their callbacks here, once a frame.
+        MJM.Network.ApplicationServerAPI.Update();
 
         if (casinoGameManager != null)
         {

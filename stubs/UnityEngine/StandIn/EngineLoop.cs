@@ -68,10 +68,10 @@ namespace UnityEngine.StandIn
             return condition();
         }
 
-        /// <summary>Loads the scene of build index 0 and runs its first frame of loading, as the player does at launch.</summary>
-        public static void Boot()
+        /// <summary>Loads the scene of build index 0 (or the one given, as the editor's play button does) as the player does at launch.</summary>
+        public static void Boot(int sceneIndex = 0)
         {
-            SceneManager.LoadScene(0);
+            SceneManager.LoadScene(sceneIndex);
             SceneManager.ProcessPending();
         }
 

@@ -196,13 +196,13 @@ namespace AEWidget.Footage
         }
 
         /// <summary>
-        /// Returns null, not an empty list, when the composition has no text layers. Layers that
-        /// LayerOverride rejects are skipped.
+        /// Returns an empty list when the composition has no text layers, as AEWidgetPlayer's
+        /// text lookups expect. Layers that LayerOverride rejects are skipped.
         /// </summary>
         public static List<FontFootage> CompositionOverride(IComposition composition)
         {
             List<ILayer> layers = DraveBex.Parser.FindLayerByType(composition, LayerType.Text);
-            if (layers.Count == 0) return null;
+            if (layers.Count == 0) return new List<FontFootage>();
 
             List<FontFootage> fontFootages = new List<FontFootage>();
             for (int i = 0; i < layers.Count; i++)
