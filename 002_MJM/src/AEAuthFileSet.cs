@@ -154,7 +154,8 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 	/// <summary>
 	/// Stands for a composition whose art is missing: one second long, and each layer asked for by
 	/// name is there, blank (no time span, default transform), with a blank composition as its
-	/// source; each marker asked for by comment spans the whole composition.
+	/// source or, named as a text layer, an empty text; each marker asked for by comment spans the
+	/// whole composition.
 	/// </summary>
 	class BlankComposition : AE.Impl.Composition
 	{
@@ -191,7 +192,14 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 				layer.SetAnimation( cid, new AE.AnimKey[]{ new AE.AnimKey(0f, 0f, 0f, 0f) } );
 			foreach( AE.CID cid in new[]{ AE.CID.ADBE_ScaleX, AE.CID.ADBE_ScaleY, AE.CID.ADBE_ScaleZ, AE.CID.ADBE_Opacity } )
 				layer.SetAnimation( cid, new AE.AnimKey[]{ new AE.AnimKey(0f, 1f, 0f, 0f) } );
-			layer.sourceItem = new BlankComposition( name );
+			if( name.EndsWith("__TEXT") )
+			{
+				// The art names its text layers "…__TEXT": a blank one holds an empty text.
+				layer.layerType = AE.LayerType.Text;
+				layer.textdocs = new List<AE.TextDoc>{ new AE.TextDoc{ text = string.Empty } };
+			}
+			else
+				layer.sourceItem = new BlankComposition( name );
 			AddLayer( layer );
 			return layer;
 		}

@@ -83,10 +83,12 @@ namespace UnityEngine
             return o;
         }
 
-        // Textures and sprites that are missing are blank; so are a missing font and a missing ScriptableObject asset. Asked untyped, a path naming a texture folder or file gets a blank texture.
+        // Textures and sprites that are missing are blank; so are a missing font and a missing ScriptableObject asset. Asked untyped, a path naming a texture folder or file gets a blank texture (an empty archive where the file name has its own extension).
         internal static Object Placeholder(string name, Type type, string path)
         {
             bool texturePath = type == typeof(Object) && path != null && path.IndexOf("tex", StringComparison.OrdinalIgnoreCase) >= 0;
+            // A file of a texture folder named with its own extension (an archive of textures such as CHARA_01.tar, kept as CHARA_01.tar.bytes) is an empty text asset.
+            if (texturePath && Path.HasExtension(name)) return new TextAsset(new byte[0]) { name = name };
             if (type == typeof(Texture) || type == typeof(Texture2D) || texturePath) return Blank(name);
             if (type == typeof(Sprite)) { var s = Sprite.Create(Blank(name), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f)); s.name = name; return s; }
             if (type == typeof(Font)) return new Font(name);

@@ -12,6 +12,9 @@ namespace MJM.Tests
         {
             System.Environment.SetEnvironmentVariable("MJM_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mjm-tests"));
             EngineLoop.Reset();
+            // the Global scene's managers outlive a scene in the program, which loads it once; each test loads it anew
+            Global.StatusBarAEManager.Reset();
+            Global.BottomBarAEManager.Reset();
             Start.Scenes.Register();
         }
     }

@@ -104,6 +104,12 @@ namespace AEWidget
 			// Returns the first layer whose name matches exactly; duplicate names after that are
 			// ignored.
 			FontFootage f = texts.Find(delegate(FontFootage obj) { return obj.Layer.name == layerName; });
+			// A text layer that was not there when the composition was set (a blank composition
+			// gives one on request) is overridden now.
+			if(f == null && this.composition != null && (f = FontFootage.LayerOverride(this.composition.FindLayerByName(layerName))) != null)
+			{
+				texts.Add(f);
+			}
 			if(f != null)
 			{
 				return f;

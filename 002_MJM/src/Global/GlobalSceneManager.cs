@@ -51,6 +51,9 @@ public class GlobalSceneManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         // The Shift-JIS table that nicknames and the casino link encode with.
         MJM.SJISEncoder.Start();
+        // The application-start hooks of the download file lists and the time measurement.
+        DLFileList.Manager.OnApplicationStart();
+        TimeMeasurement.OnApplicationStart();
     }
 
     void Start()

@@ -48,12 +48,12 @@ namespace Login
 			window.priority = 1;
 			window.Pause();
 
-			idField = new AEWidget.AEWidgetTextField(LOGIN.FileSet, LOGIN.CompList.TEXTFIELD, 2, parent.UserScreen);
+			idField = new AEWidget.AEWidgetTextField(LOGIN.FileSet, LOGIN.CompList.TEXTFIELD, 2, parent.UserScreen, "MAIN__TEXT", "LOOP", "INPUT");
 			idField.WriteTargetText = this.editData.ID;
 			idField.OnTextChange.AddEventListener((System.Object sender) => { this.editData.ID = idField.WriteTargetText; });
 			snap("TEXTFIELD_ID__POS", idField.transform);
 
-			passwordField = new AEWidget.AEWidgetTextField(LOGIN.FileSet, LOGIN.CompList.TEXTFIELD, 2, parent.UserScreen);
+			passwordField = new AEWidget.AEWidgetTextField(LOGIN.FileSet, LOGIN.CompList.TEXTFIELD, 2, parent.UserScreen, "MAIN__TEXT", "LOOP", "INPUT");
 			passwordField.Secure = true;
 			passwordField.WriteTargetText = this.editData.Password;
 			passwordField.OnTextChange.AddEventListener((System.Object sender) => { this.editData.Password = passwordField.WriteTargetText; });
