@@ -7,8 +7,10 @@ namespace Start
 {
     /// <summary>
     /// Runs the game as the engine would: registers the scenes, loads scene 0 (Boot) and runs frames.
-    /// Usage: Start [frames] [--seconds S] [--scene NAME]   (default 600 frames, 10 s of game time, from Boot;
-    /// --scene starts from another scene of the table, such as the test scenes)
+    /// Usage: Start [frames] [--seconds S] [--scene NAME] [--tap F:X,Y]... [--type F:TEXT]...
+    /// (default 600 frames, 10 s of game time, from Boot; --scene starts from another scene of the table, such as the
+    /// test scenes; --tap touches the screen at X,Y (pixels from the bottom left of 1136x640) at frame F, and --type
+    /// enters TEXT on the on-screen keyboard at frame F, as a player would)
     /// </summary>
     public static class Program
     {
@@ -16,12 +18,25 @@ namespace Start
         {
             int frames = 600;
             string scene = null;
+            var input = new System.Collections.Generic.List<(int frame, Action feed)>();
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--seconds" && i + 1 < args.Length) frames = (int)(float.Parse(args[++i], CultureInfo.InvariantCulture) / Time.Step);
                 else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+                else if (args[i] == "--tap" && i + 1 < args.Length)
+                {
+                    var at = args[++i].Split(':', ',');
+                    float x = float.Parse(at[1], CultureInfo.InvariantCulture), y = float.Parse(at[2], CultureInfo.InvariantCulture);
+                    input.Add((int.Parse(at[0]), () => InputFeed.Tap(x, y)));
+                }
+                else if (args[i] == "--type" && i + 1 < args.Length)
+                {
+                    var at = args[++i].Split(new[] { ':' }, 2);
+                    input.Add((int.Parse(at[0]), () => InputFeed.TypeOnKeyboard(at[1])));
+                }
                 else int.TryParse(args[i], out frames);
             }
+            EngineLoop.BeforeFrame += () => { foreach (var step in input) if (step.frame == Time.frameCount) step.feed(); };
             Scenes.Register();
             EngineLoop.Boot(scene == null ? 0 : SceneTable.IndexOf(scene));
             EngineLoop.Run(frames);

@@ -25,7 +25,7 @@ namespace Start
             ("JokersWild", new[] { "Casino.JokersWild.JokersWildSequenceManager" }),
             ("SelnolixGame", new[] { "Casino.Selnolix.SelnolixSequenceManager" }),
             ("SelnolixGameImpl", new[] { "Selnolix.GameManager", "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager" }),
-            ("Global", new[] { "GlobalSceneManager" }),
+            ("Global", new[] { "GlobalSceneManager", "TouchManagerBehaviour", "KeyboardWrapperBehaviour" }),
             // the test scenes, after the game's own: each holds the behaviour of its name
             ("SceneLoader", new[] { "SceneLoaderSequenceManager" }),
             ("TestCharaChangeAPI", new[] { "TestCharaChangeAPI" }),
@@ -41,13 +41,15 @@ namespace Start
             foreach (var (name, components) in table)
             {
                 var held = components;
+                // one object holds the scene's components, as the scene file would
                 SceneTable.Add(name, () =>
                 {
+                    var holder = new GameObject(name);
                     foreach (var typeName in held)
                     {
                         var type = game.GetType(typeName);
                         if (type == null) { Debug.LogWarning("Scene " + name + ": " + typeName + " is not in the build"); continue; }
-                        new GameObject(type.Name).AddComponent(type);
+                        holder.AddComponent(type);
                     }
                 });
             }

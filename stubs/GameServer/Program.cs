@@ -410,6 +410,18 @@ namespace GameServer
                     if (me == null) return Unauthorized(out status);
                     return new Dictionary<string, object> { { "item_id", me.Play != null ? me.Play.AgariEffectItem : 0 } };
 
+                case "userdata/countMail":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // The server keeps no mail box: nothing unread.
+                    return new Dictionary<string, object> { { "is_success", true }, { "mail_num", 0 } };
+
+                case "payment/status":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // No shop behind this server: purchasing is closed, no campaign.
+                    return new Dictionary<string, object> { { "status", false } };
+
                 case "userdata/uploadAvatar":
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);

@@ -20,7 +20,6 @@ namespace AEWidget
             // The player's playback events drive the state machine's Play commands.
             if (aePlayer != null)
             {
-                aePlayer.PlayStart += sender => Transition(Command.PlayStart);
                 aePlayer.PlayEnd += sender => Transition(Command.PlayEnd);
                 aePlayer.PlayLooped += sender => Transition(Command.PlayLooped);
             }

@@ -80,6 +80,7 @@ namespace UnityEngine.StandIn
         {
             foreach (var g in GameObject.All.ToArray()) if (g.transform.parent == null) Object.Destroy(g);
             GameObject.All.Clear();
+            BeforeFrame = null;
             SceneManager.ResetAll();
             PlayerPrefs.Reload();
             InputFeed.Clear();

@@ -8,13 +8,15 @@ namespace AEWidget.TextLayerSupport
     public class BmFontUtil
     {
         /// <summary>
-        /// Returns null when the font text asset is missing. Textures are loaded as fontName.0,
-        /// fontName.1 and so on.
+        /// Gives a blank font when the font text asset is missing. Textures are loaded as
+        /// fontName.0, fontName.1 and so on.
         /// </summary>
         public static BitmapFont CreateFromFontName(string fontName)
         {
             TextAsset textasset = fontFileLoad(fontName);
-            if (textasset == null) return null;
+            // A font whose file is missing (no art) is a blank one: the header alone (size 1, no
+            // glyphs, no pages).
+            if (textasset == null) return new BitmapFont(new TextAsset("BFoN\u0001\0\0\0\0\0\0\0\0"));
 
             Texture[] textures = fontTextureLoad(fontName);
             // fontTextureLoad never returns null; an empty array is passed on when no texture

@@ -1,0 +1,85 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using Login;
+using MJM;
+using MJM.Network;
+using MJM.Network.Login;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace MJM.Tests
+{
+    /// <summary>Logs in through the game's own request classes against the server stand-in, run on a free port of 127.0.0.1.</summary>
+    public class LoginTests : EngineTest
+    {
+        static readonly string serverUrl = StartServer();
+
+        static string StartServer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var main = System.Reflection.Assembly.Load("GameServer").GetType("GameServer.Program")
+                .GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            new System.Threading.Thread(() => main.Invoke(null, new object[] { new[] { port.ToString() } })) { IsBackground = true }.Start();
+            System.Threading.Thread.Sleep(300);
+            return "http://127.0.0.1:" + port + "/";
+        }
+
+        public LoginTests()
+        {
+            Environment.SetEnvironmentVariable("MJM_SERVER_URL", serverUrl);
+            Settings.ApplicationServerURL = "stand-in";
+            EngineLoop.BeforeFrame += ApplicationServerAPI.Update;
+            new GameObject("Global").AddComponent<GlobalSceneManager>();
+        }
+
+        // the answers come over HTTP in real time, so frames are spaced as the engine's would be
+        static void Wait(Func<bool> done)
+        {
+            for (int frame = 0; frame < 1200 && !done(); frame++) { EngineLoop.Frame(); System.Threading.Thread.Sleep(5); }
+            Assert.True(done());
+        }
+
+        static LoginAgent LogIn(string id, string password)
+        {
+            var agent = new LoginAgent(id, password, Regist.AccountData.AccountType.MJM_ID, false, false);
+            Wait(() => { agent.Update(); return !agent.IsProcessing; });
+            return agent;
+        }
+
+        static string[] NewAccount()
+        {
+            string id = null, password = null;
+            bool created = false;
+            ApplicationServerAPI.RequestGenerateAccount((ok, status, mjmID, pw) => { id = mjmID; password = pw; });
+            Wait(() => id != null);
+            ApplicationServerAPI.RequestCreatePlaydata(id, password, "taro", (Region)3, new CharacterAvatar { Type = CharacterType.Street },
+                (ok, status, made, fox) => created = ok && made);
+            Wait(() => created);
+            return new[] { id, password };
+        }
+
+        [Fact]
+        public void AGeneratedAccountLogsIn()
+        {
+            var account = NewAccount();
+            var agent = LogIn(account[0], account[1]);
+            Assert.Equal(LoginStatusCode.OK, agent.LoginStatusCode);
+            Assert.Equal(PostLoginStatusCode.OK, agent.PostLoginStatusCode);
+            Assert.NotNull(NetworkSessionManager.sessionData);
+        }
+
+        [Fact]
+        public void AWrongPasswordIsRefused()
+        {
+            var account = NewAccount();
+            var agent = LogIn(account[0], account[1] + "x");
+            Assert.Equal(LoginStatusCode.NG_ID_PASS, agent.LoginStatusCode);
+            Assert.Equal(PostLoginStatusCode.Unknown, agent.PostLoginStatusCode);
+        }
+    }
+}
