@@ -1,5 +1,13 @@
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Commentary;
 using MJM;
+using Sound;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace MJM.Tests
@@ -56,6 +64,93 @@ namespace MJM.Tests
             analyze.NorlatecChkAgariRon(table, hand, new PaiData(PaiNum.PN_PIN_3), false, miss);
             Assert.Equal(0, miss.point);
             Assert.Equal(0, miss.nb_yaku);
+        }
+
+        /// <summary>
+        /// Leaves the commentary voices in the add-on cache as the downloader does (a voice list and one
+        /// bundle for the host, one for the commentator), then loads them through the game's loaders.
+        /// </summary>
+        static void LoadCommentaryVoices(params CVID[] voices)
+        {
+            SceneManager.LoadScene("Global", LoadSceneMode.Additive);
+            EngineLoop.Frame();
+            new GameObject("SoundManager").AddComponent<SoundManager>(); // the game's sound object (no scene of the start's table holds it yet)
+            EngineLoop.Frame();
+
+            var group = AddonSoundInfo.SoundGroup.COMMENTARY;
+            string cache = AddonSoundUtil.GetCachePath(group), suffix = MJM.AssetBundleUtil.Functions.GetAssetBundleSuffix();
+            if (Directory.Exists(cache)) Directory.Delete(cache, true);
+            Directory.CreateDirectory(cache);
+            var names = voices.Select(v => Datas.VoiceDataArray.First(d => d.Id == v).GetFileName(Manager.CurrentHost, Manager.CurrentCommentator)).ToArray();
+            var list = new System.Text.StringBuilder();
+            foreach (var bundle in new[] { "voice_h_default", "voice_c_f_default" })
+            {
+                var mine = names.Where(n => n.EndsWith(bundle.Substring(5))).ToArray();
+                list.Append("AssetName: " + bundle + "\nFileSize: 100\nAssets:\n");
+                foreach (var n in mine) list.Append("- Assets/COMMENTARY/VOICE/" + n + ".wav\n");
+                Zip(Path.Combine(cache, bundle + suffix), mine.Select(n => n + ".wav"), "RIFF\0\0\0\0WAVE");
+            }
+            string listName = AddonSoundUtil.GetVoiceListFileName(group);
+            Zip(Path.Combine(cache, listName + suffix), new[] { listName + ".txt" }, list.ToString());
+
+            AddonSoundVoiceListLoader.LoadVoiceList(group);
+            Assert.True(Until(() => AddonSoundVoiceListLoader.IsVoiceListLoaded(group)), "the voice list bundle was not read from the cache (file:/// + absolute path through WWW)");
+            var loader = new CommentVoiceLoader();
+            loader.LoadFromDLResources();
+            Assert.True(Until(() => loader.IsDLDone));
+            Assert.True(loader.IsReady);
+        }
+
+        /// <summary>Frames until the condition holds; the cache files are read by WWW on a worker thread, so frames wait for it.</summary>
+        static bool Until(System.Func<bool> condition)
+        {
+            for (int i = 0; i < 3000 && !condition(); i++) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+            return condition();
+        }
+
+        static void Zip(string path, IEnumerable<string> entries, string content)
+        {
+            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
+                foreach (var e in entries)
+                    using (var w = new StreamWriter(zip.CreateEntry(e).Open())) w.Write(content);
+        }
+
+        /// <summary>The opening judge names the round from the table the commentary reads (Manager.GameParam's BaManager).</summary>
+        [Fact]
+        public void OpeningCommentaryAnnouncesTheRoundOnTheTable()
+        {
+            try
+            {
+                LoadCommentaryVoices(CVID.H_TON_1_KYOKU, CVID.H_NAN_3_KYOKU, CVID.H_2_HONBA, CVID.C_ALL_NOTEN);
+                Manager.Create();
+                Assert.NotNull(Manager.GameParam);
+                var players = new Game.Player.PlayerBase[4];
+
+                // the first hand of the game: East 1, no honba
+                Manager.GameParam.setBaseParameters(new Game.BaManager(NORLATEC.MahjongDefine.Kaze.Ton, 0), players);
+                Manager.onInitKyoku();
+                Manager.onKyokuKaimaku();
+                Assert.Equal(1u, Manager.getNumOfVoicePlayedInKyoku(CVID.H_TON_1_KYOKU));
+                Assert.Equal(0u, Manager.getNumOfVoicePlayedInKyoku(CVID.H_NAN_3_KYOKU));
+                Assert.Equal(0u, Manager.getNumOfVoicePlayedInKyoku(CVID.H_2_HONBA));
+
+                // South 3 with two honba, as the table's data arrives from the game link
+                var ba = new Game.BaManager(NORLATEC.MahjongDefine.Kaze.Ton, 0);
+                ba.BaManagerOverWrite(new BribeVex.SpAPI.BaData { ba_kaze = (int)NORLATEC.MahjongDefine.Kaze.Nan, kyoku = 3, honba = 2 });
+                Manager.GameParam.setBaseParameters(ba, players);
+                Manager.onInitKyoku();
+                Manager.onKyokuKaimaku();
+                Assert.Equal(0u, Manager.getNumOfVoicePlayedInKyoku(CVID.H_TON_1_KYOKU));
+                Assert.Equal(1u, Manager.getNumOfVoicePlayedInKyoku(CVID.H_NAN_3_KYOKU));
+                Assert.Equal(1u, Manager.getNumOfVoicePlayedInKyoku(CVID.H_2_HONBA));
+            }
+            finally
+            {
+                Manager.Dispose();
+                CommentVoiceLoader.DisposeLoadedSounds();
+                string cache = AddonSoundUtil.GetCachePath(AddonSoundInfo.SoundGroup.COMMENTARY);
+                if (Directory.Exists(cache)) Directory.Delete(cache, true);
+            }
         }
     }
 }
