@@ -25,7 +25,7 @@ namespace Start
             ("JokersWild", new[] { "Casino.JokersWild.JokersWildSequenceManager" }),
             ("SelnolixGame", new[] { "Casino.Selnolix.SelnolixSequenceManager" }),
             ("SelnolixGameImpl", new[] { "Selnolix.GameManager", "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager" }),
-            ("Global", new[] { "GlobalSceneManager", "TouchManagerBehaviour", "KeyboardWrapperBehaviour" }),
+            ("Global", new[] { "GlobalSceneManager", "TouchManagerBehaviour", "KeyboardWrapperBehaviour", "SoundManager", "InAppPurchaseBeh" }),
             // the test scenes, after the game's own: each holds the behaviour of its name
             ("SceneLoader", new[] { "SceneLoaderSequenceManager" }),
             ("TestCharaChangeAPI", new[] { "TestCharaChangeAPI" }),

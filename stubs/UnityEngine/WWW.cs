@@ -31,7 +31,8 @@ namespace UnityEngine
                 Uri uri;
                 if (!Uri.TryCreate(address, UriKind.Absolute, out uri) || uri.IsFile)
                 {
-                    var path = uri != null && uri.IsFile ? uri.LocalPath : address;
+                    // "file:///" + an absolute path (file:////tmp/...) names that path, as on the engine's own platforms, not a network share
+                    var path = uri != null && uri.IsFile ? (uri.IsUnc && Path.DirectorySeparatorChar == '/' ? "/" + Uri.UnescapeDataString(address.Substring(5)).TrimStart('/') : uri.LocalPath) : address;
                     if (!File.Exists(path)) { errorText = "Couldn't open file " + path; return; }
                     data = File.ReadAllBytes(path);
                     return;
