@@ -8,7 +8,7 @@ namespace Start
     /// <summary>
     /// Runs the game as the engine would: registers the scenes, loads scene 0 (Boot) and runs frames.
     /// Usage: Start [frames] [--seconds S] [--scene NAME] [--tap F:X,Y]... [--type F:TEXT]...
-    /// (default 600 frames, 10 s of game time, from Boot; --scene starts from another scene of the table, such as the
+    /// (default 600 frames, 10 s of game time, run at the engine's pace of 60 frames a real second, from Boot; --scene starts from another scene of the table, such as the
     /// test scenes; --tap touches the screen at X,Y (pixels from the bottom left of 1136x640) at frame F, and --type
     /// enters TEXT on the on-screen keyboard at frame F, as a player would)
     /// </summary>
@@ -39,7 +39,14 @@ namespace Start
             EngineLoop.BeforeFrame += () => { foreach (var step in input) if (step.frame == Time.frameCount) step.feed(); };
             Scenes.Register();
             EngineLoop.Boot(scene == null ? 0 : SceneTable.IndexOf(scene));
-            EngineLoop.Run(frames);
+            // frames at the engine's pace, 1/60 s of real time each, so that waits on the real clock (logo, timeouts) see the time pass
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < frames && !Application.quitRequested; i++)
+            {
+                EngineLoop.Frame();
+                double ahead = (i + 1) * Time.Step - clock.Elapsed.TotalSeconds;
+                if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            }
             Debug.Log("Start: ran " + Time.frameCount + " frames; active scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             return 0;
         }

@@ -107,6 +107,9 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 					names.Add( item.name );
 			}
 		}
+		// A file set with no assets (its art is missing) names the compositions of the placeholder layout.
+		else if( assets == null || assets.Length == 0 )
+			names.AddRange( BlankComposition.LayoutCompositions() );
 		return names.ToArray();
 	}
 
@@ -153,7 +156,8 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 
 	/// <summary>
 	/// Stands for a composition whose art is missing: one second long, and each layer asked for by
-	/// name is there, blank (no time span, default transform), with a blank composition as its
+	/// name (or placed by the placeholder layout) is there, blank (no time span, default transform,
+	/// at its place in the layout or else at the origin), with a blank composition as its
 	/// source or, named as a text layer, an empty text; each marker asked for by comment spans the
 	/// whole composition.
 	/// </summary>
@@ -165,6 +169,10 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			duration = workAreaDuration = 1f;
 			frameRate = 60f;
 			markers = new List<AE.Marker>();
+			// the layers that the placeholder layout places in this composition are there from the start
+			foreach( string key in Layout().Keys )
+				if( key.StartsWith(name + " ") )
+					FindLayerByName( key.Substring(name.Length + 1) );
 		}
 
 		public override AE.Marker FindMarkerByComment(string comment)
@@ -187,9 +195,12 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 				return null;
 			AE.Impl.Layer layer = new AE.Impl.Layer();
 			layer.name = name;
-			foreach( AE.CID cid in new[]{ AE.CID.ADBE_AnchorPointX, AE.CID.ADBE_AnchorPointY, AE.CID.ADBE_AnchorPointZ, AE.CID.ADBE_PositionX, AE.CID.ADBE_PositionY, AE.CID.ADBE_PositionZ,
+			foreach( AE.CID cid in new[]{ AE.CID.ADBE_AnchorPointX, AE.CID.ADBE_AnchorPointY, AE.CID.ADBE_AnchorPointZ, AE.CID.ADBE_PositionZ,
 				AE.CID.ADBE_OrientationX, AE.CID.ADBE_OrientationY, AE.CID.ADBE_OrientationZ, AE.CID.ADBE_RotateX, AE.CID.ADBE_RotateY, AE.CID.ADBE_RotateZ } )
 				layer.SetAnimation( cid, new AE.AnimKey[]{ new AE.AnimKey(0f, 0f, 0f, 0f) } );
+			Vector2 place = PlaceOf( this.name, name );
+			layer.SetAnimation( AE.CID.ADBE_PositionX, new AE.AnimKey[]{ new AE.AnimKey(0f, place.x, 0f, 0f) } );
+			layer.SetAnimation( AE.CID.ADBE_PositionY, new AE.AnimKey[]{ new AE.AnimKey(0f, place.y, 0f, 0f) } );
 			foreach( AE.CID cid in new[]{ AE.CID.ADBE_ScaleX, AE.CID.ADBE_ScaleY, AE.CID.ADBE_ScaleZ, AE.CID.ADBE_Opacity } )
 				layer.SetAnimation( cid, new AE.AnimKey[]{ new AE.AnimKey(0f, 1f, 0f, 0f) } );
 			if( name.EndsWith("__TEXT") )
@@ -202,6 +213,44 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 				layer.sourceItem = new BlankComposition( name );
 			AddLayer( layer );
 			return layer;
+		}
+
+		// The placeholder layout of missing art, Resources "BlankLayout" (Assets/Resources/BlankLayout.txt): a line
+		// "COMPOSITION LAYER X Y" puts that blank layer in the composition at (X, Y); other blank layers are at (0, 0).
+		static Dictionary<string, Vector2> layout;
+
+		static Dictionary<string, Vector2> Layout()
+		{
+			if( layout == null )
+			{
+				layout = new Dictionary<string, Vector2>();
+				TextAsset text = Resources.Load( "BlankLayout", typeof(TextAsset) ) as TextAsset;
+				if( text != null )
+					foreach( string line in text.text.Split('\n') )
+					{
+						string[] f = line.Trim().Split( new[]{ ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries );
+						if( f.Length == 4 && !f[0].StartsWith("#") )
+							layout[f[0] + " " + f[1]] = new Vector2( float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture) );
+						else if( f.Length == 1 && !f[0].StartsWith("#") )
+							layoutCompositions.Add( f[0] );
+					}
+			}
+			return layout;
+		}
+
+		// a line "COMPOSITION" alone: a composition that the missing art has (GetCompositionNames of a blank file set)
+		static readonly List<string> layoutCompositions = new List<string>();
+
+		public static List<string> LayoutCompositions()
+		{
+			Layout();
+			return layoutCompositions;
+		}
+
+		static Vector2 PlaceOf(string compName, string layerName)
+		{
+			Vector2 place;
+			return Layout().TryGetValue( compName + " " + layerName, out place ) ? place : Vector2.zero;
 		}
 	}
 
