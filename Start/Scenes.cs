@@ -7,7 +7,7 @@ namespace Start
     /// <summary>The scene table: each scene of the game's SceneName enum, in its order, and the components it holds.</summary>
     public static class Scenes
     {
-        // scene name (in MJM.SceneName order) -> the game's components that the scene holds
+        // scene name (in MJM.SceneName order) -> the game's components that the scene holds (with the assets it assigns to their fields)
         static readonly (string name, string[] components)[] table =
         {
             ("Boot", new[] { "Boot.BootSceneLoaderSequenceManager" }),
@@ -15,7 +15,8 @@ namespace Start
             ("Regist", new[] { "RegistSequenceManager" }),
             ("Menu", new[] { "MenuSequenceManager" }),
             ("Matching", new[] { "MatchingSequenceManager" }),
-            ("Game", new[] { "GameSequenceManager" }),
+            ("Game", new[] { "FPSCalculator_Begin", "FPSCalculator_End", "GameSequenceManager",
+                "GameConsole nakimessage_auth_asset=GAME/NAKIMESSAGE yaku_telop_auth_asset=GAME/YAKUTELOP navi_auth_asset=GAME/NAVI nameplate_auth_asset=GAME/NAMEPLATE" }),
             ("Result", new[] { "ResultSequenceManager" }),
             ("TimeToSpinDouble", new[] { "Casino.TTSD.TTSDSequenceManager" }),
             ("TimeToSpinWild", new[] { "Casino.TTSW.TTSWSequenceManager" }),
@@ -41,16 +42,28 @@ namespace Start
             foreach (var (name, components) in table)
             {
                 var held = components;
-                // one object holds the scene's components, as the scene file would
+                // one object holds the scene's components, as the scene file would; like a loaded scene, its fields
+                // are set before the components wake
                 SceneTable.Add(name, () =>
                 {
                     var holder = new GameObject(name);
-                    foreach (var typeName in held)
+                    holder.SetActive(false);
+                    foreach (var entry in held)
                     {
+                        // "Type field=asset …": the component and the assets that the scene file assigns to its fields
+                        var parts = entry.Split(' ');
+                        var typeName = parts[0];
                         var type = game.GetType(typeName);
                         if (type == null) { Debug.LogWarning("Scene " + name + ": " + typeName + " is not in the build"); continue; }
-                        holder.AddComponent(type);
+                        var component = holder.AddComponent(type);
+                        for (int i = 1; i < parts.Length; i++)
+                        {
+                            var pair = parts[i].Split('=');
+                            var field = type.GetField(pair[0]);
+                            field.SetValue(component, Resources.Load(pair[1], field.FieldType));
+                        }
                     }
+                    holder.SetActive(true);
                 });
             }
         }

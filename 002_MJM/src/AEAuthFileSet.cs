@@ -158,8 +158,9 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 	/// Stands for a composition whose art is missing: one second long, and each layer asked for by
 	/// name (or placed by the placeholder layout) is there, blank (no time span, default transform,
 	/// at its place in the layout or else at the origin), with a blank composition as its
-	/// source or, named as a text layer, an empty text; each marker asked for by comment spans the
-	/// whole composition.
+	/// source or, named as a text layer, an empty text (a layer laid out as a still: a blank still image
+	/// of its size); each marker asked for by comment spans the whole composition, and a marker that
+	/// the layout places is at its time, so that it fires as play passes it.
 	/// </summary>
 	class BlankComposition : AE.Impl.Composition
 	{
@@ -173,6 +174,13 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			foreach( string key in Layout().Keys )
 				if( key.StartsWith(name + " ") )
 					FindLayerByName( key.Substring(name.Length + 1) );
+			foreach( string key in layoutStills.Keys )
+				if( key.StartsWith(name + " ") )
+					FindLayerByName( key.Substring(name.Length + 1) );
+			// and so are the markers that it places (the events that the game waits on)
+			foreach( KeyValuePair<string, float> m in layoutMarkers )
+				if( m.Key.StartsWith(name + " ") )
+					markers.Add( new AE.Marker { comment = m.Key.Substring(name.Length + 1), time = m.Value } );
 		}
 
 		public override AE.Marker FindMarkerByComment(string comment)
@@ -209,6 +217,9 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 				layer.layerType = AE.LayerType.Text;
 				layer.textdocs = new List<AE.TextDoc>{ new AE.TextDoc{ text = string.Empty } };
 			}
+			else if( layoutStills.ContainsKey(this.name + " " + name) )
+				// a still image of the art (a sprite of a sprite sheet): blank, of its size
+				layer.sourceItem = new AE.Impl.Footage { width = (uint)layoutStills[this.name + " " + name].x, height = (uint)layoutStills[this.name + " " + name].y };
 			else
 				layer.sourceItem = new BlankComposition( name );
 			AddLayer( layer );
@@ -229,14 +240,24 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 					foreach( string line in text.text.Split('\n') )
 					{
 						string[] f = line.Trim().Split( new[]{ ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries );
-						if( f.Length == 4 && !f[0].StartsWith("#") )
+						if( f.Length == 4 && !f[0].StartsWith("#") && f[1].StartsWith("%") )
+							layoutStills[f[0] + " " + f[1].Substring(1)] = new Vector2( float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture) );
+						else if( f.Length == 4 && !f[0].StartsWith("#") )
 							layout[f[0] + " " + f[1]] = new Vector2( float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture) );
 						else if( f.Length == 1 && !f[0].StartsWith("#") )
 							layoutCompositions.Add( f[0] );
+						else if( f.Length == 3 && !f[0].StartsWith("#") && f[1].StartsWith("@") )
+							layoutMarkers[f[0] + " " + f[1].Substring(1)] = float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture);
 					}
 			}
 			return layout;
 		}
+
+		// a line "COMPOSITION %LAYER W H": that blank composition has a blank still image LAYER of W x H (a sprite sheet's sprite)
+		static readonly Dictionary<string, Vector2> layoutStills = new Dictionary<string, Vector2>();
+
+		// a line "COMPOSITION @COMMENT T": that blank composition has a marker COMMENT at T seconds (it fires as it is passed)
+		static readonly Dictionary<string, float> layoutMarkers = new Dictionary<string, float>();
 
 		// a line "COMPOSITION" alone: a composition that the missing art has (GetCompositionNames of a blank file set)
 		static readonly List<string> layoutCompositions = new List<string>();
