@@ -155,7 +155,8 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 	}
 
 	/// <summary>
-	/// Stands for a composition whose art is missing: one second long, and each layer asked for by
+	/// Stands for a composition whose art is missing: one second long, of the layout's size (or a
+	/// default one), and each layer asked for by
 	/// name (or placed by the placeholder layout) is there, blank (no time span, default transform,
 	/// at its place in the layout or else at the origin), with a blank composition as its
 	/// source or, named as a text layer, an empty text (a layer laid out as a still: a blank still image
@@ -169,6 +170,13 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			this.name = name;
 			duration = workAreaDuration = 1f;
 			frameRate = 60f;
+			// its size: the placeholder layout's, or a default one
+			Vector2 size;
+			Layout();
+			if( !layoutSizes.TryGetValue( name, out size ) )
+				size = DefaultSize;
+			width = (uint)size.x;
+			height = (uint)size.y;
 			markers = new List<AE.Marker>();
 			// the layers that the placeholder layout places in this composition are there from the start
 			foreach( string key in Layout().Keys )
@@ -181,6 +189,26 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			foreach( KeyValuePair<string, float> m in layoutMarkers )
 				if( m.Key.StartsWith(name + " ") )
 					markers.Add( new AE.Marker { comment = m.Key.Substring(name.Length + 1), time = m.Value } );
+		}
+
+		// A blank composition covers its size from its origin, as art does, so that its layers measure and
+		// a button made of it can be touched where it stands.
+		public override bool GetBounds(ref Matrix4x4 matrix, ref Bounds bbox, bool grow = false)
+		{
+			grow = base.GetBounds( ref matrix, ref bbox, grow );
+			if( parentLayer == null )
+				return grow;
+			Matrix4x4 m = matrix * globalMatrix;
+			foreach( Vector3 corner in new[]{ Vector3.zero, new Vector3(width, 0f, 0f), new Vector3(0f, height, 0f), new Vector3(width, height, 0f) } )
+			{
+				Vector3 p = m.MultiplyPoint3x4( corner );
+				if( !grow )
+					bbox.SetMinMax( p, p );
+				else
+					bbox.Encapsulate( p );
+				grow = true;
+			}
+			return grow;
 		}
 
 		public override AE.Marker FindMarkerByComment(string comment)
@@ -240,7 +268,9 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 					foreach( string line in text.text.Split('\n') )
 					{
 						string[] f = line.Trim().Split( new[]{ ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries );
-						if( f.Length == 4 && !f[0].StartsWith("#") && f[1].StartsWith("%") )
+						if( f.Length == 4 && !f[0].StartsWith("#") && f[1] == "=" )
+							layoutSizes[f[0]] = new Vector2( float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture) );
+						else if( f.Length == 4 && !f[0].StartsWith("#") && f[1].StartsWith("%") )
 							layoutStills[f[0] + " " + f[1].Substring(1)] = new Vector2( float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture) );
 						else if( f.Length == 4 && !f[0].StartsWith("#") )
 							layout[f[0] + " " + f[1]] = new Vector2( float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture) );
@@ -252,6 +282,10 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			}
 			return layout;
 		}
+
+		// a line "COMPOSITION = W H": every blank composition of that name is W x H (others are DefaultSize)
+		static readonly Dictionary<string, Vector2> layoutSizes = new Dictionary<string, Vector2>();
+		static readonly Vector2 DefaultSize = new Vector2( 120f, 60f );
 
 		// a line "COMPOSITION %LAYER W H": that blank composition has a blank still image LAYER of W x H (a sprite sheet's sprite)
 		static readonly Dictionary<string, Vector2> layoutStills = new Dictionary<string, Vector2>();

@@ -4,8 +4,8 @@ using AEU = DraveBex;
 
 /// <summary>
 /// The screen that AE items (players, sprites, fonts) are registered with. Its origin is the
-/// centre of the screen; the camera looks at it from cameraZoom units away, so one unit on the
-/// screen plane is one pixel. Each frame it lets every active item generate its sprites in
+/// top-left corner of the screen (y downward negative, as its callers place items); the camera
+/// looks at the screen's centre from cameraZoom units away, so one unit on the screen plane is one pixel. Each frame it lets every active item generate its sprites in
 /// priority order (which also advances the compositions' playback) and builds one mesh from them.
 /// </summary>
 [AddComponentMenu("AEAuth/AEAuth ScreenManager")]
@@ -44,7 +44,7 @@ public class AEAuthScreenManager : AEU.SpriteManager
 	public Vector2 screenSize
 	{
 		get { return m_screenSize; }
-		set { m_screenSize = value; }
+		set { m_screenSize = value; placeScreen(); }
 	}
 
 	//! distance from the camera to the screen plane
@@ -63,7 +63,7 @@ public class AEAuthScreenManager : AEU.SpriteManager
 	//! [SpriteManager] eye position in screen space (y down, z away from the viewer)
 	public override Vector3 cameraPosition
 	{
-		get { return new Vector3(0, 0, -m_cameraZoom); }
+		get { return new Vector3(m_screenSize.x * 0.5f, m_screenSize.y * 0.5f, -m_cameraZoom); }
 	}
 
 	//! [SpriteManager]
@@ -78,10 +78,10 @@ public class AEAuthScreenManager : AEU.SpriteManager
 		get { return null; }
 	}
 
-	//! [Container] the screen, centred on the origin, top-left first
+	//! [Container] the screen, from the origin at its top-left
 	public override Rect rectangle
 	{
-		get { return new Rect(-m_screenSize.x * 0.5f, -m_screenSize.y * 0.5f, m_screenSize.x, m_screenSize.y); }
+		get { return new Rect(0, 0, m_screenSize.x, m_screenSize.y); }
 	}
 
 	//! [SpriteManager]
@@ -164,10 +164,15 @@ public class AEAuthScreenManager : AEU.SpriteManager
 
 	protected void Awake()
 	{
-		// The screen plane sits cameraZoom in front of the camera that holds it.
-		var pos = transform.localPosition;
-		if (pos.z == 0)
-			transform.localPosition = new Vector3(pos.x, pos.y, m_cameraZoom);
+		placeScreen();
+	}
+
+	// The screen plane sits cameraZoom in front of the camera that holds it, its centre on the camera's axis.
+	void placeScreen()
+	{
+		if (this == null)
+			return;
+		transform.localPosition = new Vector3(-m_screenSize.x * 0.5f, m_screenSize.y * 0.5f, m_cameraZoom);
 	}
 
 	protected void LateUpdate()

@@ -6,8 +6,8 @@ namespace AEWidget.Impl
     public partial class AEWidgetCore<AEItem, Command>
     {
         /// <summary>
-        /// Creates the widget's item on the screen (centred like other AE items) and a watcher
-        /// that releases the widget when the item's GameObject is destroyed from outside.
+        /// Creates the widget's item on the screen (at the screen's origin, where its owner places it) and
+        /// a watcher that releases the widget when the item's GameObject is destroyed from outside.
         /// </summary>
         public AEWidgetCore(string name, AEAuthScreenManager aeManager)
         {
@@ -19,7 +19,6 @@ namespace AEWidget.Impl
                 UnityEngine.Debug.LogWarning("AEWidgetCore : cannot create [" + name + "], no screen manager.");
                 return;
             }
-            DraveBex.Impl.SetupToCenterDisp(this.aeItem, aeManager);
             this.aeWidgetBeh = this.aeItem.gameObject.AddComponent<AEWidgetBeh>();
             this.aeWidgetBeh.onDestroy = this.OnDestroy;
         }
