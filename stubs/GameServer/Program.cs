@@ -38,6 +38,14 @@ namespace GameServer
         public int MemberRank = 1;           // MemberRank.Normal
         public int PaiColorItem, AgariEffectItem;
         public int ReportCount;
+        public List<OwnedItem> Items;        // made on the first item request (test scenes)
+    }
+
+    /// <summary>An item the player owns: the master item id, the player's uid for it, and the location that holds it.</summary>
+    class OwnedItem
+    {
+        public long Uid, ID;
+        public int Location;
     }
 
     static class Program
@@ -82,7 +90,10 @@ namespace GameServer
                 {
                     body = Handle(path, q, upload, ctx, out status);
                 }
-                Console.WriteLine("{0} {1} -> {2}", ctx.Request.HttpMethod, path, status);
+                object code = null;
+                var answer = body as Dictionary<string, object>;
+                if (answer != null) answer.TryGetValue("status_code", out code);
+                Console.WriteLine("{0} {1} -> {2}{3}", ctx.Request.HttpMethod, path, status, code == null ? "" : " " + code);
                 byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body));
                 ctx.Response.StatusCode = status;
                 ctx.Response.ContentType = body is byte[] ? "application/octet-stream" : "application/json; charset=utf-8";
@@ -426,7 +437,16 @@ namespace GameServer
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
                     if (upload != null && upload.Length > 0) me.AvatarImage = upload;
-                    return new Dictionary<string, object> { { "status_code", "OK" } };
+                    if (me.Play != null)
+                    {
+                        // The avatar sent becomes the equipped one: its character type and the item id of each slot.
+                        me.Play.CharaID = ParseInt(q["chara_id"]);
+                        foreach (var key in new[] { "frame_id", "back_id", "head_id", "acce_id", "face_id", "deco_id", "outer_id", "inner_id", "surface_id", "character_item_id", "voice_item_id" })
+                        {
+                            me.Play.Equip[key] = ParseLong(q[key]);
+                        }
+                    }
+                    return new Dictionary<string, object> { { "status_code", "OK" }, { "is_success", me.Play != null } };
 
                 case "userdata/downloadAvatar":
                 {
@@ -463,6 +483,49 @@ namespace GameServer
                     return Tar.Make(new[] { item + ".txt" }, new[] { Encoding.ASCII.GetBytes((item % 100).ToString()) });
                 }
 
+                // ---- test scenes (issue 19): item locations, the items in one, the equipped items ----
+                case "user_customize/getItemLocations":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    var items = ItemsOf(me.Play);
+                    var list = new List<object>();
+                    foreach (var loc in new[] { Closet, CharaSelector, VoiceSelector })
+                    {
+                        list.Add(new Dictionary<string, object>
+                        {
+                            { "id", loc }, { "location_type", loc }, { "capacity", LocationCapacity },
+                            { "use_count", items.FindAll(i => i.Location == loc).Count },
+                            { "insert_time", "2015-01-01 00:00:00" }, { "update_time", "2015-01-01 00:00:00" },
+                        });
+                    }
+                    return new Dictionary<string, object> { { "locationList", list } };
+                }
+
+                case "user_customize/getLocationItems":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // The location's items of the category that the character type may equip, oldest first or (order 1) newest first.
+                    int loc = ParseInt(q["location"]), category = ParseInt(q["item_category"]), chara = ParseInt(q["character_type"]);
+                    var found = ItemsOf(me.Play).FindAll(i => i.Location == loc && ItemCategory(i.ID) == category && (EquipBit(i.ID) & (1L << chara)) != 0);
+                    if (q["order"] == "1") found.Reverse();
+                    int index = Math.Max(0, ParseInt(q["index"])), count = Math.Max(0, Math.Min(ParseInt(q["count"]), found.Count - index));
+                    var list = new List<object>();
+                    foreach (var i in found.GetRange(Math.Min(index, found.Count), count)) list.Add(ItemJson(i, me.Play));
+                    return new Dictionary<string, object> { { "itemList", list }, { "totalCount", found.Count } };
+                }
+
+                case "user_customize/getEquipItems":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // The owned items whose ids the equipped avatar names.
+                    var list = new List<object>();
+                    foreach (var i in ItemsOf(me.Play)) if (me.Play.Equip.ContainsValue(i.ID)) list.Add(ItemJson(i, me.Play));
+                    return new Dictionary<string, object> { { "itemList", list }, { "chara_id", me.Play == null ? 0 : me.Play.CharaID } };
+                }
+
                 case "logout/index":
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
@@ -484,6 +547,57 @@ namespace GameServer
                 { "face_id", b + 5 }, { "deco_id", b + 6 }, { "outer_id", b + 7 }, { "inner_id", b + 8 },
                 { "surface_id", b + 9 }, { "character_item_id", b + 10 }, { "voice_item_id", b + 11 },
             };
+        }
+
+        // ---- test scenes (issue 19): the items a player owns ----
+        // Item ids follow InitAvatar: 1000 * (character type + 1) + slot, slots 1-9 the avatar's parts (categories Waku, BG,
+        // Head, Acce, Face, Deco, Outer, Inner, Surface), 10 the character and 11 the voice of that type.
+        const int Closet = 1, CharaSelector = 5, VoiceSelector = 6, LocationCapacity = 100;
+        static readonly int[] slotCategory = { 0, 0, 1, 2, 3, 4, 5, 6, 7, 16, 17, 18 };
+        static readonly int[] characterTypes = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 30 };
+
+        static int ItemCategory(long id) { int slot = (int)(id % 1000); return slot >= 1 && slot <= 11 ? slotCategory[slot] : -1; }
+        static int ItemCharacter(long id) { return (int)(id / 1000) - 1; }
+        /// <summary>The character types that may equip the item: any for a character or a voice, else its own type.</summary>
+        static long EquipBit(long id) { return ItemCategory(id) >= 17 ? 0x3FFFL | 1L << 30 : 1L << ItemCharacter(id); }
+
+        /// <summary>
+        /// The player's items, made on the first request: the parts of the avatar chosen at registration in the closet, and
+        /// the selectors' characters and voices, one of each character type.
+        /// </summary>
+        static List<OwnedItem> ItemsOf(PlayData p)
+        {
+            if (p == null) return new List<OwnedItem>();
+            if (p.Items != null) return p.Items;
+            p.Items = new List<OwnedItem>();
+            foreach (var key in new[] { "frame_id", "back_id", "head_id", "acce_id", "face_id", "deco_id", "outer_id", "inner_id", "surface_id" })
+            {
+                long id;
+                if (p.Equip.TryGetValue(key, out id) && ItemCategory(id) >= 0) p.Items.Add(new OwnedItem { ID = id, Location = Closet });
+            }
+            foreach (int type in characterTypes)
+            {
+                p.Items.Add(new OwnedItem { ID = 1000 * (type + 1) + 10, Location = CharaSelector });
+                p.Items.Add(new OwnedItem { ID = 1000 * (type + 1) + 11, Location = VoiceSelector });
+            }
+            for (int n = 0; n < p.Items.Count; n++) p.Items[n].Uid = n + 1;
+            return p.Items;
+        }
+
+        /// <summary>An owned item as the client reads it: its item type, and the item's data under item_data.</summary>
+        static Dictionary<string, object> ItemJson(OwnedItem item, PlayData p)
+        {
+            int category = ItemCategory(item.ID), type = ItemCharacter(item.ID);
+            string name = (category == 17 ? "Character " : category == 18 ? "Voice " : "Part ") + item.ID;
+            var data = new Dictionary<string, object>
+            {
+                { "id", item.ID }, { "uitem_uid", item.Uid }, { "category", category }, { "name_j", name }, { "kana", name },
+                { "rare", 0 }, { "description_j", name + " (character type " + type + ")" }, { "selling_price", 0 }, { "tradein_price", 0 },
+                { "tradein_ok", 0 }, { "present_ok", 0 }, { "version", 1 }, { "update_time", "2015-01-01 00:00:00" }, { "is_gold", false },
+                { "equip_bit", EquipBit(item.ID) }, { "conflict_categories_bit", 0 }, { "character_type", type },
+                { "voice_type", type >= 0 && type <= 13 ? type + 1 : 0 },
+            };
+            return new Dictionary<string, object> { { "item_type", category == 17 ? 6 : category == 18 ? 7 : 1 }, { "item_data", data } };
         }
 
         static string RandomText(int length)

@@ -14,7 +14,7 @@ namespace MJM.Tests
     /// <summary>Logs in through the game's own request classes against the server stand-in, run on a free port of 127.0.0.1.</summary>
     public class LoginTests : EngineTest
     {
-        static readonly string serverUrl = StartServer();
+        internal static readonly string serverUrl = StartServer();
 
         static string StartServer()
         {

@@ -18,7 +18,7 @@ namespace UnityEngine.StandIn
         internal static void Build(int index) { scenes[index].build?.Invoke(); }
     }
 
-    /// <summary>Runs frames: Start, Update, coroutines, LateUpdate, end-of-frame coroutines, then the scene loads asked for.</summary>
+    /// <summary>Runs frames: Start, Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, then the scene loads asked for.</summary>
     public static class EngineLoop
     {
         public static event Action BeforeFrame;
@@ -45,6 +45,7 @@ namespace UnityEngine.StandIn
             foreach (var b in Live()) if (b.started) b.CallMessage("Update");
             foreach (var b in AllBehaviours()) foreach (var c in b.coroutines.ToArray()) if (b.gameObject && b.gameObject.activeInHierarchy) c.Step();
             foreach (var b in Live()) if (b.started) b.CallMessage("LateUpdate");
+            foreach (var b in Live()) if (b.started && b.HasMessage("OnGUI")) { GUIPass.Begin(b); b.CallMessage("OnGUI"); GUIPass.End(); }
             foreach (var b in AllBehaviours()) foreach (var c in b.coroutines.ToArray()) if (b.gameObject && b.gameObject.activeInHierarchy) c.Step(true);
             SceneManager.ProcessPending();
         }

@@ -152,8 +152,9 @@ namespace MJM.Network
 		{
 			get
 			{
-				// Reading before the setter has run throws instead of returning null; check
-				// IsOnline first to avoid that.
+				// Reading before the setter has run throws instead of returning null (unless the
+				// stand-in's address is set); check IsOnline first to avoid that.
+				if (server_url == null && !string.IsNullOrEmpty(LocalServerURL)) return LocalServerURL;
 				if (server_url == null)
 				{
 					throw new DraveBex.AEDebug.AEAssertException(error_message);
