@@ -55,9 +55,11 @@ namespace GameServer
             int port;
             if (args.Length < 1 || !int.TryParse(args[0], out port))
             {
-                Console.Error.WriteLine("usage: GameServer <port>");
+                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>]");
                 return 2;
             }
+            int addons = Array.IndexOf(args, "--addons");
+            if (addons > 0 && addons + 1 < args.Length) addonFolder = args[addons + 1];
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
@@ -145,8 +147,12 @@ namespace GameServer
             // Files the client fetches by URL (WWW): the add-on file lists under uploads/resource/, and avatar images.
             if (path.StartsWith("uploads/resource/"))
             {
-                // A file list ("DLFileList/...txt") is lines of "checksum<TAB>size<TAB>path"; no add-on is offered, so every list is empty.
-                if (path.StartsWith("uploads/resource/DLFileList/") && path.EndsWith(".txt")) return new byte[0];
+                // A file list ("DLFileList/...txt") is lines of "checksum<TAB>size<TAB>path": the online add-on lists offer the
+                // files of the --addons folder (at the paths they list), every other list is empty.
+                if (path.StartsWith("uploads/resource/DLFileList/") && path.EndsWith(".txt"))
+                    return Path.GetFileName(path).StartsWith("AddonFileListOnline") ? AddonFileList() : new byte[0];
+                byte[] addon = AddonFile(path.Substring("uploads/resource/".Length));
+                if (addon != null) return addon;
                 status = 404;
                 return new Dictionary<string, object> { { "error_message", "no such resource: " + path } };
             }
@@ -496,6 +502,42 @@ namespace GameServer
 
         static int ParseInt(string s) { int v; return int.TryParse(s, out v) ? v : 0; }
         static long ParseLong(string s) { long v; return long.TryParse(s, out v) ? v : 0; }
+
+        // ---- add-on resources: the files of the folder given by --addons ----
+        static string addonFolder;
+
+        /// <summary>A line "checksum<TAB>size<TAB>version/name" per file of the add-on folder, its version being its checksum, so that a changed file is listed at a new path.</summary>
+        static byte[] AddonFileList()
+        {
+            var list = new StringBuilder();
+            string[] files = addonFolder != null ? Directory.GetFiles(addonFolder) : new string[0];
+            Array.Sort(files, StringComparer.Ordinal);
+            foreach (string file in files)
+            {
+                byte[] data = File.ReadAllBytes(file);
+                list.AppendFormat("{0:x16}\t{1}\t{0:x16}/{2}\n", AddonChecksum(data), data.Length, Path.GetFileName(file));
+            }
+            return Encoding.UTF8.GetBytes(list.ToString());
+        }
+
+        /// <summary>The add-on file at "version/name", as the list gives it; null when the folder has no such file at that version.</summary>
+        static byte[] AddonFile(string versionAndName)
+        {
+            string[] parts = versionAndName.Split('/');
+            if (addonFolder == null || parts.Length != 2) return null;
+            string file = Path.Combine(addonFolder, parts[1]);
+            if (!File.Exists(file)) return null;
+            byte[] data = File.ReadAllBytes(file);
+            return AddonChecksum(data).ToString("x16") == parts[0] ? data : null;
+        }
+
+        /// <summary>The checksum the client checks a downloaded file with: the bytes summed, each shifted by 0, 8, ... 56 bits in turn.</summary>
+        static ulong AddonChecksum(byte[] data)
+        {
+            ulong sum = 0;
+            for (int i = 0; i < data.Length; i++) sum += (ulong)data[i] << (8 * (i % 8));
+            return sum;
+        }
     }
 
     /// <summary>Writes PNG pictures (8-bit RGBA, no filter) of one colour.</summary>
