@@ -7,10 +7,11 @@ namespace Start
 {
     /// <summary>
     /// Runs the game as the engine would: registers the scenes, loads scene 0 (Boot) and runs frames.
-    /// Usage: Start [frames] [--seconds S] [--scene NAME] [--tap F:X,Y]... [--type F:TEXT]...
+    /// Usage: Start [frames] [--seconds S] [--scene NAME] [--tap F:X,Y]... [--type F:TEXT]... [--link F:URL]
     /// (default 600 frames, 10 s of game time, run at the engine's pace of 60 frames a real second, from Boot; --scene starts from another scene of the table, such as the
     /// test scenes; --tap touches the screen at X,Y (pixels from the bottom left of 1136x640) at frame F, and --type
-    /// enters TEXT on the on-screen keyboard at frame F, as a player would)
+    /// enters TEXT on the on-screen keyboard at frame F, as a player would; --link hands URL at frame F to the Global
+    /// scene's object, as the platform hands over a link that opened the game)
     /// </summary>
     public static class Program
     {
@@ -33,6 +34,11 @@ namespace Start
                 {
                     var at = args[++i].Split(new[] { ':' }, 2);
                     input.Add((int.Parse(at[0]), () => InputFeed.TypeOnKeyboard(at[1])));
+                }
+                else if (args[i] == "--link" && i + 1 < args.Length)
+                {
+                    var at = args[++i].Split(new[] { ':' }, 2);
+                    input.Add((int.Parse(at[0]), () => InputFeed.SendMessage("Global", "setURLFromCustomURLScheme", at[1])));
                 }
                 else int.TryParse(args[i], out frames);
             }

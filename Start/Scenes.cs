@@ -26,7 +26,8 @@ namespace Start
             ("JokersWild", new[] { "Casino.JokersWild.JokersWildSequenceManager" }),
             ("SelnolixGame", new[] { "Casino.Selnolix.SelnolixSequenceManager" }),
             ("SelnolixGameImpl", new[] { "Selnolix.GameManager", "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager" }),
-            ("Global", new[] { "GlobalSceneManager", "TouchManagerBehaviour", "KeyboardWrapperBehaviour", "SoundManager", "InAppPurchaseBeh" }),
+            ("Global", new[] { "GlobalSceneManager", "TouchManagerBehaviour", "KeyboardWrapperBehaviour", "SoundManager", "InAppPurchaseBeh",
+                "CustomURLSchemeSetter" }),
             // the test scenes, after the game's own: each holds the behaviour of its name
             ("SceneLoader", new[] { "SceneLoaderSequenceManager" }),
             ("TestCharaChangeAPI", new[] { "TestCharaChangeAPI" }),

@@ -66,9 +66,10 @@ namespace BribeVex
 			return replayMyID;
 		}
 
+		/// <summary>null where the replay names no player (the game shows its own name for the seat)</summary>
 		public static string GetReplayNickName(int player_id)
 		{
-			return replayNickName[player_id] ?? SpAPI.GetReplayNicknameBySeat(SpAPI.GetSeat(player_id));
+			return replayNickName[player_id];
 		}
 
 		/// <summary>称号（no は 1 か 2）</summary>
@@ -80,6 +81,20 @@ namespace BribeVex
 		public static int GetReplayDani(int player_id)
 		{
 			return replayDani[player_id];
+		}
+
+		/// <summary>
+		/// リプレイのプレイヤー: a replay link carries no names, ranks or titles, so each player has none
+		/// (DaniLevel.NULL: no rank shown); my ID is the player that the replay shows at the bottom.
+		/// </summary>
+		public static void SetReplayPlayers(int my_id)
+		{
+			replayMyID = my_id;
+			for (int i = 0; i < PLAYER_MAX; i++) {
+				replayNickName[i] = null;
+				replayDegree[i, 0] = replayDegree[i, 1] = string.Empty;
+				replayDani[i] = (int)MJM.DaniLevel.NULL;
+			}
 		}
 
 		/// <summary>

@@ -416,6 +416,7 @@ namespace BribeVex
 			renzokuAgari = 0;
 			renzokuAgariMax = 0;
 			paoInfo.InitInfo();
+			if (isReplayGSE) { loadReplay(); }
 		}
 
 		public static void Finish(bool epfFlag = false)
@@ -806,6 +807,7 @@ namespace BribeVex
 		public static void DealKyoku(int oya_id)
 		{
 			oyaID = oya_id;
+			if (isReplayGSE) { dealReplay(); return; }
 			int seed = totalKyokuCount;
 			if (vsPlayers[myID] != null) {
 				seed += vsPlayers[myID].Value.seed1 * 7919 + vsPlayers[myID].Value.seed2;
@@ -855,6 +857,7 @@ namespace BribeVex
 		/// <summary>山から一枚引く（なければPN_NULL）</summary>
 		public static PaiData DrawYamahai()
 		{
+			if (isReplayGSE) { return drawReplay(false); }
 			if (yama.Count == 0) {
 				return PaiData.Null;
 			}
@@ -867,6 +870,7 @@ namespace BribeVex
 		/// <summary>嶺上牌を引き、槓ドラを一枚めくる（海底が一枚減る）</summary>
 		public static PaiData DrawRinshan()
 		{
+			if (isReplayGSE) { return drawReplay(true); }
 			PaiData pd = wanpai[rinshanCount];
 			pd.rinshan = true;
 			rinshanCount++;
@@ -943,25 +947,289 @@ namespace BribeVex
 			replayRaw = isRaw;
 		}
 
-		public static int GetReplayNbPlayers() { return PLAYER_MAX; }
-		public static int GetReplayLength() { return 0; }
+		/// <summary>リプレイのプレイヤー数: the players dealt a hand in the replay.</summary>
+		public static int GetReplayNbPlayers()
+		{
+			return replayCmds == null ? PLAYER_MAX : replayCmds.FindAll(c => c[0] == "HAIPAI").Count;
+		}
+
+		/// <summary>リプレイの長さ: a hand past the East round is from a half game.</summary>
+		public static int GetReplayLength()
+		{
+			return (int)(replayCmds != null && baData.ba_kaze > 0 ? Game.Rule.Length.HANCHAN : Game.Rule.Length.TONPUU);
+		}
+
 		public static ReplayRule GetReplayRule() { return replayRule; }
 		public static bool IsReplayChipRule() { return replayRule == ReplayRule.CHIP; }
 		public static bool IsWaremeReplay() { return replayRule == ReplayRule.WAREME; }
 		public static bool IsDoraZoushokuReplay() { return replayRule == ReplayRule.ZOUSHOKU; }
-		public static void SetReplayWait(bool flag) { replayWait = flag; }
+
+		/// <summary>The seat on turn holds the replay while it shows its draw or discard; released, the replay moves on.</summary>
+		public static void SetReplayWait(bool flag)
+		{
+			replayWait = flag;
+			if (!flag && isReplayGSE) {
+				playReplay();
+			}
+		}
+
 		public static void ReplayActionOK(bool flag) { replayActionOK = flag; }
-		public static void OnRestartReplay() { replayActionOK = false; replayWait = false; }
-		public static PaiData GetReplayNextDahai() { return PaiData.Null; }
-		public static bool GetReplayNextRichi() { return false; }
-		public static int GetReplayNextPlayer() { return -1; }
-		public static Cmd GetReplayNextCmd() { return Cmd.NONE; }
+
+		/// <summary>もう一度再生: the replay starts again from its first command.</summary>
+		public static void OnRestartReplay() { replayActionOK = false; replayWait = false; loadReplay(); }
+
+		public static PaiData GetReplayNextDahai()
+		{
+			string[] c = replayFront();
+			return c != null && (c[0] == "ACT_DAHAI" || c[0] == "ACT_RICHI") ? replayPai(c[6]) : PaiData.Null;
+		}
+
+		public static bool GetReplayNextRichi()
+		{
+			string[] c = replayFront();
+			return c != null && c[0] == "ACT_RICHI";
+		}
+
+		public static int GetReplayNextPlayer()
+		{
+			string[] c = replayFront();
+			return c != null && c.Length > 3 && c[3][0] == 'p' ? replayPlayer(c[3]) : -1;
+		}
+
+		public static Cmd GetReplayNextCmd()
+		{
+			string[] c = replayFront();
+			Cmd cmd;
+			return c != null && Enum.TryParse(c[0], out cmd) ? cmd : Cmd.NONE;
+		}
+
 		public static int[] GetBeforeDahaiCmd() { return null; }
 
 		public static string GetReplayNicknameBySeat(int seat)
 		{
+			if (isReplayGSE) {
+				return GSEmu.GetReplayNickName(GetPlayerIdBySeat(seat));
+			}
 			VsPlayerData data;
 			return GetVsPlayerData(GetPlayerIdBySeat(seat), out data) ? data.name : string.Empty;
+		}
+
+		// リプレイの進行: the command list that ReplayUtil.DecodeFromUrl wrote, the next command to play,
+		// the seat whose discard awaits the others' answers (-1: none) and the seat that drew last
+		private const string ReplayCmdFile = "decode_replay.txt";
+		private static List<string[]> replayCmds;
+		private static int replayPos;
+		private static short replayDahai = -1;
+		private static short replayActor = -1;
+
+		/// <summary>
+		/// リプレイの読み込み: the decoded commands in step order. INIT_KYOKU sets the table (round,
+		/// dealer, honba, deposits, scores), the replay's players p0.. sitting at seats 0.. from the
+		/// first dealer.
+		/// </summary>
+		private static void loadReplay()
+		{
+			var steps = new List<HashSort>();
+			foreach (DictionaryEntry e in LocalStorage.Read(ReplayCmdFile)) {
+				steps.Add(new HashSort(int.Parse((string)e.Key), (string)e.Value));
+			}
+			steps.Sort();
+			replayCmds = new List<string[]>();
+			foreach (HashSort step in steps) {
+				if (step.getKey() >= 0) { replayCmds.Add(step.SplitValue()); }
+			}
+			replayPos = 0;
+			replayDahai = -1;
+			string[] init = replayCmds.Find(c => c[0] == "INIT_KYOKU");
+			if (init != null) {
+				baData.ba_kaze = int.Parse(init[GSEmu.OFS_BA_KAZE]);
+				baData.kyoku = int.Parse(init[GSEmu.OFS_KYOKU]);
+				baData.honba = int.Parse(init[GSEmu.OFS_HONBA]);
+				baData.kyoutaku = int.Parse(init[GSEmu.OFS_KYOUTAKU]);
+				oyaID = GetPlayerIdBySeat(int.Parse(init[GSEmu.OFS_OYA]));
+				for (int i = 0; i < PLAYER_MAX; i++) {
+					baData.score[i] = int.Parse(init[GSEmu.OFS_SCORE + i]);
+				}
+				MakeAbsoluteRank();
+			}
+			GSEmu.SetReplayPlayers(myID);
+		}
+
+		/// <summary>リプレイの配牌: each player's thirteen tiles and the dora indicators, up to START_KYOKU.</summary>
+		private static void dealReplay()
+		{
+			wanpai = new List<PaiData>();
+			for (int i = 0; i < WANPAI_NUM; i++) { wanpai.Add(PaiData.Null); }
+			doraOpenCount = 0;
+			for (int p = 0; p < PLAYER_MAX; p++) { haipai[p] = null; }
+			for (replayPos = 0; replayPos < replayCmds.Count && replayCmds[replayPos][0] != "START_KYOKU"; replayPos++) {
+				string[] c = replayCmds[replayPos];
+				if (c[0] == "HAIPAI") {
+					int[] tiles = new int[GSEmu.NB_HAIPAI];
+					for (int k = 0; k < tiles.Length; k++) {
+						PaiData pd = replayPai(c[GSEmu.OFS_HAIPAI_PAI + k]);
+						tiles[k] = (int)pd.paiNum | (pd.aka ? 0x80 : 0);
+					}
+					haipai[replayPlayer(c[GSEmu.OFS_SRC_PLY])] = tiles;
+				} else if (c[0] == "OPEN_DORA") {
+					openReplayDora(c[GSEmu.OFS_DORA]);
+				}
+			}
+			replayPos++;
+			replayDahai = -1;
+			string[] first = replayCmds.Find(c => c[0] == "ACT_TSUMO");
+			yamaNum = first != null ? int.Parse(first[7]) + 1 : 0;
+			isKyokuFinish = false;
+			isAgariFinish = false;
+			isRyukyoku = false;
+			isHaipaiReady = true;
+			kyokuAgariPai.Clear();
+			for (int p = 0; p < PLAYER_MAX; p++) { isTenpai[p] = false; }
+			haipaiDoraMax = 0;
+		}
+
+		/// <summary>リプレイのツモ: the recorded draw, or PN_NULL where the record draws no more (the wall is out).</summary>
+		private static PaiData drawReplay(bool rinshan)
+		{
+			string[] c = replayFront();
+			if (c == null || c[0] != "ACT_TSUMO") {
+				return PaiData.Null;
+			}
+			replayPos++;
+			replayActor = (short)replayPlayer(c[3]);
+			yamaNum = int.Parse(c[7]);
+			PaiData pd = replayPai(c[6]);
+			pd.rinshan = rinshan;
+			swrDebugPrint("Replay: p" + replayActor + " ACT_TSUMO " + c[6]);
+			return pd;
+		}
+
+		/// <summary>
+		/// リプレイを進める: after a draw, the seat's recorded move (discard, riichi, win, kan, nine
+		/// terminals); after a discard, each other seat's answer (the recorded calls or ron, a pass from
+		/// the rest) and a caller's discard. The moves go out through PlayerAction as the seats would
+		/// send them; the draws are the table's.
+		/// </summary>
+		private static void playReplay()
+		{
+			string[] c = replayFront();
+			if (c == null) {
+				return;
+			}
+			if (replayDahai < 0) {
+				playReplayTurn(c);
+				return;
+			}
+			short target = replayDahai;
+			replayDahai = -1;
+			bool[] answered = new bool[PLAYER_MAX];
+			answered[target] = true;
+			bool called = false;
+			while ((c = replayFront()) != null && (c[0] == "ACT_RON" || c[0] == "ACT_PON" || c[0] == "ACT_CHI" || c[0] == "ACT_KAN")) {
+				replayPos++;
+				short p = (short)replayPlayer(c[3]);
+				answered[p] = true;
+				swrDebugPrint("Replay: p" + p + " " + c[0] + " on p" + target);
+				switch (c[0]) {
+				case "ACT_RON":
+					setReplayUraDora(c, 23);
+					Game.PlayerAction.SendReactionRon(p, target, null);
+					break;
+				case "ACT_PON":
+					Game.PlayerAction.SendReactionPon(p, target, replayPai(c[6]), replayPattern(c[8], c[9], c[6]));
+					called = true;
+					break;
+				case "ACT_CHI":
+					Game.PlayerAction.SendReactionChi(p, target, replayPai(c[6]), replayPattern(c[7], c[8], c[9]));
+					called = true;
+					break;
+				default:
+					Game.PlayerAction.SendReactionMinKan(p, target, replayPai(c[6]), replayPattern(c[6], c[8], c[9], c[10]), null);
+					break;
+				}
+			}
+			for (short p = 0; p < PLAYER_MAX; p++) {
+				if (!answered[p]) { Game.PlayerAction.SendReactionNone(p, target); }
+			}
+			if (called && c != null) {
+				playReplayTurn(c);
+			}
+		}
+
+		/// <summary>The move of the seat on turn (the one that drew, or called).</summary>
+		private static void playReplayTurn(string[] c)
+		{
+			Cmd cmd;
+			Enum.TryParse(c[0], out cmd);
+			short p = c.Length > 3 && c[3][0] == 'p' ? (short)replayPlayer(c[3]) : replayActor;
+			switch (cmd) {
+			case Cmd.ACT_DAHAI:
+			case Cmd.ACT_RICHI:
+				replayDahai = p;
+				Game.PlayerAction.SendActionSutehai(p, replayPai(c[6]), cmd == Cmd.ACT_RICHI, int.Parse(c[7]), null, 0f);
+				break;
+			case Cmd.ACT_TSUMOAGARI:
+				setReplayUraDora(c, 22);
+				Game.PlayerAction.SendActionTsumoAgari(p, replayPai(c[6]), null);
+				break;
+			case Cmd.ACT_ANKAN:
+				Game.PlayerAction.SendActionAnKan(p, replayPattern(c[7], c[8], c[9], c[10]), null);
+				break;
+			case Cmd.ACT_KAKAN:
+				Game.PlayerAction.SendActionKaKan(p, replayPai(c[6]), replayPattern(c[7], c[8], c[9], c[10]));
+				break;
+			case Cmd._99HAI:
+				Game.PlayerAction.SendAction99(p);
+				break;
+			default:
+				return;
+			}
+			replayPos++;
+			swrDebugPrint("Replay: p" + p + " " + c[0] + (cmd == Cmd._99HAI ? string.Empty : " " + c[6]));
+		}
+
+		/// <summary>The next recorded command; a kan's dora indicator on the way is opened first.</summary>
+		private static string[] replayFront()
+		{
+			while (replayCmds != null && replayPos < replayCmds.Count && replayCmds[replayPos][0] == "OPEN_DORA") {
+				openReplayDora(replayCmds[replayPos++][GSEmu.OFS_DORA]);
+			}
+			return replayCmds != null && replayPos < replayCmds.Count ? replayCmds[replayPos] : null;
+		}
+
+		/// <summary>表ドラ表示牌を一枚めくる (the 5th, 7th … tile of the dead wall, as GetDoraDispList reads them)</summary>
+		private static void openReplayDora(string pai)
+		{
+			wanpai[4 + doraOpenCount * 2] = replayPai(pai);
+			doraOpenCount++;
+		}
+
+		/// <summary>裏ドラ: the count at index i of a win record, then the indicators.</summary>
+		private static void setReplayUraDora(string[] c, int i)
+		{
+			for (int k = 0; k < int.Parse(c[i]); k++) {
+				wanpai[5 + k * 2] = replayPai(c[i + 1 + k]);
+			}
+		}
+
+		/// <summary>"p2" -> player 2</summary>
+		private static int replayPlayer(string p)
+		{
+			return int.Parse(p.Substring(1));
+		}
+
+		/// <summary>The replay's tile names ("MAN_1", "PIN_5_A" for the red five, "CHUN" …); PN_NULL for any other.</summary>
+		private static PaiData replayPai(string name)
+		{
+			PaiNum pn;
+			return Enum.TryParse("PN_" + name.Replace("_A", "R"), out pn) ? new PaiData(pn) : PaiData.Null;
+		}
+
+		private static NakiPattern replayPattern(params string[] pais)
+		{
+			var pattern = new NakiPattern();
+			for (int i = 0; i < pais.Length; i++) { pattern.pai[i] = replayPai(pais[i]); }
+			return pattern;
 		}
 
 		//--------------------------------------------------

@@ -147,7 +147,7 @@ namespace Game {
 
 		/// <summary>局開始のドラ: the wall is built and the first indicator opened.</summary>
 		public bool OpenKyokuStartDora() {
-			if (!SpAPI.IsVsNetwork() && !SpAPI.IsReplayGSE() && !started && tehais[0] == null) {
+			if (!SpAPI.IsVsNetwork() && !started && tehais[0] == null) {
 				SpAPI.DealKyoku(oya);
 			}
 			updateDora();
@@ -179,7 +179,7 @@ namespace Game {
 			addReceivers();
 			updaterObject = new GameObject("(pr)KyokuManager");
 			updaterObject.AddComponent<Updater>().owner = this;
-			if (!SpAPI.IsVsNetwork() && !SpAPI.IsReplayGSE()) {
+			if (!SpAPI.IsVsNetwork()) {
 				tsumo(oya, false);
 			}
 		}

@@ -54,6 +54,10 @@ public class GlobalSceneManager : MonoBehaviour
         // The application-start hooks of the download file lists and the time measurement.
         DLFileList.Manager.OnApplicationStart();
         TimeMeasurement.OnApplicationStart();
+        // The saved settings, read before anything plays (a replay link skips the login that reads them too).
+        Config.ConfigWatcher.Start();
+        // A replay link that the platform hands to this object's CustomURLSchemeSetter is kept for the login.
+        MJM.SystemUI.Android.CustomURLSchemeParamater.start();
     }
 
     void Start()

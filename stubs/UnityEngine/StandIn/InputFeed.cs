@@ -72,6 +72,18 @@ namespace UnityEngine.StandIn
             });
         }
 
+        /// <summary>One step: the platform's message to a scene object (UnitySendMessage): the method of that name on the
+        /// active object of that name gets the text.</summary>
+        public static void SendMessage(string objectName, string methodName, string message)
+        {
+            steps.Enqueue(() =>
+            {
+                var target = GameObject.Find(objectName);
+                if (target == null) { Debug.LogWarning("InputFeed: no object " + objectName + " for " + methodName); return; }
+                target.SendMessage(methodName, message);
+            });
+        }
+
         /// <summary>Sets the heading that Input.compass reports, in degrees.</summary>
         public static void SetCompassHeading(float degrees) { compassHeading = degrees; }
 
