@@ -1129,7 +1129,7 @@ namespace BribeVex
 				replayPos++;
 				short p = (short)replayPlayer(c[3]);
 				answered[p] = true;
-				swrDebugPrint("Replay: p" + p + " " + c[0] + " on p" + target);
+				swrDebugPrint("Replay: p" + p + " " + c[0] + " on p" + target + (c[0] == "ACT_RON" ? ", " + c[8] + " han" : string.Empty));
 				switch (c[0]) {
 				case "ACT_RON":
 					setReplayUraDora(c, 23);
@@ -1185,7 +1185,8 @@ namespace BribeVex
 				return;
 			}
 			replayPos++;
-			swrDebugPrint("Replay: p" + p + " " + c[0] + (cmd == Cmd._99HAI ? string.Empty : " " + c[6]));
+			swrDebugPrint("Replay: p" + p + " " + c[0] + (cmd == Cmd._99HAI ? string.Empty : " " + c[6])
+				+ (cmd == Cmd.ACT_TSUMOAGARI ? ", " + c[c.Length - 1] + " han" : string.Empty));
 		}
 
 		/// <summary>The next recorded command; a kan's dora indicator on the way is opened first.</summary>
