@@ -1096,6 +1096,7 @@ namespace BribeVex
 				return PaiData.Null;
 			}
 			replayPos++;
+			replayDahai = -1; // the table draws once the last discard has been answered
 			replayActor = (short)replayPlayer(c[3]);
 			yamaNum = int.Parse(c[7]);
 			PaiData pd = replayPai(c[6]);
