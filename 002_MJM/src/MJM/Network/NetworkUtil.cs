@@ -16,7 +16,7 @@ namespace MJM.Network
 		/// <param name="uri">開きたいURL</param>
 		public static void OpenAPIWithBrowser(string uri)
 		{
-
+			OpenBrowser(Settings.ApplicationServerURL + uri);
 		}
 
 		/// <summary>
