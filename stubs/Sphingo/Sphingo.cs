@@ -1,4 +1,4 @@
-// Stand-in for the native Sphingo game-link library: swrSendGameData queues each packet (a copy of the ints sent) in an outbox; nothing is carried to a server.
+// Stand-in for the native Sphingo game-link library: swrConnect opens the link to the named matching server, swrSendGameData queues each packet (a copy of the ints sent) in an outbox; nothing is carried to a server, so no opponent ever comes.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +10,22 @@ public static class Sphingo
         ONLY_GS = 0,
         ONLY_MS = 1,
         ALL = 2,
+    }
+
+    /// <summary>The matching server that the link is open to, null while it is closed.</summary>
+    public static string ConnectedServer { get; private set; }
+
+    /// <summary>Opens the link to the matching server of that host name; false (closed) without one.</summary>
+    public static bool swrConnect(string server)
+    {
+        ConnectedServer = string.IsNullOrEmpty(server) ? null : server;
+        return ConnectedServer != null;
+    }
+
+    /// <summary>Closes the link.</summary>
+    public static void swrDisconnect()
+    {
+        ConnectedServer = null;
     }
 
     /// <summary>Packets sent so far, oldest first.</summary>

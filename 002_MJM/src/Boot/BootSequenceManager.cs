@@ -26,6 +26,7 @@ namespace Boot
 
 			debugBootLog("Boot : Awake");
 			setResolution();
+			MJM.HaiyamaSeed.Init();
 
 
 			//ブートではサーバーの設定のみ行う

@@ -396,7 +396,8 @@ namespace BribeVex
 			isErrorHappened = false;
 			isGameFinish = false;
 			isBusyAuth = false;
-			isConnect = !isVsNetwork;
+			// a network game connects the game link to the matching server that the play's authorization named
+			isConnect = !isVsNetwork || Sphingo.swrConnect(matchingServerName);
 			reason_of_interruption = ROI.NONE;
 			baData = new BaData();
 			baData.kyoku = 1;
@@ -423,6 +424,7 @@ namespace BribeVex
 		{
 			isFinish = true;
 			isConnect = false;
+			Sphingo.swrDisconnect();
 		}
 
 		public static void DebugFinish() { Finish(false); }
@@ -436,7 +438,7 @@ namespace BribeVex
 		public static void ReconnectMS(string name)
 		{
 			connectCtr++;
-			isConnect = !isVsNetwork;
+			isConnect = !isVsNetwork || Sphingo.swrConnect(matchingServerName);
 		}
 
 		//--------------------------------------------------
