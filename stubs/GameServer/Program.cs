@@ -18,7 +18,8 @@ namespace GameServer
         public int UserID;
         public string UniqueID;
         public string DeviceKey;
-        public bool LicenseAgreed = true;
+        public bool LicenseAgreed;  // set by the sign-up (account/createPlayData) or by login/licenseAgreement2
+        public string AgreeKey;     // handed out by a login refused for the licence, taken back by login/licenseAgreement2
         public PlayData Play;   // null until account/createPlayData
         public string Session;  // the session cookie value given at the first login
         public byte[] AvatarImage; // the PNG last sent by userdata/uploadAvatar
@@ -39,6 +40,7 @@ namespace GameServer
         public int PaiColorItem, AgariEffectItem;
         public int ReportCount;
         public List<OwnedItem> Items;        // made on the first item request (test scenes)
+        public string PlaySerial;            // the play authorized by playdata/playAuth, until it is cancelled
     }
 
     /// <summary>An item the player owns: the master item id, the player's uid for it, and the location that holds it.</summary>
@@ -96,9 +98,9 @@ namespace GameServer
                 var answer = body as Dictionary<string, object>;
                 if (answer != null) answer.TryGetValue("status_code", out code);
                 Console.WriteLine("{0} {1} -> {2}{3}", ctx.Request.HttpMethod, path, status, code == null ? "" : " " + code);
-                byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body));
+                byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes(body as string ?? JsonSerializer.Serialize(body));
                 ctx.Response.StatusCode = status;
-                ctx.Response.ContentType = body is byte[] ? "application/octet-stream" : "application/json; charset=utf-8";
+                ctx.Response.ContentType = body is byte[] ? "application/octet-stream" : body is string ? "text/html; charset=utf-8" : "application/json; charset=utf-8";
                 ctx.Response.ContentLength64 = bytes.Length;
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
             }
@@ -173,6 +175,8 @@ namespace GameServer
                 string name = Path.GetFileNameWithoutExtension(path);
                 return Png.Solid(64, 64, (uint)name.GetHashCode());
             }
+            // menu pages: the browser (Application.OpenURL) asks for the server's web pages with GET; the API is POSTed
+            if (ctx.Request.HttpMethod == "GET" && (!Path.HasExtension(path) || path.EndsWith(".html"))) return Page(path, q);
             switch (path)
             {
                 // ---- before login ----
@@ -213,6 +217,7 @@ namespace GameServer
                     else if (!a.LicenseAgreed)
                     {
                         code = "NG_LICENSE_AGREEMENT";
+                        a.AgreeKey = RandomText(16);
                     }
                     else
                     {
@@ -232,6 +237,7 @@ namespace GameServer
                         { "session_key", a != null && code == "OK" ? a.Session : string.Empty },
                         { "unique_id", a != null && code == "OK" ? a.UniqueID : string.Empty },
                         { "mjm_id", a != null ? a.MjmID : string.Empty },
+                        { "otp", a != null && code == "NG_LICENSE_AGREEMENT" ? a.AgreeKey : string.Empty },
                     };
                 }
 
@@ -272,6 +278,7 @@ namespace GameServer
                         p.Equip[key] = ParseLong(q[key]);
                     }
                     a.Play = p;
+                    a.LicenseAgreed = true; // the sign-up shows the licence and goes on only once it is agreed
                     return new Dictionary<string, object> { { "is_success", true }, { "enable_fox", false } };
                 }
 
@@ -302,10 +309,18 @@ namespace GameServer
                 }
 
                 case "login/licenseAgreement2":
-                    me = SessionAccount(ctx);
-                    if (me == null) return Unauthorized(out status);
-                    me.LicenseAgreed = true;
-                    return new Dictionary<string, object> { { "status_code", "OK" } };
+                {
+                    // Sent before any session, with the agree key ("otp") that the refused login handed out.
+                    string key = q["otp"] ?? string.Empty;
+                    foreach (var a in accounts.Values)
+                    {
+                        if (key.Length == 0 || a.AgreeKey != key) continue;
+                        a.LicenseAgreed = true;
+                        a.AgreeKey = null;
+                        return new Dictionary<string, object> { { "status_code", "OK" } };
+                    }
+                    return new Dictionary<string, object> { { "status_code", "NG" } };
+                }
 
                 case "login/stamp":
                 case "login/newAccountStamp":
@@ -365,11 +380,11 @@ namespace GameServer
                             { "config_hash", "mode" + mode },
                         });
                     }
-                    // Main menu buttons (Menu.MainModeType): free multi, free single, dani, event, PV, high rank and special open.
+                    // Main menu buttons: the modes of the client's Menu.MainModeType, as the server keeps them.
                     var menu = new List<object>();
-                    for (int id = 0; id <= 13; id++)
+                    foreach (var m in mainModes)
                     {
-                        menu.Add(new Dictionary<string, object> { { "menu_id", id }, { "open", id <= 7 && id != 3 } });
+                        menu.Add(new Dictionary<string, object> { { "menu_id", m.Key }, { "open", m.Value } });
                     }
                     return new Dictionary<string, object>
                     {
@@ -538,6 +553,76 @@ namespace GameServer
                     sessions.Remove(me.Session);
                     me.Session = null;
                     return new Dictionary<string, object> { { "status_code", "OK" } };
+
+                // ---- menu pages (issue 17): purchase products, Shop, mode pages, item headers, online play ----
+                case "payment/productList":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // No shop behind this server (payment/status): no product is sold.
+                    return new Dictionary<string, object> { { "product_list", new object[0] } };
+
+                case "medal_exchange/shop":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    var list = new List<object>();
+                    foreach (var shop in shops)
+                    {
+                        list.Add(new Dictionary<string, object>
+                        {
+                            { "shop_id", shop.Item1 }, { "shop_name", shop.Item2 }, { "shop_type", shop.Item3 }, { "shop_currency", shop.Item4 },
+                            { "shop_url", shop.Item5 }, { "shop_hash", "shop" + shop.Item1 },
+                        });
+                    }
+                    return new Dictionary<string, object> { { "list_size", list.Count }, { "shop_list", list } };
+                }
+
+                case "playdata/getModeData":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // The data of the mode page (mainmenu_mode): the account holds no play ticket, plays in no league and
+                    // no tournament is scheduled.
+                    return new Dictionary<string, object> { { "ticket_num", 0 }, { "can_use_ticket", true } };
+
+                case "user_customize/getItemHeader":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // The header of an item the account owns; any other item is not found.
+                    long item = ParseLong(q["item_id"]);
+                    var owned = ItemsOf(me.Play).Find(i => i.ID == item);
+                    if (owned != null) return ItemJson(owned, me.Play);
+                    status = 404;
+                    return new Dictionary<string, object> { { "error_message", "no such item: " + item } };
+                }
+
+                case "playdata/playAuth":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // A play starts when the account has the chips that the mode's deposit asks for.
+                    var p = me.Play;
+                    string code = p == null ? "ERROR_STATUS" : p.Chip < ParseInt(q["deposit"]) ? "NG_CHIP" : "OK";
+                    if (code == "OK") p.PlaySerial = RandomText(12);
+                    return new Dictionary<string, object>
+                    {
+                        { "is_success", code == "OK" }, { "status_code", code }, { "play_serial", code == "OK" ? p.PlaySerial : string.Empty },
+                        { "server_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() }, { "rand_id", random.Next() },
+                        { "app_config", new Dictionary<string, object> { { "motion_skip", 0 }, { "disconnect_check_interval", 0 } } },
+                        { "play_count", p != null ? p.PlayCount : 0 }, { "ipaddress", ctx.Request.Url.Host },
+                        { "matching_param", new Dictionary<string, object> { { "now_chain_of_win", 0 } } },
+                    };
+                }
+
+                case "playdata/playCancel":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // Cancels the play that playdata/playAuth authorized; with none there is nothing to cancel.
+                    bool playing = me.Play != null && me.Play.PlaySerial != null;
+                    if (playing) me.Play.PlaySerial = null;
+                    return new Dictionary<string, object> { { "status_code", playing ? "OK" : "ERROR_STATUS" } };
+                }
             }
             status = 404;
             return new Dictionary<string, object> { { "error_message", "unknown api: " + path } };
@@ -651,6 +736,30 @@ namespace GameServer
             ulong sum = 0;
             for (int i = 0; i < data.Length; i++) sum += (ulong)data[i] << (8 * (i % 8));
             return sum;
+        }
+
+        // ---- menu pages ----
+        /// <summary>The client's main menu modes (Menu.MainModeType) and whether each is open; the reserved ids are not modes.</summary>
+        static readonly SortedDictionary<int, bool> mainModes = new SortedDictionary<int, bool>
+        {
+            { 0, true }, { 1, true }, { 2, true }, { 4, true }, { 5, true }, { 6, true }, { 7, true },
+            { 9, true }, { 10, true }, { 11, true }, { 12, true }, { 13, true },
+        };
+
+        /// <summary>The shops: id, name, type (MJM.Item.ShopType: 2 medal exchange), currency (ShopCurrency: 1 medals), web address.</summary>
+        static readonly (int, string, int, int, string)[] shops = { (1, "メダル交換所", 2, 1, string.Empty) };
+
+        /// <summary>A plain web page (the server's pages are not rebuilt): its path, the account that the query's user_id names, and the query.</summary>
+        static string Page(string path, NameValueCollection q)
+        {
+            var sb = new StringBuilder();
+            sb.AppendFormat("<html><head><title>{0}</title></head><body><h1>{0}</h1>", WebUtility.HtmlEncode(path));
+            foreach (var a in accounts.Values)
+            {
+                if (a.Play != null && a.UserID.ToString() == q["user_id"]) sb.AppendFormat("<p>{0}</p>", WebUtility.HtmlEncode(a.Play.Nickname));
+            }
+            foreach (string key in q.AllKeys) sb.AppendFormat("<p>{0} = {1}</p>", WebUtility.HtmlEncode(key), WebUtility.HtmlEncode(q[key]));
+            return sb.Append("</body></html>").ToString();
         }
     }
 
