@@ -150,7 +150,7 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 		}
 		// A file set with no assets (its art is missing) gives a blank composition of the name asked.
 		if( m_project == null && compName != null && (assets == null || assets.Length == 0) )
-			return new BlankComposition( compName );
+			return new BlankComposition( compName, BlankComposition.LayoutName( name + "/" + compName, compName ) );
 		return null;
 	}
 
@@ -165,9 +165,13 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 	/// </summary>
 	class BlankComposition : AE.Impl.Composition
 	{
-		public BlankComposition(string name)
+		public BlankComposition(string name) : this( name, name ) { }
+
+		// the placeholder layout's lines for layoutName ("FILESET/COMPOSITION" for a file set's own one) lay it out
+		public BlankComposition(string compName, string name)
 		{
-			this.name = name;
+			this.name = compName;
+			layoutName = name;
 			duration = workAreaDuration = 1f;
 			frameRate = 60f;
 			// its size: the placeholder layout's, or a default one
@@ -234,7 +238,7 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			foreach( AE.CID cid in new[]{ AE.CID.ADBE_AnchorPointX, AE.CID.ADBE_AnchorPointY, AE.CID.ADBE_AnchorPointZ, AE.CID.ADBE_PositionZ,
 				AE.CID.ADBE_OrientationX, AE.CID.ADBE_OrientationY, AE.CID.ADBE_OrientationZ, AE.CID.ADBE_RotateX, AE.CID.ADBE_RotateY, AE.CID.ADBE_RotateZ } )
 				layer.SetAnimation( cid, new AE.AnimKey[]{ new AE.AnimKey(0f, 0f, 0f, 0f) } );
-			Vector2 place = PlaceOf( this.name, name );
+			Vector2 place = PlaceOf( layoutName, name );
 			layer.SetAnimation( AE.CID.ADBE_PositionX, new AE.AnimKey[]{ new AE.AnimKey(0f, place.x, 0f, 0f) } );
 			layer.SetAnimation( AE.CID.ADBE_PositionY, new AE.AnimKey[]{ new AE.AnimKey(0f, place.y, 0f, 0f) } );
 			foreach( AE.CID cid in new[]{ AE.CID.ADBE_ScaleX, AE.CID.ADBE_ScaleY, AE.CID.ADBE_ScaleZ, AE.CID.ADBE_Opacity } )
@@ -245,9 +249,9 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 				layer.layerType = AE.LayerType.Text;
 				layer.textdocs = new List<AE.TextDoc>{ new AE.TextDoc{ text = string.Empty } };
 			}
-			else if( layoutStills.ContainsKey(this.name + " " + name) )
+			else if( layoutStills.ContainsKey(layoutName + " " + name) )
 				// a still image of the art (a sprite of a sprite sheet): blank, of its size
-				layer.sourceItem = new AE.Impl.Footage { width = (uint)layoutStills[this.name + " " + name].x, height = (uint)layoutStills[this.name + " " + name].y };
+				layer.sourceItem = new AE.Impl.Footage { width = (uint)layoutStills[layoutName + " " + name].x, height = (uint)layoutStills[layoutName + " " + name].y };
 			else
 				layer.sourceItem = new BlankComposition( name );
 			AddLayer( layer );
@@ -281,6 +285,19 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 					}
 			}
 			return layout;
+		}
+
+		readonly string layoutName;
+
+		// "FILESET/COMPOSITION" where the layout has lines of that name (for that file set's composition alone), else the composition's name
+		public static string LayoutName(string qualified, string compName)
+		{
+			Layout();
+			foreach( IEnumerable<string> keys in new IEnumerable<string>[]{ layout.Keys, layoutStills.Keys, layoutMarkers.Keys, layoutSizes.Keys } )
+				foreach( string key in keys )
+					if( key == qualified || key.StartsWith(qualified + " ") )
+						return qualified;
+			return compName;
 		}
 
 		// a line "COMPOSITION = W H": every blank composition of that name is W x H (others are DefaultSize)
