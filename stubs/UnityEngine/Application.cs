@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application and Screen, pointing at folders under the working directory (or MJM_DATA_PATH).
+// Stand-in for the Unity engine: Application (OpenURL stands for the browser: it loads the page it is given) and Screen, pointing at folders under the working directory (or MJM_DATA_PATH).
 using System;
 using System.IO;
 using System.Linq;
@@ -59,7 +59,26 @@ namespace UnityEngine
             if (quitRequested && quitting != null) quitting();
         }
         public static void CancelQuit() { quitRequested = false; }
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        // The browser's stand-in: prints the URL, and loads a web page in the background, printing what the server answered.
+        public static void OpenURL(string url)
+        {
+            Debug.Log("OpenURL: " + url);
+            if (!url.StartsWith("http://") && !url.StartsWith("https://")) return;
+            System.Threading.Tasks.Task.Run(async () =>
+            {
+                try
+                {
+                    using (var http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(10) })
+                    using (var page = await http.GetAsync(url))
+                    {
+                        var text = await page.Content.ReadAsStringAsync();
+                        var title = System.Text.RegularExpressions.Regex.Match(text, "<title>(.*?)</title>").Groups[1].Value;
+                        Debug.Log("Browser: " + (int)page.StatusCode + " " + page.ReasonPhrase + " " + title + " (" + url + ")");
+                    }
+                }
+                catch (Exception e) { Debug.Log("Browser: " + e.Message + " (" + url + ")"); }
+            });
+        }
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static void LoadLevelAdditive(string name) { SceneManagement.SceneManager.LoadScene(name, SceneManagement.LoadSceneMode.Additive); }
