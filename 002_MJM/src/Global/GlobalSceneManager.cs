@@ -83,6 +83,8 @@ public class GlobalSceneManager : MonoBehaviour
             casinoGameManager.Control();
         }
 
+        // The watch of the settings (read at Awake) that applies their volume changes.
+        Config.ConfigWatcher.Update();
         StatusBar.Update();
         BottomBar.Update();
 
