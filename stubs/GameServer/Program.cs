@@ -41,6 +41,7 @@ namespace GameServer
         public int ReportCount;
         public List<OwnedItem> Items;        // made on the first item request (test scenes)
         public string PlaySerial;            // the play authorized by playdata/playAuth, until it is cancelled
+        public string League4 = "C3", League3 = "C3"; // the league (MJM.LeagueGrade) of the four- and three-player dani games: a new player starts in the lowest
     }
 
     /// <summary>An item the player owns: the master item id, the player's uid for it, and the location that holds it.</summary>
@@ -360,6 +361,7 @@ namespace GameServer
                         { "bronze_medal", p.Bronze }, { "silver_medal", p.Silver }, { "gold_medal", p.GoldMedal },
                         { "member_rank", p.MemberRank }, { "mileage", p.Mileage },
                         { "official_account_type", 0 },
+                        { "league_data_4ma", League(p.League4) }, { "league_data_3ma", League(p.League3) },
                     };
                 }
 
@@ -367,9 +369,9 @@ namespace GameServer
                 {
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
-                    // Free play (multi, PV) and the rank modes, four- and three-player; the charge grows with the rule's length.
+                    // Free play (multi, PV), the rank and event modes, four- and three-player; the charge grows with the rule's length.
                     var list = new List<object>();
-                    foreach (int mode in new[] { 211, 212, 241, 242, 243, 111, 112, 113, 141, 142, 143 })
+                    foreach (int mode in gameModes)
                     {
                         bool sanma = mode % 10 == 2;
                         bool hanchan = mode % 10 == 3 || sanma;
@@ -556,9 +558,7 @@ namespace GameServer
 
                 // ---- menu pages (issue 17): purchase products, Shop, mode pages, item headers, online play ----
                 case "payment/productList":
-                    me = SessionAccount(ctx);
-                    if (me == null) return Unauthorized(out status);
-                    // No shop behind this server (payment/status): no product is sold.
+                    // Asked before and after login; no shop behind this server (payment/status): no product is sold.
                     return new Dictionary<string, object> { { "product_list", new object[0] } };
 
                 case "medal_exchange/shop":
@@ -578,11 +578,24 @@ namespace GameServer
                 }
 
                 case "playdata/getModeData":
+                {
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
-                    // The data of the mode page (mainmenu_mode): the account holds no play ticket, plays in no league and
-                    // no tournament is scheduled.
-                    return new Dictionary<string, object> { { "ticket_num", 0 }, { "can_use_ticket", true } };
+                    // The data of the mode page (mainmenu_mode): the account holds no play ticket and plays in its leagues;
+                    // the tournament page (Menu.MainModeType.TournamentV2) gets the tournaments that the server holds.
+                    var p = me.Play ?? new PlayData();
+                    var r = new Dictionary<string, object>
+                    {
+                        { "ticket_num", 0 }, { "can_use_ticket", true },
+                        { "league_data_4ma", League(p.League4) }, { "league_data_3ma", League(p.League3) },
+                    };
+                    if (ParseInt(q["mainmenu_mode"]) == 11)
+                    {
+                        r["tournament_v2_ton_data"] = Tournament(tournaments[0]);
+                        r["tournament_v2_san_data"] = Tournament(tournaments[1]);
+                    }
+                    return r;
+                }
 
                 case "user_customize/getItemHeader":
                 {
@@ -739,6 +752,9 @@ namespace GameServer
         }
 
         // ---- menu pages ----
+        /// <summary>The game modes that the server opens (their numbers, as MJM.GameModeUtil numbers them).</summary>
+        static readonly int[] gameModes = { 211, 212, 241, 242, 243, 111, 112, 113, 131, 132, 133, 141, 142, 143 };
+
         /// <summary>The client's main menu modes (Menu.MainModeType) and whether each is open; the reserved ids are not modes.</summary>
         static readonly SortedDictionary<int, bool> mainModes = new SortedDictionary<int, bool>
         {
@@ -748,6 +764,35 @@ namespace GameServer
 
         /// <summary>The shops: id, name, type (MJM.Item.ShopType: 2 medal exchange), currency (ShopCurrency: 1 medals), web address.</summary>
         static readonly (int, string, int, int, string)[] shops = { (1, "メダル交換所", 2, 1, string.Empty) };
+
+        /// <summary>The tournaments (four-player, three-player): id, season, game mode number, stage (Tournament.StageID), days left.</summary>
+        static readonly (int, int, int, int, int)[] tournaments = { (1, 1, 111, 1, 7), (2, 1, 112, 1, 7) };
+
+        /// <summary>A tournament as the mode page shows it to an account that has not entered: its stage open, entry for one ticket.</summary>
+        static Dictionary<string, object> Tournament((int, int, int, int, int) t)
+        {
+            return new Dictionary<string, object>
+            {
+                { "schedule", new Dictionary<string, object>
+                    {
+                        { "tournament_id", t.Item1 }, { "season_num", t.Item2 }, { "game_mode", t.Item3 }, { "stage_num", t.Item4 },
+                        { "is_stage_finished", false }, { "remain_day", "あと" + t.Item5 + "日" }, { "period_of_stage_str", string.Empty },
+                        { "pro_user_id_list", new int[0] },
+                    } },
+                { "user_data", new Dictionary<string, object> { { "results", new int[0] }, { "entry_status", 1 } } },
+                { "entry_ticket_data", new Dictionary<string, object>
+                    {
+                        { "need_ticket_num", 1 }, { "user_ticket_num", 0 }, { "sell_ticket_num", 0 }, { "total_ticket_price", 0 },
+                    } },
+                { "select_pro_data", new Dictionary<string, object> { { "pro_list", new object[0] }, { "is_available_select", false }, { "selected_user_id", 0 } } },
+            };
+        }
+
+        /// <summary>A league standing: its grade, neither promoted nor demoted.</summary>
+        static Dictionary<string, object> League(string grade)
+        {
+            return new Dictionary<string, object> { { "grade", grade }, { "promotion", false }, { "demotion", false } };
+        }
 
         /// <summary>A plain web page (the server's pages are not rebuilt): its path, the account that the query's user_id names, and the query.</summary>
         static string Page(string path, NameValueCollection q)
