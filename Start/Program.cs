@@ -7,11 +7,12 @@ namespace Start
 {
     /// <summary>
     /// Runs the game as the engine would: registers the scenes, loads scene 0 (Boot) and runs frames.
-    /// Usage: Start [frames] [--seconds S] [--scene NAME] [--tap F:X,Y]... [--type F:TEXT]... [--link F:URL]
+    /// Usage: Start [frames] [--seconds S] [--scene NAME] [--tap F:X,Y]... [--type F:TEXT]... [--link F:URL] [--show F]...
     /// (default 600 frames, 10 s of game time, run at the engine's pace of 60 frames a real second, from Boot; --scene starts from another scene of the table, such as the
     /// test scenes; --tap touches the screen at X,Y (pixels from the bottom left of 1136x640) at frame F, and --type
     /// enters TEXT on the on-screen keyboard at frame F, as a player would; --link hands URL at frame F to the Global
-    /// scene's object, as the platform hands over a link that opened the game)
+    /// scene's object, as the platform hands over a link that opened the game; --show prints at frame F what can be
+    /// touched on the screen and where)
     /// </summary>
     public static class Program
     {
@@ -30,6 +31,7 @@ namespace Start
                     float x = float.Parse(at[1], CultureInfo.InvariantCulture), y = float.Parse(at[2], CultureInfo.InvariantCulture);
                     input.Add((int.Parse(at[0]), () => InputFeed.Tap(x, y)));
                 }
+                else if (args[i] == "--show" && i + 1 < args.Length) { int at = int.Parse(args[++i]); input.Add((at, Show.Print)); }
                 else if (args[i] == "--type" && i + 1 < args.Length)
                 {
                     var at = args[++i].Split(new[] { ':' }, 2);
