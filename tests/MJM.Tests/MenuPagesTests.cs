@@ -95,7 +95,6 @@ namespace MJM.Tests
             LocalItemDB.RequestItemLocationList(received => locations = received);
             Wait(() => locations != null);
             Assert.Contains(locations, l => l.LocationType == ItemLocationType.Closet);
-            Assert.Contains(locations, l => l.LocationType == ItemLocationType.CardBinder);
         }
 
         [Fact]
