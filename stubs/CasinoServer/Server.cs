@@ -7,9 +7,12 @@ namespace CasinoServer
 {
     /// <summary>
     /// One casino session. Receive takes one client message and returns the replies in order.
-    /// Funds, bet table, reel strips and pay tables are fixed; spins and deals come from a seeded
-    /// random source, so runs repeat. Slot (game 1) and poker (game 2) are played; SelnoLix (game 3)
-    /// gets the common configuration and its bet accepted, and no tiles are dealt.
+    /// Bet table, reel strips and pay tables are fixed; spins and deals come from a seeded
+    /// random source, so runs repeat. Slot (game 1), poker (game 2) and SelnoLix (game 3) are
+    /// played: SelnoLix deals a hand from a shuffled wall, draws a tile for each shot, takes the
+    /// discards and pays a complete hand by its han. The funds are the play's, read from the game
+    /// server stand-in (FundsHost) by the play's auth key at GAME_PARAM and settled there at
+    /// END_GAME; without that server the fixed starting funds are played.
     /// </summary>
     public class Server
     {
@@ -19,7 +22,8 @@ namespace CasinoServer
             RECOVERY_MODE = 1011, LOGOUT = 1013, FINISH_GAME = 1014, POK_ODDS = 1018, POK_MAIN_DEAL = 1019,
             POK_MAIN_RSLT = 1020, POK_DBLE_DEAL = 1021, POK_DBLE_RSLT = 1022, DBG_CMD = 1029, SELECT_BET = 1030,
             ACT_BET = 1031, ACT_SELECT = 1032, ACT_COLLECT = 1033, END_GAME = 1034, RECOVERY = 1035, ACT_HOLD = 1036,
-            ACT_DBLE_BET = 1037;
+            ACT_DBLE_BET = 1037, JQ_HAIPAI = 1023, JQ_TSUMO = 1024, ACT_START = 1038, ACT_SHOT = 1039, ACT_DAHAI = 1040,
+            ACT_AGARI = 1041, RYUKYOKU = 1042, ACT_GIVEUP = 1043;
 
         public const int GAME_SLOT = 1, GAME_POKER = 2, GAME_SELNOLIX = 3;
 
@@ -48,6 +52,10 @@ namespace CasinoServer
         public int Gold = 100000, MjChip = 5000, CasinoChip = 1000, Level = 1;
         public int WinLimit = 100000, DoubleUpLimit = 100000;
         public int BetRate;
+
+        /// <summary>Address (host:port) of the game server stand-in that keeps the funds of the plays, or null.</summary>
+        public string FundsHost;
+        string authKey;
 
         /// <summary>(border level, bet) pairs of the bet menu.</summary>
         public static readonly int[][] BetTable = { new[] { 1, 10 }, new[] { 1, 20 }, new[] { 1, 50 }, new[] { 1, 100 } };
@@ -110,6 +118,9 @@ namespace CasinoServer
             switch (cmd)
             {
                 case GAME_PARAM:
+                    if (msg.Length >= 19) { authKey = unpackKey(msg, 9); fetchFunds("funds", ""); }
+                    sendConfig(replies);
+                    break;
                 case RECOVERY:
                     sendConfig(replies);
                     break;
@@ -118,7 +129,24 @@ namespace CasinoServer
                     break;
                 case SELECT_BET:
                     if (msg.Length > 3 && msg[3] > 0) BetRate = msg[3];
-                    if (GameId == GAME_SELNOLIX) replies.Add(selnolixCommonReply(SELECT_BET, msg[1], msg.Length > 3 ? msg[2] : -1));
+                    if (GameId == GAME_SELNOLIX) { betIdx = msg.Length > 3 ? msg[2] : -1; replies.Add(selnolixCommonReply(SELECT_BET, msg[1])); }
+                    break;
+                case ACT_START:
+                    selnolixDeal(replies, msg[1]);
+                    break;
+                case ACT_SHOT:
+                    selnolixShot(replies, msg[1]);
+                    break;
+                case ACT_DAHAI:
+                    selnolixDiscard(replies, msg);
+                    break;
+                case ACT_AGARI:
+                    selnolixWin(replies, msg);
+                    break;
+                case RYUKYOKU:
+                case ACT_GIVEUP:
+                    tehai.Clear();
+                    replies.Add(selnolixCommonReply(cmd, msg[1]));
                     break;
                 case ACT_BET:
                     requestKey = msg[1];
@@ -146,7 +174,8 @@ namespace CasinoServer
                 case END_GAME:
                     var fin = new int[42];
                     fin[0] = FINISH_GAME;
-                    string key = ("CASINOEND" + UserId.ToString("D10")).PadRight(40, '0');
+                    fetchFunds("settle", string.Format("&gold={0}&chip={1}&casino_chip={2}", Gold, MjChip, CasinoChip));
+                    string key = authKey ?? ("CASINOEND" + UserId.ToString("D10")).PadRight(40, '0');
                     for (int i = 0; i < 40; i++) fin[2 + i] = key[i];
                     replies.Add(fin);
                     break;
@@ -154,7 +183,17 @@ namespace CasinoServer
                     debugCommand(msg);
                     break;
             }
+            if (cmd != PING)
+                Console.WriteLine("CasinoServer: {0} -> {1}; gold {2}, chips {3}, casino chips {4}, win {5}", commandName(cmd),
+                    replies.Count == 0 ? "-" : string.Join(" ", replies.Select(r => commandName(r[0]))), Gold, MjChip, CasinoChip, pendingWin);
             return replies;
+        }
+
+        /// <summary>The name of a command (casinoCmd), as this class names its constants.</summary>
+        static string commandName(int cmd)
+        {
+            var f = typeof(Server).GetFields().FirstOrDefault(x => x.IsLiteral && x.Name != "GAME_SLOT" && (int)x.GetRawConstantValue() == cmd && cmd >= START);
+            return f != null ? f.Name : cmd.ToString();
         }
 
         void sendConfig(List<int[]> replies)
@@ -173,6 +212,12 @@ namespace CasinoServer
                 foreach (var kv in SlotDoubleUpOdds) { odds.Add(kv.Key); odds.Add(kv.Value); }
                 replies.Add(odds.ToArray());
             }
+            else if (GameId == GAME_SELNOLIX)
+            {
+                var odds = new List<int> { CNF_ODDS, 0, SelnolixOdds.Length - 1 };
+                for (int l = 1; l < SelnolixOdds.Length; l++) { odds.Add(l); odds.Add(SelnolixOdds[l]); }
+                replies.Add(odds.ToArray());
+            }
             else if (GameId == GAME_POKER)
             {
                 var odds = new List<int> { POK_ODDS, 0, PokerPays.Count, PokerDoubleUpOdds.Count };
@@ -182,22 +227,172 @@ namespace CasinoServer
             }
         }
 
+        // ------------------------------------------------------------------ SelnoLix
+
+        /// <summary>SelnoLix pays per chip bet, by YakuLevel (1, 2, 3, 4, 6, 8, 11 han, yakuman); index 0 unused.</summary>
+        public static readonly int[] SelnolixOdds = { 0, 1, 2, 4, 8, 12, 16, 24, 50 };
+        /// <summary>Balls (shots) of a SelnoLix hand.</summary>
+        public const int SELNOLIX_BALLS = 8;
+
+        // the hand in play: tiles 1..34 (manzu, sozu, pinzu, winds, dragons)
+        int betIdx = -1, zandan, omoDora, uraDora, richiStat, nbSutehai, renchan, totalWin, lastWin;
+        readonly List<int> tehai = new List<int>();
+        List<int> wall, forcedTehai;
+        int forcedTsumo, tsumoPai, lastDiscardPos, lastDiscard, resultHan, resultLevel;
+
+        void selnolixDeal(List<int[]> replies, int key)
+        {
+            if (!debit(BetRate)) return;
+            wall = new List<int>();
+            for (int t = 1; t <= 34; t++) for (int n = 0; n < 4; n++) wall.Add(t);
+            for (int i = wall.Count - 1; i > 0; i--) { int j = rand.Next(i + 1); int x = wall[i]; wall[i] = wall[j]; wall[j] = x; }
+            tehai.Clear();
+            if (forcedTehai != null) { tehai.AddRange(forcedTehai); forcedTehai = null; foreach (int t in tehai) wall.Remove(t); }
+            while (tehai.Count < 13) tehai.Add(draw());
+            omoDora = draw(); uraDora = draw();
+            zandan = SELNOLIX_BALLS; richiStat = 0; nbSutehai = 0; tsumoPai = 0; lastWin = 0; resultHan = 0; resultLevel = 0;
+            replies.Add(selnolixCommonReply(JQ_HAIPAI, key));
+        }
+
+        int draw()
+        {
+            int t = wall[0];
+            wall.RemoveAt(0);
+            return t;
+        }
+
+        void selnolixShot(List<int[]> replies, int key)
+        {
+            if (wall == null || zandan <= 0 || tehai.Count != 13) return;
+            zandan--;
+            if (forcedTsumo != 0 && wall.Remove(forcedTsumo)) tsumoPai = forcedTsumo;
+            else tsumoPai = draw();
+            forcedTsumo = 0;
+            tehai.Add(tsumoPai);
+            replies.Add(selnolixCommonReply(JQ_TSUMO, key));
+        }
+
+        /// <summary>ACT_DAHAI: header, richi, position, tile, then the tenpai record.</summary>
+        void selnolixDiscard(List<int[]> replies, int[] msg)
+        {
+            if (msg.Length < 5 || tehai.Count != 14 || msg[3] < 0 || msg[3] >= 14 || tehai[msg[3]] != msg[4]) return;
+            lastDiscardPos = msg[3]; lastDiscard = msg[4];
+            tehai.RemoveAt(lastDiscardPos);
+            if (msg[2] != 0 && richiStat == 0) richiStat = nbSutehai == 0 ? 2 : 1;
+            nbSutehai++;
+            replies.Add(selnolixCommonReply(ACT_DAHAI, msg[1]));
+        }
+
         /// <summary>
-        /// SelnoLix common reply (header, then the common record: user, bet, game status, tsumo,
-        /// dahai, tehai, result) with an idle game: the bet is accepted and nothing is dealt.
+        /// ACT_AGARI: header, yakuman, han, then dora counts and the hand. A complete hand of the tiles
+        /// dealt and drawn is paid SelnolixOdds of its level times the bet, into casino chips.
         /// </summary>
-        int[] selnolixCommonReply(int cmd, int key, int betIdx)
+        void selnolixWin(List<int[]> replies, int[] msg)
+        {
+            if (msg.Length < 4 || tehai.Count != 14) return;
+            int yakuman = msg[2], han = msg[3];
+            resultHan = han;
+            resultLevel = !IsCompleteHand(tehai) ? 0 : yakuman > 0 ? 8 : han >= 11 ? 7 : han >= 8 ? 6 : han >= 6 ? 5 : han >= 4 ? 4 : han;
+            lastWin = Math.Min(SelnolixOdds[resultLevel] * BetRate, WinLimit);
+            totalWin += lastWin;
+            renchan = lastWin > 0 ? renchan + 1 : 0;
+            CasinoChip += lastWin;
+            replies.Add(selnolixCommonReply(ACT_AGARI, msg[1]));
+            tehai.Clear();
+        }
+
+        /// <summary>Fourteen tiles that make four sets and a pair, seven pairs or the thirteen orphans.</summary>
+        public static bool IsCompleteHand(List<int> tiles)
+        {
+            var count = new int[35];
+            foreach (int t in tiles) if (t >= 1 && t <= 34) count[t]++; else return false;
+            if (tiles.Count != 14) return false;
+            if (Enumerable.Range(1, 34).Count(t => count[t] == 2) == 7) return true;
+            var orphans = new[] { 1, 9, 10, 18, 19, 27, 28, 29, 30, 31, 32, 33, 34 };
+            if (orphans.All(t => count[t] >= 1) && orphans.Sum(t => count[t]) == 14) return true;
+            for (int p = 1; p <= 34; p++)
+            {
+                if (count[p] < 2) continue;
+                count[p] -= 2;
+                bool sets = allSets(count, 1);
+                count[p] += 2;
+                if (sets) return true;
+            }
+            return false;
+        }
+
+        static bool allSets(int[] count, int t)
+        {
+            while (t <= 34 && count[t] == 0) t++;
+            if (t > 34) return true;
+            bool ok = false;
+            if (count[t] >= 3)
+            {
+                count[t] -= 3;
+                ok = allSets(count, t);
+                count[t] += 3;
+            }
+            // a run within a suit of nine; honours (28 and up) make none
+            if (!ok && t <= 27 && (t - 1) % 9 <= 6 && count[t + 1] > 0 && count[t + 2] > 0)
+            {
+                count[t]--; count[t + 1]--; count[t + 2]--;
+                ok = allSets(count, t);
+                count[t]++; count[t + 1]++; count[t + 2]++;
+            }
+            return ok;
+        }
+
+        /// <summary>
+        /// SelnoLix common reply: header, then the common record (user, bet, game status, tsumo,
+        /// dahai, tehai, result) of the hand in play.
+        /// </summary>
+        int[] selnolixCommonReply(int cmd, int key)
         {
             var msg = new List<int> { cmd, key, Gold, MjChip, CasinoChip, Level, betIdx, BetRate };
-            msg.AddRange(new int[9]);   // game status
-            msg.AddRange(new int[2]);   // tsumo
-            msg.AddRange(new int[5]);   // dahai with an empty tenpai record
-            msg.Add(0);                 // tehai: none
-            msg.AddRange(new int[12]);  // result with no yaku
+            // game status: status and the one before (NORMAL), balls left, dora, ura dora, richi, ippatsu, discards, tenhou
+            msg.AddRange(new[] { 0, 0, zandan, omoDora, uraDora, richiStat, 0, nbSutehai, 0 });
+            msg.AddRange(new[] { tsumoPai, 0 });                                                // tsumo, not a replay
+            msg.AddRange(new[] { richiStat != 0 ? 1 : 0, lastDiscardPos, lastDiscard, 0, 0 }); // dahai with an empty tenpai record
+            msg.Add(tehai.Count);
+            msg.AddRange(tehai);
+            // result: yakuman, han, level, dora counts, total win, yaku (none listed), last win, wins in a row, odds, yakuman counts
+            msg.AddRange(new[] { resultLevel == 8 ? 1 : 0, resultHan, resultLevel, 0, 0, totalWin, 0, lastWin, renchan, SelnolixOdds[resultLevel], 0, 0 });
             return msg.ToArray();
         }
 
         // ------------------------------------------------------------------ funds
+
+        /// <summary>The auth key of GAME_PARAM: ten ints of four characters each, the first in the high byte.</summary>
+        static string unpackKey(int[] msg, int offset)
+        {
+            var sb = new System.Text.StringBuilder();
+            for (int i = 0; i < 10; i++) for (int b = 24; b >= 0; b -= 8) sb.Append((char)((msg[offset + i] >> b) & 0xff));
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Asks the game server stand-in for the play's funds (casino_server/funds) or hands it the funds
+        /// the play ends with (casino_server/settle), and plays on with its answer; nothing changes when
+        /// there is no such server or play.
+        /// </summary>
+        void fetchFunds(string call, string query)
+        {
+            if (string.IsNullOrEmpty(FundsHost) || authKey == null) return;
+            try
+            {
+                using (var http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(5) })
+                {
+                    var answer = http.GetAsync(string.Format("http://{0}/casino_server/{1}?auth_key={2}{3}", FundsHost, call, Uri.EscapeDataString(authKey), query)).Result;
+                    if (!answer.IsSuccessStatusCode) return;
+                    var funds = System.Text.Json.JsonDocument.Parse(answer.Content.ReadAsStringAsync().Result).RootElement;
+                    Gold = funds.GetProperty("gold").GetInt32();
+                    MjChip = funds.GetProperty("chip").GetInt32();
+                    CasinoChip = funds.GetProperty("casino_chip").GetInt32();
+                    Level = funds.GetProperty("level").GetInt32();
+                }
+            }
+            catch (Exception) { }
+        }
 
         bool debit(int bet)
         {
@@ -496,6 +691,13 @@ namespace CasinoServer
 
         void debugCommand(int[] msg)
         {
+            if (GameId == GAME_SELNOLIX && msg.Length > 3)
+            {
+                // SelnolixDbgCmd: DBGCMD_HAIPAI (tiles of the next deal), DBGCMD_TSUMO (the tile of the next shot)
+                if (msg[2] == 0 && msg.Length >= 4 + msg[3]) forcedTehai = msg.Skip(4).Take(msg[3]).ToList();
+                else if (msg[2] == 1) forcedTsumo = msg[3];
+                return;
+            }
             if (msg.Length < 4) return;
             int sub = msg[2];
             var param = msg.Skip(4).Take(msg[3]).ToList();

@@ -38,6 +38,8 @@ public static class CasinoSpwNative
         if (server == null || server.UserId != user || server.GameId != data[MP_GAME_ID])
         {
             server = new CasinoServer.Server(data[MP_GAME_ID], user);
+            // the matching server host that casino_play/auth named: the game server stand-in, which keeps the play's funds
+            server.FundsHost = matchingServerName;
             incoming.Clear();
         }
         spid = user == 0 ? 1u : user;

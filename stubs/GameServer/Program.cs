@@ -42,6 +42,8 @@ namespace GameServer
         public List<OwnedItem> Items;        // made on the first item request (test scenes)
         public string PlaySerial;            // the play authorized by playdata/playAuth, until it is cancelled
         public string League4 = "C3", League3 = "C3"; // the league (MJM.LeagueGrade) of the four- and three-player dani games: a new player starts in the lowest
+        public int CasinoChip, CasinoLevel = 1;   // casino: chips won there, and the casino level (the bet menu's lock border)
+        public string CasinoAuthKey;              // the casino play that casino_play/auth opened, until its end or cancel
     }
 
     /// <summary>An item the player owns: the master item id, the player's uid for it, and the location that holds it.</summary>
@@ -636,6 +638,69 @@ namespace GameServer
                     if (playing) me.Play.PlaySerial = null;
                     return new Dictionary<string, object> { { "status_code", playing ? "OK" : "ERROR_STATUS" } };
                 }
+
+                // ---- casino (issue 18): the casino menu, a play's auth, end and cancel; the casino server stand-in
+                // reads the funds of the play it is given (by its auth key) and settles them when the play ends ----
+                case "casino_menu/get":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    var p = me.Play ?? new PlayData();
+                    var modes = new List<object>();
+                    foreach (var m in CasinoModes)
+                    {
+                        modes.Add(new Dictionary<string, object> { { "mode_id", m[0] }, { "game_id", m[1] }, { "rule_id", m[2] }, { "priority", m[3] }, { "config_hash", "casino" + m[0] } });
+                    }
+                    return new Dictionary<string, object>
+                    {
+                        { "casino_playdata", new Dictionary<string, object> { { "level", p.CasinoLevel } } },
+                        { "casino_chip_gold_data", CasinoFunds(p) },
+                        { "casino_mode_list", modes },
+                    };
+                }
+
+                case "casino_play/auth":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // A mode of the menu with its config hash opens a play; the casino server is reached at this server's address.
+                    int mode = ParseInt(q["mode_id"]);
+                    bool known = me.Play != null && Array.Exists(CasinoModes, m => m[0] == mode) && q["config_hash"] == "casino" + mode;
+                    if (known) me.Play.CasinoAuthKey = RandomText(40);
+                    return new Dictionary<string, object>
+                    {
+                        { "auth_ok", known }, { "message", known ? string.Empty : "このゲームは現在遊べません。" },
+                        { "auth_key", known ? me.Play.CasinoAuthKey : string.Empty }, { "matching_server_host", ctx.Request.Url.Authority },
+                    };
+                }
+
+                case "casino_play/end":
+                case "casino_play/cancel":
+                {
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    // end: the key that the casino server handed back at the play's end closes the play; cancel drops the open play.
+                    bool ok = me.Play != null && me.Play.CasinoAuthKey != null && (path == "casino_play/cancel" || q["auth_key"] == me.Play.CasinoAuthKey);
+                    if (ok) me.Play.CasinoAuthKey = null;
+                    if (ok) Console.WriteLine("casino play {0}: gold {1}, chips {2}, casino chips {3}", path.Substring(12), me.Play.Gold, me.Play.Chip, me.Play.CasinoChip);
+                    return new Dictionary<string, object> { { path == "casino_play/end" ? "end_ok" : "cancel_ok", ok } };
+                }
+
+                case "casino_server/funds":
+                case "casino_server/settle":
+                {
+                    // From the casino server stand-in: the open play named by auth_key; settle writes the funds it ends with.
+                    PlayData p = null;
+                    foreach (var a in accounts.Values) if (a.Play != null && a.Play.CasinoAuthKey != null && a.Play.CasinoAuthKey == q["auth_key"]) p = a.Play;
+                    if (p == null) { status = 404; return new Dictionary<string, object> { { "error_message", "no such casino play" } }; }
+                    if (path == "casino_server/settle")
+                    {
+                        p.Gold = ParseInt(q["gold"]); p.Chip = ParseInt(q["chip"]); p.CasinoChip = ParseInt(q["casino_chip"]);
+                    }
+                    var funds = CasinoFunds(p);
+                    funds["level"] = p.CasinoLevel;
+                    return funds;
+                }
             }
             status = 404;
             return new Dictionary<string, object> { { "error_message", "unknown api: " + path } };
@@ -805,6 +870,19 @@ namespace GameServer
             }
             foreach (string key in q.AllKeys) sb.AppendFormat("<p>{0} = {1}</p>", WebUtility.HtmlEncode(key), WebUtility.HtmlEncode(q[key]));
             return sb.Append("</body></html>").ToString();
+        }
+
+        // ---- casino (issue 18) ----
+        /// <summary>The casino menu's modes: mode id, game (MJM.Casino.CasinoGame), rule (SlotRule / PokerRule), priority.</summary>
+        static readonly int[][] CasinoModes =
+        {
+            new[] { 1, 1, 1, 1 }, new[] { 2, 1, 2, 2 }, new[] { 3, 1, 3, 3 }, new[] { 4, 1, 4, 4 },
+            new[] { 5, 2, 2, 5 }, new[] { 6, 2, 1, 6 }, new[] { 7, 3, 1, 7 },
+        };
+
+        static Dictionary<string, object> CasinoFunds(PlayData p)
+        {
+            return new Dictionary<string, object> { { "gold", p.Gold }, { "chip", p.Chip }, { "casino_chip", p.CasinoChip } };
         }
     }
 

@@ -123,6 +123,42 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void SelnolixHandIsDealtDrawnDiscardedAndItsWinPaidIntoCasinoChips()
+        {
+            var janq = (JanQAPI)Open(46, CasinoGame.SelnoLix);
+            janq.sendSelectBetRate(0, 10);
+            Assert.True(EngineLoop.RunUntil(janq.IsEnableBetRate, Frames));
+            var before = janq.GetSpCommonObject().usr;
+
+            // 34m 567m 345s 678p 55p dealt by the client's debug command (tiles counted from 1), then a west wind drawn
+            var hand = new List<int> { 3, 4, 5, 6, 7, 12, 13, 14, 24, 25, 26, 23, 23 };
+            janq.sendDebugHaipai(hand, 0, 0, 8, false);
+            janq.sendDebugTsumo(30);
+            janq.sendActionStart();
+            var deal = Wait(janq.GetSpGameHaipai);
+            Assert.Equal(hand, deal.haipai);
+            Assert.Equal(before.cchip - 10, deal.cchip);
+
+            janq.sendActionShot(1);
+            var west = Wait(janq.GetSpGameTsumo);
+            Assert.Equal(30, west.pai);
+            Assert.Equal(7, west.zandan);
+            Assert.Equal(hand.Concat(new[] { 30 }), west.tehai);
+            janq.sendActionDahai(false, 13, 30, RENVOFEN.ZENROTOR.Casino.SelnoLix.TenpaiType.Normal, new List<RENVOFEN.ZENROTOR.Casino.SelnoLix.Mentsu>());
+            Assert.Equal(30, Wait(janq.GetSpPlayerDahai).sutehai);
+
+            // 2m completes it: tsumo, pinfu, tanyao, three han, paid 4 for 1
+            janq.sendDebugTsumo(2);
+            janq.sendActionShot(1);
+            var tsumo = Wait(janq.GetSpGameTsumo);
+            janq.sendActionAgari(0, 3, 0, 0, tsumo.tehai, new List<RENVOFEN.ZENROTOR.Casino.SelnoLix.Mentsu>(),
+                new List<int> { (int)Selnolix.Mahjong.YAKU.MENZENTSUMO, (int)Selnolix.Mahjong.YAKU.PINFU, (int)Selnolix.Mahjong.YAKU.TANYAO });
+            var result = Wait(janq.GetSpSelnoLixResult);
+            Assert.Equal(40, result.last_win);
+            Assert.Equal(before.cchip - 10 + 40, result.cchip);
+        }
+
+        [Fact]
         public void BetMenuTableArrivesAndTheChosenBetIsEnabled()
         {
             var janq = (JanQAPI)Open(45, CasinoGame.SelnoLix);
