@@ -157,7 +157,7 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 	/// <summary>
 	/// Stands for a composition whose art is missing: one second long, of the layout's size (or a
 	/// default one), and each layer asked for by
-	/// name (or placed by the placeholder layout) is there, blank (no time span, default transform,
+	/// name (or placed by the placeholder layout, by name or by path "A/B" for the lookups by path) is there, blank (no time span, default transform,
 	/// at its place in the layout or else at the origin), with a blank composition as its
 	/// source or, named as a text layer, an empty text (a layer laid out as a still: a blank still image
 	/// of its size); each marker asked for by comment spans the whole composition, and a marker that
@@ -233,6 +233,13 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 					return GetLayer(i);
 			if( name == null )
 				return null;
+			int slash = name.IndexOf('/');
+			if( slash > 0 )
+			{
+				// a layer by path "A/B" (as FindLayerByPath walks it): blank layer A, and B in A's blank composition
+				BlankComposition inner = FindLayerByName( name.Substring(0, slash) ).sourceItem as BlankComposition;
+				return inner != null ? inner.FindLayerByName( name.Substring(slash + 1) ) : null;
+			}
 			AE.Impl.Layer layer = new AE.Impl.Layer();
 			layer.name = name;
 			foreach( AE.CID cid in new[]{ AE.CID.ADBE_AnchorPointX, AE.CID.ADBE_AnchorPointY, AE.CID.ADBE_AnchorPointZ, AE.CID.ADBE_PositionZ,
@@ -260,6 +267,7 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 
 		// The placeholder layout of missing art, Resources "BlankLayout" (Assets/Resources/BlankLayout.txt): a line
 		// "COMPOSITION LAYER X Y" puts that blank layer in the composition at (X, Y); other blank layers are at (0, 0).
+		// A LAYER "A/B" makes blank layer A with blank layer B in A's composition (B placed by a line "A B X Y").
 		static Dictionary<string, Vector2> layout;
 
 		static Dictionary<string, Vector2> Layout()
