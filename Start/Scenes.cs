@@ -25,7 +25,7 @@ namespace Start
             ("JokersDouble", new[] { "Casino.JokersDouble.JokersDoubleSequenceManager" }),
             ("JokersWild", new[] { "Casino.JokersWild.JokersWildSequenceManager" }),
             ("SelnolixGame", new[] { "Casino.Selnolix.SelnolixSequenceManager" }),
-            ("SelnolixGameImpl", new[] { "Selnolix.GameManager", "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager" }),
+            ("SelnolixGameImpl", new[] { "Selnolix.GameManager AssetNames=Selnolix/AssetBundlePath", "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager" }),
             ("Global", new[] { "GlobalSceneManager", "TouchManagerBehaviour", "KeyboardWrapperBehaviour", "SoundManager", "InAppPurchaseBeh",
                 "CustomURLSchemeSetter" }),
             // the test scenes, after the game's own: each holds the behaviour of its name

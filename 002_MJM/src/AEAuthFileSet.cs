@@ -236,9 +236,17 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			int slash = name.IndexOf('/');
 			if( slash > 0 )
 			{
-				// a layer by path "A/B" (as FindLayerByPath walks it): blank layer A, and B in A's blank composition
+				// a layer by path "A/B" (as FindLayerByPath walks it): blank layer A, and B in A's blank composition,
+				// where a layout line of the whole path places B
 				BlankComposition inner = FindLayerByName( name.Substring(0, slash) ).sourceItem as BlankComposition;
-				return inner != null ? inner.FindLayerByName( name.Substring(slash + 1) ) : null;
+				AE.Impl.Layer end = inner != null ? inner.FindLayerByName( name.Substring(slash + 1) ) as AE.Impl.Layer : null;
+				Vector2 at;
+				if( end != null && Layout().TryGetValue( layoutName + " " + name, out at ) )
+				{
+					end.SetAnimation( AE.CID.ADBE_PositionX, new AE.AnimKey[]{ new AE.AnimKey(0f, at.x, 0f, 0f) } );
+					end.SetAnimation( AE.CID.ADBE_PositionY, new AE.AnimKey[]{ new AE.AnimKey(0f, at.y, 0f, 0f) } );
+				}
+				return end;
 			}
 			AE.Impl.Layer layer = new AE.Impl.Layer();
 			layer.name = name;
@@ -267,7 +275,7 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 
 		// The placeholder layout of missing art, Resources "BlankLayout" (Assets/Resources/BlankLayout.txt): a line
 		// "COMPOSITION LAYER X Y" puts that blank layer in the composition at (X, Y); other blank layers are at (0, 0).
-		// A LAYER "A/B" makes blank layer A with blank layer B in A's composition (B placed by a line "A B X Y").
+		// A LAYER "A/B" makes blank layer A with blank layer B in A's composition, B at (X, Y) there.
 		static Dictionary<string, Vector2> layout;
 
 		static Dictionary<string, Vector2> Layout()
