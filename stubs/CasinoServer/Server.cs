@@ -382,7 +382,7 @@ namespace CasinoServer
             {
                 using (var http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(5) })
                 {
-                    var answer = http.GetAsync(string.Format("http://{0}/casino_server/{1}?auth_key={2}{3}", FundsHost, call, Uri.EscapeDataString(authKey), query)).Result;
+                    var answer = http.PostAsync(string.Format("http://{0}/casino_server/{1}?auth_key={2}{3}", FundsHost, call, Uri.EscapeDataString(authKey), query), new System.Net.Http.StringContent(string.Empty)).Result;
                     if (!answer.IsSuccessStatusCode) return;
                     var funds = System.Text.Json.JsonDocument.Parse(answer.Content.ReadAsStringAsync().Result).RootElement;
                     Gold = funds.GetProperty("gold").GetInt32();
