@@ -25,7 +25,10 @@ namespace Start
             ("JokersDouble", new[] { "Casino.JokersDouble.JokersDoubleSequenceManager" }),
             ("JokersWild", new[] { "Casino.JokersWild.JokersWildSequenceManager" }),
             ("SelnolixGame", new[] { "Casino.Selnolix.SelnolixSequenceManager" }),
-            ("SelnolixGameImpl", new[] { "Selnolix.GameManager AssetNames=Selnolix/AssetBundlePath", "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager" }),
+            ("SelnolixGameImpl", new[] { "/MainCanvas", "/UnderCanvas", "/RightCanvas", "/TopCanvas", "/TopCenterCanvas", "/EffectCanvas",
+                "Selnolix.GameManager AssetNames=Selnolix/AssetBundlePath mLoadNames=Selnolix/DataLoadIdDatas mYakuDatas=Selnolix/YakuInfoDatas mPaiBackImageName=Selnolix/PaiBackImageNames",
+                "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager mEntryDatas=Selnolix/TrajectoryEntrys mGroupDatas=Selnolix/TrajectoryGroups",
+                "UnityEngine.EventSystems.EventSystem" }),
             ("Global", new[] { "GlobalSceneManager", "TouchManagerBehaviour", "KeyboardWrapperBehaviour", "SoundManager", "InAppPurchaseBeh",
                 "CustomURLSchemeSetter" }),
             // the test scenes, after the game's own: each holds the behaviour of its name
@@ -51,17 +54,25 @@ namespace Start
                     holder.SetActive(false);
                     foreach (var entry in held)
                     {
-                        // "Type field=asset …": the component and the assets that the scene file assigns to its fields
+                        // "/Name": an object of the scene whose art is missing, a blank placeholder
+                        if (entry.StartsWith("/")) { Placeholders.SceneObject(entry.Substring(1)); continue; }
+                        // "Type field=asset …": the component (of the game or the engine) and the assets that the scene file
+                        // assigns to its fields (a list of assets: "a,b")
                         var parts = entry.Split(' ');
                         var typeName = parts[0];
-                        var type = game.GetType(typeName);
+                        var type = game.GetType(typeName) ?? typeof(GameObject).Assembly.GetType(typeName);
                         if (type == null) { Debug.LogWarning("Scene " + name + ": " + typeName + " is not in the build"); continue; }
                         var component = holder.AddComponent(type);
                         for (int i = 1; i < parts.Length; i++)
                         {
                             var pair = parts[i].Split('=');
                             var field = type.GetField(pair[0]);
-                            field.SetValue(component, Resources.Load(pair[1], field.FieldType));
+                            var element = field.FieldType.GetElementType();
+                            if (element == null) { field.SetValue(component, Resources.Load(pair[1], field.FieldType)); continue; }
+                            var paths = pair[1].Split(',');
+                            var assets = Array.CreateInstance(element, paths.Length);
+                            for (int a = 0; a < paths.Length; a++) assets.SetValue(Resources.Load(paths[a], element), a);
+                            field.SetValue(component, assets);
                         }
                     }
                     holder.SetActive(true);

@@ -15,6 +15,16 @@ namespace Start
         {
             var manager = Assembly.Load("Assembly-CSharp").GetType("TouchWrapper.TouchManager");
             Print(manager.GetField("touchAreaRoot", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            // and what a scene's event system takes touches to: the enabled box colliders of the active objects
+            if (UnityEngine.Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>() == null) return;
+            foreach (var box in UnityEngine.Object.FindObjectsOfType<BoxCollider2D>())
+            {
+                if (!box.enabled) continue;
+                string path = box.gameObject.name;
+                for (var t = box.transform.parent; t != null; t = t.parent) path = t.gameObject.name + "/" + path;
+                var at = box.transform.position + Vector3.Scale(box.transform.lossyScale, box.offset);
+                Debug.Log(string.Format("Show {0}: {1} at {2:0},{3:0}", Time.frameCount, path, at.x, at.y));
+            }
         }
 
         static void Print(object area)

@@ -184,8 +184,10 @@ namespace CasinoServer
                     break;
             }
             if (cmd != PING)
-                Console.WriteLine("CasinoServer: {0} -> {1}; gold {2}, chips {3}, casino chips {4}, win {5}", commandName(cmd),
-                    replies.Count == 0 ? "-" : string.Join(" ", replies.Select(r => commandName(r[0]))), Gold, MjChip, CasinoChip, pendingWin);
+                Console.WriteLine("CasinoServer: {0} -> {1}; gold {2}, chips {3}, casino chips {4}, win {5}{6}", commandName(cmd),
+                    replies.Count == 0 ? "-" : string.Join(" ", replies.Select(r => commandName(r[0]))), Gold, MjChip, CasinoChip, pendingWin,
+                    // SelnoLix: the hand in play (tiles 1..34), and the win of the last complete hand
+                    GameId == GAME_SELNOLIX && tehai.Count > 0 ? "; hand " + string.Join(" ", tehai) : GameId == GAME_SELNOLIX && cmd == ACT_AGARI ? "; paid " + lastWin : "");
             return replies;
         }
 

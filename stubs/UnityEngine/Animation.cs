@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (parameters stored, states by hash), the legacy Animation with its states, and AnimationClip; states advance by the game clock and move nothing.
+// Stand-in for the Unity engine: Animator (parameters stored, states by hash; a blank placeholder's controller moves through the states that BlankLayout.txt gives it), the legacy Animation with its states, and AnimationClip; states advance by the game clock and move nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +48,9 @@ namespace UnityEngine
         readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
         readonly Dictionary<int, (int hash, float start, float clock)> current = new Dictionary<int, (int, float, float)>();
+        // a blank controller's state to come on a layer, and when
+        readonly Dictionary<int, (int hash, float at)> next = new Dictionary<int, (int, float)>();
+        bool entered;
 
         // The engine's hash of a name: the CRC-32 of its UTF-8 bytes.
         public static int StringToHash(string name) { var b = Encoding.UTF8.GetBytes(name ?? ""); return (int)(ImageCodec.Crc(b, 0, b.Length) ^ 0xFFFFFFFFu); }
@@ -55,7 +58,7 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
         public bool isInitialized { get { return gameObject != null && gameObject.activeInHierarchy && enabled; } }
-        public int layerCount { get { return 1; } }
+        public int layerCount { get { return gameObject != null && gameObject.placeholder ? Blank.Layers(gameObject) : 1; } }
         public AnimatorControllerParameter[] parameters { get { return parameterList.Values.ToArray(); } }
 
         void Note(int id, AnimatorControllerParameterType type) { if (!parameterList.ContainsKey(id)) parameterList[id] = new AnimatorControllerParameter { name = names.TryGetValue(id, out var n) ? n : id.ToString(), type = type }; }
@@ -63,7 +66,16 @@ namespace UnityEngine
         static int Id(string name) { int h = StringToHash(name); names[h] = name; return h; }
 
         public void SetTrigger(string name) { SetTrigger(Id(name)); }
-        public void SetTrigger(int id) { Note(id, AnimatorControllerParameterType.Trigger); bools[id] = true; }
+        public void SetTrigger(int id)
+        {
+            Note(id, AnimatorControllerParameterType.Trigger); bools[id] = true;
+            int state, layer; float after;
+            if (gameObject != null && gameObject.placeholder && Blank.Transition(gameObject, id, false, out state, out layer, out after))
+            {
+                // the trigger's own state plays first, then the one it leads to
+                Play(id, layer, 0f); next[layer] = (state, Time.time + after); bools[id] = false;
+            }
+        }
         public void ResetTrigger(string name) { ResetTrigger(Id(name)); }
         public void ResetTrigger(int id) { Note(id, AnimatorControllerParameterType.Trigger); bools[id] = false; }
         public void SetBool(string name, bool value) { SetBool(Id(name), value); }
@@ -80,12 +92,16 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime) { Play(Id(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
         public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer, float normalizedTime) { current[Math.Max(layer, 0)] = (stateNameHash, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime, Time.time); }
+        public void Play(int stateNameHash, int layer, float normalizedTime) { entered = true; next.Remove(Math.Max(layer, 0)); current[Math.Max(layer, 0)] = (stateNameHash, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime, Time.time); }
 
         // A state played here runs one second per cycle at speed 1; one never played reads as hash 0 at time 0.
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             (int hash, float start, float clock) s;
+            (int hash, float at) n;
+            int first, firstLayer; float after;
+            if (!entered && gameObject != null && gameObject.placeholder && Blank.Transition(gameObject, 0, true, out first, out firstLayer, out after)) { Play(0, firstLayer, 0f); next[firstLayer] = (first, Time.time + after); }
+            if (next.TryGetValue(layerIndex, out n) && Time.time >= n.at) { next.Remove(layerIndex); current[layerIndex] = (n.hash, 0f, n.at); }
             if (!current.TryGetValue(layerIndex, out s)) return new AnimatorStateInfo { len = 1f };
             return new AnimatorStateInfo { fullHash = s.hash, shortHash = s.hash, len = 1f, normalized = s.start + (Time.time - s.clock) * speed };
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AssetBundle. A stand-in bundle file is a zip archive whose entries are the assets, named by path; an asset is made from its entry as Resources makes one from a file.
+// Stand-in for the Unity engine: AssetBundle. A stand-in bundle file is a zip archive whose entries are the assets, named by path; an asset is made from its entry as Resources makes one from a file. A bundle file that is missing is art not in the repository: a blank bundle, whose prefabs are blank placeholders (Placeholder.cs) and other assets blank as Resources gives them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,11 +24,13 @@ namespace UnityEngine
     {
         readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<(string, Type), Object> made = new Dictionary<(string, Type), Object>();
+        bool blank;
         AssetBundle() { }
 
         public static AssetBundle LoadFromFile(string path)
         {
-            if (path == null || !File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
+            if (path != null && !File.Exists(path)) return new AssetBundle { name = Path.GetFileName(path), blank = true };
+            if (path == null) { Debug.LogError("Unable to open archive file: " + path); return null; }
             return LoadFromMemory(File.ReadAllBytes(path), Path.GetFileName(path));
         }
         public static AssetBundle LoadFromMemory(byte[] binary) { return LoadFromMemory(binary, ""); }
@@ -69,7 +71,19 @@ namespace UnityEngine
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-        public Object LoadAsset(string name, Type type) { var k = Find(name); return k == null ? null : Make(k, type ?? typeof(Object)); }
+        public Object LoadAsset(string name, Type type)
+        {
+            if (blank && name != null) return Blank(name, type ?? typeof(Object));
+            var k = Find(name); return k == null ? null : Make(k, type ?? typeof(Object));
+        }
+        Object Blank(string name, Type type)
+        {
+            Object o;
+            if (made.TryGetValue((name, type), out o) && o) return o;
+            o = type == typeof(GameObject) ? UnityEngine.Blank.Make(name, null, true) : AssetFile.Placeholder(name, type, name);
+            if (o != null) made[(name, type)] = o;
+            return o;
+        }
         // A texture holds one sprite here: asked for sprites, its sub-assets are that one sprite.
         public T[] LoadAssetWithSubAssets<T>(string name) where T : Object { return LoadAssetWithSubAssets(name, typeof(T)).Cast<T>().ToArray(); }
         public Object[] LoadAssetWithSubAssets(string name, Type type) { var o = LoadAsset(name, type); return o == null ? new Object[0] : new[] { o }; }

@@ -11,6 +11,8 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool dontDestroy;
         internal int sceneHandle;
+        // a blank placeholder of missing art (Placeholder.cs), and one that is an asset of a bundle, not in a scene
+        internal bool placeholder, asset;
         bool activeSelfValue = true;
 
         public GameObject() : this("New Game Object") { }
@@ -29,7 +31,7 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf { get { return activeSelfValue; } }
-        public bool activeInHierarchy { get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        public bool activeInHierarchy { get { return activeSelfValue && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(sceneHandle); } }
         public bool isStatic { get; set; }
 
@@ -72,7 +74,11 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
+        public Component GetComponent(Type type)
+        {
+            var found = components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+            return found == null && placeholder && Blank.Holds(type) ? AddComponent(type) : found;
+        }
         public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
@@ -145,6 +151,7 @@ namespace UnityEngine
         {
             var copy = new GameObject(name + "(Clone)");
             copy.activeSelfValue = activeSelfValue;
+            copy.placeholder = placeholder;
             copy.layer = layer; copy.tag = tag;
             copy.transform.CopyFrom(transform);
             foreach (var c in components.Skip(1))

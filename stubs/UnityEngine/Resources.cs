@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources, loading from the folder Application.dataPath/Resources; missing art is a blank placeholder (a missing ScriptableObject asset, such as an animation file set, is a blank one of its type), other missing assets are null as in the engine.
+// Stand-in for the Unity engine: Resources, loading from the folder Application.dataPath/Resources (a ScriptableObject asset from a .json file of its fields); missing art is a blank placeholder (a missing ScriptableObject asset, such as an animation file set, is a blank one of its type), other missing assets are null as in the engine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,6 +79,15 @@ namespace UnityEngine
             else if (audioExt.Contains(ext) && type.IsAssignableFrom(typeof(AudioClip))) o = AudioClip.FromFile(name, bytes);
             else if (fontExt.Contains(ext) && type.IsAssignableFrom(typeof(Font))) o = new Font(name);
             else if ((textExt.Contains(ext) || (ext != "" && type == typeof(TextAsset))) && type.IsAssignableFrom(typeof(TextAsset))) o = new TextAsset(bytes);
+            else if (ext == ".json" && typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject) && !type.IsAbstract)
+            {
+                // an asset's serialized fields, as JSON
+                var so = (ScriptableObject)Activator.CreateInstance(type, true);
+                SerializedDefaults.Fill(so);
+                using (var json = System.Text.Json.JsonDocument.Parse(bytes)) SerializedDefaults.Read(so, json.RootElement);
+                so.Message("Awake"); so.Message("OnEnable");
+                o = so;
+            }
             if (o != null) o.name = name;
             return o;
         }

@@ -53,6 +53,8 @@ namespace UnityEngine
             {
                 Transform next = null;
                 foreach (var c in t.children) if (c.gameObject.name == part) { next = c; break; }
+                // a blank placeholder has the children that the code names
+                if (next == null && t.gameObject.placeholder && part.Length > 0) next = Blank.Make(part, t, false).transform;
                 if (next == null) return null;
                 t = next;
             }

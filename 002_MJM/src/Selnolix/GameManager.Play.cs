@@ -764,6 +764,8 @@ namespace Selnolix
 						Animator anime = null;
 						if (0 <= mWaitPaiTusmoIndex && mWaitPaiTusmoIndex < mButtons.Count)
 						{
+							// ツモ牌の枠は空きとして隠れているので, 絵を入れて出す
+							UpdatePaiImageDirect(mWaitPaiTusmoIndex);
 							anime = mButtons[mWaitPaiTusmoIndex].mAnimater;
 						}
 						if (anime == null || !anime.isActiveAndEnabled)

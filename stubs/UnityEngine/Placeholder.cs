@@ -1,0 +1,101 @@
+// Stand-in for the Unity engine: blank placeholders of missing art (the prefabs of a missing asset bundle, the objects of a scene that is not written): they hold the components and named children that the code reads from them, placed and animated as Assets/Resources/BlankLayout.txt says.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// A blank object answers GetComponent with the component asked for (added then) and Transform.Find with the child
+    /// asked for (made then, blank too). BlankLayout.txt lines that start with '/' are for them, naming the end of the
+    /// object's path (its names from the scene's root down, '/' between them):
+    /// "/PATH X Y" places it at (X, Y) in its parent (pixels of the screen, x right, y up, the origin at the bottom left);
+    /// "/PATH TRIGGER > STATE LAYER SECONDS" gives its blank animator controller that transition: the trigger (a name's
+    /// hash) starts its own state of that layer, and after SECONDS that state (a name's hash), which plays one second a
+    /// cycle; "-" for TRIGGER is the state it starts in.
+    /// </summary>
+    internal static class Blank
+    {
+        static List<(string[] path, float x, float y)> places;
+        static List<(string[] path, int trigger, int state, int layer, float after)> states;
+
+        /// <summary>A blank object: a child of parent (null for a root), or with asset, one of a bundle (not in a scene).</summary>
+        internal static GameObject Make(string name, Transform parent, bool asset)
+        {
+            var go = new GameObject(name) { placeholder = true };
+            if (asset || (parent != null && parent.gameObject.asset)) { GameObject.All.Remove(go); go.asset = true; }
+            if (parent != null) go.transform.SetParent(parent, false);
+            Read();
+            foreach (var p in places) if (Ends(go, p.path)) go.transform.localPosition = new Vector3(p.x, p.y, 0f);
+            return go;
+        }
+
+        /// <summary>
+        /// A component that a blank object answers for: any concrete one but a second transform and a collider (blank art
+        /// has no touch area of its own: the code gives one where it adds a collider).
+        /// </summary>
+        internal static bool Holds(Type type)
+        {
+            return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Transform).IsAssignableFrom(type)
+                && !typeof(Collider).IsAssignableFrom(type) && !typeof(BoxCollider2D).IsAssignableFrom(type);
+        }
+
+        /// <summary>
+        /// The state (and layer) that the blank controller of this object goes to on the trigger (first: the one it starts
+        /// in), and after how many seconds of the trigger's own state.
+        /// </summary>
+        internal static bool Transition(GameObject go, int trigger, bool first, out int state, out int layer, out float after)
+        {
+            Read();
+            foreach (var s in states)
+                if ((first ? s.trigger == 0 : s.trigger == trigger && trigger != 0) && Ends(go, s.path)) { state = s.state; layer = s.layer; after = s.after; return true; }
+            state = layer = 0; after = 0f;
+            return false;
+        }
+
+        internal static int Layers(GameObject go)
+        {
+            Read();
+            return 1 + states.Where(s => Ends(go, s.path)).Select(s => s.layer).DefaultIfEmpty(0).Max();
+        }
+
+        static bool Ends(GameObject go, string[] path)
+        {
+            var t = go.transform;
+            for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.gameObject.name != path[i]) return false;
+            return true;
+        }
+
+        static void Read()
+        {
+            if (places != null) return;
+            places = new List<(string[], float, float)>();
+            states = new List<(string[], int, int, int, float)>();
+            var text = Resources.Load<TextAsset>("BlankLayout");
+            if (text == null) return;
+            foreach (var line in text.text.Split('\n'))
+            {
+                var f = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (f.Length < 3 || !f[0].StartsWith("/")) continue;
+                var path = f[0].Substring(1).Split('/');
+                if (f.Length == 3)
+                    places.Add((path, float.Parse(f[1], CultureInfo.InvariantCulture), float.Parse(f[2], CultureInfo.InvariantCulture)));
+                else if (f.Length == 6 && f[2] == ">")
+                    states.Add((path, f[1] == "-" ? 0 : int.Parse(f[1], CultureInfo.InvariantCulture), int.Parse(f[3], CultureInfo.InvariantCulture),
+                        int.Parse(f[4], CultureInfo.InvariantCulture), float.Parse(f[5], CultureInfo.InvariantCulture)));
+            }
+        }
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    /// <summary>The objects of a scene whose art is missing, for the start's scene table.</summary>
+    public static class Placeholders
+    {
+        /// <summary>A blank object of the scene being loaded, at the root, named as the code finds it.</summary>
+        public static GameObject SceneObject(string name) { return Blank.Make(name, null, false); }
+    }
+}
