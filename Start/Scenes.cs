@@ -7,6 +7,9 @@ namespace Start
     /// <summary>The scene table: each scene of the game's SceneName enum, in its order, and the components it holds.</summary>
     public static class Scenes
     {
+        // a casino scene's sound object, whose two scene sounds the casino loads its effects and music into
+        const string CasinoSound = "/SceneSound SceneSoundBehaviour SceneSoundBehaviour";
+
         // scene name (in MJM.SceneName order) -> the game's components that the scene holds (with the assets it assigns to their fields)
         static readonly (string name, string[] components)[] table =
         {
@@ -18,13 +21,13 @@ namespace Start
             ("Game", new[] { "FPSCalculator_Begin", "FPSCalculator_End", "GameSequenceManager",
                 "GameConsole nakimessage_auth_asset=GAME/NAKIMESSAGE yaku_telop_auth_asset=GAME/YAKUTELOP navi_auth_asset=GAME/NAVI nameplate_auth_asset=GAME/NAMEPLATE" }),
             ("Result", new[] { "ResultSequenceManager" }),
-            ("TimeToSpinDouble", new[] { "Casino.TTSD.TTSDSequenceManager" }),
-            ("TimeToSpinWild", new[] { "Casino.TTSW.TTSWSequenceManager" }),
-            ("TimeToSpinRush", new[] { "Casino.TTSR.TTSRSequenceManager" }),
-            ("TimeToSpinExtreme", new[] { "Casino.TTSE.TTSESequenceManager" }),
-            ("JokersDouble", new[] { "Casino.JokersDouble.JokersDoubleSequenceManager" }),
-            ("JokersWild", new[] { "Casino.JokersWild.JokersWildSequenceManager" }),
-            ("SelnolixGame", new[] { "Casino.Selnolix.SelnolixSequenceManager" }),
+            ("TimeToSpinDouble", new[] { CasinoSound, "Casino.TTSD.TTSDSequenceManager" }),
+            ("TimeToSpinWild", new[] { CasinoSound, "Casino.TTSW.TTSWSequenceManager" }),
+            ("TimeToSpinRush", new[] { CasinoSound, "Casino.TTSR.TTSRSequenceManager" }),
+            ("TimeToSpinExtreme", new[] { CasinoSound, "Casino.TTSE.TTSESequenceManager" }),
+            ("JokersDouble", new[] { CasinoSound, "Casino.JokersDouble.JokersDoubleSequenceManager" }),
+            ("JokersWild", new[] { CasinoSound, "Casino.JokersWild.JokersWildSequenceManager" }),
+            ("SelnolixGame", new[] { CasinoSound, "Casino.Selnolix.SelnolixSequenceManager" }),
             ("SelnolixGameImpl", new[] { "/MainCanvas", "/UnderCanvas", "/RightCanvas", "/TopCanvas", "/TopCenterCanvas", "/EffectCanvas",
                 "Selnolix.GameManager AssetNames=Selnolix/AssetBundlePath mLoadNames=Selnolix/DataLoadIdDatas mYakuDatas=Selnolix/YakuInfoDatas mPaiBackImageName=Selnolix/PaiBackImageNames",
                 "SelnolixInput.GestureManager", "Trajectory.TrajectoryManager mEntryDatas=Selnolix/TrajectoryEntrys mGroupDatas=Selnolix/TrajectoryGroups",
@@ -54,8 +57,14 @@ namespace Start
                     holder.SetActive(false);
                     foreach (var entry in held)
                     {
-                        // "/Name": an object of the scene whose art is missing, a blank placeholder
-                        if (entry.StartsWith("/")) { Placeholders.SceneObject(entry.Substring(1)); continue; }
+                        // "/Name Type …": an object of the scene whose art is missing, a blank placeholder (holding those components)
+                        if (entry.StartsWith("/"))
+                        {
+                            var names = entry.Substring(1).Split(' ');
+                            var blank = Placeholders.SceneObject(names[0]);
+                            for (int i = 1; i < names.Length; i++) blank.AddComponent(game.GetType(names[i]));
+                            continue;
+                        }
                         // "Type field=asset …": the component (of the game or the engine) and the assets that the scene file
                         // assigns to its fields (a list of assets: "a,b")
                         var parts = entry.Split(' ');

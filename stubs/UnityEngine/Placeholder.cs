@@ -14,10 +14,14 @@ namespace UnityEngine
     /// "/PATH TRIGGER > STATE LAYER SECONDS" gives its blank animator controller that transition: the trigger (a name's
     /// hash) starts its own state of that layer, and after SECONDS that state (a name's hash), which plays one second a
     /// cycle; "-" for TRIGGER is the state it starts in.
+    /// Lines for the missing art of Resources: "=PATH TYPE…", a prefab at that path with those components (full type
+    /// names); "~FOLDER NAME", a sound of that folder, silent (a clip of one second).
     /// </summary>
     internal static class Blank
     {
         static List<(string[] path, float x, float y)> places;
+        static readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>();
+        static readonly List<(string folder, string name)> sounds = new List<(string, string)>();
         static List<(string[] path, int trigger, int state, int layer, float after)> states;
 
         /// <summary>A blank object: a child of parent (null for a root), or with asset, one of a bundle (not in a scene).</summary>
@@ -54,6 +58,25 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>The blank prefab that the missing art has at this Resources path (when a GameObject is asked), or null.</summary>
+        internal static GameObject Prefab(string path, Type type)
+        {
+            Read();
+            string[] types;
+            if (!type.IsAssignableFrom(typeof(GameObject)) || !prefabs.TryGetValue(path, out types)) return null;
+            var go = Make(path.Substring(path.LastIndexOf('/') + 1), null, true);
+            foreach (var name in types) go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).First(t => t != null));
+            return go;
+        }
+
+        /// <summary>The silent sounds that the missing art has in this Resources folder (when sounds are asked), but those of the names given.</summary>
+        internal static IEnumerable<AudioClip> Sounds(string folder, Type type, ICollection<string> present)
+        {
+            Read();
+            if (!type.IsAssignableFrom(typeof(AudioClip))) return Enumerable.Empty<AudioClip>();
+            return sounds.Where(s => s.folder == folder && !present.Contains(s.name)).Select(s => AudioClip.Create(s.name, 44100, 1, 44100, false));
+        }
+
         internal static int Layers(GameObject go)
         {
             Read();
@@ -78,6 +101,8 @@ namespace UnityEngine
             foreach (var line in text.text.Split('\n'))
             {
                 var f = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (f.Length >= 2 && f[0].StartsWith("=")) prefabs[f[0].Substring(1)] = f.Skip(1).ToArray();
+                if (f.Length == 2 && f[0].StartsWith("~")) sounds.Add((f[0].Substring(1), f[1]));
                 if (f.Length < 3 || !f[0].StartsWith("/")) continue;
                 var path = f[0].Substring(1).Split('/');
                 if (f.Length == 3)

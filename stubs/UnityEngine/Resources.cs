@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources, loading from the folder Application.dataPath/Resources (a ScriptableObject asset from a .json file of its fields); missing art is a blank placeholder (a missing ScriptableObject asset, such as an animation file set, is a blank one of its type), other missing assets are null as in the engine.
+// Stand-in for the Unity engine: Resources, loading from the folder Application.dataPath/Resources (a ScriptableObject asset from a .json file of its fields); missing art is a blank placeholder (a missing ScriptableObject asset, such as an animation file set, is a blank one of its type; a prefab or sounds that BlankLayout.txt says the missing art has are blank ones), other missing assets are null as in the engine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +32,7 @@ namespace UnityEngine
             if (loaded.TryGetValue((path, type), out o) && o) return o;
             o = null;
             foreach (var f in FilesFor(path)) { o = AssetFile.Read(Path.GetFileNameWithoutExtension(f), Path.GetExtension(f), File.ReadAllBytes(f), type); if (o != null) break; }
-            if (o == null) o = AssetFile.Placeholder(Path.GetFileName(path), type, path);
+            if (o == null) o = (Object)Blank.Prefab(path, type) ?? AssetFile.Placeholder(Path.GetFileName(path), type, path);
             if (o != null) loaded[(path, type)] = o;
             return o;
         }
@@ -51,6 +51,7 @@ namespace UnityEngine
                 var o = AssetFile.Read(Path.GetFileNameWithoutExtension(f), Path.GetExtension(f), File.ReadAllBytes(f), type);
                 if (o != null) { loaded[(rel, type)] = o; list.Add(o); }
             }
+            list.AddRange(Blank.Sounds((path ?? "").Replace('\\', '/'), type, list.Select(o => o.name).ToList()));
             return list.ToArray();
         }
 
