@@ -19,7 +19,10 @@ namespace Start
             ("Menu", new[] { "MenuSequenceManager" }),
             ("Matching", new[] { "MatchingSequenceManager" }),
             ("Game", new[] { "FPSCalculator_Begin", "FPSCalculator_End", "GameSequenceManager",
-                "GameConsole nakimessage_auth_asset=GAME/NAKIMESSAGE yaku_telop_auth_asset=GAME/YAKUTELOP navi_auth_asset=GAME/NAVI nameplate_auth_asset=GAME/NAMEPLATE" }),
+                "GameConsole nakimessage_auth_asset=GAME/NAKIMESSAGE yaku_telop_auth_asset=GAME/YAKUTELOP navi_auth_asset=GAME/NAVI nameplate_auth_asset=GAME/NAMEPLATE"
+                    + " center_console_base_prefab=OBJECT/INF/INF00/INF00_CONSOLE center_console_parts_prefab=OBJECT/INF/INF00/INF00_PARTS",
+                "DispManager:DispManager", "PaiSpawner:PaiSpawner in_pai_models_open=OBJECT/PAI/PAI_OPEN in_pai_models_close=OBJECT/PAI/PAI_CLOSE in_pai_models_stand=OBJECT/PAI/PAI_STAND",
+                "HandControl:HandControl in_hand_prefab=OBJECT/HAND/HAND", "OverlayCutin:OverlayCutin" }),
             ("Result", new[] { "ResultSequenceManager" }),
             ("TimeToSpinDouble", new[] { CasinoSound, "Casino.TTSD.TTSDSequenceManager" }),
             ("TimeToSpinWild", new[] { CasinoSound, "Casino.TTSW.TTSWSequenceManager" }),
@@ -55,6 +58,7 @@ namespace Start
                 {
                     var holder = new GameObject(name);
                     holder.SetActive(false);
+                    var objects = new System.Collections.Generic.List<GameObject> { holder };
                     foreach (var entry in held)
                     {
                         // "/Name Type …": an object of the scene whose art is missing, a blank placeholder (holding those components)
@@ -65,13 +69,16 @@ namespace Start
                             for (int i = 1; i < names.Length; i++) blank.AddComponent(game.GetType(names[i]));
                             continue;
                         }
-                        // "Type field=asset …": the component (of the game or the engine) and the assets that the scene file
-                        // assigns to its fields (a list of assets: "a,b")
+                        // "[Object:]Type field=asset …": the component (of the game or the engine; on an object of its own
+                        // when named) and the assets that the scene file assigns to its fields (a list of assets: "a,b")
                         var parts = entry.Split(' ');
-                        var typeName = parts[0];
+                        var named = parts[0].Split(':');
+                        var typeName = named[named.Length - 1];
                         var type = game.GetType(typeName) ?? typeof(GameObject).Assembly.GetType(typeName);
                         if (type == null) { Debug.LogWarning("Scene " + name + ": " + typeName + " is not in the build"); continue; }
-                        var component = holder.AddComponent(type);
+                        var owner = holder;
+                        if (named.Length > 1) { owner = new GameObject(named[0]); owner.SetActive(false); objects.Add(owner); }
+                        var component = owner.AddComponent(type);
                         for (int i = 1; i < parts.Length; i++)
                         {
                             var pair = parts[i].Split('=');
@@ -84,7 +91,7 @@ namespace Start
                             field.SetValue(component, assets);
                         }
                     }
-                    holder.SetActive(true);
+                    foreach (var o in objects) o.SetActive(true);
                 });
             }
         }

@@ -294,7 +294,7 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 							layoutStills[f[0] + " " + f[1].Substring(1)] = new Vector2( float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture) );
 						else if( f.Length == 4 && !f[0].StartsWith("#") )
 							layout[f[0] + " " + f[1]] = new Vector2( float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(f[3], System.Globalization.CultureInfo.InvariantCulture) );
-						else if( f.Length == 1 && !f[0].StartsWith("#") )
+						else if( f.Length == 1 && !f[0].StartsWith("#") && !f[0].StartsWith("=") )	// ("=PATH": a prefab of Resources)
 							layoutCompositions.Add( f[0] );
 						else if( f.Length == 3 && !f[0].StartsWith("#") && f[1].StartsWith("@") )
 							layoutMarkers[f[0] + " " + f[1].Substring(1)] = float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture);

@@ -706,7 +706,7 @@ namespace GameServer
             return new Dictionary<string, object> { { "error_message", "unknown api: " + path } };
         }
 
-        /// <summary>The first avatar offered for a character type: item ids derived from the type.</summary>
+        /// <summary>The first avatar offered for a character type: item ids derived from the type, and no voice item.</summary>
         static Dictionary<string, object> InitAvatar(int type)
         {
             long b = 1000 * (type + 1);
@@ -714,7 +714,8 @@ namespace GameServer
             {
                 { "frame_id", b + 1 }, { "back_id", b + 2 }, { "head_id", b + 3 }, { "acce_id", b + 4 },
                 { "face_id", b + 5 }, { "deco_id", b + 6 }, { "outer_id", b + 7 }, { "inner_id", b + 8 },
-                { "surface_id", b + 9 }, { "character_item_id", b + 10 }, { "voice_item_id", b + 11 },
+                // no voice item (0): the character type's own voice, which the client has; an item voice is a download
+                { "surface_id", b + 9 }, { "character_item_id", b + 10 }, { "voice_item_id", 0 },
             };
         }
 

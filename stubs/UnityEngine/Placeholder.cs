@@ -15,12 +15,14 @@ namespace UnityEngine
     /// hash) starts its own state of that layer, and after SECONDS that state (a name's hash), which plays one second a
     /// cycle; "-" for TRIGGER is the state it starts in.
     /// Lines for the missing art of Resources: "=PATH TYPE…", a prefab at that path with those components (full type
-    /// names); "~FOLDER NAME", a sound of that folder, silent (a clip of one second).
+    /// names; a renderer holds a blank material, a mesh filter a blank mesh); "=PATH>CHILD[,CHILD…] TYPE…", children of
+    /// that prefab (a CHILD a path of names) with those components (none given: the children alone); "~FOLDER NAME", a
+    /// sound of that folder, silent (a clip of one second).
     /// </summary>
     internal static class Blank
     {
         static List<(string[] path, float x, float y)> places;
-        static readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>();
+        static readonly Dictionary<string, List<string[]>> prefabs = new Dictionary<string, List<string[]>>();
         static readonly List<(string folder, string name)> sounds = new List<(string, string)>();
         static List<(string[] path, int trigger, int state, int layer, float after)> states;
 
@@ -62,10 +64,23 @@ namespace UnityEngine
         internal static GameObject Prefab(string path, Type type)
         {
             Read();
-            string[] types;
-            if (!type.IsAssignableFrom(typeof(GameObject)) || !prefabs.TryGetValue(path, out types)) return null;
+            List<string[]> lines;
+            if (!type.IsAssignableFrom(typeof(GameObject)) || !prefabs.TryGetValue(path, out lines)) return null;
             var go = Make(path.Substring(path.LastIndexOf('/') + 1), null, true);
-            foreach (var name in types) go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).First(t => t != null));
+            foreach (var line in lines)
+            {
+                int at = line[0].IndexOf('>');
+                var targets = at < 0 ? new[] { go } : line[0].Substring(at + 1).Split(',').Select(child => go.transform.Find(child).gameObject).ToArray();
+                foreach (var target in targets)
+                    foreach (var name in line.Skip(1))
+                    {
+                        var c = target.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).First(t => t != null));
+                        var renderer = c as Renderer;
+                        if (renderer != null) renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = target.name, mainTexture = new Texture2D(8, 8) { name = target.name } };
+                        var filter = c as MeshFilter;
+                        if (filter != null) filter.sharedMesh = new Mesh { name = target.name };
+                    }
+            }
             return go;
         }
 
@@ -101,7 +116,12 @@ namespace UnityEngine
             foreach (var line in text.text.Split('\n'))
             {
                 var f = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (f.Length >= 2 && f[0].StartsWith("=")) prefabs[f[0].Substring(1)] = f.Skip(1).ToArray();
+                if (f.Length >= 1 && f[0].StartsWith("="))
+                {
+                    var key = f[0].Substring(1).Split('>')[0];
+                    if (!prefabs.ContainsKey(key)) prefabs[key] = new List<string[]>();
+                    prefabs[key].Add(f);
+                }
                 if (f.Length == 2 && f[0].StartsWith("~")) sounds.Add((f[0].Substring(1), f[1]));
                 if (f.Length < 3 || !f[0].StartsWith("/")) continue;
                 var path = f[0].Substring(1).Split('/');

@@ -177,9 +177,9 @@ namespace BribeVex
 		}
 
 		/// <summary>局終了時のプレイヤーデータ（アガリ牌と手牌）</summary>
-		public class FinKyokuPlData
+		public struct FinKyokuPlData
 		{
-			public int player_id = -1;
+			public int player_id;
 			public int tenpai;
 			public List<PaiNum> agari_list1;
 			public List<PaiNum> agari_list2;
@@ -559,7 +559,14 @@ namespace BribeVex
 		public static int GetMyKaze() { return GetKaze(myID); }
 		public static bool IsActionPlayer() { return actID == myID; }
 		public static int GetActID() { return actID; }
-		public static void SendReady() { isReady[myID] = true; }
+		/// <summary>準備完了: with no game server, a hand that has ended moves the table on to the next (see SendFinishKyoku)</summary>
+		public static void SendReady()
+		{
+			isReady[myID] = true;
+			if (!isVsNetwork && isKyokuFinish) {
+				SendFinishKyoku();
+			}
+		}
 		public static bool IsReady(int player_id) { return isReady[player_id] || !isVsNetwork; }
 
 		public static bool IsDaiuchiSeat(int seat)
@@ -621,7 +628,7 @@ namespace BribeVex
 		public static bool IsGameFinish() { return isGameFinish; }
 		public static bool IsRyukyoku() { return isRyukyoku; }
 		public static void ClrRyukyoku() { isRyukyoku = false; }
-		public static bool IsRyukyokuSync() { return isRyukyoku && isVsNetwork; }
+		public static bool IsRyukyokuSync() { return isRyukyoku; }
 		public static bool IsTochuRyukyoku() { return isTochuRyukyoku; }
 		public static void ClrTochuRyukyoku() { isTochuRyukyoku = false; }
 		public static bool IsTochuRyukyokuEnable() { return isTochuRyukyokuEnable; }
@@ -689,8 +696,7 @@ namespace BribeVex
 
 		/// <summary>
 		/// 次の局へ: the dealer keeps the seat on a renchan (one more honba); otherwise the deal
-		/// moves on, the honba resetting after a win. The game ends past the last wind or when a
-		/// player goes below zero.
+		/// moves on, the honba resetting after a win.
 		/// </summary>
 		private static void advanceBa()
 		{
@@ -699,17 +705,20 @@ namespace BribeVex
 				baData.honba++;
 			} else {
 				baData.honba = pendingAgari ? 0 : baData.honba + 1;
-				baData.kyoku++;
-				if (baData.kyoku > players) {
-					baData.kyoku = 1;
-					baData.ba_kaze++;
-				}
 			}
+			nextKyoku(out baData.ba_kaze, out baData.kyoku);
 			int chichaSeat = GetSeat(baData.chicha);
 			oyaID = GetPlayerIdBySeat((chichaSeat + baData.kyoku - 1) % players);
-			int lastKaze = Game.Rule.GetLength() == Game.Rule.Length.TONPUU ? 0 : 1;
-			if (baData.ba_kaze > lastKaze || IsExistTobisho()) {
-				isGameFinish = true;
+		}
+
+		/// <summary>次の局の場風と局: the same on a renchan, else the next hand (past the last, the next wind)</summary>
+		private static void nextKyoku(out int ba_kaze, out int kyoku)
+		{
+			ba_kaze = baData.ba_kaze;
+			kyoku = baData.kyoku;
+			if (!pendingRenchan && ++kyoku > Game.Rule.GetPlayers()) {
+				kyoku = 1;
+				ba_kaze++;
 			}
 		}
 
@@ -725,6 +734,11 @@ namespace BribeVex
 			pendingRenchan = renchan;
 			pendingAgari = agari;
 			MakeAbsoluteRank();
+			// 終局か（局の結果と共に分かる）: the game ends past the last wind or when a player goes below zero
+			int ba_kaze, kyoku;
+			nextKyoku(out ba_kaze, out kyoku);
+			int lastKaze = Game.Rule.GetLength() == Game.Rule.Length.TONPUU ? 0 : 1;
+			isGameFinish = ba_kaze > lastKaze || IsExistTobisho();
 		}
 
 		/// <summary>リーチ棒を供託に出す</summary>

@@ -105,11 +105,11 @@ namespace Game {
 				UnityEngine.Object.Destroy(updaterObject);
 				updaterObject = null;
 			}
+			foreach (PlayerBase player in listeners()) {
+				player.Dispose();
+			}
 			for (int i = 0; i < PLAYERS; i++) {
-				if (players[i] != null) {
-					players[i].Dispose();
-					players[i] = null;
-				}
+				players[i] = null;
 			}
 		}
 
@@ -137,9 +137,9 @@ namespace Game {
 				}
 				players[id] = player;
 			}
-			for (int i = 0; i < PLAYERS; i++) {
+			foreach (PlayerBase player in listeners()) {
 				for (short id = 0; id < PLAYERS; id++) {
-					players[i].SetSeat(id, SpAPI.GetSeat(id));
+					player.SetSeat(id, SpAPI.GetSeat(id));
 				}
 			}
 			DispManager.setRefPlayers(players);
@@ -167,6 +167,10 @@ namespace Game {
 				tehais[i] = paiManager.TehaiDatas[i];
 				players[i].SetTehai(tehais[i]);
 				players[i].SetHaipai(paiManager.HaipaiDatas[i]);
+				if (players[i].daiuchi_player != null) {
+					players[i].daiuchi_player.SetTehai(tehais[i]);
+					players[i].daiuchi_player.SetHaipai(paiManager.HaipaiDatas[i]);
+				}
 			}
 		}
 
@@ -201,11 +205,18 @@ namespace Game {
 		// 更新
 		//--------------------------------------------------
 		private void Update() {
-			PlayerAction.Update();
-			foreach (PlayerBase player in players) {
-				if (player != null) {
-					player.Update();
+			// 代打ちの切り替え: the player's CPU play, switched on or off, reaches the seat's player
+			if (DispManager.ReqCpuDaiuchi) {
+				DispManager.ReqCpuDaiuchi = false;
+				foreach (PlayerBase player in players) {
+					if (player != null && player.daiuchi_player != null) {
+						if (DispManager.IsCpuDaiuchi) { player.daiuchi_request = true; } else { player.daiuchi_cancel = true; }
+					}
 				}
+			}
+			PlayerAction.Update();
+			foreach (PlayerBase player in listeners()) {
+				player.Update();
 			}
 		}
 
@@ -227,7 +238,7 @@ namespace Game {
 			tehais[playerID].Add(pai);
 			int remain = SpAPI.GetYamaNum();
 			bool reachEnable = tehais[playerID].ChkReachEnable() && remain >= activePlayers();
-			foreach (PlayerBase player in players) {
+			foreach (PlayerBase player in listeners()) {
 				player.OnTsumo(playerID, pai, reachEnable, remain);
 			}
 		}
@@ -245,13 +256,14 @@ namespace Game {
 			dahaiPai = sutehai;
 			dahaiReach = isReach;
 			int remain = SpAPI.GetYamaNum();
+			foreach (PlayerBase player in listeners()) {
+				player.OnDahai(playerID, kazeOf(playerID), sutehai, isReach, remain);
+			}
+			// 反応を待つのは、反応できる席だけ（反応できない席は何も送ってこない）
 			for (int i = 0; i < PLAYERS; i++) {
 				reaction[i] = Reaction.NONE;
 				reactionPattern[i] = null;
-				waitReaction[i] = i != playerID && !players[i].kuuseki;
-			}
-			foreach (PlayerBase player in players) {
-				player.OnDahai(playerID, kazeOf(playerID), sutehai, isReach, remain);
+				waitReaction[i] = i != playerID && !players[i].kuuseki && canReact(i, playerID, sutehai, remain);
 			}
 			resolveIfReady();
 		}
@@ -306,19 +318,19 @@ namespace Game {
 			switch (kind) {
 			case Reaction.PON:
 				tehai.Pon(tagKaze, dahaiPai, pattern);
-				foreach (PlayerBase player in players) {
+				foreach (PlayerBase player in listeners()) {
 					player.OnPon(playerID, targetPlayerID, dahaiPai, tehai);
 				}
 				break;
 			case Reaction.CHI:
 				tehai.Chi(tagKaze, dahaiPai, pattern);
-				foreach (PlayerBase player in players) {
+				foreach (PlayerBase player in listeners()) {
 					player.OnChi(playerID, targetPlayerID, dahaiPai, pattern, tehai);
 				}
 				break;
 			case Reaction.MINKAN:
 				tehai.Minkan(tagKaze, dahaiPai, tehai.GetMinkanPai(dahaiPai.paiNum), false);
-				foreach (PlayerBase player in players) {
+				foreach (PlayerBase player in listeners()) {
 					player.OnMinKan(playerID, targetPlayerID, dahaiPai, tehai);
 				}
 				tsumo(playerID, true);
@@ -332,7 +344,7 @@ namespace Game {
 			}
 			Tehai tehai = tehais[playerID];
 			tehai.Ankan(kazeOf(playerID), pattern);
-			foreach (PlayerBase player in players) {
+			foreach (PlayerBase player in listeners()) {
 				player.OnAnKan(playerID, pattern.pai[0], tehai);
 			}
 			tsumo(playerID, true);
@@ -344,7 +356,7 @@ namespace Game {
 			}
 			Tehai tehai = tehais[playerID];
 			tehai.Kakan(pattern);
-			foreach (PlayerBase player in players) {
+			foreach (PlayerBase player in listeners()) {
 				player.OnKaKan(playerID, kanhai, tehai);
 			}
 			tsumo(playerID, true);
@@ -360,6 +372,7 @@ namespace Game {
 				SpAPI.AddKyoutaku(playerID);
 			}
 			settleAgari(playerID, isTsumo, loserID);
+			sendFinKyokuPlDatas();
 			SpAPI.SetKyokuFinish(true, Console.WarnWindow.Type.NONE, playerID);
 		}
 
@@ -520,10 +533,66 @@ namespace Game {
 			} else {
 				settleRyukyoku(tenpai);
 			}
-			foreach (PlayerBase player in players) {
+			foreach (PlayerBase player in listeners()) {
 				player.OnRyuKyoku();
 			}
+			sendFinKyokuPlDatas();
 			SpAPI.SetKyokuFinish(false, type, -1);
+		}
+
+		/// <summary>
+		/// 打牌に反応できるか: a ron (a win with a yaku, not furiten), or before the last tile a pon, an
+		/// open kan, or a chi from the seat before, judged as the player judges them.
+		/// </summary>
+		private bool canReact(int id, short dahaiPlayerID, PaiData pai, int remain) {
+			PlayerBase player = players[id];
+			Tehai tehai = tehais[id];
+			var ar = new AgariResult();
+			new MahjongAnalyze().NorlatecChkAgariRon(player.bakyou, tehai, pai, false, ar);
+			if (ar.han > 0 && !ar.furiten) {
+				return true;
+			}
+			if (remain == 0) {
+				return false;
+			}
+			if (tehai.ChkPonEnable(pai).Count > 0 || (player.bakyou.kan_counter < 4 && tehai.ChkMinkanEnable(pai) != null)) {
+				return true;
+			}
+			return Rule.GetPlayers() != 3 && (SpAPI.GetSeat(dahaiPlayerID) + 1) % PLAYERS == SpAPI.GetSeat(id) && tehai.ChkChiEnable(pai).Count > 0;
+		}
+
+		/// <summary>
+		/// 終局時の各席の手牌: each player's tenpai, waits (those that win with a yaku, and those that
+		/// win only by chance or dora) and concealed tiles, handed to the table display that turns the
+		/// hands over.
+		/// </summary>
+		private void sendFinKyokuPlDatas() {
+			var data = new SpAPI.FinKyokuPlData[PLAYERS];
+			for (int i = 0; i < PLAYERS; i++) {
+				data[i].player_id = i;
+				data[i].agari_list1 = new List<PaiNum>();
+				data[i].agari_list2 = new List<PaiNum>();
+				data[i].menzen_tehai = new List<PaiNum>();
+				if (tehais[i] == null || players[i].kuuseki) { continue; }
+				foreach (PaiData pd in tehais[i].GetTehai()) { data[i].menzen_tehai.Add(pd.paiNum); }
+				var shw = new ShantenWork();
+				new MahjongAnalyze().NorlatecChkShanten(players[i].bakyou, tehais[i], shw);
+				data[i].tenpai = shw.shanten <= 0 ? 1 : 0;
+				List<PaiNum> machi = shw.shanten <= 0 ? shw.GetMachiPaiList() : null;
+				if (machi == null) { continue; }
+				List<PaiNum> yakunashi = shw.apb[0].GetYakuNashiMachiList();
+				foreach (PaiNum pn in machi) { (yakunashi.Contains(pn) ? data[i].agari_list2 : data[i].agari_list1).Add(pn); }
+			}
+			DispManager.updateFinKyokuPlDatas(data);
+		}
+
+		/// <summary>各プレイヤーと、その席をCPUが代わりに打つときの代打ちプレイヤー</summary>
+		private IEnumerable<PlayerBase> listeners() {
+			foreach (PlayerBase player in players) {
+				if (player == null) { continue; }
+				yield return player;
+				if (player.daiuchi_player != null) { yield return player.daiuchi_player; }
+			}
 		}
 
 		private bool isTenpai(int playerID) {
