@@ -295,7 +295,7 @@ namespace BribeVex
 		private static bool[] isTenpai = new bool[PLAYER_MAX];
 		private static int[][] haipai = new int[PLAYER_MAX][];
 		private static int yamaNum;
-		private static uint[] yamaIndef = new uint[50];
+		private static uint[] yamaIndef = new uint[0];	// 曖昧ビット: the game server's; none with no server
 		private static int haipaiDoraMax;
 		private static int renzokuAgari;
 		private static int renzokuAgariMax;
@@ -574,7 +574,13 @@ namespace BribeVex
 			return Array.IndexOf(daiuchiSeat, seat) >= 0;
 		}
 
-		public static void DaiuchiDispStart() { }
+		/// <summary>代打ち表示の開始: each other seat that the CPU plays for shows the CPU-play plate</summary>
+		public static void DaiuchiDispStart()
+		{
+			for (int seat = 1; seat < PLAYER_MAX; seat++) {
+				if (IsDaiuchiSeat(seat)) { global::GameConsole.reqDaisouPlate(seat); } else { global::GameConsole.eraseDaisouPlate(seat); }
+			}
+		}
 
 		public static bool isExistPDplayer() { return pdPlayers != null; }
 		public static PDplayer getPDplayer(int player_id) { return pdPlayers[player_id]; }
@@ -679,8 +685,32 @@ namespace BribeVex
 			}
 		}
 
-		public static void OverWriteTehai() { }
-		public static void SendFirstTsumo() { }
+		/// <summary>手牌の上書き: each seat's hand on the table becomes the hand that its player holds (the closing hands)</summary>
+		public static void OverWriteTehai()
+		{
+			for (int seat = 0; seat < PLAYER_MAX; seat++) {
+				Game.Player.PlayerBase player = DispManager.getRefPlayerBySeat(seat);
+				if (player != null && player.tehai != null) {
+					DispManager.setTehaiArrayDirect(seat, new List<PaiData>(player.tehai.GetTehai()).ToArray());
+				}
+			}
+		}
+
+		/// <summary>親のツモ合図: the deal has been shown; with no game server the table then lets the dealer draw</summary>
+		public static void SendFirstTsumo()
+		{
+			isFirstTsumoSent = true;
+		}
+
+		/// <summary>親のツモ合図を受け取る（一度だけ true）</summary>
+		public static bool TakeFirstTsumo()
+		{
+			bool sent = isFirstTsumoSent;
+			isFirstTsumoSent = false;
+			return sent;
+		}
+
+		private static bool isFirstTsumoSent;
 
 		public static void SendFinishKyoku()
 		{
@@ -1275,9 +1305,35 @@ namespace BribeVex
 		public static void SendRecoverReplay() { recoveryMode = RecoveryMode.Receive; }
 		public static int AddRecoveryErrorCount() { return ++recoveryErrorCount; }
 		public static void ClearRecoveryErrorCount() { recoveryErrorCount = 0; }
-		public static void ReqRecoveryNowWindow() { }
-		public static void ReqRecoveryResultWindow() { }
-		public static void CancelRecoveryResultWindow() { }
+		/// <summary>復旧中の表示: while the game is being recovered the console says so</summary>
+		public static void ReqRecoveryNowWindow()
+		{
+			if (IsRecoveryMode()) {
+				global::GameConsole.reqWarnWindow(Game.Console.WarnWindow.Type.RECOVERY_NOW);
+			}
+		}
+
+		/// <summary>復旧結果の表示: the result of a recovered game waits for the player's OK (IsPushResultButton)</summary>
+		public static void ReqRecoveryResultWindow()
+		{
+			CancelRecoveryResultWindow();
+			isPushResultButton = false;
+			recoveryResultWindow = new MJM.SystemUI.MessageDialog("復旧が完了しました", new MJM.SystemUI.MessageDialog.ButtonType[] { MJM.SystemUI.MessageDialog.ButtonType.OK });
+			recoveryResultWindow.OnPush.AddOnceEventListener((MJM.SystemUI.MessageDialog.ButtonType btn) => {
+				isPushResultButton = true;
+				CancelRecoveryResultWindow();
+			});
+		}
+
+		public static void CancelRecoveryResultWindow()
+		{
+			if (recoveryResultWindow != null) {
+				recoveryResultWindow.Dispose();
+				recoveryResultWindow = null;
+			}
+		}
+
+		private static MJM.SystemUI.MessageDialog recoveryResultWindow;
 
 		public static void CountRecoveryInfo(bool isAri)
 		{
@@ -1300,7 +1356,12 @@ namespace BribeVex
 		public static bool CheckInvestigation() { return investigationAction.Count > 0; }
 		public static int CheckInvestigationTehai() { return investigationTehai; }
 		public static void SendInvestigationAction() { investigationAction.Clear(); }
-		public static void SendInvestigationTehai(int[] tehai) { investigationTehai = -1; }
+		/// <summary>調査への手牌報告: the hand (Tehai.MakeTehaiArray's packet) goes to the game server</summary>
+		public static void SendInvestigationTehai(int[] tehai)
+		{
+			Sphingo.swrSendGameData(tehai, 4 * tehai.Length, Sphingo.SwrTarget.ONLY_GS);
+			investigationTehai = -1;
+		}
 		public static Hashtable GetInvestigationRecovery() { return investigationRecovery; }
 		public static void DeleteInvestigationRecovery() { investigationRecovery = null; }
 	}

@@ -174,7 +174,7 @@ namespace Game {
 			}
 		}
 
-		/// <summary>局の開始: the dealer draws first.</summary>
+		/// <summary>局の開始: the dealer draws first, once the deal has been shown (SpAPI.SendFirstTsumo).</summary>
 		public void Start() {
 			if (started) {
 				return;
@@ -183,7 +183,7 @@ namespace Game {
 			addReceivers();
 			updaterObject = new GameObject("(pr)KyokuManager");
 			updaterObject.AddComponent<Updater>().owner = this;
-			if (!SpAPI.IsVsNetwork()) {
+			if (!SpAPI.IsVsNetwork() && SpAPI.TakeFirstTsumo()) {
 				tsumo(oya, false);
 			}
 		}

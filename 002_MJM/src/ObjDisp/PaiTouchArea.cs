@@ -66,7 +66,7 @@ namespace ObjDisp {
 		public bool enableTouchArea(Component in_sprite, RectOffset in_rect_ofs,
 			OnTouchFunc in_touch_begin_func, OnTouchFunc in_touch_move_func, OnTouchFunc in_touch_end_func,
 			Identifier in_identifier) {
-			return enable(rectOf(in_sprite != null ? in_sprite.gameObject : null, in_rect_ofs), in_touch_begin_func, in_touch_move_func, in_touch_end_func, in_identifier);
+			return enable(rectOf(in_sprite, in_rect_ofs), in_touch_begin_func, in_touch_move_func, in_touch_end_func, in_identifier);
 		}
 
 		public void resizeTouchArea(GameObject in_gobj, RectOffset in_rect_ofs) {
@@ -77,7 +77,10 @@ namespace ObjDisp {
 		}
 
 		public void resizeTouchArea(Component in_sprite, RectOffset in_rect_ofs) {
-			resizeTouchArea(in_sprite != null ? in_sprite.gameObject : null, in_rect_ofs);
+			if (m_touch_area == null) {
+				return;
+			}
+			m_touch_area.Collider.ColliderRect = rectOf(in_sprite, in_rect_ofs);
 		}
 
 		public void disableTouchArea() {
@@ -149,6 +152,19 @@ namespace ObjDisp {
 			m_is_pushed = false;
 			m_is_assisting = false;
 			pushedTime = 0f;
+		}
+
+		/// <summary>2D牌（スプライト）の画面上の矩形: through the camera that draws it (a 3D object's: see below)</summary>
+		private static Rect rectOf(Component in_sprite, RectOffset in_rect_ofs) {
+			DraveBex.SpriteBase sprite = in_sprite as DraveBex.SpriteBase;
+			if (sprite == null) {
+				return rectOf(in_sprite != null ? in_sprite.gameObject : null, in_rect_ofs);
+			}
+			Rect rect = DraveBex.Conversion.AEItemToRect(sprite);
+			if (in_rect_ofs != null) {
+				rect = in_rect_ofs.Add(rect);
+			}
+			return rect;
 		}
 
 		/// <summary>オブジェクトの画面上の矩形（オフセットで広げる）</summary>
