@@ -43,16 +43,12 @@ namespace Game {
 		}
 	}
 
-	/// <summary>対局を終えて結果画面へ: the result is uploaded first for a counted game.</summary>
+	/// <summary>
+	/// 対局を終えて結果画面へ: a counted (multi-play) game's result went up as its last hand
+	/// finished (FinishKyokuSequence); a game against the CPUs has no mode number and sends none.
+	/// </summary>
 	internal class FinishGameSequence : GameSequenceBase {
 		public FinishGameSequence(GameSequenceManager parent) : base(parent) {}
-
-		public override void OnEntry() {
-			base.OnEntry();
-			if (!SpAPI.IsReplayGSE() && !GameModeUtil.IsOfflineMode()) {
-				UploadGameResultSequence.Request(parent);
-			}
-		}
 
 		protected override void onUpdate() {}
 		protected override bool isFinish() { return true; }

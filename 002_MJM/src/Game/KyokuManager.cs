@@ -405,6 +405,9 @@ namespace Game {
 			}
 			balance[winner] += SpAPI.TakeKyoutaku() * 1000;
 			SpAPI.SettleKyoku(balance, oyaWin, true);
+			SpAPI.swrDebugPrint(string.Format("KYOKU END {0} {1}: {2} by player {3}{4}, {5} fu {6} han, {7:+0;-0} points; scores {8}",
+				baKaze, kyoku + 1, isTsumo ? "tsumo" : "ron", winner, isTsumo ? "" : " from player " + loser,
+				ar != null ? ar.fu : 0, ar != null ? ar.han : 0, balance[winner], string.Join(" ", SpAPI.GetbaData().score)));
 			SpAPI.SetScoreDisplayParam(makeScoreDisplayParam(before, balance, false));
 			SpAPI.SetYakuDisplayParam(makeYakuDisplayParam(winner, isTsumo, ar));
 		}
@@ -536,6 +539,12 @@ namespace Game {
 			foreach (PlayerBase player in listeners()) {
 				player.OnRyuKyoku();
 			}
+			string tenpaiIDs = string.Empty;
+			for (int i = 0; i < PLAYERS; i++) {
+				if (tenpai[i]) { tenpaiIDs += " " + i; }
+			}
+			SpAPI.swrDebugPrint(string.Format("KYOKU END {0} {1}: draw{2}, tenpai:{3}; scores {4}",
+				baKaze, kyoku + 1, type == Console.WarnWindow.Type.KYU_SYU ? " (nine terminals)" : string.Empty, tenpaiIDs == string.Empty ? " none" : tenpaiIDs, string.Join(" ", SpAPI.GetbaData().score)));
 			sendFinKyokuPlDatas();
 			SpAPI.SetKyokuFinish(false, type, -1);
 		}
