@@ -25,7 +25,8 @@ namespace MJM.Tests
             Avatar.AvatarUtil.Start(0);
             DispManager.IsCpuDaiuchi = true;
             SceneManager.LoadScene("Game");
-            for (int frame = 0; frame < 20000 && SpAPI.getTotalKyokuCount() == 0; frame++) EngineLoop.Frame();
+            try { for (int frame = 0; frame < 20000 && SpAPI.getTotalKyokuCount() == 0; frame++) EngineLoop.Frame(); }
+            finally { DispManager.IsCpuDaiuchi = false; }
 
             Assert.Equal(1, SpAPI.getTotalKyokuCount());
             var score = SpAPI.GetScoreDisplayParam();
