@@ -419,6 +419,8 @@ namespace GameServer
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
                     if (me.Play != null) me.Play.ReportCount++;
+                    // the games against the CPUs that the client counted (its only report of them)
+                    Console.WriteLine("report/index: {0}, cpu games {1}, offline cpu games {2}", me.MjmID, q["cpu_game_count"], q["offline_cpu_game_count"]);
                     return new Dictionary<string, object> { { "next_report_count", me.Play != null ? me.Play.ReportCount : 0 }, { "clear_ok", true } };
 
                 case "report/mem_warn":

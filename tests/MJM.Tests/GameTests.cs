@@ -66,6 +66,26 @@ namespace MJM.Tests
             Assert.Equal(0, miss.nb_yaku);
         }
 
+        [Fact]
+        public void ATileLetPassMakesTheWaitFuritenUntilTheOwnDraw()
+        {
+            var table = new Game.Bakyou(NORLATEC.MahjongDefine.Kaze.Ton, NORLATEC.MahjongDefine.Kaze.Nan, 1);
+            var hand = Hand(new List<PaiNum>(Ittsu) { PaiNum.PN_PIN_2 }.ToArray());
+            System.Func<bool> furiten = () =>
+            {
+                var result = new NORLATEC.AgariResult();
+                new MahjongAnalyze().NorlatecChkAgariRon(table, hand, new PaiData(PaiNum.PN_PIN_2), false, result);
+                return result.furiten;
+            };
+
+            table.UpdateOnSutehai(0, new PaiData(PaiNum.PN_PIN_2), false, 60);
+            Assert.False(furiten());        // the discard being judged
+            table.UpdateOnTumo(2, 59);
+            Assert.True(furiten());         // let pass, the play moved on
+            table.UpdateOnTumo(1, 58);
+            Assert.False(furiten());        // the own draw ends it
+        }
+
         /// <summary>
         /// Leaves the commentary voices in the add-on cache as the downloader does (a voice list and one
         /// bundle for the host, one for the commentator), then loads them through the game's loaders.

@@ -62,6 +62,7 @@ namespace Game {
 		private bool[] reach = new bool[PLAYERS];
 		private int[] calledFromRiver = new int[37];					// 鳴かれて河から消えた牌
 		private List<PaiNum> doujun = new List<PaiNum>();				// 自分の打牌後に他家が捨てた牌
+		private PaiNum? judged;											// the last discard by another seat, still open to a call or ron
 		private Dictionary<PaiNum, int>[] toshi = new Dictionary<PaiNum, int>[PLAYERS];
 
 		public Bakyou(MahjongDefine.Kaze baKaze, MahjongDefine.Kaze myKaze, int playerID) {
@@ -105,6 +106,7 @@ namespace Game {
 			}
 			src.calledFromRiver.CopyTo(calledFromRiver, 0);
 			doujun.AddRange(src.doujun);
+			judged = src.judged;
 		}
 
 		//--------------------------------------------------
@@ -112,6 +114,7 @@ namespace Game {
 		//--------------------------------------------------
 		public void UpdateOnTumo(short tsumoPlayerID, int remain) {
 			YamaRemain = remain;
+			passJudged();
 			if (tsumoPlayerID == my_id && !isReach && !isWReach) {
 				doujun.Clear();
 			}
@@ -134,13 +137,21 @@ namespace Game {
 				my_sutehai.Add(pn);
 				if (!Utility.IS_YAOCHU_HAI(pn)) { isNagashiMangan = false; }
 			} else {
-				doujun.Add(pn);
+				passJudged();
+				judged = pn;
 			}
 			if (isReach) { reach[playerID] = true; }
 		}
 
+		// A discard that was let pass counts for furiten once the play moves on.
+		private void passJudged() {
+			if (judged.HasValue) { doujun.Add(judged.Value); }
+			judged = null;
+		}
+
 		public void UpdateOnNaki(NakiType type, short playerID, short tagPlayerID, PaiData pai, Tehai tehai) {
 			isReachIppatu = 0;
+			passJudged();
 			if (type == NakiType.ANKAN || type == NakiType.KAKAN || type == NakiType.MINKAN) {
 				kan_counter++;
 			}

@@ -259,11 +259,11 @@ namespace Game {
 			foreach (PlayerBase player in listeners()) {
 				player.OnDahai(playerID, kazeOf(playerID), sutehai, isReach, remain);
 			}
-			// 反応を待つのは、反応できる席だけ（反応できない席は何も送ってこない）
+			// 反応を待つのは、反応できる席だけ（反応できない席は何も送ってこない）; a replay's seats answer each discard as recorded
 			for (int i = 0; i < PLAYERS; i++) {
 				reaction[i] = Reaction.NONE;
 				reactionPattern[i] = null;
-				waitReaction[i] = i != playerID && !players[i].kuuseki && canReact(i, playerID, sutehai, remain);
+				waitReaction[i] = i != playerID && !players[i].kuuseki && (SpAPI.IsReplayGSE() || canReact(i, playerID, sutehai, remain));
 			}
 			resolveIfReady();
 		}
