@@ -14,6 +14,9 @@ namespace MJM.Tests
         // East 1, dealer p0 (tenpai on PIN_2): four discards, then p0 draws PIN_2 and wins by tsumo (3 han)
         const string Link = "mjmobile://replay?V=1&B=0000&T=250_250_250_250&H=123456789aaak_bcdfghmnopqtt_23478iijluuvw_xxyyz9eerrtvw"
             + "&S=34&D=c&A=z_wtjv1zk~03";
+        // East 1: p0 discards HAKU, p1 pons it and discards NAN, p2 discards PIN_5 and p1 wins on it by ron (HAKU, 1 han)
+        const string RonLink = "mjmobile://replay?V=1&B=0000&T=250_250_250_250&H=111567abciipx_234efglmrruxx_889ddhnoottvv_33bbjkqqtwwyy"
+            + "&S=34&D=c&A=zxP1uwn~11";
         const string UrlKey = "URLString"; // where the game keeps the link (MJM.Replay.Mobile.Settings)
 
         [Fact]
@@ -66,6 +69,29 @@ namespace MJM.Tests
                 SpAPI.SetGSEReplay(false);
                 PlayerPrefs.DeleteKey(UrlKey);
             }
+        }
+
+        /// <summary>The table plays a replay's call and ron (the login's replay set-up, then the Game scene) and settles the win.</summary>
+        [Fact]
+        public void AReplayedRonAfterAPonIsSettledAsTheWin()
+        {
+            Config.ConfigWatcher.Load();
+            Assert.True(ReplayUtil.IsReplayURL(RonLink));
+            UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle4NinTonpu);
+            Game.Rule.SetRule();
+            SpAPI.SetGSEReplay(true);
+            SpAPI.Init(default(SpAPI.VsPlayerData), false);
+            NpcManager.createCharacters();
+            Avatar.AvatarUtil.Start((short)SpAPI.GetMyID());
+            SceneManager.LoadScene("Game");
+            try { for (int frame = 0; frame < 3000 && !SpAPI.IsKyokuFinish(); frame++) EngineLoop.Frame(); }
+            finally { SpAPI.SetGSEReplay(false); }
+
+            Assert.True(SpAPI.IsAgariFinish());
+            var win = SpAPI.GetYakuDisplayParam().AgariResult[0];
+            Assert.Equal((1, false, 1, 1000), (win.PlayerID, win.IsTsumo, win.naki.Count, win.point));
+            Assert.Equal(PaiNum.PN_PIN_5, win.RonAgariPai.paiNum);
+            Assert.Equal(new[] { 25000, 26000, 24000, 25000 }, SpAPI.GetbaData().score);
         }
     }
 }

@@ -193,8 +193,8 @@ namespace Game.Player
 			base.OnDahai (dahaiPlayerID, dahaiPlayerKaze, pai, isReach, remain);
 
 			// アクションが発生していなければ処理なし
-			if (actionData.SourcePlayerID != this.playerID) {
-				// Other seats never pause the replay, so no reaction state is built for them.
+			if (BribeVex.SpAPI.GetReplayNextPlayer () != this.playerID) {
+				// Only the seat that the replay's next command names judges the discard (a call, a ron, or the next draw).
 				return;
 			}
 			// The pause set here is released in processDahai when this seat answers the discard.
