@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Login;
@@ -16,7 +17,7 @@ namespace MJM.Tests
     {
         internal static readonly string serverUrl = StartServer();
 
-        static string StartServer()
+        internal static string StartServer(params string[] options)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -24,7 +25,7 @@ namespace MJM.Tests
             probe.Stop();
             var main = System.Reflection.Assembly.Load("GameServer").GetType("GameServer.Program")
                 .GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            new System.Threading.Thread(() => main.Invoke(null, new object[] { new[] { port.ToString() } })) { IsBackground = true }.Start();
+            new System.Threading.Thread(() => main.Invoke(null, new object[] { new[] { port.ToString() }.Concat(options).ToArray() })) { IsBackground = true }.Start();
             System.Threading.Thread.Sleep(300);
             return "http://127.0.0.1:" + port + "/";
         }
@@ -38,13 +39,13 @@ namespace MJM.Tests
         }
 
         // the answers come over HTTP in real time, so frames are spaced as the engine's would be
-        static void Wait(Func<bool> done)
+        internal static void Wait(Func<bool> done)
         {
             for (int frame = 0; frame < 1200 && !done(); frame++) { EngineLoop.Frame(); System.Threading.Thread.Sleep(5); }
             Assert.True(done());
         }
 
-        static LoginAgent LogIn(string id, string password)
+        internal static LoginAgent LogIn(string id, string password)
         {
             var agent = new LoginAgent(id, password, Regist.AccountData.AccountType.MJM_ID, false, false);
             Wait(() => { agent.Update(); return !agent.IsProcessing; });

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Login;
 using MJM;
 using MJM.Item;
@@ -17,20 +15,7 @@ namespace MJM.Tests
     /// <summary>The Menu's pages, through the game's own request classes, against the server stand-in on a free port of 127.0.0.1.</summary>
     public class MenuPagesTests : EngineTest
     {
-        static readonly string serverUrl = StartServer();
-
-        static string StartServer()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var main = System.Reflection.Assembly.Load("GameServer").GetType("GameServer.Program")
-                .GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            new System.Threading.Thread(() => main.Invoke(null, new object[] { new[] { port.ToString() } })) { IsBackground = true }.Start();
-            System.Threading.Thread.Sleep(300);
-            return "http://127.0.0.1:" + port + "/";
-        }
+        static readonly string serverUrl = LoginTests.StartServer();
 
         public MenuPagesTests()
         {
@@ -40,34 +25,20 @@ namespace MJM.Tests
             new GameObject("Global").AddComponent<GlobalSceneManager>();
         }
 
-        // the answers come over HTTP in real time, so frames are spaced as the engine's would be
-        static void Wait(Func<bool> done)
-        {
-            for (int frame = 0; frame < 1200 && !done(); frame++) { EngineLoop.Frame(); System.Threading.Thread.Sleep(5); }
-            Assert.True(done());
-        }
-
-        static LoginAgent LogIn(string id, string password)
-        {
-            var agent = new LoginAgent(id, password, Regist.AccountData.AccountType.MJM_ID, false, false);
-            Wait(() => { agent.Update(); return !agent.IsProcessing; });
-            return agent;
-        }
-
         /// <summary>A new account, signed up (with play data) unless told not to, logged in.</summary>
         static LoginAgent SignUpAndLogIn(bool signUp = true)
         {
             string id = null, password = null;
             ApplicationServerAPI.RequestGenerateAccount((ok, status, mjmID, pw) => { id = mjmID; password = pw; });
-            Wait(() => id != null);
+            LoginTests.Wait(() => id != null);
             if (signUp)
             {
                 bool created = false;
                 ApplicationServerAPI.RequestCreatePlaydata(id, password, "hanako", (Region)3, new CharacterAvatar { Type = CharacterType.Street },
                     (ok, status, made, fox) => created = ok && made);
-                Wait(() => created);
+                LoginTests.Wait(() => created);
             }
-            return LogIn(id, password);
+            return LoginTests.LogIn(id, password);
         }
 
         [Fact]
@@ -93,7 +64,7 @@ namespace MJM.Tests
             SignUpAndLogIn();
             ItemLocation[] locations = null;
             LocalItemDB.RequestItemLocationList(received => locations = received);
-            Wait(() => locations != null);
+            LoginTests.Wait(() => locations != null);
             Assert.Contains(locations, l => l.LocationType == ItemLocationType.Closet);
         }
 
@@ -103,7 +74,7 @@ namespace MJM.Tests
             SignUpAndLogIn();
             ShopData[] shops = null;
             LocalItemDB.RequestShopList(received => shops = received);
-            Wait(() => shops != null);
+            LoginTests.Wait(() => shops != null);
             Assert.Contains(shops, s => s.Type == ShopType.MedalExchange && s.Currency == ShopCurrency.Medal);
         }
 
@@ -114,7 +85,7 @@ namespace MJM.Tests
             SignUpAndLogIn();
             Menu.MainMenuOpenSetting menu = null;
             ApplicationServerAPI.RequestGameModeSetting((ok, status, settings, open, guide, dani, high) => menu = open);
-            Wait(() => menu != null);
+            LoginTests.Wait(() => menu != null);
             Assert.True(menu.IsOpen(Menu.MainModeType.TournamentV2));
 
             bool received = false;
@@ -124,7 +95,7 @@ namespace MJM.Tests
             {
                 received = ok; ton = ton_; sanma = sanma_; league = league4;
             });
-            Wait(() => received);
+            LoginTests.Wait(() => received);
             Assert.Equal(GameMode.OfficialDani4NinTonpu, ton.Schedule.GameMode);
             Assert.Equal(GameMode.OfficialDani3NinHanchan, sanma.Schedule.GameMode);
             Assert.NotNull(league);
@@ -164,7 +135,7 @@ namespace MJM.Tests
                 {
                     answered = ok; authorized = auth && code == PlayAuthStatusCode.OK; host = ms;
                 });
-            Wait(() => answered);
+            LoginTests.Wait(() => answered);
             Assert.True(authorized);
 
             BribeVex.SpAPI.SetVsNetwork(true);
@@ -178,7 +149,7 @@ namespace MJM.Tests
 
                 PlayCancelStatusCode cancelled = PlayCancelStatusCode.Unknown;
                 ApplicationServerAPI.RequestPlayCancel(PlayCancelReason.USER, (ok, status, code) => cancelled = code);
-                Wait(() => cancelled != PlayCancelStatusCode.Unknown);
+                LoginTests.Wait(() => cancelled != PlayCancelStatusCode.Unknown);
                 Assert.Equal(PlayCancelStatusCode.OK, cancelled);
                 BribeVex.SpAPI.Finish(false);
                 Assert.False(BribeVex.SpAPI.IsConnect());
@@ -199,10 +170,10 @@ namespace MJM.Tests
 
             LicenseAgreementStatusCode agreed = LicenseAgreementStatusCode.Unknown;
             ApplicationServerAPI.RequestLicenseAgreement(refused.LicenseAgreeKey, (ok, status, code) => agreed = code);
-            Wait(() => agreed != LicenseAgreementStatusCode.Unknown);
+            LoginTests.Wait(() => agreed != LicenseAgreementStatusCode.Unknown);
             Assert.Equal(LicenseAgreementStatusCode.OK, agreed);
 
-            var again = LogIn(refused.LoginData.ID, refused.LoginData.Password);
+            var again = LoginTests.LogIn(refused.LoginData.ID, refused.LoginData.Password);
             Assert.Equal(LoginStatusCode.OK, again.LoginStatusCode);
         }
     }
