@@ -11,7 +11,7 @@ using System.Web;
 namespace GameServer
 {
     /// <summary>One account as the server keeps it.</summary>
-    class Account
+    partial class Account
     {
         public string MjmID;
         public string Password;
@@ -26,7 +26,7 @@ namespace GameServer
     }
 
     /// <summary>The play data created by account/createPlayData.</summary>
-    class PlayData
+    partial class PlayData
     {
         public string Nickname;
         public int Region;
@@ -53,7 +53,7 @@ namespace GameServer
         public int Location;
     }
 
-    static class Program
+    static partial class Program
     {
         const string SessionCookie = "MJM_SESSION";
 
