@@ -17,7 +17,7 @@ namespace MJM.Tests
         [Fact]
         public void SelnolixDrawnTileIsShownAndDiscardedByItsTap()
         {
-            Open(47, CasinoGame.SelnoLix);
+            CasinoTests.Open(CasinoGame.SelnoLix, out var funds);
             var janq = GlobalSceneManager.GetJanQAPI();
             janq.sendSelectBetRate(0, 10);
             SceneManager.LoadScene("SelnolixGameImpl", LoadSceneMode.Additive);
@@ -37,6 +37,7 @@ namespace MJM.Tests
             Assert.True(EngineLoop.RunUntil(() => janq.GetSpPlayerDahai() != null, 60));
             Assert.Equal(13, janq.GetSpPlayerDahai().pos);
             Assert.Equal(drawn, janq.GetSpPlayerDahai().sutehai);
+            Assert.Equal(funds.Chip - 10, CasinoTests.End(janq).Chip);
         }
 
         [Fact]
@@ -53,17 +54,6 @@ namespace MJM.Tests
             EngineLoop.Run(30);
             Assert.True(global::Casino.Functions.IsWinJingleBusy);
             Assert.True(EngineLoop.RunUntil(() => !global::Casino.Functions.IsWinJingleBusy, 60));
-        }
-
-        /// <summary>The Global scene and a casino play's link, as the play-auth sequence opens it.</summary>
-        static void Open(uint userId, CasinoGame game)
-        {
-            SceneManager.LoadScene("Global", LoadSceneMode.Additive);
-            EngineLoop.Frame();
-            CasinoGameManager.SetAuthKey(new string('A', 40));
-            CasinoGameManager.SetMsHostName("127.0.0.1");
-            GlobalSceneManager.CreateCasinoGameManager(userId, game);
-            Assert.True(EngineLoop.RunUntil(() => GlobalSceneManager.GetCasinoAPI() != null && GlobalSceneManager.GetCasinoAPI().GetSpBetConfig() != null, 60));
         }
     }
 }

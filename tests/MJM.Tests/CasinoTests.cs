@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
 using BribeVex;
 using CasinoDisp.Card.Poker;
 using CasinoDisp.Slot;
 using MJM.Casino;
+using MJM.Network;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
@@ -14,7 +17,7 @@ namespace MJM.Tests
     /// <summary>
     /// Casino plays as the program joins them: the Global scene's GlobalSceneManager drives the
     /// casino game manager each frame, the game's API classes talk to the casino link, and the
-    /// display's own classes read the answers.
+    /// display's own classes read the answers. Each play is an account's of the server stand-in, which keeps its funds.
     /// </summary>
     public class CasinoTests : EngineTest, System.IDisposable
     {
@@ -22,14 +25,54 @@ namespace MJM.Tests
 
         public void Dispose() { GlobalSceneManager.DeleteCasinoGameManager(); }
 
-        /// <summary>Loads the Global scene and opens a casino play as the play-auth sequence does; waits for the game's config.</summary>
-        static CasinoAPI Open(uint userId, CasinoGame game)
+        static readonly string serverUrl = LoginTests.StartServer();
+
+        /// <summary>
+        /// A casino request of the game's own (ApplicationServerAPI.RequestCasino…, internal as its callers are) sent with
+        /// the arguments given; what its callback receives.
+        /// </summary>
+        static object[] Request(string name, params object[] args)
         {
+            var request = typeof(ApplicationServerAPI).GetMethod("RequestCasino" + name, BindingFlags.NonPublic | BindingFlags.Static);
+            var callback = request.GetParameters().Last().ParameterType;
+            var answer = callback.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+            object[] received = null;
+            System.Action<object[]> receive = a => received = a;
+            var body = Expression.Invoke(Expression.Constant(receive), Expression.NewArrayInit(typeof(object), answer.Select(p => Expression.Convert(p, typeof(object)))));
+            request.Invoke(null, args.Concat(new object[] { Expression.Lambda(callback, body, answer).Compile() }).ToArray());
+            LoginTests.Wait(() => received != null);
+            return received;
+        }
+
+        static object Field(object o, string name) { return o.GetType().GetField(name).GetValue(o); }
+
+        /// <summary>The account's chips and casino chips as the server stand-in keeps them, and its casino modes (casino_menu/get).</summary>
+        static (int Chip, int CasinoChip) Funds(out IEnumerable<object> modes)
+        {
+            object menu = Request("MenuGet")[2], funds = Field(menu, "chipGoldData");
+            modes = ((System.Array)Field(menu, "modeDataList")).Cast<object>();
+            return ((int)Field(funds, "MJChip"), (int)Field(funds, "CasinoChip"));
+        }
+
+        /// <summary>
+        /// Loads the Global scene, logs a new account in on the server stand-in and opens a play of the game's first casino
+        /// mode as CasinoPlayAuthSequence does (casino_play/auth's key and host); waits for the game's config.
+        /// </summary>
+        internal static CasinoAPI Open(CasinoGame game, out (int Chip, int CasinoChip) funds)
+        {
+            System.Environment.SetEnvironmentVariable("MJM_SERVER_URL", serverUrl);
+            Settings.ApplicationServerURL = "stand-in";
             SceneManager.LoadScene("Global", LoadSceneMode.Additive);
             EngineLoop.Frame();
-            CasinoGameManager.SetAuthKey(new string('A', 40));
-            CasinoGameManager.SetMsHostName("127.0.0.1");
-            GlobalSceneManager.CreateCasinoGameManager(userId, game);
+            var account = LoginTests.NewAccount();
+            LoginTests.LogIn(account[0], account[1]);
+            funds = Funds(out var modes);
+            var mode = modes.First(m => ((CasinoGameRule)Field(m, "GameRule")).Game == game);
+            var auth = Request("PlayAuth", Field(mode, "ID"), Field(mode, "ConfigHash"));
+            Assert.True((bool)auth[2]);
+            CasinoGameManager.SetAuthKey((string)auth[4]);
+            CasinoGameManager.SetMsHostName((string)auth[5]);
+            GlobalSceneManager.CreateCasinoGameManager((uint)NetworkSessionManager.sessionData.UserID, game);
             Assert.True(EngineLoop.RunUntil(() => GlobalSceneManager.GetCasinoAPI() != null
                 && GlobalSceneManager.GetCasinoAPI().GetSpSessionData() != null
                 && GlobalSceneManager.GetCasinoAPI().GetSpBetConfig() != null, Frames));
@@ -37,7 +80,16 @@ namespace MJM.Tests
             return GlobalSceneManager.GetCasinoAPI();
         }
 
-        static T Wait<T>(System.Func<T> answer) where T : class
+        /// <summary>Ends the play as CasinoPlayCancelSequence does (the casino's end, then casino_play/end with the key it gives); the account's funds after it.</summary>
+        internal static (int Chip, int CasinoChip) End(CasinoAPI casino)
+        {
+            casino.DeleteAllSpResponseOnExitCasino();
+            casino.sendEndGame();
+            Assert.True((bool)Request("PlayEnd", Wait(casino.GetSpFinishGame).authKey)[2]);
+            return Funds(out _);
+        }
+
+        internal static T Wait<T>(System.Func<T> answer) where T : class
         {
             Assert.True(EngineLoop.RunUntil(() => answer() != null, Frames));
             return answer();
@@ -46,7 +98,7 @@ namespace MJM.Tests
         [Fact]
         public void SlotSpinForcedToLoseHasNoWinAndForcedToWinGoesToDoubleUp()
         {
-            var slot = Open(43, CasinoGame.Slot);
+            var slot = Open(CasinoGame.Slot, out var funds);
             slot.sendDebugCommand(SpCasino.casinoDbgCmd.DBGCMD_FORCE_LOSE, new List<int>());
             slot.sendActionBet(10);
             var lose = Wait(slot.GetSpGameResult);
@@ -62,13 +114,13 @@ namespace MJM.Tests
             foreach (int reel in new[] { 3, 4, 5 })
                 Assert.Equal(SlotDefines.SymbolID.BARx1, ConvertFunctions.SlotSymbolToSymbolID(win.symbols[reel]));
             Assert.Equal(TTS_GeneralStatus.SlotSequence.DOUBLE_UP, ConvertFunctions.GetHeadSequence(win.next_mode, false));
+            Assert.Equal(funds.Chip - 20, End(slot).Chip); // both bets, from the account's chips
         }
 
         [Fact]
         public void PokerTwoPairIsPaidDoubledUpAndCollectedIntoCasinoChips()
         {
-            var poker = (PokerAPI)Open(42, CasinoGame.Poker);
-            int chips = poker.GetSpSessionData().cchip;
+            var poker = (PokerAPI)Open(CasinoGame.Poker, out var funds);
             var twoPair = new List<int> { (int)SpCasino.casinoDbgPokerHandUsage.DBG_USAGE_MAIN_GAME_DEAL,
                 Poker.GetPokerSuitSymbol(Poker.PokerSuit.SPADES, Poker.PokerSymbol.CARD_5), Poker.GetPokerSuitSymbol(Poker.PokerSuit.HEARTS, Poker.PokerSymbol.CARD_5),
                 Poker.GetPokerSuitSymbol(Poker.PokerSuit.SPADES, Poker.PokerSymbol.KING), Poker.GetPokerSuitSymbol(Poker.PokerSuit.HEARTS, Poker.PokerSymbol.KING),
@@ -79,7 +131,7 @@ namespace MJM.Tests
             var deal = new MainGameDeal(Wait(poker.GetSpPokerMainDeal));
             Assert.Equal(Poker.PokerHandName.TWO_PAIR, deal.HandName);
             Assert.Equal(new[] { true, true, true, true, false }, deal.PlayerCardInfoList.Select(c => c.IsHit).ToArray());
-            Assert.Equal(chips - 10, deal.PlayerStatus.CurrentFundage.CasinoChip);
+            Assert.Equal(funds.Chip - 10, deal.PlayerStatus.CurrentFundage.MjChip); // no casino chips yet: the bet is the chips'
 
             poker.sendActionHold(deal.PlayerCardInfoList.Select(c => c.IsHit).ToArray());
             var result = new MainGameResult(Wait(poker.GetSpPokerMainResult));
@@ -87,7 +139,7 @@ namespace MJM.Tests
             Assert.Equal(10, result.PlayerStatus.WinNum);
             Assert.Equal(Poker.PokerMode.DOUBLE, result.NextMode);
 
-            // the double-up: the player's first card, an ace, against the dealer's three of clubs
+            // the double-up: the player's third card, a seven, against the dealer's three of clubs
             var doubleUp = new List<int> { (int)SpCasino.casinoDbgPokerHandUsage.DBG_USAGE_DOUBLEUP_RESULT,
                 Poker.GetPokerSuitSymbol(Poker.PokerSuit.SPADES, Poker.PokerSymbol.ACE), Poker.GetPokerSuitSymbol(Poker.PokerSuit.HEARTS, Poker.PokerSymbol.CARD_2),
                 Poker.GetPokerSuitSymbol(Poker.PokerSuit.DIAMONDS, Poker.PokerSymbol.CARD_7), Poker.GetPokerSuitSymbol(Poker.PokerSuit.CLUBS, Poker.PokerSymbol.CARD_9),
@@ -99,36 +151,25 @@ namespace MJM.Tests
             Assert.Equal(10, dupDeal.ScoreInfo.CollectableWin);
             Assert.Equal(20, dupDeal.ScoreInfo.NextWinToTry);
 
-            poker.sendSelectDoubleUP(0);
+            poker.sendSelectDoubleUP(2);
             var dupResult = new DoubleUpResult(Wait(poker.GetSpPokerDoubleResult));
             Assert.Equal(CasinoAPI.VsResult.VS_RSLT_WIN, dupResult.VsResult);
-            Assert.Equal(0, dupResult.Selection);
+            Assert.Equal(2, dupResult.Selection);
             Assert.Equal(20, dupResult.PlayerStatus.WinNum);
 
             poker.sendCollectWin();
             var collected = Wait(poker.GetSpCollectResult);
             Assert.Equal(20, collected.win);
-            Assert.Equal(chips - 10 + 20, collected.cchip);
-        }
-
-        [Fact]
-        public void EndingAPlayGivesTheAuthKeyForThePlayEnd()
-        {
-            var slot = Open(44, CasinoGame.Slot);
-            // as CasinoPlayCancelSequence does
-            slot.DeleteAllSpResponseOnExitCasino();
-            slot.sendEndGame();
-            var finish = Wait(slot.GetSpFinishGame);
-            Assert.Equal(40, finish.authKey.Length);
+            Assert.Equal(funds.CasinoChip + 20, collected.cchip);
+            Assert.Equal((funds.Chip - 10, funds.CasinoChip + 20), End(poker));
         }
 
         [Fact]
         public void SelnolixHandIsDealtDrawnDiscardedAndItsWinPaidIntoCasinoChips()
         {
-            var janq = (JanQAPI)Open(46, CasinoGame.SelnoLix);
+            var janq = (JanQAPI)Open(CasinoGame.SelnoLix, out var funds);
             janq.sendSelectBetRate(0, 10);
             Assert.True(EngineLoop.RunUntil(janq.IsEnableBetRate, Frames));
-            var before = janq.GetSpCommonObject().usr;
 
             // 34m 567m 345s 678p 55p dealt by the client's debug command (tiles counted from 1), then a west wind drawn
             var hand = new List<int> { 3, 4, 5, 6, 7, 12, 13, 14, 24, 25, 26, 23, 23 };
@@ -137,7 +178,7 @@ namespace MJM.Tests
             janq.sendActionStart();
             var deal = Wait(janq.GetSpGameHaipai);
             Assert.Equal(hand, deal.haipai);
-            Assert.Equal(before.cchip - 10, deal.cchip);
+            Assert.Equal(funds.Chip - 10, deal.mjchip);
 
             janq.sendActionShot(1);
             var west = Wait(janq.GetSpGameTsumo);
@@ -155,19 +196,22 @@ namespace MJM.Tests
                 new List<int> { (int)Selnolix.Mahjong.YAKU.MENZENTSUMO, (int)Selnolix.Mahjong.YAKU.PINFU, (int)Selnolix.Mahjong.YAKU.TANYAO });
             var result = Wait(janq.GetSpSelnoLixResult);
             Assert.Equal(40, result.last_win);
-            Assert.Equal(before.cchip - 10 + 40, result.cchip);
+            Assert.Equal(funds.CasinoChip + 40, result.cchip);
+            Assert.Equal((funds.Chip - 10, funds.CasinoChip + 40), End(janq));
         }
 
         [Fact]
         public void BetMenuTableArrivesAndTheChosenBetIsEnabled()
         {
-            var janq = (JanQAPI)Open(45, CasinoGame.SelnoLix);
+            var janq = (JanQAPI)Open(CasinoGame.SelnoLix, out _);
             var session = janq.GetSpSessionData();
             var table = janq.GetSpBetConfig().betTable;
             Assert.Equal(new[] { 10, 20, 50, 100 }, table.Select(b => b.bet).ToArray());
             Assert.All(table, b => Assert.True(b.borderLevel <= session.level)); // BetMenu leaves these buttons unlocked
 
-            janq.sendSelectBetRate(1, table[1].bet);
+            janq.sendSelectBetRate(0, table[0].bet);
+            Assert.True(EngineLoop.RunUntil(janq.IsEnableBetRate, Frames));
+            janq.sendSelectBetRate(1, table[1].bet); // another bet: not enabled until the server answers it
             Assert.False(janq.IsEnableBetRate());
             Assert.True(EngineLoop.RunUntil(janq.IsEnableBetRate, Frames));
         }

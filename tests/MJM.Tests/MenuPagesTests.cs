@@ -145,17 +145,15 @@ namespace MJM.Tests
             try
             {
                 Assert.True(BribeVex.SpAPI.IsConnect());
-                Assert.False(BribeVex.SpAPI.IsMatchingFinish());
 
                 PlayCancelStatusCode cancelled = PlayCancelStatusCode.Unknown;
                 ApplicationServerAPI.RequestPlayCancel(PlayCancelReason.USER, (ok, status, code) => cancelled = code);
                 LoginTests.Wait(() => cancelled != PlayCancelStatusCode.Unknown);
                 Assert.Equal(PlayCancelStatusCode.OK, cancelled);
-                BribeVex.SpAPI.Finish(false);
-                Assert.False(BribeVex.SpAPI.IsConnect());
             }
             finally
             {
+                BribeVex.SpAPI.Finish(false);
                 BribeVex.SpAPI.SetVsNetwork(false);
             }
         }

@@ -188,7 +188,7 @@ namespace MJM.Network
 		/// <returns>ServerType</returns>
 		public static ServerType DecideServer(string loginID, AccountData.AccountType accountType)
 		{
-			// Only Plain accounts can be routed by ID prefix; every other account type always gets
+			// Only MJM_ID accounts can be routed by ID prefix; every other account type always gets
 			// Default.
 			if(accountType == AccountData.AccountType.MJM_ID)
 			{
