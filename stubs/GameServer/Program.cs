@@ -73,6 +73,7 @@ namespace GameServer
             }
             int addons = Array.IndexOf(args, "--addons");
             if (addons > 0 && addons + 1 < args.Length) addonFolder = args[addons + 1];
+            EntryTicketOption(args);
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
@@ -595,8 +596,8 @@ namespace GameServer
                     };
                     if (ParseInt(q["mainmenu_mode"]) == 11)
                     {
-                        r["tournament_v2_ton_data"] = Tournament(tournaments[0]);
-                        r["tournament_v2_san_data"] = Tournament(tournaments[1]);
+                        r["tournament_v2_ton_data"] = AccountTournament(tournaments[0], p);
+                        r["tournament_v2_san_data"] = AccountTournament(tournaments[1], p);
                     }
                     return r;
                 }
@@ -620,6 +621,7 @@ namespace GameServer
                     // A play starts when the account has the chips that the mode's deposit asks for.
                     var p = me.Play;
                     string code = p == null ? "ERROR_STATUS" : p.Chip < ParseInt(q["deposit"]) ? "NG_CHIP" : "OK";
+                    if (code == "OK" && q["tournament_id_v2"] != null) code = TournamentPlayCode(p, q);
                     if (code == "OK") p.PlaySerial = RandomText(12);
                     return new Dictionary<string, object>
                     {
@@ -640,6 +642,11 @@ namespace GameServer
                     if (playing) me.Play.PlaySerial = null;
                     return new Dictionary<string, object> { { "status_code", playing ? "OK" : "ERROR_STATUS" } };
                 }
+
+                case "playdata/tournamentV2BuyEntryTicket":
+                case "playdata/tournamentV2SpendEntryTicket":
+                case "playdata/tournamentV2SelectPro":
+                    return TournamentEntry(path, q, ctx, out status);
 
                 // ---- casino (issue 18): the casino menu, a play's auth, end and cancel; the casino server stand-in
                 // reads the funds of the play it is given (by its auth key) and settles them when the play ends ----
