@@ -179,7 +179,7 @@ namespace GameServer
                 return Png.Solid(64, 64, (uint)name.GetHashCode());
             }
             // menu pages: the browser (Application.OpenURL) asks for the server's web pages with GET; the API is POSTed
-            if (ctx.Request.HttpMethod == "GET" && (!Path.HasExtension(path) || path.EndsWith(".html"))) return Page(path, q);
+            if (ctx.Request.HttpMethod == "GET" && (!Path.HasExtension(path) || path.EndsWith(".html"))) return path == "pvmatch_view/index" ? MakeRoomPage(path, q) : Page(path, q);
             switch (path)
             {
                 // ---- before login ----
@@ -618,10 +618,13 @@ namespace GameServer
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
                     // A play starts when the account has the chips that the mode's deposit asks for.
+                    // A private room's key (group_key) must be a kept room's (PrivateRoom.cs), which the answer gives.
                     var p = me.Play;
                     string code = p == null ? "ERROR_STATUS" : p.Chip < ParseInt(q["deposit"]) ? "NG_CHIP" : "OK";
+                    Dictionary<string, object> room = null;
+                    if (code == "OK" && q["group_key"] != null) code = RoomPlayAuth(q["group_key"], out room);
                     if (code == "OK") p.PlaySerial = RandomText(12);
-                    return new Dictionary<string, object>
+                    var answer = new Dictionary<string, object>
                     {
                         { "is_success", code == "OK" }, { "status_code", code }, { "play_serial", code == "OK" ? p.PlaySerial : string.Empty },
                         { "server_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() }, { "rand_id", random.Next() },
@@ -629,7 +632,12 @@ namespace GameServer
                         { "play_count", p != null ? p.PlayCount : 0 }, { "ipaddress", ctx.Request.Url.Host },
                         { "matching_param", new Dictionary<string, object> { { "now_chain_of_win", 0 } } },
                     };
+                    if (room != null) answer["group_match_info"] = room;
+                    return answer;
                 }
+
+                case "playdata/getGroupInfo":
+                    return GetGroupInfo(q, ctx, out status);
 
                 case "playdata/playCancel":
                 {

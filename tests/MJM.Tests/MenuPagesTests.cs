@@ -26,7 +26,7 @@ namespace MJM.Tests
         }
 
         /// <summary>A new account, signed up (with play data) unless told not to, logged in.</summary>
-        static LoginAgent SignUpAndLogIn(bool signUp = true)
+        internal static LoginAgent SignUpAndLogIn(bool signUp = true)
         {
             string id = null, password = null;
             ApplicationServerAPI.RequestGenerateAccount((ok, status, mjmID, pw) => { id = mjmID; password = pw; });
