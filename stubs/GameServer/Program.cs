@@ -327,6 +327,11 @@ namespace GameServer
 
                 case "login/stamp":
                 case "login/newAccountStamp":
+                    me = SessionAccount(ctx);
+                    if (me == null) return Unauthorized(out status);
+                    return LoginStamp(me, path == "login/newAccountStamp", ctx);
+                case "login_stamp/image.png":
+                    return LoginStampImage(q);
                 case "keepalive/index":
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
@@ -355,6 +360,7 @@ namespace GameServer
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
                     var p = me.Play ?? new PlayData();
+                    Console.WriteLine("playdata/getPlaydata: {0}, chips {1}, medals {2}/{3}/{4}", me.MjmID, p.Chip, p.Bronze, p.Silver, p.GoldMedal);
                     return new Dictionary<string, object>
                     {
                         { "dani4ma", p.Dani4 }, { "dani3ma", p.Dani3 }, { "dani_exp4ma", p.DaniExp4 }, { "dani_exp3ma", p.DaniExp3 },

@@ -52,7 +52,7 @@ namespace MJM.Tests
             return agent;
         }
 
-        static string[] NewAccount()
+        internal static string[] NewAccount()
         {
             string id = null, password = null;
             bool created = false;

@@ -67,6 +67,8 @@ public class GlobalSceneManager : MonoBehaviour
         ResidentSetLoader.Load();
         StatusBar.Start();
         BottomBar.Start();
+        // The local item caches (item, shop, avatar and login bonus pictures); their answers are handed over in Update.
+        MJM.Item.LocalItemDB.Start();
 
         IsLoaded = true;
     }
@@ -77,6 +79,7 @@ public class GlobalSceneManager : MonoBehaviour
 
         // The network's main-thread queue: request answers run their callbacks here, once a frame.
         MJM.Network.ApplicationServerAPI.Update();
+        MJM.Item.LocalItemDB.Update();
 
         if (casinoGameManager != null)
         {
