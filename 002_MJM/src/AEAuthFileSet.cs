@@ -107,8 +107,8 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 					names.Add( item.name );
 			}
 		}
-		// A file set with no assets (its art is missing) names the compositions of the placeholder layout.
-		else if( assets == null || assets.Length == 0 )
+		// A file set whose art is missing names the compositions of the placeholder layout.
+		else if( IsBlank )
 			names.AddRange( BlankComposition.LayoutCompositions() );
 		return names.ToArray();
 	}
@@ -148,11 +148,15 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 			if( composition != null )
 				return (AE.IComposition)_clone_item( m_project, composition );
 		}
-		// A file set with no assets (its art is missing) gives a blank composition of the name asked.
-		if( m_project == null && compName != null && (assets == null || assets.Length == 0) )
+		// A file set whose art is missing gives a blank composition of the name asked.
+		if( IsBlank && compName != null )
 			return new BlankComposition( compName, BlankComposition.LayoutName( name + "/" + compName, compName ) );
 		return null;
 	}
+
+	// Its art is missing: no animation was read, and it holds no pictures (no assets at all, or a delivered file set's empty
+	// animation with the loader's padding alone).
+	bool IsBlank { get { return m_project == null && (assets == null || !Array.Exists( assets, a => a is Texture )); } }
 
 	/// <summary>
 	/// Stands for a composition whose art is missing: one second long, of the layout's size (or a
@@ -356,10 +360,10 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 	public void LoadData(string name, byte[] data, Object[] assets)
 	{
 		m_project = AE.File.BinaryReader.Load(data);
+		this.assets = assets;
 		if( m_project != null )
 		{
 			m_project.name = name;
-			this.assets = assets;
 			_reset_resources();
 		}
 		assetsDestroy = true;

@@ -68,11 +68,12 @@ namespace GameServer
             int port;
             if (args.Length < 1 || !int.TryParse(args[0], out port))
             {
-                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>]");
+                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>] [--events <kind>]");
                 return 2;
             }
             int addons = Array.IndexOf(args, "--addons");
             if (addons > 0 && addons + 1 < args.Length) addonFolder = args[addons + 1];
+            if (!StartEvents(port, args)) return 2;
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
@@ -334,8 +335,12 @@ namespace GameServer
 
                 // ---- before or after login: no session needed ----
                 case "event/getEventInfo":
-                    // No event is running: no current event, no announcements, no event downloads.
-                    return new Dictionary<string, object> { { "current_event", null }, { "announce", new object[0] }, { "download", new object[0] } };
+                    // The event that --events runs (Events.cs); else none: no current event, no announcements, no event downloads.
+                    return EventInfo(ctx) ?? new Dictionary<string, object> { { "current_event", null }, { "announce", new object[0] }, { "download", new object[0] } };
+
+                case "event/" + SpecialModeArt:
+                case "event/" + SpecialModeArt + ".txt":
+                    return EventFile(path);
 
                 case "config/getDownloadList":
                     // Delivery files to fetch at boot: none.
@@ -373,7 +378,7 @@ namespace GameServer
                     if (me == null) return Unauthorized(out status);
                     // Free play (multi, PV), the rank and event modes, four- and three-player; the charge grows with the rule's length.
                     var list = new List<object>();
-                    foreach (int mode in gameModes)
+                    foreach (int mode in OpenGameModes(ctx))
                     {
                         bool sanma = mode % 10 == 2;
                         bool hanchan = mode % 10 == 3 || sanma;
@@ -401,8 +406,8 @@ namespace GameServer
                 case "playdata/getSpecialMode":
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
-                    // No special, event C/D or double-up mode is scheduled.
-                    return new Dictionary<string, object> { { "special_mode_list", new object[0] } };
+                    // What the event of --events schedules (Events.cs); else no special, event C/D or double-up mode.
+                    return SpecialModeList(ctx) ?? new Dictionary<string, object> { { "special_mode_list", new object[0] } };
 
                 case "playdata/applyResult":
                     me = SessionAccount(ctx);
@@ -598,6 +603,7 @@ namespace GameServer
                         r["tournament_v2_ton_data"] = Tournament(tournaments[0]);
                         r["tournament_v2_san_data"] = Tournament(tournaments[1]);
                     }
+                    EventModeData(ctx, q, p, r);
                     return r;
                 }
 
@@ -620,6 +626,7 @@ namespace GameServer
                     // A play starts when the account has the chips that the mode's deposit asks for.
                     var p = me.Play;
                     string code = p == null ? "ERROR_STATUS" : p.Chip < ParseInt(q["deposit"]) ? "NG_CHIP" : "OK";
+                    code = EventPlayAuth(ctx, q, code);
                     if (code == "OK") p.PlaySerial = RandomText(12);
                     return new Dictionary<string, object>
                     {
