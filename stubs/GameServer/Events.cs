@@ -18,14 +18,17 @@ namespace GameServer
         static readonly Dictionary<int, string> eventKinds = new Dictionary<int, string>();
 
         /// <summary>
-        /// The event C kinds (the Menu shows one, in the place of event D): mode number (MJM.GameModeUtil), table id, name, and the
-        /// data of the kind (variation_chip, ikkyoku_reward_table, initial_bet and chip_limit).
+        /// The event C kinds (the Menu shows one, in the place of event D): mode number (MJM.GameModeUtil), table id, name; the data
+        /// of its kind (variation_chip, ikkyoku_reward_table, or initial_bet and chip_limit) is added in SpecialModeList.
         /// </summary>
         static readonly Dictionary<string, (int, int, string)> eventCKinds = new Dictionary<string, (int, int, string)>
         {
             { "genten", (505, 31, "原点考慮戦") }, { "chip", (503, 32, "チップ戦") }, { "ikkyoku", (507, 33, "一局戦") },
             { "yonkyoku", (511, 34, "四局戦") }, { "sankyoku", (512, 35, "三局戦") }, { "wup", (509, 36, "ダブルアップ戦") },
         };
+
+        /// <summary>The event's kinds (its syumoku): players, the mode that the Event page plays it as, deposit, charge.</summary>
+        static readonly (int, int, int, int)[] eventSyumoku = { (4, 131, 100, 10), (3, 132, 200, 20) };
 
         /// <summary>The special modes (four-player East only, three-player): mode number, table id.</summary>
         static readonly (int, int)[] specialModes = { (301, 21), (302, 22) };
@@ -47,7 +50,7 @@ namespace GameServer
                 Console.Error.WriteLine("--events: d, " + string.Join(", ", eventCKinds.Keys));
                 return false;
             }
-            eventKinds[port] = kind;
+            lock (gate) eventKinds[port] = kind;   // (the requests read it under the same lock)
             return true;
         }
 
@@ -64,12 +67,11 @@ namespace GameServer
         {
             if (EventKind(ctx) == null) return null;
             var syumoku = new List<object>();
-            foreach (int players in new[] { 4, 3 })
+            foreach (var k in eventSyumoku)
             {
                 syumoku.Add(new Dictionary<string, object>
                 {
-                    { "rule_player_num", players }, { "rule_deposit", players == 4 ? 100 : 200 }, { "rule_rate", 1 },
-                    { "rule_charge", players == 4 ? 10 : 20 }, { "config_hash", "event1-" + players },
+                    { "rule_player_num", k.Item1 }, { "rule_deposit", k.Item3 }, { "rule_rate", 1 }, { "rule_charge", k.Item4 }, { "config_hash", "event1-" + k.Item1 },
                 });
             }
             var current = new Dictionary<string, object>
@@ -90,7 +92,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The event's delivery file and its file list (a line "checksum<TAB>size<TAB>name"); null for another path. The file
+        /// The event's delivery file, or (path ".txt") its file list, a line "checksum<TAB>size<TAB>name". The file
         /// (Events/specialmode.addon) is a package as the client keeps it, written by the client's Prj.Tar.TarFile: its header
         /// lists the animation files of SPECIALMODE/SPECIALMODE_BUTTON and SPECIALMODE/SPECIALMODE_MENU, and each of those is an
         /// archive of an empty animation (blank art).
@@ -186,8 +188,7 @@ namespace GameServer
             var scheduled = SpecialModeList(ctx);
             if (scheduled != null)
             {
-                known.Add((131, "event1-4", 100, 10));
-                known.Add((132, "event1-3", 200, 20));
+                foreach (var k in eventSyumoku) known.Add((k.Item2, "event1-" + k.Item1, k.Item3, k.Item4));
                 object list;
                 foreach (string key in new[] { "special_mode_list", "eventd_mode_list" })
                     if (scheduled.TryGetValue(key, out list)) foreach (Dictionary<string, object> m in (List<object>)list) known.Add(Known(m));
