@@ -68,12 +68,13 @@ namespace GameServer
             int port;
             if (args.Length < 1 || !int.TryParse(args[0], out port))
             {
-                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>]");
+                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>] [--events <kind>]");
                 return 2;
             }
             int addons = Array.IndexOf(args, "--addons");
             if (addons > 0 && addons + 1 < args.Length) addonFolder = args[addons + 1];
             EntryTicketOption(args);
+            if (!StartEvents(port, args)) return 2;
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
@@ -340,8 +341,12 @@ namespace GameServer
 
                 // ---- before or after login: no session needed ----
                 case "event/getEventInfo":
-                    // No event is running: no current event, no announcements, no event downloads.
-                    return new Dictionary<string, object> { { "current_event", null }, { "announce", new object[0] }, { "download", new object[0] } };
+                    // The event that --events runs (Events.cs); else none: no current event, no announcements, no event downloads.
+                    return EventInfo(ctx) ?? new Dictionary<string, object> { { "current_event", null }, { "announce", new object[0] }, { "download", new object[0] } };
+
+                case "event/" + SpecialModeArt:
+                case "event/" + SpecialModeArt + ".txt":
+                    return EventFile(path);
 
                 case "config/getDownloadList":
                     // Delivery files to fetch at boot: none.
@@ -380,7 +385,7 @@ namespace GameServer
                     if (me == null) return Unauthorized(out status);
                     // Free play (multi, PV), the rank and event modes, four- and three-player; the charge grows with the rule's length.
                     var list = new List<object>();
-                    foreach (int mode in gameModes)
+                    foreach (int mode in OpenGameModes(ctx))
                     {
                         bool sanma = mode % 10 == 2;
                         bool hanchan = mode % 10 == 3 || sanma;
@@ -408,8 +413,8 @@ namespace GameServer
                 case "playdata/getSpecialMode":
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
-                    // No special, event C/D or double-up mode is scheduled.
-                    return new Dictionary<string, object> { { "special_mode_list", new object[0] } };
+                    // What the event of --events schedules (Events.cs); else no special, event C/D or double-up mode.
+                    return SpecialModeList(ctx) ?? new Dictionary<string, object> { { "special_mode_list", new object[0] } };
 
                 case "playdata/applyResult":
                     me = SessionAccount(ctx);
@@ -605,6 +610,7 @@ namespace GameServer
                         r["tournament_v2_ton_data"] = AccountTournament(tournaments[0], p);
                         r["tournament_v2_san_data"] = AccountTournament(tournaments[1], p);
                     }
+                    EventModeData(ctx, q, p, r);
                     return r;
                 }
 
@@ -631,6 +637,7 @@ namespace GameServer
                     if (code == "OK" && q["tournament_id_v2"] != null) code = TournamentPlayCode(p, q);
                     Dictionary<string, object> room = null;
                     if (code == "OK" && q["group_key"] != null) code = RoomPlayAuth(q["group_key"], out room);
+                    code = EventPlayAuth(ctx, q, code);
                     if (code == "OK") p.PlaySerial = RandomText(12);
                     var answer = new Dictionary<string, object>
                     {
