@@ -473,6 +473,7 @@ namespace GameServer
                             me.Play.Equip[key] = ParseLong(q[key]);
                         }
                     }
+                    PrintEquipped(me, path);
                     return new Dictionary<string, object> { { "status_code", "OK" }, { "is_success", me.Play != null } };
 
                 case "userdata/downloadAvatar":
@@ -495,9 +496,10 @@ namespace GameServer
                 {
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
-                    // A tar of the part's textures: "<id>.png" and its name-plate version "<id>_name.png".
-                    string id = q["item_id"] ?? "0";
-                    uint seed = (uint)ParseLong(id) * 2654435761u + (uint)ParseInt(q["item_category"]);
+                    // A tar of the part's textures: "item_<id>_<category>.png" (the client draws a part's layers by the name's
+                    // third piece, here the category, as the avatar's layers are ordered) and its name-plate version "…_name.png".
+                    string id = "item_" + (q["item_id"] ?? "0") + "_" + ParseInt(q["item_category"]);
+                    uint seed = (uint)ParseLong(q["item_id"]) * 2654435761u + (uint)ParseInt(q["item_category"]);
                     return Tar.Make(new[] { id + ".png", id + "_name.png" }, new[] { Png.Solid(64, 64, seed), Png.Solid(64, 16, seed ^ 0xffffff) });
                 }
 
@@ -550,8 +552,11 @@ namespace GameServer
                     // The owned items whose ids the equipped avatar names.
                     var list = new List<object>();
                     foreach (var i in ItemsOf(me.Play)) if (me.Play.Equip.ContainsValue(i.ID)) list.Add(ItemJson(i, me.Play));
+                    PrintEquipped(me, path);
                     return new Dictionary<string, object> { { "itemList", list }, { "chara_id", me.Play == null ? 0 : me.Play.CharaID } };
                 }
+
+                case "user_customize/getDefaultItems": return DefaultItems(q, ctx, out status);
 
                 case "logout/index":
                     me = SessionAccount(ctx);
@@ -730,8 +735,11 @@ namespace GameServer
 
         static int ItemCategory(long id) { int slot = (int)(id % 1000); return slot >= 1 && slot <= 11 ? slotCategory[slot] : -1; }
         static int ItemCharacter(long id) { return (int)(id / 1000) - 1; }
-        /// <summary>The character types that may equip the item: any for a character or a voice, else its own type.</summary>
-        static long EquipBit(long id) { return ItemCategory(id) >= 17 ? 0x3FFFL | 1L << 30 : 1L << ItemCharacter(id); }
+        /// <summary>
+        /// The character types that may equip the item: its own type for a head or an inner (each character's own, as the
+        /// client's item code holds them), any for the other parts (common to all characters), a character or a voice.
+        /// </summary>
+        static long EquipBit(long id) { int c = ItemCategory(id); return c == 2 || c == 7 ? 1L << ItemCharacter(id) : 0x3FFFL | 1L << 30; }
 
         /// <summary>
         /// The player's items, made on the first request: the parts of the avatar chosen at registration in the closet, and

@@ -67,8 +67,8 @@ namespace MJM.Tests
         {
             EngineLoop.Boot(SceneTable.IndexOf("TestCharaChangeAPI"));
             LogIn();
-            TapWhenShown("[(31010.png 64x64", 142, 600);
-            string picture = Regex.Match(output.ToString(), @"31010\.png (64x64 #\w+)").Groups[1].Value;
+            TapWhenShown("[(item_31010_17.png 64x64", 142, 600);
+            string picture = Regex.Match(output.ToString(), @"item_31010_17\.png (64x64 #\w+)").Groups[1].Value;
             Run(() => output.ToString().Contains("[finish]"));
             Assert.Contains("(Texture2D " + picture + ")\n  [finish]", output.ToString());
         }

@@ -54,6 +54,8 @@ public class GlobalSceneManager : MonoBehaviour
         // The application-start hooks of the download file lists and the time measurement.
         DLFileList.Manager.OnApplicationStart();
         TimeMeasurement.OnApplicationStart();
+        // The local item data and image caches, which every item request reads.
+        MJM.Item.LocalItemDB.Start();
         // The saved settings, read before anything plays (a replay link skips the login that reads them too).
         Config.ConfigWatcher.Start();
         // A replay link that the platform hands to this object's CustomURLSchemeSetter is kept for the login.
@@ -77,6 +79,8 @@ public class GlobalSceneManager : MonoBehaviour
 
         // The network's main-thread queue: request answers run their callbacks here, once a frame.
         MJM.Network.ApplicationServerAPI.Update();
+        // The item caches' main-thread queue (cache reads answer here).
+        MJM.Item.LocalItemDB.Update();
 
         if (casinoGameManager != null)
         {

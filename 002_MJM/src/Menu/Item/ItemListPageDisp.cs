@@ -96,11 +96,12 @@ namespace Menu.Item
         }
 
         /// <summary>
-        /// 装備が変わった（着けた・外した）ときに呼ばれる。アイコンの装備状態を付け直す。
+        /// 装備が変わった（着けた・外した）ときに呼ばれる。アイコンの装備状態を付け直し、変更の確定ボタンを出す。
         /// </summary>
         public void onEquipChanged()
         {
             refleshEquipIcons();
+            ItemEquipUtil.requestConfirmButtons(m_my_item_info, m_player_window);
         }
 
         /// <summary>
