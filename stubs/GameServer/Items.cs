@@ -6,6 +6,11 @@ using System.Net;
 
 namespace GameServer
 {
+    partial class PlayData
+    {
+        public string ExchangeToken;   // handed out with the medal exchange's last page of articles, taken back by an exchange
+    }
+
     static partial class Program
     {
         /// <summary>
@@ -24,6 +29,98 @@ namespace GameServer
             foreach (int slot in type == 30 ? new[] { 1, 2 } : new[] { 1, 2, 3, 8 })
                 list.Add(ItemJson(new OwnedItem { ID = 1000 * (type + 1) + slot }, me.Play));
             return new Dictionary<string, object> { { "itemList", list } };
+        }
+
+        // ---- the medal exchange ----
+        /// <summary>What an article costs: bronze medals (the exchange's currency, ShopCurrency 1).</summary>
+        const int ArticleBronze = 10;
+
+        /// <summary>
+        /// The articles of the medal exchange in a category for a character type: that part of each character type's
+        /// first avatar, as account/findInitAvatar offers them, that the character type may wear.
+        /// </summary>
+        static List<OwnedItem> Articles(int category, int chara)
+        {
+            int slot = Array.IndexOf(slotCategory, category, 1);
+            var list = new List<OwnedItem>();
+            foreach (int type in characterTypes)
+            {
+                long id = 1000 * (type + 1) + slot;
+                if (slot > 0 && slot <= 9 && (EquipBit(id) & (1L << chara)) != 0) list.Add(new OwnedItem { ID = id });
+            }
+            return list;
+        }
+
+        static Dictionary<string, object> Medals(PlayData p, string when)
+        {
+            return new Dictionary<string, object>
+            {
+                { when + "_bronze_medal", p.Bronze }, { when + "_silver_medal", p.Silver }, { when + "_gold_medal", p.GoldMedal },
+            };
+        }
+
+        /// <summary>
+        /// medal_exchange/index: a page of the shop's articles of the category for the character type, each with its
+        /// medal price, and the exchange token that an exchange from this page is sent with.
+        /// </summary>
+        static object ShopArticles(NameValueCollection q, HttpListenerContext ctx, out int status)
+        {
+            status = 200;
+            Account me = SessionAccount(ctx);
+            if (me == null) return Unauthorized(out status);
+            if (me.Play == null || !Array.Exists(shops, s => s.Item1.ToString() == q["shop_id"] && "shop" + s.Item1 == q["shop_hash"]))
+            {
+                status = 404;
+                return new Dictionary<string, object> { { "error_message", "no such shop: " + q["shop_id"] } };
+            }
+            var found = Articles(ParseInt(q["item_category"]), ParseInt(q["character_type"]));
+            if (q["order"] == "1") found.Reverse();
+            int index = Math.Min(Math.Max(0, ParseInt(q["index"])), found.Count), count = Math.Max(0, Math.Min(ParseInt(q["count"]), found.Count - index));
+            var list = new List<object>();
+            foreach (var article in found.GetRange(index, count))
+            {
+                var price = new Dictionary<string, object> { { "bronze_medal", ArticleBronze }, { "silver_medal", 0 }, { "gold_medal", 0 } };
+                list.Add(new Dictionary<string, object> { { "medal_price", price }, { "item_data", ItemJson(article, me.Play) } });
+            }
+            me.Play.ExchangeToken = RandomText(16);
+            return new Dictionary<string, object> { { "itemList", list }, { "totalCount", found.Count }, { "token", me.Play.ExchangeToken } };
+        }
+
+        /// <summary>
+        /// medal_exchange/buyItem: the articles named are exchanged when the token is the last page's, the closet has
+        /// room and the account's medals pay them all; they go into the closet and the medals are taken. Otherwise
+        /// nothing changes and the answer gives the cause.
+        /// </summary>
+        static object ExchangeArticles(NameValueCollection q, HttpListenerContext ctx, out int status)
+        {
+            status = 200;
+            Account me = SessionAccount(ctx);
+            if (me == null) return Unauthorized(out status);
+            var p = me.Play;
+            var ids = new List<long>();
+            foreach (string id in (q["item_ids"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) ids.Add(ParseLong(id));
+            bool known = p != null && ids.Count > 0 && Array.Exists(shops, s => s.Item1.ToString() == q["shop_id"] && "shop" + s.Item1 == q["shop_hash"])
+                && ids.TrueForAll(id => ItemCategory(id) >= 0 && ItemCategory(id) < 17 && Array.IndexOf(characterTypes, ItemCharacter(id)) >= 0);
+            int bronze = ArticleBronze * ids.Count;
+            string cause = !known ? "Unknown" : q["exchange_token"] != p.ExchangeToken ? "TOKEN_DIFFER"
+                : ItemsOf(p).FindAll(i => i.Location == Closet).Count + ids.Count > LocationCapacity ? "OVER_CAPACITY"
+                : p.Bronze < bronze ? "MEDAL_NOT_ENOUGH" : null;
+            Console.WriteLine("medal_exchange/buyItem: {0}, items {1} for {2} bronze medals, the account's {3} bronze, {4} silver, {5} gold -> {6}",
+                me.MjmID, string.Join(" ", ids), bronze, p == null ? 0 : p.Bronze, p == null ? 0 : p.Silver, p == null ? 0 : p.GoldMedal, cause ?? "SUCCESS");
+            if (cause != null) return new Dictionary<string, object> { { "response_code", "ERROR" }, { "cause", cause } };
+            var r = Medals(p, "before");
+            p.Bronze -= bronze;
+            var bought = new List<object>();
+            foreach (long id in ids)
+            {
+                var item = new OwnedItem { ID = id, Location = Closet, Uid = p.Items.Count + 1 };
+                p.Items.Add(item);
+                bought.Add(ItemJson(item, p));
+            }
+            foreach (var after in Medals(p, "after")) r[after.Key] = after.Value;
+            r["response_code"] = "SUCCESS";
+            r["item_list"] = bought;
+            return r;
         }
 
         /// <summary>Prints what the account's avatar wears: its character type and the item id of each slot.</summary>

@@ -557,6 +557,8 @@ namespace GameServer
                 }
 
                 case "user_customize/getDefaultItems": return DefaultItems(q, ctx, out status);
+                case "medal_exchange/index": return ShopArticles(q, ctx, out status);
+                case "medal_exchange/buyItem": return ExchangeArticles(q, ctx, out status);
 
                 case "logout/index":
                     me = SessionAccount(ctx);
