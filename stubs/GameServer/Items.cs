@@ -2,7 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
+using System.IO.Compression;
 using System.Net;
+using System.Text;
 
 namespace GameServer
 {
@@ -121,6 +124,77 @@ namespace GameServer
             r["response_code"] = "SUCCESS";
             r["item_list"] = bought;
             return r;
+        }
+
+        // ---- the voice data (--voices): the special voices of the voice items, as the client downloads them ----
+        /// <summary>Set by --voices: the asset bundle list offers the voice data.</summary>
+        static bool voiceData;
+        static readonly Dictionary<string, byte[]> voiceBundles = new Dictionary<string, byte[]>();
+
+        /// <summary>
+        /// The voice data's asset bundles, by file name, as the client keeps them (a bundle is a zip archive of its
+        /// assets): the voice list "vla_537" (its asset, the file list of each voice's bundle), and for each voice item
+        /// (1000 * (character type + 1) + 11) the bundle "vc&lt;id&gt;" of its one voice, a silent clip (the sound is not
+        /// in the repository).
+        /// </summary>
+        static Dictionary<string, byte[]> VoiceBundles()
+        {
+            if (voiceBundles.Count > 0) return voiceBundles;
+            var list = new StringBuilder();
+            foreach (int type in characterTypes)
+            {
+                string name = "vc" + (1000 * (type + 1) + 11);
+                byte[] bundle = Zip(name + "_1.wav", SilentWav());
+                voiceBundles[name + ".Android.unity3d"] = bundle;
+                list.AppendFormat("AssetName: {0}\nFileSize: {1}\nAssets:\n- Assets/SP_VOICE/VOICE/{0}_1.wav\n", name, bundle.Length);
+            }
+            voiceBundles["vla_537.Android.unity3d"] = Zip("vla_537.txt", Encoding.UTF8.GetBytes(list.ToString()));
+            return voiceBundles;
+        }
+
+        /// <summary>
+        /// config/getAssetBundleSoundList: with --voices, the asset bundle list (BUNDLE_FILE_LIST) offers the voice data,
+        /// a line "checksum&lt;TAB&gt;size&lt;TAB&gt;sp_voice/Android/name" a bundle; the other lists are empty (no asset).
+        /// </summary>
+        static byte[] AssetFileList(string listType)
+        {
+            var list = new StringBuilder();
+            if (voiceData && listType == "BUNDLE_FILE_LIST")
+                foreach (var bundle in VoiceBundles()) list.AppendFormat("{0:x16}\t{1}\tsp_voice/Android/{2}\n", AddonChecksum(bundle.Value), bundle.Value.Length, bundle.Key);
+            return Encoding.UTF8.GetBytes(list.ToString());
+        }
+
+        /// <summary>A voice data bundle at "sp_voice/Android/name", as the list gives it; null when --voices is off or there is none.</summary>
+        static byte[] VoiceFile(string path)
+        {
+            byte[] bundle;
+            return voiceData && path.StartsWith("sp_voice/Android/") && VoiceBundles().TryGetValue(path.Substring(17), out bundle) ? bundle : null;
+        }
+
+        static byte[] Zip(string name, byte[] content)
+        {
+            using (var ms = new MemoryStream())
+            {
+                using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+                {
+                    var entry = zip.CreateEntry(name);
+                    entry.LastWriteTime = new DateTimeOffset(2015, 1, 1, 0, 0, 0, TimeSpan.Zero); // the same bytes each time: the checksum stays
+                    using (var s = entry.Open()) s.Write(content, 0, content.Length);
+                }
+                return ms.ToArray();
+            }
+        }
+
+        /// <summary>A WAVE file of half a second of silence (8 kHz, mono, 16 bits).</summary>
+        static byte[] SilentWav()
+        {
+            const int rate = 8000, size = rate; // 4000 samples of 2 bytes
+            var ms = new MemoryStream();
+            var w = new BinaryWriter(ms);
+            w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + size); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
+            w.Write(Encoding.ASCII.GetBytes("data")); w.Write(size); w.Write(new byte[size]);
+            return ms.ToArray();
         }
 
         /// <summary>Prints what the account's avatar wears: its character type and the item id of each slot.</summary>

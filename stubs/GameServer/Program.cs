@@ -68,11 +68,12 @@ namespace GameServer
             int port;
             if (args.Length < 1 || !int.TryParse(args[0], out port))
             {
-                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>]");
+                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>] [--voices]");
                 return 2;
             }
             int addons = Array.IndexOf(args, "--addons");
             if (addons > 0 && addons + 1 < args.Length) addonFolder = args[addons + 1];
+            voiceData = Array.IndexOf(args, "--voices") > 0;
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
@@ -167,7 +168,7 @@ namespace GameServer
                 // files of the --addons folder (at the paths they list), every other list is empty.
                 if (path.StartsWith("uploads/resource/DLFileList/") && path.EndsWith(".txt"))
                     return Path.GetFileName(path).StartsWith("AddonFileListOnline") ? AddonFileList() : new byte[0];
-                byte[] addon = AddonFile(path.Substring("uploads/resource/".Length));
+                byte[] addon = AddonFile(path.Substring("uploads/resource/".Length)) ?? VoiceFile(path.Substring("uploads/resource/".Length));
                 if (addon != null) return addon;
                 status = 404;
                 return new Dictionary<string, object> { { "error_message", "no such resource: " + path } };
@@ -346,8 +347,8 @@ namespace GameServer
                     return new Dictionary<string, object> { { "news_text", string.Empty }, { "news_timeout", 180 } };
 
                 case "config/getAssetBundleSoundList":
-                    // The asset file list asked for by list_type (BUNDLE_FILE_LIST, BGM_FILE_LIST, ...): no asset is offered, so the list is empty.
-                    return new byte[0];
+                    // The asset file list asked for by list_type (BUNDLE_FILE_LIST, BGM_FILE_LIST, ...): the voice data with --voices, else empty.
+                    return AssetFileList(q["list_type"]);
 
                 // ---- after login ----
                 case "playdata/getPlaydata":

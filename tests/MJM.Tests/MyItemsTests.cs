@@ -91,5 +91,17 @@ namespace MJM.Tests
             Assert.True(completed);
             Assert.False(File.Exists(item));
         }
+
+        /// <summary>A downloaded voice bundle (an asset bundle of the bundle list) is current once its checksum is right: it has no add-on header.</summary>
+        [Fact]
+        public void ADownloadedVoiceBundleIsCurrent()
+        {
+            var info = new DLFileList.DLFileInformation(DLFileList.Defines.FileListID.BundleAssets, false,
+                new DLFileList.DLFileData(0x030201, 3, "sp_voice/Android/vc1011.Android.unity3d", MJM.Delivery.FileType.Addon));
+            Directory.CreateDirectory(Path.GetDirectoryName(info.LocalFullPath));
+            File.WriteAllBytes(info.LocalFullPath, new byte[] { 1, 2, 3 });
+            var checkedFile = Assert.Single(DLFileList.Validation.ValidateLocalFiles(DLFileList.Validation.CheckLevel.FullCheck, new[] { info }.ToList()));
+            Assert.Equal(DLFileList.Validation.ValidateStatus.Ok, checkedFile.Status);
+        }
     }
 }

@@ -135,9 +135,9 @@ namespace DLFileList
 				// ヘッダーファイルが実体にふくまれているかのチェック
 				if ( doHeaderCheck )
 				{
-					// Only Addon files need a header entry; Delivery files pass once the checksum
-					// passes.
-					if ( info.Data.FileType == FileType.Addon )
+					// Only add-on archives need a header entry (their header.json, recorded when they
+					// are fetched); Delivery files and asset bundles pass once the checksum passes.
+					if ( info.Data.FileType == FileType.Addon && info.ContentType == DLFileInformation.Content.Addon )
 					{
 						Hashtable _hlJSON = headerListJSON_AddonRoot;
 						if ( _hlJSON == null )
