@@ -1,4 +1,4 @@
-// Part of the server stand-in (stubs/GameServer): the item pages' requests (My items, the Shop's medal exchange).
+// Part of the server stand-in (stubs/GameServer): the item pages' requests (My items, the Shop's medal exchange) and the voice items' voice data.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
