@@ -68,13 +68,14 @@ namespace GameServer
             int port;
             if (args.Length < 1 || !int.TryParse(args[0], out port))
             {
-                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>] [--events <kind>]");
+                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>] [--events <kind>] [--voices]");
                 return 2;
             }
             int addons = Array.IndexOf(args, "--addons");
             if (addons > 0 && addons + 1 < args.Length) addonFolder = args[addons + 1];
             EntryTicketOption(args);
             if (!StartEvents(port, args)) return 2;
+            voiceData = Array.IndexOf(args, "--voices") > 0;
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
@@ -169,7 +170,7 @@ namespace GameServer
                 // files of the --addons folder (at the paths they list), every other list is empty.
                 if (path.StartsWith("uploads/resource/DLFileList/") && path.EndsWith(".txt"))
                     return Path.GetFileName(path).StartsWith("AddonFileListOnline") ? AddonFileList() : new byte[0];
-                byte[] addon = AddonFile(path.Substring("uploads/resource/".Length));
+                byte[] addon = AddonFile(path.Substring("uploads/resource/".Length)) ?? VoiceFile(path.Substring("uploads/resource/".Length));
                 if (addon != null) return addon;
                 status = 404;
                 return new Dictionary<string, object> { { "error_message", "no such resource: " + path } };
@@ -357,8 +358,8 @@ namespace GameServer
                     return new Dictionary<string, object> { { "news_text", string.Empty }, { "news_timeout", 180 } };
 
                 case "config/getAssetBundleSoundList":
-                    // The asset file list asked for by list_type (BUNDLE_FILE_LIST, BGM_FILE_LIST, ...): no asset is offered, so the list is empty.
-                    return new byte[0];
+                    // The asset file list asked for by list_type (BUNDLE_FILE_LIST, BGM_FILE_LIST, ...): the voice data with --voices, else empty.
+                    return AssetFileList(q["list_type"]);
 
                 // ---- after login ----
                 case "playdata/getPlaydata":
@@ -485,6 +486,7 @@ namespace GameServer
                             me.Play.Equip[key] = ParseLong(q[key]);
                         }
                     }
+                    PrintEquipped(me, path);
                     return new Dictionary<string, object> { { "status_code", "OK" }, { "is_success", me.Play != null } };
 
                 case "userdata/downloadAvatar":
@@ -507,9 +509,10 @@ namespace GameServer
                 {
                     me = SessionAccount(ctx);
                     if (me == null) return Unauthorized(out status);
-                    // A tar of the part's textures: "<id>.png" and its name-plate version "<id>_name.png".
-                    string id = q["item_id"] ?? "0";
-                    uint seed = (uint)ParseLong(id) * 2654435761u + (uint)ParseInt(q["item_category"]);
+                    // A tar of the part's textures: "item_<id>_<category>.png" (the client draws a part's layers by the name's
+                    // third piece, here the category, as the avatar's layers are ordered) and its name-plate version "…_name.png".
+                    string id = "item_" + (q["item_id"] ?? "0") + "_" + ParseInt(q["item_category"]);
+                    uint seed = (uint)ParseLong(q["item_id"]) * 2654435761u + (uint)ParseInt(q["item_category"]);
                     return Tar.Make(new[] { id + ".png", id + "_name.png" }, new[] { Png.Solid(64, 64, seed), Png.Solid(64, 16, seed ^ 0xffffff) });
                 }
 
@@ -562,8 +565,13 @@ namespace GameServer
                     // The owned items whose ids the equipped avatar names.
                     var list = new List<object>();
                     foreach (var i in ItemsOf(me.Play)) if (me.Play.Equip.ContainsValue(i.ID)) list.Add(ItemJson(i, me.Play));
+                    PrintEquipped(me, path);
                     return new Dictionary<string, object> { { "itemList", list }, { "chara_id", me.Play == null ? 0 : me.Play.CharaID } };
                 }
+
+                case "user_customize/getDefaultItems": return DefaultItems(q, ctx, out status);
+                case "medal_exchange/index": return ShopArticles(q, ctx, out status);
+                case "medal_exchange/buyItem": return ExchangeArticles(q, ctx, out status);
 
                 case "logout/index":
                     me = SessionAccount(ctx);
@@ -758,8 +766,11 @@ namespace GameServer
 
         static int ItemCategory(long id) { int slot = (int)(id % 1000); return slot >= 1 && slot <= 11 ? slotCategory[slot] : -1; }
         static int ItemCharacter(long id) { return (int)(id / 1000) - 1; }
-        /// <summary>The character types that may equip the item: any for a character or a voice, else its own type.</summary>
-        static long EquipBit(long id) { return ItemCategory(id) >= 17 ? 0x3FFFL | 1L << 30 : 1L << ItemCharacter(id); }
+        /// <summary>
+        /// The character types that may equip the item: its own type for a head or an inner (each character's own, as the
+        /// client's item code holds them), any for the other parts (common to all characters), a character or a voice.
+        /// </summary>
+        static long EquipBit(long id) { int c = ItemCategory(id); return c == 2 || c == 7 ? 1L << ItemCharacter(id) : 0x3FFFL | 1L << 30; }
 
         /// <summary>
         /// The player's items, made on the first request: the parts of the avatar chosen at registration in the closet, and

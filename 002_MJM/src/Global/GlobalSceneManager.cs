@@ -54,6 +54,8 @@ public class GlobalSceneManager : MonoBehaviour
         // The application-start hooks of the download file lists and the time measurement.
         DLFileList.Manager.OnApplicationStart();
         TimeMeasurement.OnApplicationStart();
+        // The local item data and image caches, which every item request reads.
+        MJM.Item.LocalItemDB.Start();
         // The saved settings, read before anything plays (a replay link skips the login that reads them too).
         Config.ConfigWatcher.Start();
         // A replay link that the platform hands to this object's CustomURLSchemeSetter is kept for the login.
@@ -67,8 +69,6 @@ public class GlobalSceneManager : MonoBehaviour
         ResidentSetLoader.Load();
         StatusBar.Start();
         BottomBar.Start();
-        // The local item caches (item, shop, avatar and login bonus pictures); their answers are handed over in Update.
-        MJM.Item.LocalItemDB.Start();
 
         IsLoaded = true;
     }
@@ -79,6 +79,7 @@ public class GlobalSceneManager : MonoBehaviour
 
         // The network's main-thread queue: request answers run their callbacks here, once a frame.
         MJM.Network.ApplicationServerAPI.Update();
+        // The item caches' main-thread queue (cache reads answer here).
         MJM.Item.LocalItemDB.Update();
 
         if (casinoGameManager != null)
