@@ -403,8 +403,8 @@ namespace BribeVex
 			baData.kyoku = 1;
 			pdPlayers = new PDplayer[PLAYER_MAX];
 			for (int i = 0; i < PLAYER_MAX; i++) {
-				baData.score[i] = start_point;
-				pdPlayers[i] = new PDplayer() { player_id = i, seat = i, score = start_point, rank = i + 1, abs_rank = i + 1 };
+				baData.score[i] = Game.Rule.GetStartPoint();
+				pdPlayers[i] = new PDplayer() { player_id = i, seat = i, score = baData.score[i], rank = i + 1, abs_rank = i + 1 };
 				isReady[i] = false;
 				isTenpai[i] = false;
 				tobashi[i] = 0;
@@ -553,7 +553,18 @@ namespace BribeVex
 		/// <summary>自風: 親から数えた席の位置</summary>
 		public static int GetKaze(int player_id)
 		{
-			return (GetSeat(player_id) - GetSeat(oyaID) + PLAYER_MAX) % PLAYER_MAX;
+			return GetKaze(player_id, oyaID);
+		}
+
+		/// <summary>自風 (親 oya_id): three players count their seats past the empty one, player 3's, whose wind is North</summary>
+		public static int GetKaze(int player_id, int oya_id)
+		{
+			int kaze = (GetSeat(player_id) - GetSeat(oya_id) + PLAYER_MAX) % PLAYER_MAX;
+			if (Game.Rule.GetPlayers() != 3) {
+				return kaze;
+			}
+			int empty = (GetSeat(3) - GetSeat(oya_id) + PLAYER_MAX) % PLAYER_MAX;
+			return player_id == 3 ? (int)NORLATEC.MahjongDefine.Kaze.Pei : kaze > empty ? kaze - 1 : kaze;
 		}
 
 		public static int GetMyKaze() { return GetKaze(myID); }
@@ -588,14 +599,14 @@ namespace BribeVex
 		public static PDplayer GetKyokuPlayData() { return pdPlayers[myID]; }
 		public static BaData GetbaData() { return baData; }
 
-		/// <summary>順位をつける（点数の高い順、同点は起家に近い方が上）</summary>
+		/// <summary>順位をつける（点数の高い順、同点は起家に近い方が上）: the rule's players (three leave the empty seat out)</summary>
 		public static void MakeAbsoluteRank()
 		{
 			if (pdPlayers == null) { return; }
-			for (int i = 0; i < PLAYER_MAX; i++) {
+			for (int i = 0; i < Game.Rule.GetPlayers(); i++) {
 				int rank = 1;
 				int di = (GetSeat(i) - baData.chicha + PLAYER_MAX) % PLAYER_MAX;
-				for (int j = 0; j < PLAYER_MAX; j++) {
+				for (int j = 0; j < Game.Rule.GetPlayers(); j++) {
 					if (i == j) { continue; }
 					int dj = (GetSeat(j) - baData.chicha + PLAYER_MAX) % PLAYER_MAX;
 					if (baData.score[j] > baData.score[i] || (baData.score[j] == baData.score[i] && dj < di)) { rank++; }
@@ -876,13 +887,13 @@ namespace BribeVex
 			}
 			wanpai = all.GetRange(all.Count - WANPAI_NUM, WANPAI_NUM);
 			yama = all.GetRange(0, all.Count - WANPAI_NUM);
-			int players = sanma ? 3 : PLAYER_MAX;
 			for (int p = 0; p < PLAYER_MAX; p++) {
 				haipai[p] = null;
 			}
 			for (int k = 0; k < 13; k++) {
-				for (int p = 0; p < players; p++) {
+				for (int p = 0; p < PLAYER_MAX; p++) {
 					int pid = (oya_id + p) % PLAYER_MAX;
+					if (sanma && pid == 3) { continue; } // three players: player 3's seat is empty
 					if (haipai[pid] == null) { haipai[pid] = new int[13]; }
 					PaiData pd = DrawYamahai();
 					haipai[pid][k] = (int)pd.paiNum | (pd.aka ? 0x80 : 0);

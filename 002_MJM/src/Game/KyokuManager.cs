@@ -164,6 +164,7 @@ namespace Game {
 			PaiManager paiManager = new PaiManager();
 			paiManager.Haipai();
 			for (int i = 0; i < PLAYERS; i++) {
+				if (players[i].kuuseki) { continue; }
 				tehais[i] = paiManager.TehaiDatas[i];
 				players[i].SetTehai(tehais[i]);
 				players[i].SetHaipai(paiManager.HaipaiDatas[i]);
@@ -377,27 +378,28 @@ namespace Game {
 		}
 
 		/// <summary>
-		/// 和了の精算: a ron is paid by the discarder (plus 300 a honba); a tsumo by everyone, the
-		/// dealer paying the dealer's share (plus 100 a honba each). The winner also takes the
-		/// riichi deposits; a dealer win keeps the deal.
+		/// 和了の精算: a ron is paid by the discarder; a tsumo by everyone, the dealer paying the
+		/// dealer's share (with the honba, and three players' shares, as Utility counts them). The
+		/// winner also takes the riichi deposits; a dealer win keeps the deal.
 		/// </summary>
 		private void settleAgari(short winner, bool isTsumo, short loser) {
 			int[] before = (int[])SpAPI.GetbaData().score.Clone();
 			int[] balance = new int[PLAYERS];
 			int honba = SpAPI.GetbaData().honba;
 			bool oyaWin = winner == oya;
-			AgariResult ar = players[winner].agariResult;
+			bool sanma = Rule.GetPlayers() == 3;
+			// the seat that the CPU plays for wins by its CPU player's judgement
+			PlayerBase judge = players[winner].daiuchi_exec && players[winner].daiuchi_player != null ? players[winner].daiuchi_player : players[winner];
+			AgariResult ar = judge.agariResult;
 			if (ar != null && ar.han > 0) {
 				if (!isTsumo) {
-					int pt = Utility.GET_POINT(ar.fu, ar.han, ar.yakuman, oyaWin ? MahjongDefine.PointGetType.Oya : MahjongDefine.PointGetType.Ko) + honba * 300;
+					int pt = Utility.GET_OTHER_PAY_RON(sanma, oyaWin, honba, ar.fu, ar.han, ar.yakuman);
 					balance[loser] -= pt;
 					balance[winner] += pt;
 				} else {
-					int payOya = Utility.GET_POINT(ar.fu, ar.han, ar.yakuman, MahjongDefine.PointGetType.PayOya);
-					int payKo = Utility.GET_POINT(ar.fu, ar.han, ar.yakuman, MahjongDefine.PointGetType.PayKo);
 					for (int i = 0; i < PLAYERS; i++) {
 						if (i == winner || players[i].kuuseki) { continue; }
-						int pay = (oyaWin || i == oya ? payOya : payKo) + honba * 100;
+						int pay = Utility.GET_OTHER_PAY_TUMO(sanma, oyaWin, i == oya, honba, ar.fu, ar.han, ar.yakuman);
 						balance[i] -= pay;
 						balance[winner] += pay;
 					}
@@ -407,12 +409,12 @@ namespace Game {
 			SpAPI.SettleKyoku(balance, oyaWin, true);
 			SpAPI.swrDebugPrint(string.Format("KYOKU END {0} {1}: {2} by player {3}{4}, {5} fu {6} han, {7:+0;-0} points; scores {8}",
 				baKaze, kyoku + 1, isTsumo ? "tsumo" : "ron", winner, isTsumo ? "" : " from player " + loser,
-				ar != null ? ar.fu : 0, ar != null ? ar.han : 0, balance[winner], string.Join(" ", SpAPI.GetbaData().score)));
+				ar != null ? ar.fu : 0, ar != null ? ar.han : 0, balance[winner], scoresText()));
 			SpAPI.SetScoreDisplayParam(makeScoreDisplayParam(before, balance, false));
 			SpAPI.SetYakuDisplayParam(makeYakuDisplayParam(winner, isTsumo, ar));
 		}
 
-		/// <summary>流局の精算: the noten players pay 3000 in all to the tenpai players.</summary>
+		/// <summary>流局の精算: the noten players pay 3000 in all to the tenpai players; a tenpai dealer keeps the deal where the rule renews it on tenpai.</summary>
 		private void settleRyukyoku(bool[] tenpai) {
 			int[] before = (int[])SpAPI.GetbaData().score.Clone();
 			int[] balance = new int[PLAYERS];
@@ -428,7 +430,7 @@ namespace Game {
 					balance[i] = tenpai[i] ? 3000 / nbTenpai : -3000 / nbNoten;
 				}
 			}
-			SpAPI.SettleKyoku(balance, tenpai[oya], false);
+			SpAPI.SettleKyoku(balance, Rule.GetRenchanRule() == Rule.Renchan.TENPAI && tenpai[oya], false);
 			SpAPI.SetScoreDisplayParam(makeScoreDisplayParam(before, balance, true));
 			SpAPI.SetYakuDisplayParam(null);
 		}
@@ -544,7 +546,7 @@ namespace Game {
 				if (tenpai[i]) { tenpaiIDs += " " + i; }
 			}
 			SpAPI.swrDebugPrint(string.Format("KYOKU END {0} {1}: draw{2}, tenpai:{3}; scores {4}",
-				baKaze, kyoku + 1, type == Console.WarnWindow.Type.KYU_SYU ? " (nine terminals)" : string.Empty, tenpaiIDs == string.Empty ? " none" : tenpaiIDs, string.Join(" ", SpAPI.GetbaData().score)));
+				baKaze, kyoku + 1, type == Console.WarnWindow.Type.KYU_SYU ? " (nine terminals)" : string.Empty, tenpaiIDs == string.Empty ? " none" : tenpaiIDs, scoresText()));
 			sendFinKyokuPlDatas();
 			SpAPI.SetKyokuFinish(false, type, -1);
 		}
@@ -595,10 +597,10 @@ namespace Game {
 			DispManager.updateFinKyokuPlDatas(data);
 		}
 
-		/// <summary>各プレイヤーと、その席をCPUが代わりに打つときの代打ちプレイヤー</summary>
+		/// <summary>各プレイヤーと、その席をCPUが代わりに打つときの代打ちプレイヤー (not the empty seat of three players, which has no hand)</summary>
 		private IEnumerable<PlayerBase> listeners() {
 			foreach (PlayerBase player in players) {
-				if (player == null) { continue; }
+				if (player == null || player.kuuseki) { continue; }
 				yield return player;
 				if (player.daiuchi_player != null) { yield return player.daiuchi_player; }
 			}
@@ -658,7 +660,16 @@ namespace Game {
 		//--------------------------------------------------
 		/// <summary>自風: counted from the dealer's seat.</summary>
 		private MahjongDefine.Kaze kazeOf(int playerID) {
-			return (MahjongDefine.Kaze)((SpAPI.GetSeat(playerID) - SpAPI.GetSeat(oya) + PLAYERS) % PLAYERS);
+			return (MahjongDefine.Kaze)SpAPI.GetKaze(playerID, oya);
+		}
+
+		/// <summary>the players' scores (not the empty seat's)</summary>
+		private string scoresText() {
+			var list = new List<int>();
+			for (int i = 0; i < PLAYERS; i++) {
+				if (!players[i].kuuseki) { list.Add(SpAPI.GetbaData().score[i]); }
+			}
+			return string.Join(" ", list);
 		}
 
 		private short nextPlayer(short playerID) {
