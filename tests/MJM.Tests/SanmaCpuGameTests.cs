@@ -37,7 +37,7 @@ namespace MJM.Tests
             Avatar.AvatarUtil.Start(0);
             DispManager.IsCpuDaiuchi = true;
             SceneManager.LoadScene("Game");
-            Game.ScoreDisplayParam last = null;
+            Game.ScoreDisplayParam last = SpAPI.GetScoreDisplayParam(); // a score of an earlier game is not this one's
             int hands = 0;
             try
             {
