@@ -79,7 +79,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random(seedValue = Environment.TickCount);
+        // seeded from the clock, or from MJM_RANDOM_SEED where that is set, so that a run (its deals) can be repeated
+        static System.Random rng = new System.Random(seedValue = int.TryParse(Environment.GetEnvironmentVariable("MJM_RANDOM_SEED"), out int fixedSeed) ? fixedSeed : Environment.TickCount);
         static int seedValue;
         public static int seed { get { return seedValue; } set { InitState(value); } }
         public static void InitState(int seed) { seedValue = seed; rng = new System.Random(seed); }

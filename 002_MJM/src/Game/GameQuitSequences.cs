@@ -57,17 +57,25 @@ namespace Game {
 		}
 	}
 
-	/// <summary>一人用対局を途中でやめてメニューへ</summary>
+	/// <summary>
+	/// 一人用対局を途中でやめてメニューへ: the menu's file sets, which the matching released for the game, are
+	/// loaded again first, as the result screen loads them on its way back to the menu.
+	/// </summary>
 	internal class QuitSingleGameSequence : GameSequenceBase {
 		public QuitSingleGameSequence(GameSequenceManager parent) : base(parent) {}
 
 		public override void OnEntry() {
 			base.OnEntry();
 			SpAPI.Finish(false);
+			DraveBex.FileSets.MENU.GAME_OFFLINE.Load();
+			DraveBex.FileSets.EVENT.EVENT_BUTTON.Load();
+			DraveBex.FileSets.MENU.EXCHANGE.Load();
 		}
 
 		protected override void onUpdate() {}
-		protected override bool isFinish() { return true; }
+		protected override bool isFinish() {
+			return DraveBex.FileSets.MENU.GAME_OFFLINE.IsLoaded && DraveBex.FileSets.EVENT.EVENT_BUTTON.IsLoaded && DraveBex.FileSets.MENU.EXCHANGE.IsLoaded;
+		}
 		protected override SequenceBase<GameSequenceManager> createNextSequence() {
 			return new LoadLevelSequence<GameSequenceManager>(SceneName.Menu, parent);
 		}

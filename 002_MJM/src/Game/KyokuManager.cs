@@ -236,6 +236,7 @@ namespace Game {
 				updateDora();
 			}
 			tehais[playerID].Add(pai);
+			printPlay(playerID, "ACT_TSUMO", pai, string.Empty);
 			int remain = SpAPI.GetYamaNum();
 			bool reachEnable = tehais[playerID].ChkReachEnable() && remain >= activePlayers();
 			foreach (PlayerBase player in listeners()) {
@@ -248,6 +249,9 @@ namespace Game {
 				return;
 			}
 			tehais[playerID].Remove(sutehai);
+			tehais[playerID].Sort();
+			printPlay(playerID, isReach ? "ACT_RICHI" : "ACT_DAHAI", sutehai, string.Empty);
+			DispManager.reqDahai(SpAPI.GetSeat(playerID), sutehai, dahaiIndex, isReach, tehaiArray(playerID));
 			if (isReach && tehais[playerID].Reach(sutehaiCount[playerID])) {
 				reachInfo[playerID].Declare();
 			}
@@ -315,21 +319,25 @@ namespace Game {
 		private void naki(short playerID, short targetPlayerID, Reaction kind, NakiPattern pattern) {
 			Tehai tehai = tehais[playerID];
 			MahjongDefine.Kaze tagKaze = kazeOf(targetPlayerID);
+			var before = new List<PaiData>(tehai.GetTehai());
 			switch (kind) {
 			case Reaction.PON:
 				tehai.Pon(tagKaze, dahaiPai, pattern);
+				reqNaki(playerID, NakiType.PON, before, dahaiPai, " on p" + targetPlayerID);
 				foreach (PlayerBase player in listeners()) {
 					player.OnPon(playerID, targetPlayerID, dahaiPai, tehai);
 				}
 				break;
 			case Reaction.CHI:
 				tehai.Chi(tagKaze, dahaiPai, pattern);
+				reqNaki(playerID, NakiType.CHI, before, dahaiPai, " on p" + targetPlayerID);
 				foreach (PlayerBase player in listeners()) {
 					player.OnChi(playerID, targetPlayerID, dahaiPai, pattern, tehai);
 				}
 				break;
 			case Reaction.MINKAN:
 				tehai.Minkan(tagKaze, dahaiPai, tehai.GetMinkanPai(dahaiPai.paiNum), false);
+				reqNaki(playerID, NakiType.MINKAN, before, dahaiPai, " on p" + targetPlayerID);
 				foreach (PlayerBase player in listeners()) {
 					player.OnMinKan(playerID, targetPlayerID, dahaiPai, tehai);
 				}
@@ -343,7 +351,9 @@ namespace Game {
 				return;
 			}
 			Tehai tehai = tehais[playerID];
+			var before = new List<PaiData>(tehai.GetTehai());
 			tehai.Ankan(kazeOf(playerID), pattern);
+			reqNaki(playerID, NakiType.ANKAN, before, pattern.pai[0], string.Empty);
 			foreach (PlayerBase player in listeners()) {
 				player.OnAnKan(playerID, pattern.pai[0], tehai);
 			}
@@ -355,7 +365,9 @@ namespace Game {
 				return;
 			}
 			Tehai tehai = tehais[playerID];
+			var before = new List<PaiData>(tehai.GetTehai());
 			tehai.Kakan(pattern);
+			reqNaki(playerID, NakiType.KAKAN, before, kanhai, string.Empty);
 			foreach (PlayerBase player in listeners()) {
 				player.OnKaKan(playerID, kanhai, tehai);
 			}
@@ -368,6 +380,8 @@ namespace Game {
 			}
 			finished = true;
 			IsAgari = true;
+			printPlay(playerID, isTsumo ? "ACT_TSUMOAGARI" : "ACT_RON", isTsumo ? tehais[playerID][tehais[playerID].Count - 1] : dahaiPai,
+				(isTsumo ? string.Empty : " on p" + loserID) + ", " + (agariResultOf(playerID) != null ? agariResultOf(playerID).han : 0) + " han");
 			if (reachInfo[playerID].Decide()) {
 				SpAPI.AddKyoutaku(playerID);
 			}
@@ -386,7 +400,7 @@ namespace Game {
 			int[] balance = new int[PLAYERS];
 			int honba = SpAPI.GetbaData().honba;
 			bool oyaWin = winner == oya;
-			AgariResult ar = players[winner].agariResult;
+			AgariResult ar = agariResultOf(winner);
 			if (ar != null && ar.han > 0) {
 				if (!isTsumo) {
 					int pt = Utility.GET_POINT(ar.fu, ar.han, ar.yakuman, oyaWin ? MahjongDefine.PointGetType.Oya : MahjongDefine.PointGetType.Ko) + honba * 300;
@@ -677,6 +691,32 @@ namespace Game {
 				if (!player.kuuseki) { n++; }
 			}
 			return n;
+		}
+
+		/// <summary>和了の判定結果: that of the seat's CPU play while it plays for the seat</summary>
+		private AgariResult agariResultOf(short playerID) {
+			return (players[playerID].daiuchi_exec && players[playerID].daiuchi_player != null ? players[playerID].daiuchi_player : players[playerID]).agariResult;
+		}
+
+		private PaiData[] tehaiArray(short playerID) {
+			return new List<PaiData>(tehais[playerID].GetTehai()).ToArray();
+		}
+
+		/// <summary>鳴きの表示: the tiles that left the caller's hand (now sorted) go to its open sets on the table</summary>
+		private void reqNaki(short playerID, NakiType type, List<PaiData> before, PaiData pai, string target) {
+			tehais[playerID].Sort();
+			foreach (PaiData pd in tehais[playerID].GetTehai()) { before.Remove(pd); }
+			printPlay(playerID, type == NakiType.PON ? "ACT_PON" : type == NakiType.CHI ? "ACT_CHI" : type == NakiType.MINKAN ? "ACT_KAN" : "ACT_" + type, pai, target);
+			int[] ids = new int[before.Count];
+			for (int i = 0; i < ids.Length; i++) { ids[i] = -1; }
+			DispManager.reqNaki(SpAPI.GetSeat(playerID), type, tehaiArray(playerID), before.ToArray(), ids);
+		}
+
+		/// <summary>対局の記録: each draw, discard, call and win of a live game, printed as the replay prints its commands</summary>
+		private void printPlay(short playerID, string cmd, PaiData pai, string rest) {
+			if (!SpAPI.IsReplayGSE()) {
+				SpAPI.swrDebugPrint("Game: p" + playerID + " " + cmd + " " + pai.ToString().Substring(3) + (pai.aka ? "_A" : string.Empty) + rest);
+			}
 		}
 
 		/// <summary>全員の場況にドラを反映する</summary>

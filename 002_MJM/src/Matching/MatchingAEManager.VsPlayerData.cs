@@ -26,13 +26,12 @@ namespace Matching
             MJM.DaniData dani = sanma ? prof.Dani3nin : prof.Dani4nin;
             MJM.PlayerLeagueData league = sanma ? prof.League3nin : prof.League4nin;
             MJM.CharacterAvatar avatar = prof.AvatarData;
-            var rand = new System.Random();
 
             data = new SpAPI.VsPlayerData(
                 0, SpAPI.GetMyID(),
                 dani != null ? (int)dani.daniLevel : 0,
                 sanma ? prof.Rating3nin : prof.Rating4nin,
-                rand.Next(), rand.Next(),
+                UnityEngine.Random.Range(0, int.MaxValue), UnityEngine.Random.Range(0, int.MaxValue),
                 0,
                 avatar.CharacterItemID,
                 0,

@@ -92,7 +92,9 @@ public class Tehai2D
         if( m_pai != null )
         {
             // Reuses the existing sprite, so position and tile type change without respawning; the
-            // plates keep their first X.
+            // plates keep their first X. A tile that changes drops its touch area, which is made
+            // anew for the tile it now shows.
+            if( m_pai.getPaiNum() != in_painum ){ m_pai.disableTouchArea(); }
             m_pai.changePainum( in_painum );
             m_pai.setPosition( in_pos.x, in_pos.y );
         }

@@ -1,0 +1,173 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using BribeVex;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace MJM.Tests
+{
+    /// <summary>
+    /// The player's own moves in a game against the CPUs (East only, four players), touched on the screen as the player
+    /// touches them. Each deal is the one that the matching draws for the README's MJM_RANDOM_SEED.
+    /// </summary>
+    public class PlayerMovesTests : EngineTest
+    {
+        static void Deal(int seed)
+        {
+            Config.ConfigWatcher.Load();
+            UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle4NinTonpu);
+            UserDataManager.SetData(UserDataType.GameModeAttribute, GameModeAttribute.Normal);
+            SpAPI.SetVsNetwork(false);
+            UnityEngine.Random.InitState(seed);
+            NpcManager.createCharacters();
+            int seed1 = UnityEngine.Random.Range(0, int.MaxValue), seed2 = UnityEngine.Random.Range(0, int.MaxValue);
+            SpAPI.Init(new SpAPI.VsPlayerData(0, 0, 0, 0, seed1, seed2, 0, 0, 0, 0, 0, 0, 0, 0, 0, "Tester", "", "", "", 0, 0, -1), false);
+            Avatar.AvatarUtil.Start(0);
+            SceneManager.LoadScene("Game");
+        }
+
+        /// <summary>Where the touch area of that name stands (the rightmost of a name), as --show lists them; null where none.</summary>
+        static Vector2? Where(string name)
+        {
+            Vector2? found = null;
+            void Walk(object area)
+            {
+                var type = area.GetType();
+                if (type.GetProperty("Children").GetValue(area) is IList children) { foreach (var child in children) Walk(child); return; }
+                var collider = type.GetProperty("Collider")?.GetValue(area);
+                var rect = (Rect?)collider?.GetType().GetProperty("ColliderRect").GetValue(collider);
+                if (rect != null && rect.Value.width > 0 && (string)type.GetProperty("Name").GetValue(area) == name && (found == null || rect.Value.center.x > found.Value.x))
+                    found = rect.Value.center;
+            }
+            Walk(typeof(GameConsole).Assembly.GetType("TouchWrapper.TouchManager").GetField("touchAreaRoot", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            return found;
+        }
+
+        /// <summary>
+        /// The player's moves in turn: a tile ("PN_…", or "" for the drawn one) is touched twice (raised, then discarded)
+        /// once the player may discard; a button once it shows.
+        /// </summary>
+        static void Play(params string[] moves)
+        {
+            foreach (var move in moves)
+            {
+                bool tile = move.Length == 0 || move.StartsWith("PN_");
+                Func<Vector2?> at = () => move.Length > 0 ? Where(move) : Where(PaiData.PaiNumToString((PaiNum)SpAPI.Paidata2Idx(DispManager.getMyRefPlayerTehai().GetTehai().Last())));
+                Assert.True(EngineLoop.RunUntil(() => (!tile || GameConsole.checkEnableConsoleDahai()) && at() != null, 6000), "no " + move);
+                EngineLoop.Run(20);
+                for (int touch = tile ? 2 : 1; touch > 0; touch--) { InputFeed.Tap(at().Value); EngineLoop.Run(20); }
+            }
+        }
+
+        static string Shown()
+        {
+            var area = (Game.Console.TehaiArea2D)typeof(GameConsole).GetField("m_tehai", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return string.Join(" ", area.getPai2D_Array().Select(pai => pai.getPaiNum()));
+        }
+
+        static string Held()
+        {
+            return string.Join(" ", DispManager.getMyRefPlayerTehai().GetTehai().Select(pai => (PaiNum)SpAPI.Paidata2Idx(pai)));
+        }
+
+        [Fact]
+        public void ATouchedTileIsTheOneDiscardedAndTheShownHandIsTheHeldOne()
+        {
+            Deal(5);
+            Play("", "PN_HATSU");
+            Assert.True(EngineLoop.RunUntil(() => DispManager.getMyRefPlayerTehai().Count == 13, 600));
+            Assert.DoesNotContain(DispManager.getMyRefPlayerTehai().GetTehai(), pai => pai.paiNum == PaiNum.PN_HATSU);
+            // the drawn tile (the 1 of circles) goes into its place in the hand, as the hand is shown
+            var sorted = new Tehai(DispManager.getMyRefPlayerTehai());
+            sorted.Sort();
+            Assert.Equal(string.Join(" ", sorted.GetTehai().Select(pai => (PaiNum)SpAPI.Paidata2Idx(pai))), Held());
+            Assert.Equal(Held(), Shown());
+        }
+
+        [Fact]
+        public void AChiTakesItsTilesOutOfTheShownHandAndPlayGoesOn()
+        {
+            Deal(5);
+            Play("", "PN_HATSU", "CHI_LOOP", "PN_HAKU");
+            var hand = DispManager.getMyRefPlayerTehai();
+            Assert.Equal(NORLATEC.NakiType.CHI, hand.naki[0].type);
+            Assert.True(EngineLoop.RunUntil(() => hand.Count == 10, 600));
+            Assert.Equal(Held(), Shown());
+        }
+
+        [Fact]
+        public void APonTakesItsTilesOutOfTheShownHandAndPlayGoesOn()
+        {
+            Deal(13);
+            Play("", "PON_LOOP", "PN_SOU_2");
+            var hand = DispManager.getMyRefPlayerTehai();
+            Assert.Equal(NORLATEC.NakiType.PON, hand.naki[0].type);
+            Assert.True(EngineLoop.RunUntil(() => hand.Count == 10, 600));
+            Assert.Equal(Held(), Shown());
+        }
+
+        static Game.YakuDisplayParam.YakuAgariResult Won()
+        {
+            Assert.True(EngineLoop.RunUntil(() => SpAPI.IsKyokuFinish(), 6000));
+            var win = SpAPI.GetYakuDisplayParam().AgariResult.Single();
+            var score = SpAPI.GetScoreDisplayParam();
+            Assert.Equal(0, win.PlayerID);
+            Assert.True(win.han > 0 && score.paymentInfo[0].balance[0] >= win.point);
+            Assert.Equal(score.playerParams[0].beforeScore + score.paymentInfo[0].balance[0], SpAPI.GetbaData().score[0]);
+            return win;
+        }
+
+        [Fact]
+        public void ARiichiIsDeclaredAndWonByRon()
+        {
+            Deal(13);
+            Play("", "CANCEL_LOOP", "PN_SOU_7", "", "", "", "REACH_LOOP", "PN_SOU_2", "AGARI_LOOP");
+            var win = Won();
+            Assert.True(win.isReach && !win.IsTsumo);
+            Assert.Equal(PaiNum.PN_NAN, win.RonAgariPai.paiNum);
+        }
+
+        [Fact]
+        public void AWinByTsumo()
+        {
+            Deal(10);
+            Play("PN_NAN", "", "", "PN_TON", "CANCEL_LOOP", "", "", "CANCEL_LOOP", "", "CANCEL_LOOP", "", "", "REACH_LOOP", "PN_MAN_3", "AGARI_LOOP");
+            Assert.True(Won().IsTsumo);
+        }
+
+        /// <summary>
+        /// The seat's CPU play, asked for from the assist menu, plays the hand to its end (a ron, settled with the yaku
+        /// of the CPU play's hand) and is taken back in the next hand, where the player discards again.
+        /// </summary>
+        [Fact]
+        public void TheSeatsCpuPlayWinsAHandAndIsTakenBack()
+        {
+            Deal(15);
+            Assert.True(EngineLoop.RunUntil(GameConsole.checkEnableConsoleDahai, 3000));
+            try
+            {
+                Play("SETTING_ASSIST_ON_LOOP", "ASSIST_DAISO_ON_LOOP", "\u3000 ＯＫ \u3000");
+                Assert.True(Won().han > 0);
+                Assert.True(EngineLoop.RunUntil(() => SpAPI.getTotalKyokuCount() == 1, 3000));
+                Play("代走解除", "");
+            }
+            finally { DispManager.IsCpuDaiuchi = false; }
+            Assert.True(EngineLoop.RunUntil(() => DispManager.getMyRefPlayerTehai().Count == 13, 600));
+            Assert.Equal(Held(), Shown());
+        }
+
+        [Fact]
+        public void LeavingAGameReturnsToTheMenu()
+        {
+            Deal(5);
+            Play("", "SETTING_CHUDAN_ON_LOOP", "\u3000 ＯＫ \u3000");
+            // the Menu's page of the CPU games (the page the game was started from), not its error dialog
+            Assert.True(EngineLoop.RunUntil(() => Where("MENU/GAME_OFFLINE/CPU_BTN_TON") != null, 600));
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        }
+    }
+}
