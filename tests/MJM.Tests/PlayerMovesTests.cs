@@ -18,6 +18,13 @@ namespace MJM.Tests
     {
         static void Deal(int seed)
         {
+            // the program has one screen: the touch areas that the scenes of tests before left (a logo over the screen,
+            // queued or standing) go
+            TouchWrapper.TouchManager.Update();
+            foreach (var area in Areas().ToList()) TouchWrapper.TouchManager.RemoveTouchArea(area);
+            TouchWrapper.TouchManager.Update();
+            // and the seat's CPU play is off, as a program starts
+            DispManager.IsCpuDaiuchi = DispManager.IsCpuDaiuchiOld = DispManager.ReqCpuDaiuchi = false;
             Config.ConfigWatcher.Load();
             UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle4NinTonpu);
             UserDataManager.SetData(UserDataType.GameModeAttribute, GameModeAttribute.Normal);
@@ -30,21 +37,20 @@ namespace MJM.Tests
             SceneManager.LoadScene("Game");
         }
 
-        /// <summary>Where the touch area of that name stands (the rightmost of a name), as --show lists them; null where none.</summary>
+        /// <summary>The touch areas on the screen, as --show lists them.</summary>
+        static System.Collections.Generic.IEnumerable<TouchWrapper.TouchArea> Areas(object group = null)
+        {
+            group = group ?? typeof(TouchWrapper.TouchManager).GetField("touchAreaRoot", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            if (group is TouchWrapper.TouchArea area) { yield return area; yield break; }
+            foreach (var child in (IList)group.GetType().GetProperty("Children").GetValue(group))
+                foreach (var leaf in Areas(child)) yield return leaf;
+        }
+
+        /// <summary>Where the touch area of that name stands (the rightmost of a name); null where none.</summary>
         static Vector2? Where(string name)
         {
-            Vector2? found = null;
-            void Walk(object area)
-            {
-                var type = area.GetType();
-                if (type.GetProperty("Children").GetValue(area) is IList children) { foreach (var child in children) Walk(child); return; }
-                var collider = type.GetProperty("Collider")?.GetValue(area);
-                var rect = (Rect?)collider?.GetType().GetProperty("ColliderRect").GetValue(collider);
-                if (rect != null && rect.Value.width > 0 && (string)type.GetProperty("Name").GetValue(area) == name && (found == null || rect.Value.center.x > found.Value.x))
-                    found = rect.Value.center;
-            }
-            Walk(typeof(GameConsole).Assembly.GetType("TouchWrapper.TouchManager").GetField("touchAreaRoot", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
-            return found;
+            var rects = Areas().Where(area => area.Name == name && area.Collider.ColliderRect.width > 0).Select(area => area.Collider.ColliderRect.center);
+            return rects.Any() ? rects.OrderBy(at => at.x).Last() : (Vector2?)null;
         }
 
         /// <summary>
