@@ -1,4 +1,4 @@
-// Part of the server stand-in (stubs/GameServer): the item pages' requests (My items, the Shop's medal exchange) and the voice items' voice data.
+// Part of the server stand-in (stubs/GameServer): the item pages' requests (My items, the Shop's medal and tile-colour exchanges) and the voice items' voice data.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -54,6 +54,41 @@ namespace GameServer
             return list;
         }
 
+        // ---- the tile-colour exchange (the Shop's second shop) ----
+        /// <summary>
+        /// The tile colours: item ids 19100 + the colour's number (1 to 5; 0 is the tiles' own colour), that number being the
+        /// id's last two digits as avatar_parts/downloadPaiColorInfo gives it; no part's id (their last three digits are 1 to
+        /// 11). Category 19 (ItemCategory.PaiColor), item type 11 (TreasureItemType.PaiColor), kept in the tile-colour
+        /// selector (ItemLocationType 8).
+        /// </summary>
+        const int PaiColorShop = 2, PaiColorCategory = 19, PaiColorSelector = 8;
+        static readonly long[] paiColors = { 19101, 19102, 19103, 19104, 19105 };
+
+        /// <summary>The tile-colour exchange's articles: the tile colours that the account doesn't hold (an exchanged one leaves the list).</summary>
+        static List<OwnedItem> PaiColorArticles(PlayData p, int category)
+        {
+            var list = new List<OwnedItem>();
+            foreach (long id in paiColors)
+                if (category == PaiColorCategory && !ItemsOf(p).Exists(i => i.ID == id)) list.Add(new OwnedItem { ID = id });
+            return list;
+        }
+
+        /// <summary>An item as the client reads it: a tile colour as such, any other as ItemJson gives it.</summary>
+        static Dictionary<string, object> ArticleJson(OwnedItem item, PlayData p)
+        {
+            var json = ItemJson(item, p);
+            if (Array.IndexOf(paiColors, item.ID) < 0) return json;
+            var data = (Dictionary<string, object>)json["item_data"];
+            string name = "Tile colour " + item.ID % 100;
+            data["category"] = PaiColorCategory;
+            data["name_j"] = data["kana"] = name;
+            data["description_j"] = name;
+            data.Remove("character_type");
+            data.Remove("voice_type");
+            json["item_type"] = 11;
+            return json;
+        }
+
         static Dictionary<string, object> Medals(PlayData p, string when)
         {
             return new Dictionary<string, object>
@@ -63,8 +98,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// medal_exchange/index: a page of the shop's articles of the category for the character type, each with its
-        /// medal price, and the exchange token that an exchange from this page is sent with.
+        /// medal_exchange/index: a page of the shop's articles of the category for the character type (the tile-colour
+        /// exchange's: its tile colours), each with its medal price, and the exchange token that an exchange from this page
+        /// is sent with.
         /// </summary>
         static object ShopArticles(NameValueCollection q, HttpListenerContext ctx, out int status)
         {
@@ -76,23 +112,26 @@ namespace GameServer
                 status = 404;
                 return new Dictionary<string, object> { { "error_message", "no such shop: " + q["shop_id"] } };
             }
-            var found = Articles(ParseInt(q["item_category"]), ParseInt(q["character_type"]));
+            var found = q["shop_id"] == PaiColorShop.ToString() ? PaiColorArticles(me.Play, ParseInt(q["item_category"]))
+                : Articles(ParseInt(q["item_category"]), ParseInt(q["character_type"]));
             if (q["order"] == "1") found.Reverse();
             int index = Math.Min(Math.Max(0, ParseInt(q["index"])), found.Count), count = Math.Max(0, Math.Min(ParseInt(q["count"]), found.Count - index));
             var list = new List<object>();
             foreach (var article in found.GetRange(index, count))
             {
                 var price = new Dictionary<string, object> { { "bronze_medal", ArticleBronze }, { "silver_medal", 0 }, { "gold_medal", 0 } };
-                list.Add(new Dictionary<string, object> { { "medal_price", price }, { "item_data", ItemJson(article, me.Play) } });
+                list.Add(new Dictionary<string, object> { { "medal_price", price }, { "item_data", ArticleJson(article, me.Play) } });
             }
             me.Play.ExchangeToken = RandomText(16);
+            Console.WriteLine("medal_exchange/index: {0}, shop {1}, category {2}: {3} articles, {4} bronze medals each; the account's {5} bronze, {6} silver, {7} gold",
+                me.MjmID, q["shop_id"], q["item_category"], found.Count, ArticleBronze, me.Play.Bronze, me.Play.Silver, me.Play.GoldMedal);
             return new Dictionary<string, object> { { "itemList", list }, { "totalCount", found.Count }, { "token", me.Play.ExchangeToken } };
         }
 
         /// <summary>
         /// medal_exchange/buyItem: the articles named are exchanged when the token is the last page's, the closet has
-        /// room and the account's medals pay them all; they go into the closet and the medals are taken. Otherwise
-        /// nothing changes and the answer gives the cause.
+        /// room (parts) and the account's medals pay them all; they go into the closet (a tile colour into the tile-colour
+        /// selector) and the medals are taken. Otherwise nothing changes and the answer gives the cause.
         /// </summary>
         static object ExchangeArticles(NameValueCollection q, HttpListenerContext ctx, out int status)
         {
@@ -102,11 +141,13 @@ namespace GameServer
             var p = me.Play;
             var ids = new List<long>();
             foreach (string id in (q["item_ids"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) ids.Add(ParseLong(id));
+            bool paiColor = q["shop_id"] == PaiColorShop.ToString();
             bool known = p != null && ids.Count > 0 && Array.Exists(shops, s => s.Item1.ToString() == q["shop_id"] && "shop" + s.Item1 == q["shop_hash"])
-                && ids.TrueForAll(id => ItemCategory(id) >= 0 && ItemCategory(id) < 17 && Array.IndexOf(characterTypes, ItemCharacter(id)) >= 0);
+                && ids.TrueForAll(id => paiColor ? PaiColorArticles(p, PaiColorCategory).Exists(a => a.ID == id)
+                    : ItemCategory(id) >= 0 && ItemCategory(id) < 17 && Array.IndexOf(characterTypes, ItemCharacter(id)) >= 0);
             int bronze = ArticleBronze * ids.Count;
             string cause = !known ? "Unknown" : q["exchange_token"] != p.ExchangeToken ? "TOKEN_DIFFER"
-                : ItemsOf(p).FindAll(i => i.Location == Closet).Count + ids.Count > LocationCapacity ? "OVER_CAPACITY"
+                : !paiColor && ItemsOf(p).FindAll(i => i.Location == Closet).Count + ids.Count > LocationCapacity ? "OVER_CAPACITY"
                 : p.Bronze < bronze ? "MEDAL_NOT_ENOUGH" : null;
             Console.WriteLine("medal_exchange/buyItem: {0}, items {1} for {2} bronze medals, the account's {3} bronze, {4} silver, {5} gold -> {6}",
                 me.MjmID, string.Join(" ", ids), bronze, p == null ? 0 : p.Bronze, p == null ? 0 : p.Silver, p == null ? 0 : p.GoldMedal, cause ?? "SUCCESS");
@@ -116,9 +157,9 @@ namespace GameServer
             var bought = new List<object>();
             foreach (long id in ids)
             {
-                var item = new OwnedItem { ID = id, Location = Closet, Uid = p.Items.Count + 1 };
+                var item = new OwnedItem { ID = id, Location = paiColor ? PaiColorSelector : Closet, Uid = p.Items.Count + 1 };
                 p.Items.Add(item);
-                bought.Add(ItemJson(item, p));
+                bought.Add(ArticleJson(item, p));
             }
             foreach (var after in Medals(p, "after")) r[after.Key] = after.Value;
             r["response_code"] = "SUCCESS";

@@ -869,8 +869,8 @@ namespace GameServer
             { 9, true }, { 10, true }, { 11, true }, { 12, true }, { 13, true },
         };
 
-        /// <summary>The shops: id, name, type (MJM.Item.ShopType: 2 medal exchange), currency (ShopCurrency: 1 medals), web address.</summary>
-        static readonly (int, string, int, int, string)[] shops = { (1, "メダル交換所", 2, 1, string.Empty) };
+        /// <summary>The shops: id, name, type (MJM.Item.ShopType: 2 medal exchange, 7 tile colours), currency (ShopCurrency: 1 medals), web address.</summary>
+        static readonly (int, string, int, int, string)[] shops = { (1, "メダル交換所", 2, 1, string.Empty), (PaiColorShop, "牌カラー交換所", 7, 1, string.Empty) };
 
         /// <summary>The tournaments (four-player, three-player): id, season, game mode number, stage (Tournament.StageID), days left.</summary>
         static readonly (int, int, int, int, int)[] tournaments = { (1, 1, 111, 1, 7), (2, 1, 112, 1, 7) };
