@@ -58,7 +58,12 @@ namespace Start
                 {
                     var holder = new GameObject(name);
                     holder.SetActive(false);
-                    var objects = new System.Collections.Generic.List<GameObject> { holder };
+                    // the scene's Main Camera, tagged as the engine's new scene holds it (Camera.main finds it)
+                    var mainCamera = new GameObject("Main Camera") { tag = "MainCamera" };
+                    mainCamera.SetActive(false);
+                    mainCamera.transform.position = new Vector3(0f, 1f, -10f);
+                    mainCamera.AddComponent<Camera>();
+                    var objects = new System.Collections.Generic.List<GameObject> { holder, mainCamera };
                     foreach (var entry in held)
                     {
                         // "/Name Type …": an object of the scene whose art is missing, a blank placeholder (holding those components)
