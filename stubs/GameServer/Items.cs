@@ -1,9 +1,8 @@
-// Part of the server stand-in (stubs/GameServer): the item pages' requests (My items, the Shop's medal and tile-colour exchanges) and the voice items' voice data.
+// Part of the server stand-in (stubs/GameServer): the item pages' requests (My items, the Shop's medal, tile-colour and win-effect exchanges) and the voice items' voice data.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Text;
 
@@ -77,6 +76,7 @@ namespace GameServer
         static Dictionary<string, object> ArticleJson(OwnedItem item, PlayData p)
         {
             var json = ItemJson(item, p);
+            if (Array.IndexOf(agariEffects, item.ID) >= 0) return AgariEffectJson(json, item.ID);
             if (Array.IndexOf(paiColors, item.ID) < 0) return json;
             var data = (Dictionary<string, object>)json["item_data"];
             string name = "Tile colour " + item.ID % 100;
@@ -99,8 +99,8 @@ namespace GameServer
 
         /// <summary>
         /// medal_exchange/index: a page of the shop's articles of the category for the character type (the tile-colour
-        /// exchange's: its tile colours), each with its medal price, and the exchange token that an exchange from this page
-        /// is sent with.
+        /// exchange's: its tile colours; the win-effect exchange's: its win effects), each with its medal price, and the
+        /// exchange token that an exchange from this page is sent with.
         /// </summary>
         static object ShopArticles(NameValueCollection q, HttpListenerContext ctx, out int status)
         {
@@ -113,6 +113,7 @@ namespace GameServer
                 return new Dictionary<string, object> { { "error_message", "no such shop: " + q["shop_id"] } };
             }
             var found = q["shop_id"] == PaiColorShop.ToString() ? PaiColorArticles(me.Play, ParseInt(q["item_category"]))
+                : q["shop_id"] == AgariEffectShop.ToString() ? AgariEffectArticles(me.Play, ParseInt(q["item_category"]))
                 : Articles(ParseInt(q["item_category"]), ParseInt(q["character_type"]));
             if (q["order"] == "1") found.Reverse();
             int index = Math.Min(Math.Max(0, ParseInt(q["index"])), found.Count), count = Math.Max(0, Math.Min(ParseInt(q["count"]), found.Count - index));
@@ -131,7 +132,8 @@ namespace GameServer
         /// <summary>
         /// medal_exchange/buyItem: the articles named are exchanged when the token is the last page's, the closet has
         /// room (parts) and the account's medals pay them all; they go into the closet (a tile colour into the tile-colour
-        /// selector) and the medals are taken. Otherwise nothing changes and the answer gives the cause.
+        /// selector, a win effect into the win-effect selector) and the medals are taken. Otherwise nothing changes and the
+        /// answer gives the cause.
         /// </summary>
         static object ExchangeArticles(NameValueCollection q, HttpListenerContext ctx, out int status)
         {
@@ -141,13 +143,14 @@ namespace GameServer
             var p = me.Play;
             var ids = new List<long>();
             foreach (string id in (q["item_ids"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) ids.Add(ParseLong(id));
-            bool paiColor = q["shop_id"] == PaiColorShop.ToString();
+            bool paiColor = q["shop_id"] == PaiColorShop.ToString(), agariEffect = q["shop_id"] == AgariEffectShop.ToString();
             bool known = p != null && ids.Count > 0 && Array.Exists(shops, s => s.Item1.ToString() == q["shop_id"] && "shop" + s.Item1 == q["shop_hash"])
                 && ids.TrueForAll(id => paiColor ? PaiColorArticles(p, PaiColorCategory).Exists(a => a.ID == id)
+                    : agariEffect ? AgariEffectArticles(p, AgariEffectCategory).Exists(a => a.ID == id)
                     : ItemCategory(id) >= 0 && ItemCategory(id) < 17 && Array.IndexOf(characterTypes, ItemCharacter(id)) >= 0);
             int bronze = ArticleBronze * ids.Count;
             string cause = !known ? "Unknown" : q["exchange_token"] != p.ExchangeToken ? "TOKEN_DIFFER"
-                : !paiColor && ItemsOf(p).FindAll(i => i.Location == Closet).Count + ids.Count > LocationCapacity ? "OVER_CAPACITY"
+                : !paiColor && !agariEffect && ItemsOf(p).FindAll(i => i.Location == Closet).Count + ids.Count > LocationCapacity ? "OVER_CAPACITY"
                 : p.Bronze < bronze ? "MEDAL_NOT_ENOUGH" : null;
             Console.WriteLine("medal_exchange/buyItem: {0}, items {1} for {2} bronze medals, the account's {3} bronze, {4} silver, {5} gold -> {6}",
                 me.MjmID, string.Join(" ", ids), bronze, p == null ? 0 : p.Bronze, p == null ? 0 : p.Silver, p == null ? 0 : p.GoldMedal, cause ?? "SUCCESS");
@@ -157,7 +160,7 @@ namespace GameServer
             var bought = new List<object>();
             foreach (long id in ids)
             {
-                var item = new OwnedItem { ID = id, Location = paiColor ? PaiColorSelector : Closet, Uid = p.Items.Count + 1 };
+                var item = new OwnedItem { ID = id, Location = paiColor ? PaiColorSelector : agariEffect ? AgariEffectSelector : Closet, Uid = p.Items.Count + 1 };
                 p.Items.Add(item);
                 bought.Add(ArticleJson(item, p));
             }
@@ -195,14 +198,15 @@ namespace GameServer
 
         /// <summary>
         /// config/getAssetBundleSoundList: with --voices, the asset bundle list (BUNDLE_FILE_LIST) offers the voice data,
-        /// a line "checksum&lt;TAB&gt;size&lt;TAB&gt;sp_voice/Android/name" a bundle; the other lists are empty (no asset).
+        /// a line "checksum&lt;TAB&gt;size&lt;TAB&gt;sp_voice/Android/name" a bundle, and with --win-effects the win-effect data
+        /// (Shops.cs); the other lists are empty (no asset).
         /// </summary>
         static byte[] AssetFileList(string listType)
         {
             var list = new StringBuilder();
             if (voiceData && listType == "BUNDLE_FILE_LIST")
                 foreach (var bundle in VoiceBundles()) list.AppendFormat("{0:x16}\t{1}\tsp_voice/Android/{2}\n", AddonChecksum(bundle.Value), bundle.Value.Length, bundle.Key);
-            return Encoding.UTF8.GetBytes(list.ToString());
+            return Encoding.UTF8.GetBytes(list.Append(listType == "BUNDLE_FILE_LIST" ? AgariEffectFileList() : "").ToString());
         }
 
         /// <summary>A voice data bundle at "sp_voice/Android/name", as the list gives it; null when --voices is off or there is none.</summary>
@@ -212,19 +216,7 @@ namespace GameServer
             return voiceData && path.StartsWith("sp_voice/Android/") && VoiceBundles().TryGetValue(path.Substring(17), out bundle) ? bundle : null;
         }
 
-        static byte[] Zip(string name, byte[] content)
-        {
-            using (var ms = new MemoryStream())
-            {
-                using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-                {
-                    var entry = zip.CreateEntry(name);
-                    entry.LastWriteTime = new DateTimeOffset(2015, 1, 1, 0, 0, 0, TimeSpan.Zero); // the same bytes each time: the checksum stays
-                    using (var s = entry.Open()) s.Write(content, 0, content.Length);
-                }
-                return ms.ToArray();
-            }
-        }
+        static byte[] Zip(string name, byte[] content) { return Zip((name, content)); }
 
         /// <summary>A WAVE file of half a second of silence (8 kHz, mono, 16 bits).</summary>
         static byte[] SilentWav()

@@ -68,7 +68,7 @@ namespace GameServer
             int port;
             if (args.Length < 1 || !int.TryParse(args[0], out port))
             {
-                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>] [--events <kind>] [--voices]");
+                Console.Error.WriteLine("usage: GameServer <port> [--addons <folder>] [--events <kind>] [--voices] [--win-effects]");
                 return 2;
             }
             int addons = Array.IndexOf(args, "--addons");
@@ -76,6 +76,7 @@ namespace GameServer
             EntryTicketOption(args);
             if (!StartEvents(port, args)) return 2;
             voiceData = Array.IndexOf(args, "--voices") > 0;
+            agariEffectData = Array.IndexOf(args, "--win-effects") > 0;
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
@@ -170,7 +171,8 @@ namespace GameServer
                 // files of the --addons folder (at the paths they list), every other list is empty.
                 if (path.StartsWith("uploads/resource/DLFileList/") && path.EndsWith(".txt"))
                     return Path.GetFileName(path).StartsWith("AddonFileListOnline") ? AddonFileList() : new byte[0];
-                byte[] addon = AddonFile(path.Substring("uploads/resource/".Length)) ?? VoiceFile(path.Substring("uploads/resource/".Length));
+                byte[] addon = AddonFile(path.Substring("uploads/resource/".Length)) ?? VoiceFile(path.Substring("uploads/resource/".Length))
+                    ?? AgariEffectFile(path.Substring("uploads/resource/".Length));
                 if (addon != null) return addon;
                 status = 404;
                 return new Dictionary<string, object> { { "error_message", "no such resource: " + path } };
@@ -249,13 +251,7 @@ namespace GameServer
 
                 case "account/checkNickname":
                 {
-                    string nick = q["nickname"] ?? string.Empty;
-                    bool taken = false;
-                    foreach (var a in accounts.Values)
-                    {
-                        if (a.Play != null && a.Play.Nickname == nick) { taken = true; }
-                    }
-                    return new Dictionary<string, object> { { "is_valid", nick.Trim().Length > 0 && nick.Length <= 8 && !taken } };
+                    return new Dictionary<string, object> { { "is_valid", NicknameFree(q["nickname"] ?? string.Empty) } };
                 }
 
                 case "account/findInitAvatar":
@@ -572,6 +568,9 @@ namespace GameServer
                 case "user_customize/getDefaultItems": return DefaultItems(q, ctx, out status);
                 case "medal_exchange/index": return ShopArticles(q, ctx, out status);
                 case "medal_exchange/buyItem": return ExchangeArticles(q, ctx, out status);
+                case "medal_exchange/getShopIcon": return ShopIcon(q, ctx, out status);
+                case "change_nickname/getChangeNicknameInfo": return NicknameChangeInfo(ctx, out status);
+                case "change_nickname/changeNickname": return ChangeNickname(q, ctx, out status);
 
                 case "logout/index":
                     me = SessionAccount(ctx);
@@ -869,8 +868,16 @@ namespace GameServer
             { 9, true }, { 10, true }, { 11, true }, { 12, true }, { 13, true },
         };
 
-        /// <summary>The shops: id, name, type (MJM.Item.ShopType: 2 medal exchange, 7 tile colours), currency (ShopCurrency: 1 medals), web address.</summary>
-        static readonly (int, string, int, int, string)[] shops = { (1, "メダル交換所", 2, 1, string.Empty), (PaiColorShop, "牌カラー交換所", 7, 1, string.Empty) };
+        /// <summary>
+        /// The shops: id, name, type (MJM.Item.ShopType: 2 medal exchange, 7 tile colours; the others Shops.cs), currency
+        /// (ShopCurrency: 1 medals, 3 gold), web address (a page of the server's site, with its query).
+        /// </summary>
+        static readonly (int, string, int, int, string)[] shops =
+        {
+            (1, "メダル交換所", 2, 1, string.Empty), (PaiColorShop, "牌カラー交換所", 7, 1, string.Empty),
+            (WebShop, "Webショップ", 3, 3, "webshop_view/index?shop_id=" + WebShop), (NoahOffer, "オファー", 4, 0, string.Empty),
+            (NicknameShop, "ニックネーム変更", 6, 3, string.Empty), (AgariEffectShop, "アガリ演出交換所", 8, 1, string.Empty),
+        };
 
         /// <summary>The tournaments (four-player, three-player): id, season, game mode number, stage (Tournament.StageID), days left.</summary>
         static readonly (int, int, int, int, int)[] tournaments = { (1, 1, 111, 1, 7), (2, 1, 112, 1, 7) };
