@@ -28,12 +28,12 @@ namespace MJM.Tests
         static readonly string serverUrl = LoginTests.StartServer();
 
         /// <summary>
-        /// A casino request of the game's own (ApplicationServerAPI.RequestCasino…, internal as its callers are) sent with
-        /// the arguments given; what its callback receives.
+        /// A request of the game's own (ApplicationServerAPI.Request…, internal as its callers are) sent with the arguments
+        /// given; what its callback receives.
         /// </summary>
-        static object[] Request(string name, params object[] args)
+        internal static object[] Request(string name, params object[] args)
         {
-            var request = typeof(ApplicationServerAPI).GetMethod("RequestCasino" + name, BindingFlags.NonPublic | BindingFlags.Static);
+            var request = typeof(ApplicationServerAPI).GetMethod("Request" + name, BindingFlags.NonPublic | BindingFlags.Static);
             var callback = request.GetParameters().Last().ParameterType;
             var answer = callback.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
             object[] received = null;
@@ -49,7 +49,7 @@ namespace MJM.Tests
         /// <summary>The account's chips and casino chips as the server stand-in keeps them, and its casino modes (casino_menu/get).</summary>
         static (int Chip, int CasinoChip) Funds(out IEnumerable<object> modes)
         {
-            object menu = Request("MenuGet")[2], funds = Field(menu, "chipGoldData");
+            object menu = Request("CasinoMenuGet")[2], funds = Field(menu, "chipGoldData");
             modes = ((System.Array)Field(menu, "modeDataList")).Cast<object>();
             return ((int)Field(funds, "MJChip"), (int)Field(funds, "CasinoChip"));
         }
@@ -68,7 +68,7 @@ namespace MJM.Tests
             LoginTests.LogIn(account[0], account[1]);
             funds = Funds(out var modes);
             var mode = modes.First(m => ((CasinoGameRule)Field(m, "GameRule")).Game == game);
-            var auth = Request("PlayAuth", Field(mode, "ID"), Field(mode, "ConfigHash"));
+            var auth = Request("CasinoPlayAuth", Field(mode, "ID"), Field(mode, "ConfigHash"));
             Assert.True((bool)auth[2]);
             CasinoGameManager.SetAuthKey((string)auth[4]);
             CasinoGameManager.SetMsHostName((string)auth[5]);
@@ -85,7 +85,7 @@ namespace MJM.Tests
         {
             casino.DeleteAllSpResponseOnExitCasino();
             casino.sendEndGame();
-            Assert.True((bool)Request("PlayEnd", Wait(casino.GetSpFinishGame).authKey)[2]);
+            Assert.True((bool)Request("CasinoPlayEnd", Wait(casino.GetSpFinishGame).authKey)[2]);
             return Funds(out _);
         }
 
