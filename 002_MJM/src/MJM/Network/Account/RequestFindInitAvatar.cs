@@ -17,6 +17,7 @@ namespace MJM.Network.Account
 					})
 		{
 			receiver = receiveCallback;
+			charaType = characterType;
 		}
 		CharacterType charaType;
 		#endregion
