@@ -284,6 +284,7 @@ namespace GameServer
                         p.Equip[key] = ParseLong(q[key]);
                     }
                     a.Play = p;
+                    Console.WriteLine("account/createPlayData: {0}, {1}, region {2}, character type {3}", a.MjmID, p.Nickname, p.Region, p.CharaID);
                     a.LicenseAgreed = true; // the sign-up shows the licence and goes on only once it is agreed
                     return new Dictionary<string, object> { { "is_success", true }, { "enable_fox", false } };
                 }
