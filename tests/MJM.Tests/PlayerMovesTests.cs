@@ -38,7 +38,7 @@ namespace MJM.Tests
         }
 
         /// <summary>The touch areas on the screen, as --show lists them.</summary>
-        static System.Collections.Generic.IEnumerable<TouchWrapper.TouchArea> Areas(object group = null)
+        internal static System.Collections.Generic.IEnumerable<TouchWrapper.TouchArea> Areas(object group = null)
         {
             group = group ?? typeof(TouchWrapper.TouchManager).GetField("touchAreaRoot", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             if (group is TouchWrapper.TouchArea area) { yield return area; yield break; }
