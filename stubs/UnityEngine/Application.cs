@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application (OpenURL stands for the browser: it loads the page it is given) and Screen, pointing at folders under the working directory (or MJM_DATA_PATH).
+// Stand-in for the Unity engine: Application (OpenURL stands for the browser: it loads the page or local file it is given) and Screen, pointing at folders under the working directory (or MJM_DATA_PATH) and at the project's Assets folder (data, streaming assets).
 using System;
 using System.IO;
 using System.Linq;
@@ -24,7 +24,8 @@ namespace UnityEngine
                 if (File.Exists(Path.Combine(d.FullName, "MJM.csproj")) && Directory.Exists(Path.Combine(d.FullName, "Assets"))) return Path.Combine(d.FullName, "Assets");
             return null;
         }
-        public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
+        // The assets shipped with the game, in Assets/StreamingAssets, as in the editor.
+        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
@@ -59,10 +60,18 @@ namespace UnityEngine
             if (quitRequested && quitting != null) quitting();
         }
         public static void CancelQuit() { quitRequested = false; }
-        // The browser's stand-in: prints the URL, and loads a web page in the background, printing what the server answered.
+        // The browser's stand-in: prints the URL, and loads a web page in the background, printing what the server answered,
+        // or a local file (a path or a file: URL), printing its title.
         public static void OpenURL(string url)
         {
             Debug.Log("OpenURL: " + url);
+            Uri file;
+            if (Uri.TryCreate(url, UriKind.Absolute, out file) && file.IsFile)
+            {
+                try { Debug.Log("Browser: file " + Title(File.ReadAllText(file.LocalPath)) + " (" + url + ")"); }
+                catch (Exception e) { Debug.Log("Browser: " + e.Message + " (" + url + ")"); }
+                return;
+            }
             if (!url.StartsWith("http://") && !url.StartsWith("https://")) return;
             System.Threading.Tasks.Task.Run(async () =>
             {
@@ -72,13 +81,13 @@ namespace UnityEngine
                     using (var page = await http.GetAsync(url))
                     {
                         var text = await page.Content.ReadAsStringAsync();
-                        var title = System.Text.RegularExpressions.Regex.Match(text, "<title>(.*?)</title>").Groups[1].Value;
-                        Debug.Log("Browser: " + (int)page.StatusCode + " " + page.ReasonPhrase + " " + title + " (" + url + ")");
+                        Debug.Log("Browser: " + (int)page.StatusCode + " " + page.ReasonPhrase + " " + Title(text) + " (" + url + ")");
                     }
                 }
                 catch (Exception e) { Debug.Log("Browser: " + e.Message + " (" + url + ")"); }
             });
         }
+        static string Title(string page) { return System.Text.RegularExpressions.Regex.Match(page, "<title>(.*?)</title>").Groups[1].Value; }
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static void LoadLevelAdditive(string name) { SceneManagement.SceneManager.LoadScene(name, SceneManagement.LoadSceneMode.Additive); }
