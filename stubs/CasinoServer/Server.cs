@@ -28,12 +28,13 @@ namespace CasinoServer
         public const int GAME_SLOT = 1, GAME_POKER = 2, GAME_SELNOLIX = 3;
 
         // modes (SlotMode / PokerMode share these values)
-        const int MODE_ATTRACT = 1, MODE_DOUBLE = 4, MODE_COLLECT = 5;
+        const int MODE_ATTRACT = 1, MODE_FREE = 3, MODE_DOUBLE = 4, MODE_COLLECT = 5;
+        static readonly string[] modeNames = { "NONE", "ATTRACT", "MAIN", "FREE", "DOUBLE", "COLLECT" };
         // VsResult
         const int VS_DRAW = 1, VS_LOSE = 2, VS_WIN = 3;
 
         // slot symbols (SlotSymbol)
-        const int BLANK = 0, JOKER = 1, BLUE7 = 2, RED7 = 3, BAR3 = 4, BAR2 = 5, BAR1 = 6;
+        const int BLANK = 0, JOKER = 1, BLUE7 = 2, RED7 = 3, BAR3 = 4, BAR2 = 5, BAR1 = 6, CLOCK = 7;
         // slot combos (SlotComboName)
         const int C_NONE = 0, C_DJP = 1, C_BLUE7 = 2, C_RED7 = 3, C_ANY7 = 4, C_BAR3 = 5, C_BAR2 = 6, C_BAR1 = 7, C_ANYBAR = 8;
 
@@ -80,10 +81,14 @@ namespace CasinoServer
             new[] { 0, 4, 8 }, new[] { 0, 1, 2 }, new[] { 3, 4, 5 }, new[] { 6, 7, 8 },
             new[] { 2, 4, 6 }, new[] { 0, 3, 6 }, new[] { 1, 4, 7 }, new[] { 2, 5, 8 } };
 
-        /// <summary>Strip of each of the nine main (and free spin) reels.</summary>
+        /// <summary>Strip of the main reels but the centre one, and of the nine free spin reels.</summary>
         public static readonly int[] MainStrip = {
             BLANK, BAR1, BLANK, BAR2, BLANK, BAR3, BLANK, RED7, BLANK, BLUE7, BLANK, JOKER, BLANK, BAR1, BLANK, BAR1,
             BLANK, BAR2, BLANK, BAR1, BLANK, BAR3, BLANK, BAR2, BLANK, RED7, BLANK, BAR1, BLANK, BAR2, BLANK, BAR1 };
+        /// <summary>Strip of the centre main reel (index 4): the main strip with a clock for one blank.</summary>
+        public static readonly int[] CentreStrip = MainStrip.Select((s, i) => i == 14 ? CLOCK : s).ToArray();
+        /// <summary>Free spins that a clock stopped in the centre grants (the debug command DBGCMD_OVERWRITE_FREESPIN_NUM sets the next grant's).</summary>
+        public const int FREE_SPINS = 5;
         /// <summary>Strip of the four double-up reels (dealer, then three player reels).</summary>
         public static readonly int[] DoubleUpStrip = {
             JOKER, BAR1, BLUE7, BAR2, RED7, BAR3, BLANK, BAR1, RED7, BAR2, BLANK, BAR3, BAR1, BLUE7, BAR2, BLANK,
@@ -95,6 +100,8 @@ namespace CasinoServer
         int originalWin;         // win of the main game that started the double-up
         int doubleUpCount;
         int dealerCard = -1;     // poker: dealer's card; slot: dealer reel stop
+        int freeSpins, freeSpinsLeft, freeSpinWin, nextFreeSpins = FREE_SPINS;   // slot: the free spins granted, left, their wins
+        string slotNote = "";    // slot: the clock or free spin of the last result, as printed
         bool forceWin, forceLose;
         List<int> forcedDeal, forcedResult, forcedDoubleUp;
         int[] hand = new int[5];
@@ -150,7 +157,7 @@ namespace CasinoServer
                     break;
                 case ACT_BET:
                     requestKey = msg[1];
-                    if (pendingWin > 0 && GameId == GAME_SLOT) slotDoubleUpDealer(replies, msg[2]);
+                    if (pendingWin > 0 && freeSpinsLeft == 0 && GameId == GAME_SLOT) slotDoubleUpDealer(replies, msg[2]);
                     else if (GameId == GAME_SLOT) slotSpin(replies, msg[2]);
                     else if (GameId == GAME_POKER) pokerDeal(replies, msg[2]);
                     break;
@@ -187,7 +194,9 @@ namespace CasinoServer
                 Console.WriteLine("CasinoServer: {0} -> {1}; gold {2}, chips {3}, casino chips {4}, win {5}{6}", commandName(cmd),
                     replies.Count == 0 ? "-" : string.Join(" ", replies.Select(r => commandName(r[0]))), Gold, MjChip, CasinoChip, pendingWin,
                     // SelnoLix: the hand in play (tiles 1..34), and the win of the last complete hand
-                    GameId == GAME_SELNOLIX && tehai.Count > 0 ? "; hand " + string.Join(" ", tehai) : GameId == GAME_SELNOLIX && cmd == ACT_AGARI ? "; paid " + lastWin : "");
+                    GameId == GAME_SELNOLIX && tehai.Count > 0 ? "; hand " + string.Join(" ", tehai) : GameId == GAME_SELNOLIX && cmd == ACT_AGARI ? "; paid " + lastWin :
+                    // slot: a clock's free spins, and each free spin
+                    replies.Any(r => r[0] == GAME_RESULT) ? slotNote : "");
             return replies;
         }
 
@@ -207,7 +216,7 @@ namespace CasinoServer
             if (GameId == GAME_SLOT)
             {
                 var reel = new List<int> { CNF_REEL, 0, 9, 9, 4 };
-                for (int r = 0; r < 18; r++) reel.AddRange(MainStrip.Select(s => (s << 16) | 1));
+                for (int r = 0; r < 18; r++) reel.AddRange((r == 4 ? CentreStrip : MainStrip).Select(s => (s << 16) | 1));
                 for (int r = 0; r < 4; r++) reel.AddRange(DoubleUpStrip.Select(s => (s << 16) | 1));
                 replies.Add(reel.ToArray());
                 var odds = new List<int> { CNF_ODDS, 0, SlotDoubleUpOdds.Count };
@@ -444,16 +453,23 @@ namespace CasinoServer
             return idx.Count == 0 ? rand.Next(strip.Length) : idx[rand.Next(idx.Count)];
         }
 
+        /// <summary>
+        /// A spin of the main game (the bet debited) or, while free spins are left, a free spin (no bet; the lines pay
+        /// the bet of the spin that granted them). A clock stopped in the centre of the main reels grants free spins:
+        /// the mode FREE until they are played, then the main game's modes for the win of that spin and of the free spins.
+        /// </summary>
         void slotSpin(List<int[]> replies, int bet)
         {
-            if (!debit(bet)) return;
-            BetRate = bet;
+            bool free = freeSpinsLeft > 0;
+            if (!free && !debit(bet)) return;
+            if (!free) BetRate = bet;
+            var strips = Enumerable.Range(0, 9).Select(r => r == 4 && !free ? CentreStrip : MainStrip).ToArray();
             var stops = new int[9];
             for (int i = 0; i < 9; i++) stops[i] = rand.Next(MainStrip.Length);
-            if (forceWin) { foreach (int p in Lines[2]) stops[p] = pickStop(MainStrip, s => s == BAR1); }
-            if (forceLose) { for (int i = 0; i < 9; i++) stops[i] = pickStop(MainStrip, s => s == BLANK); }
+            if (forceWin) { foreach (int p in Lines[2]) stops[p] = pickStop(strips[p], s => s == BAR1); }
+            if (forceLose) { for (int i = 0; i < 9; i++) stops[i] = pickStop(strips[i], s => s == BLANK); }
             forceWin = forceLose = false;
-            var symbols = stops.Select(s => MainStrip[s]).ToArray();
+            var symbols = stops.Select((s, i) => strips[i][s]).ToArray();
 
             int win = 0;
             bool jackpot = false;
@@ -463,17 +479,30 @@ namespace CasinoServer
             {
                 int combo = SlotCombo(symbols[Lines[l][0]], symbols[Lines[l][1]], symbols[Lines[l][2]]);
                 if (combo == C_NONE) continue;
-                win += SlotPays[combo] * bet;
+                win += SlotPays[combo] * BetRate;
                 if (combo == C_DJP) jackpot = true;
                 lines.Add(l);
                 foreach (int p in Lines[l]) positions.Add(p);
             }
             win = Math.Min(win, WinLimit);
-            pendingWin = win; originalWin = win; doubleUpCount = 0;
-            int next = win == 0 ? MODE_ATTRACT : (win >= DoubleUpLimit ? MODE_COLLECT : MODE_DOUBLE);
+            if (free)
+            {
+                freeSpinsLeft--;
+                freeSpinWin += win;
+                pendingWin = Math.Min(originalWin + freeSpinWin, WinLimit);
+            }
+            else
+            {
+                pendingWin = win; originalWin = win; doubleUpCount = 0;
+                if (symbols[4] == CLOCK) { freeSpins = freeSpinsLeft = nextFreeSpins; freeSpinWin = 0; nextFreeSpins = FREE_SPINS; }
+            }
+            int next = freeSpinsLeft > 0 ? MODE_FREE : pendingWin == 0 ? MODE_ATTRACT : (pendingWin >= DoubleUpLimit ? MODE_COLLECT : MODE_DOUBLE);
+            slotNote = free ? string.Format("; free spin {0} of {1}: win {2}, {3} left, mode {4}", freeSpins - freeSpinsLeft, freeSpins, win, freeSpinsLeft, modeNames[next])
+                : next == MODE_FREE ? string.Format("; clock: {0} free spins, mode {1}", freeSpinsLeft, modeNames[next]) : "";
 
-            var res = new List<int> { GAME_RESULT, requestKey, Gold, MjChip, CasinoChip, Level, win, win, win,
-                lines.Count, positions.Count, next, 0, win * 2, jackpot ? 1 : 0, 0, 0 };
+            // orig_win: the main game's win before the free spins; total_win: the free spins' wins so far; win: this spin's
+            var res = new List<int> { GAME_RESULT, requestKey, Gold, MjChip, CasinoChip, Level, originalWin, free ? freeSpinWin : win, win,
+                lines.Count, positions.Count, next, freeSpinsLeft, pendingWin * 2, jackpot ? 1 : 0, 0, 0 };
             res.AddRange(stops);
             res.AddRange(symbols);
             res.AddRange(lines);
@@ -713,6 +742,9 @@ namespace CasinoServer
                     if (param[0] == 1) forcedDeal = cards;
                     else if (param[0] == 2) forcedResult = cards;
                     else if (param[0] == 3) forcedDoubleUp = param.Count > 6 ? cards.Concat(new[] { param[6] }).ToList() : cards;
+                    break;
+                case 5:                                              // DBGCMD_OVERWRITE_FREESPIN_NUM
+                    if (param.Count > 0) nextFreeSpins = param[0];
                     break;
             }
         }

@@ -118,6 +118,43 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void SlotClockInTheCentreGrantsFreeSpinsOnTheFreeReelsThenTheMainGame()
+        {
+            var slot = Open(CasinoGame.Slot, out var funds);
+            var reels = slot.GetSpRellConfig();
+            slot.sendDebugCommand(SpCasino.casinoDbgCmd.DBGCMD_OVERWRITE_FREESPIN_NUM, new List<int> { 3 });
+            // spins, each win collected as the auto spin does, until the clock stops in the centre (the stand-in's seed: the fourth)
+            int bets = 0, won = 0;
+            CasinoAPI.spGameResult spin;
+            do
+            {
+                slot.sendActionBet(10);
+                bets++;
+                spin = Wait(slot.GetSpGameResult);
+                if (spin.next_mode == CasinoAPI.SlotMode.DOUBLE) { slot.sendCollectWin(); won += Wait(slot.GetSpCollectResult).win; }
+            } while (spin.next_mode != CasinoAPI.SlotMode.FREE && bets < 32);
+            Assert.Equal(SlotDefines.SymbolID.CLOCK, ConvertFunctions.SpPanelToSymbolID(reels.mainReel[4].rell[spin.stop[4]]));
+            Assert.Equal(TTS_GeneralStatus.SlotSequence.FREE_SPIN, ConvertFunctions.GetHeadSequence(spin.next_mode, false));
+            Assert.Equal(3, spin.nb_free);
+
+            // three free spins on the free reels, no bet taken; their wins add up to the main game's win
+            int freeWins = 0;
+            for (int left = 2; left >= 0; left--)
+            {
+                slot.sendActionBet(10);
+                var free = Wait(slot.GetSpGameResult);
+                Assert.Equal(left, free.nb_free);
+                Assert.Equal(Enumerable.Range(0, 9).Select(r => reels.freeReel[r].rell[free.stop[r]].symbol), free.symbols);
+                freeWins += free.win;
+                Assert.Equal((spin.win, freeWins), (free.orig_win, free.total_win));
+                spin = free;
+            }
+            Assert.Equal(freeWins == 0 ? CasinoAPI.SlotMode.ATTRACT : CasinoAPI.SlotMode.DOUBLE, spin.next_mode);
+            Assert.Equal(funds.Chip + funds.CasinoChip - 10 * bets + won, spin.mjchip + spin.cchip);
+            End(slot);
+        }
+
+        [Fact]
         public void PokerTwoPairIsPaidDoubledUpAndCollectedIntoCasinoChips()
         {
             var poker = (PokerAPI)Open(CasinoGame.Poker, out var funds);
