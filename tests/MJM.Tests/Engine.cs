@@ -15,6 +15,8 @@ namespace MJM.Tests
             // the Global scene's managers outlive a scene in the program, which loads it once; each test loads it anew
             Global.StatusBarAEManager.Reset();
             Global.BottomBarAEManager.Reset();
+            // touches are taken, as a program starts (a game's scenes of a test before may have left them ignored)
+            TouchWrapper.TouchManager.IsIgnoreTouches = false;
             Start.Scenes.Register();
         }
     }

@@ -16,13 +16,17 @@ namespace MJM.Tests
     /// </summary>
     public class PlayerMovesTests : EngineTest
     {
-        static void Deal(int seed)
+        /// <summary>The program has one screen: the touch areas that the scenes of tests before left (a logo over the screen, queued or standing) go.</summary>
+        internal static void ClearTouchAreas()
         {
-            // the program has one screen: the touch areas that the scenes of tests before left (a logo over the screen,
-            // queued or standing) go
             TouchWrapper.TouchManager.Update();
             foreach (var area in Areas().ToList()) TouchWrapper.TouchManager.RemoveTouchArea(area);
             TouchWrapper.TouchManager.Update();
+        }
+
+        static void Deal(int seed)
+        {
+            ClearTouchAreas();
             // and the seat's CPU play is off, as a program starts
             DispManager.IsCpuDaiuchi = DispManager.IsCpuDaiuchiOld = DispManager.ReqCpuDaiuchi = false;
             Config.ConfigWatcher.Load();
