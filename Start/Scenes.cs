@@ -20,7 +20,8 @@ namespace Start
             ("Matching", new[] { "MatchingSequenceManager" }),
             ("Game", new[] { "FPSCalculator_Begin", "FPSCalculator_End", "GameSequenceManager",
                 "GameConsole nakimessage_auth_asset=GAME/NAKIMESSAGE yaku_telop_auth_asset=GAME/YAKUTELOP navi_auth_asset=GAME/NAVI nameplate_auth_asset=GAME/NAMEPLATE"
-                    + " center_console_base_prefab=OBJECT/INF/INF00/INF00_CONSOLE center_console_parts_prefab=OBJECT/INF/INF00/INF00_PARTS",
+                    + " center_console_base_prefab=OBJECT/INF/INF00/INF00_CONSOLE center_console_parts_prefab=OBJECT/INF/INF00/INF00_PARTS"
+                    + " prop_parts_prefab=OBJECT/PROP/PROP_PARTS",
                 "DispManager:DispManager", "PaiSpawner:PaiSpawner in_pai_models_open=OBJECT/PAI/PAI_OPEN in_pai_models_close=OBJECT/PAI/PAI_CLOSE in_pai_models_stand=OBJECT/PAI/PAI_STAND",
                 "HandControl:HandControl in_hand_prefab=OBJECT/HAND/HAND", "OverlayCutin:OverlayCutin" }),
             ("Result", new[] { "ResultSequenceManager" }),
@@ -62,7 +63,16 @@ namespace Start
                     var mainCamera = new GameObject("Main Camera") { tag = "MainCamera" };
                     mainCamera.SetActive(false);
                     mainCamera.transform.position = new Vector3(0f, 1f, -10f);
-                    mainCamera.AddComponent<Camera>();
+                    var camera = mainCamera.AddComponent<Camera>();
+                    // the Game scene's is the table's camera (the field of view that GameCamera gives its cameras): above
+                    // the player's side, looking down on the table, whose centre (the world origin, where the centre
+                    // console stands) it shows above the hand and the call buttons
+                    if (name == "Game")
+                    {
+                        mainCamera.transform.position = new Vector3(0f, 20f, -20f);
+                        mainCamera.transform.eulerAngles = new Vector3(50f, 0f, 0f);
+                        camera.fieldOfView = 40f;
+                    }
                     var objects = new System.Collections.Generic.List<GameObject> { holder, mainCamera };
                     foreach (var entry in held)
                     {

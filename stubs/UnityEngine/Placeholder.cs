@@ -15,7 +15,8 @@ namespace UnityEngine
     /// hash) starts its own state of that layer, and after SECONDS that state (a name's hash), which plays one second a
     /// cycle; "-" for TRIGGER is the state it starts in.
     /// Lines for the missing art of Resources: "=PATH TYPE…", a prefab at that path with those components (full type
-    /// names; a renderer holds a blank material, a mesh filter a blank mesh); "=PATH>CHILD[,CHILD…] TYPE…", children of
+    /// names; a renderer holds a blank material, a mesh filter a blank mesh; "field=x,y,z" after a type sets that
+    /// component's vector field, as the art sets it); "=PATH>CHILD[,CHILD…] TYPE…", children of
     /// that prefab (a CHILD a path of names) with those components (none given: the children alone); "~FOLDER NAME", a
     /// sound of that folder, silent (a clip of one second).
     /// </summary>
@@ -72,16 +73,29 @@ namespace UnityEngine
                 int at = line[0].IndexOf('>');
                 var targets = at < 0 ? new[] { go } : line[0].Substring(at + 1).Split(',').Select(child => go.transform.Find(child).gameObject).ToArray();
                 foreach (var target in targets)
+                {
+                    Component c = null;
                     foreach (var name in line.Skip(1))
                     {
-                        var c = target.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).First(t => t != null));
+                        // "field=x,y,z": the art's setting of the component named before it
+                        int eq = name.IndexOf('=');
+                        if (eq > 0) { Assign(c, name.Substring(0, eq), name.Substring(eq + 1)); continue; }
+                        c = target.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).First(t => t != null));
                         var renderer = c as Renderer;
                         if (renderer != null) renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = target.name, mainTexture = new Texture2D(8, 8) { name = target.name } };
                         var filter = c as MeshFilter;
                         if (filter != null) filter.sharedMesh = new Mesh { name = target.name };
                     }
+                }
             }
             return go;
+        }
+
+        /// <summary>Sets the component's vector field of that name to the value written "x,y,z".</summary>
+        static void Assign(Component target, string field, string xyz)
+        {
+            var v = xyz.Split(',').Select(f => float.Parse(f, CultureInfo.InvariantCulture)).ToArray();
+            target.GetType().GetField(field).SetValue(target, new Vector3(v[0], v[1], v[2]));
         }
 
         /// <summary>The silent sounds that the missing art has in this Resources folder (when sounds are asked), but those of the names given.</summary>

@@ -23,8 +23,8 @@ namespace MJM.Tests
             TouchWrapper.TouchManager.Update();
             foreach (var area in Areas().ToList()) TouchWrapper.TouchManager.RemoveTouchArea(area);
             TouchWrapper.TouchManager.Update();
-            // and the seat's CPU play is off, as a program starts
-            DispManager.IsCpuDaiuchi = DispManager.IsCpuDaiuchiOld = DispManager.ReqCpuDaiuchi = false;
+            // and the seat's CPU play is off and the assist menu closed, as a program starts
+            DispManager.IsCpuDaiuchi = DispManager.IsCpuDaiuchiOld = DispManager.ReqCpuDaiuchi = GameConsole.IsAssistMenuOpen = false;
             Config.ConfigWatcher.Load();
             UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle4NinTonpu);
             UserDataManager.SetData(UserDataType.GameModeAttribute, GameModeAttribute.Normal);
@@ -164,6 +164,45 @@ namespace MJM.Tests
             finally { DispManager.IsCpuDaiuchi = false; }
             Assert.True(EngineLoop.RunUntil(() => DispManager.getMyRefPlayerTehai().Count == 13, 600));
             Assert.Equal(Held(), Shown());
+        }
+
+        /// <summary>
+        /// The table's information views, in the README's deal of seed 13 (the player discarding his draws and declining
+        /// the calls): p3's riichi puts a touch area on his side of the centre console, where the table's camera shows
+        /// the table; a long press there marks the hand's tiles that he has discarded (his riichi tile, the 5 of
+        /// characters), a tap on the console switches it to the score differences, and in the next hand, the player not
+        /// first, the reversal button's window holds the conditions for first place.
+        /// </summary>
+        [Fact]
+        public void TheTablesInformationViews()
+        {
+            Deal(13);
+            Func<Func<bool>, bool> discarding = done => EngineLoop.RunUntil(() =>
+            {
+                if (Time.frameCount % 30 == 0) InputFeed.Tap(Time.frameCount % 60 == 0 ? new Vector2(1076, 110) : new Vector2(1000, 300));
+                return done();
+            }, 9000);
+            Assert.True(discarding(() => Where("Genbutsu3") != null));
+            // on the table: between the hand and the screen's top, above the call buttons (y 300), his side on the left
+            var console = Where("CenterConsole").Value;
+            Assert.True(console.y > 300 && Where("Genbutsu3").Value.x < console.x);
+            var tehai = (Game.Console.TehaiArea2D)typeof(GameConsole).GetField("m_tehai", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            InputFeed.Tap(Where("Genbutsu3").Value, 30);
+            EngineLoop.Run(20);
+            Assert.Contains(PaiNum.PN_MAN_5, tehai.getPai2D_Array().Where(pai => pai.IsGenbutsu).Select(pai => pai.getPaiNum()));
+            InputFeed.Tap(console);
+            EngineLoop.Run(20);
+            var center = (Game.Console.CenterConsole3D)typeof(GameConsole).GetField("m_center_console", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Equal(Game.Console.CenterConsole3D.DispMode.SCORE_DIFF, center.dispMode);
+            Assert.True(discarding(GameConsole.isGyakutenDispEnable));
+            Play("SETTING_ASSIST_ON_LOOP");
+            InputFeed.Tap(Where("ASSIST_TOP_ON_LOOP").Value, 30);
+            EngineLoop.Run(10);
+            var window = typeof(GameConsole).GetField("m_top_kakutoku_window", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var auth = (DraveBex.AEPlayer)window.GetType().GetField("m_window_auth", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+            Assert.True(auth.videoActive);
+            for (int seat = 1; seat <= 3; seat++)
+                Assert.NotEmpty(((AEWidget.Footage.FontFootage)DraveBex.AEFunctions.FindLayer(auth.gameObject, seat + "__POS").FindLayerByName("CONDITIONS__TEXT").sourceItem).Text);
         }
 
         [Fact]
