@@ -17,6 +17,8 @@ namespace MJM.Tests
             Global.BottomBarAEManager.Reset();
             // touches are taken, as a program starts (a game's scenes of a test before may have left them ignored)
             TouchWrapper.TouchManager.IsIgnoreTouches = false;
+            // and the program has one screen: the touch areas that the scenes of tests before left (a logo over the screen) go
+            PlayerMovesTests.ClearTouchAreas();
             Start.Scenes.Register();
         }
     }

@@ -20,7 +20,6 @@ namespace MJM.Tests
         [Fact]
         public void ATapBelowTheKnobMovesToPage2AndAboveItBack()
         {
-            PlayerMovesTests.ClearTouchAreas();
             SceneManager.LoadScene("Global");
             EngineLoop.Frame();
             // the item pages' file set (internal to the game), which their menus load

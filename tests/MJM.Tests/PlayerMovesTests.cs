@@ -16,7 +16,7 @@ namespace MJM.Tests
     /// </summary>
     public class PlayerMovesTests : EngineTest
     {
-        /// <summary>The program has one screen: the touch areas that the scenes of tests before left (a logo over the screen, queued or standing) go.</summary>
+        /// <summary>The touch areas that the scenes of tests before left (a logo over the screen, queued or standing) go.</summary>
         internal static void ClearTouchAreas()
         {
             TouchWrapper.TouchManager.Update();
@@ -26,8 +26,7 @@ namespace MJM.Tests
 
         static void Deal(int seed)
         {
-            ClearTouchAreas();
-            // and the seat's CPU play is off and the assist menu closed, as a program starts
+            // the seat's CPU play is off and the assist menu closed, as a program starts
             DispManager.IsCpuDaiuchi = DispManager.IsCpuDaiuchiOld = DispManager.ReqCpuDaiuchi = GameConsole.IsAssistMenuOpen = false;
             Config.ConfigWatcher.Load();
             UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle4NinTonpu);
