@@ -74,6 +74,7 @@ namespace GameServer
             int addons = Array.IndexOf(args, "--addons");
             if (addons > 0 && addons + 1 < args.Length) addonFolder = args[addons + 1];
             EntryTicketOption(args);
+            ItemLocationOptions(args);
             if (!StartEvents(port, args)) return 2;
             voiceData = Array.IndexOf(args, "--voices") > 0;
             var listener = new HttpListener();
@@ -166,6 +167,8 @@ namespace GameServer
             // Files the client fetches by URL (WWW): the add-on file lists under uploads/resource/, and avatar images.
             if (path.StartsWith("uploads/resource/"))
             {
+                byte[] itemData = ItemDataFile(path.Substring("uploads/resource/".Length)); // the BGM and win-effect data (ItemLocations.cs)
+                if (itemData != null) return itemData;
                 // A file list ("DLFileList/...txt") is lines of "checksum<TAB>size<TAB>path": the online add-on lists offer the
                 // files of the --addons folder (at the paths they list), every other list is empty.
                 if (path.StartsWith("uploads/resource/DLFileList/") && path.EndsWith(".txt"))
@@ -278,6 +281,7 @@ namespace GameServer
                         Nickname = q["nickname"] ?? string.Empty,
                         Region = ParseInt(q["region"]),
                         CharaID = ParseInt(q["character_type"]),
+                        Bronze = NewAccountBronze,
                     };
                     foreach (var key in new[] { "frame_id", "back_id", "head_id", "acce_id", "face_id", "deco_id", "outer_id", "inner_id", "surface_id", "character_item_id", "voice_item_id" })
                     {
@@ -358,8 +362,9 @@ namespace GameServer
                     return new Dictionary<string, object> { { "news_text", string.Empty }, { "news_timeout", 180 } };
 
                 case "config/getAssetBundleSoundList":
-                    // The asset file list asked for by list_type (BUNDLE_FILE_LIST, BGM_FILE_LIST, ...): the voice data with --voices, else empty.
-                    return AssetFileList(q["list_type"]);
+                    // The asset file list asked for by list_type (BUNDLE_FILE_LIST, BGM_FILE_LIST, ...): the voice and BGM data with --voices,
+                    // the win-effect data with --win-effects (ItemLocations.cs), else empty.
+                    return ItemDataList(q["list_type"], AssetFileList(q["list_type"]));
 
                 // ---- after login ----
                 case "playdata/getPlaydata":
@@ -442,24 +447,14 @@ namespace GameServer
                     return new Dictionary<string, object> { { "status_code", "OK" } };
 
                 case "user_customize/getUserEquipBgm":
-                    me = SessionAccount(ctx);
-                    if (me == null) return Unauthorized(out status);
-                    {
-                        // One set per rule kind (8); 0 means the default BGM, so nothing is downloaded.
-                        var sets = new List<object>();
-                        for (int i = 0; i < 8; i++) sets.Add(new Dictionary<string, object> { { "bgm_default", 0 }, { "reach_default", 0 } });
-                        return new Dictionary<string, object> { { "equipBgmList", sets } };
-                    }
-
                 case "user_customize/getUserEquipPaiColor":
-                    me = SessionAccount(ctx);
-                    if (me == null) return Unauthorized(out status);
-                    return new Dictionary<string, object> { { "item_id", me.Play != null ? me.Play.PaiColorItem : 0 } };
-
                 case "user_customize/getUserEquipAgariEffect":
-                    me = SessionAccount(ctx);
-                    if (me == null) return Unauthorized(out status);
-                    return new Dictionary<string, object> { { "item_id", me.Play != null ? me.Play.AgariEffectItem : 0 } };
+                case "user_customize/updateEquipBgmList":
+                case "user_customize/updateEquipPaiColor":
+                case "user_customize/updateEquipAgariEffect":
+                case "user_customize/moveItem":
+                case "user_customize/getCardItems":
+                    return ItemLocationRequest(path, q, ctx, out status);
 
                 case "userdata/countMail":
                     me = SessionAccount(ctx);
@@ -532,7 +527,7 @@ namespace GameServer
                     if (me == null) return Unauthorized(out status);
                     var items = ItemsOf(me.Play);
                     var list = new List<object>();
-                    foreach (var loc in new[] { Closet, CharaSelector, VoiceSelector })
+                    foreach (var loc in locationTypes)
                     {
                         list.Add(new Dictionary<string, object>
                         {
@@ -541,6 +536,7 @@ namespace GameServer
                             { "insert_time", "2015-01-01 00:00:00" }, { "update_time", "2015-01-01 00:00:00" },
                         });
                     }
+                    PrintLocations(me);
                     return new Dictionary<string, object> { { "locationList", list } };
                 }
 
@@ -550,11 +546,11 @@ namespace GameServer
                     if (me == null) return Unauthorized(out status);
                     // The location's items of the category that the character type may equip, oldest first or (order 1) newest first.
                     int loc = ParseInt(q["location"]), category = ParseInt(q["item_category"]), chara = ParseInt(q["character_type"]);
-                    var found = ItemsOf(me.Play).FindAll(i => i.Location == loc && ItemCategory(i.ID) == category && (EquipBit(i.ID) & (1L << chara)) != 0);
+                    var found = LocationItems(me.Play, loc, category, chara);
                     if (q["order"] == "1") found.Reverse();
                     int index = Math.Max(0, ParseInt(q["index"])), count = Math.Max(0, Math.Min(ParseInt(q["count"]), found.Count - index));
                     var list = new List<object>();
-                    foreach (var i in found.GetRange(Math.Min(index, found.Count), count)) list.Add(ItemJson(i, me.Play));
+                    foreach (var i in found.GetRange(Math.Min(index, found.Count), count)) list.Add(OwnedItemJson(i, me.Play));
                     return new Dictionary<string, object> { { "itemList", list }, { "totalCount", found.Count } };
                 }
 
@@ -629,7 +625,7 @@ namespace GameServer
                     // The header of an item the account owns; any other item is not found.
                     long item = ParseLong(q["item_id"]);
                     var owned = ItemsOf(me.Play).Find(i => i.ID == item);
-                    if (owned != null) return ItemJson(owned, me.Play);
+                    if (owned != null) return OwnedItemJson(owned, me.Play);
                     status = 404;
                     return new Dictionary<string, object> { { "error_message", "no such item: " + item } };
                 }
@@ -791,6 +787,7 @@ namespace GameServer
                 p.Items.Add(new OwnedItem { ID = 1000 * (type + 1) + 10, Location = CharaSelector });
                 p.Items.Add(new OwnedItem { ID = 1000 * (type + 1) + 11, Location = VoiceSelector });
             }
+            NewAccountSelectors(p);
             for (int n = 0; n < p.Items.Count; n++) p.Items[n].Uid = n + 1;
             return p.Items;
         }

@@ -18,7 +18,7 @@ namespace MJM.Network.UserCustomize
 		public RequestUpdateEquipBgmList(Sound.BgmSetList[] set_list, ReceiveUpdateEquipBgmListCallback receiveCallback)
 			: base("user_customize/updateEquipBgmList", new System.Collections.Specialized.NameValueCollection {
 						{ "ver", PrjConfig.AppVersion },
-						{ "set_list", string.Join(";", System.Linq.Enumerable.Select(set_list, (list) => string.Join(",", list.getAllItemID()))) }
+						{ "set_list", string.Join(";", System.Linq.Enumerable.Select(set_list, (list) => list.getItemID(Sound.BgmKind.BGM_DEFAULT) + "," + list.getItemID(Sound.BgmKind.REACH_DEFAULT))) }
 					})
 		{
 			receiver = receiveCallback;
