@@ -7,13 +7,13 @@ namespace Start
 {
     /// <summary>
     /// Runs the game as the engine would: registers the scenes, loads scene 0 (Boot) and runs frames.
-    /// Usage: Start [frames] [--seconds S] [--scene NAME] [--tap F:X,Y]... [--press F:X,Y,FRAMES]... [--type F:TEXT]... [--link F:URL] [--show F]...
+    /// Usage: Start [frames] [--seconds S] [--scene NAME] [--tap F:X,Y]... [--press F:X,Y,FRAMES]... [--type F:TEXT]... [--link F:URL] [--show F]... [--drawn F]...
     /// (default 600 frames, 10 s of game time, run at the engine's pace of 60 frames a real second, from Boot; --scene starts from another scene of the table, such as the
     /// test scenes; --tap touches the screen at X,Y (pixels from the bottom left of 1136x640) at frame F, --press holds
     /// that touch FRAMES frames before it lifts (a long press), and --type
     /// enters TEXT on the on-screen keyboard at frame F, as a player would; --link hands URL at frame F to the Global
     /// scene's object, as the platform hands over a link that opened the game; --show prints at frame F what can be
-    /// touched on the screen and where)
+    /// touched on the screen and where, --drawn what it draws as text and marks)
     /// </summary>
     public static class Program
     {
@@ -34,6 +34,7 @@ namespace Start
                     input.Add((int.Parse(at[0]), () => InputFeed.Tap(new Vector2(x, y), hold)));
                 }
                 else if (args[i] == "--show" && i + 1 < args.Length) { int at = int.Parse(args[++i]); input.Add((at, Show.Print)); }
+                else if (args[i] == "--drawn" && i + 1 < args.Length) { int at = int.Parse(args[++i]); input.Add((at, Drawn.Print)); }
                 else if (args[i] == "--type" && i + 1 < args.Length)
                 {
                     var at = args[++i].Split(new[] { ':' }, 2);
