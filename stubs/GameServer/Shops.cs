@@ -20,12 +20,12 @@ namespace GameServer
         /// <summary>What a nickname change costs, in gold (the account's mj_gold_num; gold comes from purchases alone).</summary>
         const int NicknamePrice = 500;
 
-        /// <summary>A nickname that the sign-up and the change take: not blank, at most 8 characters, no account's already.</summary>
+        /// <summary>A nickname that the sign-up and the change take: not blank, no account's already.</summary>
         static bool NicknameFree(string nick)
         {
             foreach (var a in accounts.Values)
                 if (a.Play != null && a.Play.Nickname == nick) return false;
-            return nick.Trim().Length > 0 && nick.Length <= 8;
+            return nick.Trim().Length > 0;
         }
 
         /// <summary>change_nickname/getChangeNicknameInfo: the change's price in gold.</summary>

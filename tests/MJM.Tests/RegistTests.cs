@@ -34,6 +34,7 @@ namespace MJM.Tests
         [Fact]
         public void ASignUpStoresTheCharacterRegionAndPrefectureTouchedPastTheFirstOnes()
         {
+            LoginTests.NewAccount();  // another account, named taro
             // a generated account saved, as the Login scene's new-account button (or the SceneLoader scene) leaves it
             string id = null, password = null;
             ApplicationServerAPI.RequestGenerateAccount((ok, status, mjmID, pw) => { id = mjmID; password = pw; });
@@ -44,7 +45,13 @@ namespace MJM.Tests
             });
             SceneManager.LoadScene("Regist");
             Touch("LoginTextField");
-            InputFeed.TypeOnKeyboard("Regist");
+            InputFeed.TypeOnKeyboard("taro");
+            Touch("MENU/REGIST/BUTTON_OK");
+            // another account's nickname is refused: once the check's busy mask goes, the window stands again with its message
+            LoginTests.Wait(() => PlayerMovesTests.Areas().All(a => a.Name != "BusyAuth") && UnityEngine.Object.FindObjectsOfType<DraveBex.AEPlayer>()
+                .Any(p => p.videoActive && p.gameObject.name == "WINDOW_NEWREG" && p.FindTextLayer("TEXTFIELD_NAME_ERROR__TEXT").Text == "不適切な文字が含まれています。"));
+            Touch("LoginTextField");
+            InputFeed.TypeOnKeyboard("RegistPlayer");  // twelve letters: the window takes up to 14 Shift_JIS bytes
             Touch("MENU/REGIST/BUTTON_OK");
             Touch("MENU/REGIST/BUTTON_CHARA", 13);  // the fourteenth character
             Touch("MENU/REGIST/BUTTON_COORD01");
