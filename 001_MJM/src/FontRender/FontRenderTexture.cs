@@ -189,7 +189,7 @@ namespace FontRender
         {
             get
             {
-                if (!isBoundsSetted)
+                if (needCalc)
                 {
                     GetBounds(Text);
                 }
