@@ -370,15 +370,15 @@ namespace FontRender.PC
         }
 
         /// <summary>
-        /// The shadow's y is negated and placed at z −1, while the main text uses y as given at z
-        /// 0.
+        /// The shadow's y offset is subtracted from y and placed at z −1, while the main text uses
+        /// y as given at z 0.
         /// </summary>
         private void drawShadow(string str, int x, int y)
         {
             createGUITexts(
                 str, fontRenderStyle.ShadowColor,
                 x + fontRenderStyle.ShadowOffset.x,
-                -(y + fontRenderStyle.ShadowOffset.y),
+                y - fontRenderStyle.ShadowOffset.y,
                 -1.0f);
         }
         private void createGUITexts(string str, Color color, float x, float y, float z)
