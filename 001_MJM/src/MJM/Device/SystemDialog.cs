@@ -16,7 +16,22 @@ namespace MJM.Device
 		/// <param name="message">Message.</param>
 		public static void ShowSystemDialog(string title, string message)
 		{
-			MJM.Device.Internal.SystemDialogAndroid.Show(title, message);
+			switch (Application.platform)
+			{
+				case RuntimePlatform.Android:
+					MJM.Device.Internal.SystemDialogAndroid.Show(title, message);
+					break;
+				case RuntimePlatform.IPhonePlayer:
+					MJM.Device.Internal.SystemDialogiOS.Show(title, message);
+					break;
+				case RuntimePlatform.WindowsPlayer:
+				case RuntimePlatform.WindowsEditor:
+					MJM.Device.Internal.SystemDialogWindows.Show(title, message);
+					break;
+				default:
+					MJM.Device.Internal.SystemDialogNull.Show(title, message);
+					break;
+			}
 		}
 	}
 }
