@@ -181,7 +181,7 @@ namespace MJM
             var josnCharacters = json.ToCharArray();
             var resultJSON = new System.Text.StringBuilder();
             // count is the current indent in spaces. It grows by 4 after each opening brace or
-            // bracket and shrinks by 4 before each closing one.
+            // bracket and shrinks by 4, never below zero, before each closing one.
             var count = 0;
 
             // This is a character scan with no notion of quoting, so commas, braces and brackets
@@ -209,7 +209,7 @@ namespace MJM
                     // The indent is reduced before the newline, so the closing brace lines up with
                     // the line that opened it. For example, {"a":1} becomes "{", then "
                     // \"a\":1", then "}".
-                    count -= 4;
+                    count = System.Math.Max(count - 4, 0);
 
                     resultJSON.Append('\n');
                     resultJSON.Append(' ', count);
@@ -226,7 +226,7 @@ namespace MJM
                 }
                 else if (josnCharacter == ']')
                 {
-                    count -= 4;
+                    count = System.Math.Max(count - 4, 0);
                     resultJSON.Append('\n');
 
                     resultJSON.Append(' ', count);
