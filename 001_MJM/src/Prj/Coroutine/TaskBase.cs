@@ -60,6 +60,7 @@ namespace Prj.Coroutine
             // Completion handlers already registered are copied over, so handlers added earlier
             // still fire when the last task in the chain ends.
             nextTask.taskCompletedEvent += taskCompletedEvent; //イベント登録
+            nextTask.interrupters.AddRange(interrupters);
             return nextTask;
         }
 
@@ -79,6 +80,7 @@ namespace Prj.Coroutine
                 CreateRoutine<NextResultType>(nextCont, result) //ここに結果を代入するアクションを渡す
             );
             nextTask.taskCompletedEvent += taskCompletedEvent; //イベント登録
+            nextTask.interrupters.AddRange(interrupters);
             return nextTask;
         }
 
@@ -94,6 +96,7 @@ namespace Prj.Coroutine
                 CreateRoutine<NextParamType>(nextCont, createGetParamDelegate<NextParamType>(this))
             ); 
             nextTask.taskCompletedEvent += taskCompletedEvent; //イベント登録
+            nextTask.interrupters.AddRange(interrupters);
             return nextTask;
         }
 
@@ -113,6 +116,7 @@ namespace Prj.Coroutine
                 CreateRoutine<NextParamType, NextResultType>(nextCont, createGetParamDelegate<NextParamType>(this), result)
             ); 
             nextTask.taskCompletedEvent += taskCompletedEvent; //イベント登録
+            nextTask.interrupters.AddRange(interrupters);
             return nextTask;
         }
 
@@ -130,6 +134,7 @@ namespace Prj.Coroutine
                 CreateRoutine<NextParamType>(nextCont, createGetParamDelegate<NextParamType>(this))
             ); 
             nextTask.taskCompletedEvent += taskCompletedEvent; //イベント登録
+            nextTask.interrupters.AddRange(interrupters);
             return nextTask;
         }
 
