@@ -276,9 +276,9 @@ namespace MJM
 				string retString = string.Empty;
 				using (MemoryStream ms = new MemoryStream()) {
 					ser.Serialize(ms, param);
-					// Encoding.Default depends on the platform, while DeserializeString takes the
-					// text as given.
-					retString = System.Text.Encoding.Default.GetString(ms.ToArray(), 0, (int)ms.Length);
+					// The serializer writes UTF-8 with a byte-order mark, which is dropped so
+					// DeserializeString gets the text as given.
+					retString = System.Text.Encoding.UTF8.GetString(ms.ToArray(), 0, (int)ms.Length).TrimStart('\uFEFF');
 				}
 				
 				float endTime = Time.realtimeSinceStartup;
