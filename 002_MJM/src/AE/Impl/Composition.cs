@@ -155,7 +155,7 @@ namespace AE.Impl
 		}
 		virtual public void AddLayer (ILayer layer)
 		{
-			InsertLayer (m_layersCount, layer);
+			InsertLayer (ContainsLayer (layer) ? m_layersCount - 1 : m_layersCount, layer);
 		}
 		virtual public void InsertLayer (int index, ILayer layer)
 		{
