@@ -251,7 +251,13 @@ namespace AE
 				if (material.shader == Resources.ShaderDefault && material.mainTexture == tex)
 					return material;
 			}
-			// create share material
+			return _get_shared_material (tex);
+		}
+
+		// create share material
+		private Material _get_shared_material (Texture tex)
+		{
+			Material material;
 			if (m_sharedMaterialUsed >= m_sharedMaterials.Count) {
 				material = new Material (Resources.ShaderDefault);
 				material.hideFlags = HideFlags.HideInHierarchy | HideFlags.HideInInspector | HideFlags.NotEditable;
@@ -350,7 +356,7 @@ namespace AE
 				// order is kept and runs are not merged.
 				if (lastMaterial != sprite.material) {
 					lastMaterial = sprite.material;
-					m_materials.Add (lastMaterial);
+					m_materials.Add (lastMaterial == m_solidMaterial && m_materials.Contains (m_solidMaterial) ? _get_shared_material (null) : lastMaterial);
 					m_subsets.Add (m_indices.ToArray());
 					m_indices.Clear();
 				}
