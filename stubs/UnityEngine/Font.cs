@@ -33,6 +33,7 @@ namespace UnityEngine
         public Font() : this("") { }
         public Font(string name) { this.name = name; dynamic = true; fontSize = 16; }
 
+        public static Font CreateDynamicFontFromOSFont(string fontname, int size) { return new Font(fontname) { fontSize = size }; }
         public static event Action<Font> textureRebuilt;
         public Material material { get { if (materialValue == null) { materialValue = new Material(Shader.Find("UI/Default Font")); materialValue.mainTexture = new Texture2D(256, 256, TextureFormat.Alpha8, false) { name = "Font Texture" }; } return materialValue; } set { materialValue = value; } }
         public CharacterInfo[] characterInfo { get; set; } = new CharacterInfo[0];

@@ -80,6 +80,8 @@ namespace DraveBex
 		private ClipTexture _render_text(string fontFamily, FontStyle fontStyle, int fontSize, AE.ParagraphJustification alignment, uint argb, string text) {
 			var		clp = new ClipTexture();
 			RenderTexture	rt = null;
+			Font		prevFont = m_guitext.font;
+			Font		osFont = null;
 			try {
 				_set_active(false, true);
 				m_camera.orthographic = true;
@@ -88,6 +90,8 @@ namespace DraveBex
 				m_camera.farClipPlane = 10.0f;
 				m_camera.targetTexture = null;
 
+				osFont = Font.CreateDynamicFontFromOSFont(fontFamily, fontSize);
+				m_guitext.font = osFont;
 				m_guitext.font.material.color = Util.ToColorF(argb);
 				m_guitext.fontSize = fontSize;
 				m_guitext.fontStyle = fontStyle;
@@ -140,9 +144,12 @@ namespace DraveBex
 				if (rt)
 					GameObject.DestroyImmediate(rt);
 				m_camera.targetTexture = null;
-				// Setting the font material color changes the shared material, and it is not
-				// restored here.
+				// The color was set on the OS font's material, which goes with that font; the
+				// previous font is put back.
 				m_guitext.text = null;
+				m_guitext.font = prevFont;
+				if (osFont)
+					GameObject.DestroyImmediate(osFont);
 				_set_active(false, false);
 			}
 			return clp;
