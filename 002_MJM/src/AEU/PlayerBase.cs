@@ -409,6 +409,8 @@ namespace DraveBex
 		void _term()
 		{
 			m_colliLayer = null;
+			if (m_collider != null)
+				m_collider.enabled = false;
 			m_collider = null;
 			m_composition = null;
 		}
@@ -617,10 +619,10 @@ namespace DraveBex
 				if (m_composition != null) {
 					_time_update();
 					_xform_update();
-					_play_update();
-					// Clears the seek once the frame has drawn, so the next frame goes on
-					// advancing.
+					// Clears this frame's seek before play events run, so a seek made by a loop
+					// carries to the next frame.
 					m_seeked = false;
+					_play_update();
 				}
 
 				// generate layer
