@@ -134,7 +134,7 @@ namespace AEWidget
 				Debug.LogError(name + ":has not text.");
 			}
 			ILayer layer = AEFunctions.FindLayerByPath(this.composition, layerName);
-			FontFootage o = layer.sourceItem as FontFootage;
+			FontFootage o = layer != null ? layer.sourceItem as FontFootage : null;
 			if(o == null)
 			{
 				Debug.LogWarning(layerName +":is not found.");
