@@ -191,8 +191,9 @@ namespace AEWidget.Footage
                                 result.AddRange(GenerateInternalSpritesALine(pos, s, inFontRenderStyle));
                                 break;
                             default:
-                                // Right alignment and anything else keeps the previous pos.x, so
-                                // these lines start where the previous line started.
+                                // Right alignment and anything else offsets each line by the max
+                                // width minus the line width, so line ends line up.
+                                pos.x = maxWidth - w;
                                 result.AddRange(GenerateInternalSpritesALine(pos, s, inFontRenderStyle));
                                 break;
                         }
