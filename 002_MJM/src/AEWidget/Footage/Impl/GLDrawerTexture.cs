@@ -111,7 +111,6 @@ namespace AEWidget.Footage.Impl
                 camera.gameObject.hideFlags = HideFlags.DontSave;
                 UnityEngine.Object.DontDestroyOnLoad(camera.gameObject);
                 render = camera.gameObject.AddComponent<GLDrawer>();
-                render.GLDrawCallback += GLDraw;
             }
 
             camera.gameObject.SetActive(true);
@@ -130,7 +129,9 @@ namespace AEWidget.Footage.Impl
             camera.transform.Translate(0, 1, 0);
 
             // Renders immediately, then deactivates the camera so it does not render every frame.
+            render.GLDrawCallback += GLDraw;
             camera.Render(); // editor mode 時にはここで非同期レンダリングされません
+            render.GLDrawCallback -= GLDraw;
             camera.gameObject.SetActive(false);
             dirty = false;
         }
