@@ -122,15 +122,15 @@ namespace AEWidget.Footage.Impl.GraphRender
         }
         /// <summary>
         /// The width is in pixels relative to render.Height. For example, width 4 at Height 200
-        /// gives wx 0.02 and a half-thickness of 0.04.
+        /// gives wx 0.02 and a half-thickness of 0.01.
         /// </summary>
         public static void DrawLine(GraphTextrue render, Vector2 p0, Vector2 p1, float width, Color color)
         {
             var wx = width / render.Height;
-            var darwwidthi = wx * width * 0.5f;
+            var darwwidthi = wx * 0.5f;
 
             // This only holds when width < 2, so thin lines fall back to a 1-pixel GL line.
-            if (darwwidthi < wx)
+            if (darwwidthi < 1.0f / render.Height)
             {
                 DrawLine(p0, p1, color);
                 return;
