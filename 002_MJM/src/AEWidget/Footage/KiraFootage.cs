@@ -36,13 +36,13 @@ namespace AEWidget.Footage
         {
             var offset = new Vector2();
 
-            // With the gyro on, gravity components (about -1..1) divided by screen size give a
-            // very small offset. The mouse path gives 0..1 across the screen.
+            // With the gyro on, gravity components (about -1..1) are used directly as the
+            // offset. The mouse path gives 0..1 across the screen.
             if (Input.gyro.enabled)
             {
                 var gravity = Input.gyro.gravity;
-                offset.x = gravity.x / Screen.width;
-                offset.y = gravity.y / Screen.height;
+                offset.x = gravity.x;
+                offset.y = gravity.y;
             }
             else
             {
