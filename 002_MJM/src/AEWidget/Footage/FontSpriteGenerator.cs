@@ -50,12 +50,12 @@ namespace AEWidget.Footage
             get
             {
                 // Bounds are measured from the text only until explicit bounds are set; after that
-                // the measured size is no longer recalculated here.
+                // the set bounds replace the measured size.
                 if (!isBoundsSetted)
                 {
                     calcBounds(Text);
                 }
-                return _bounds;
+                return isBoundsSetted ? _settedBounds : _bounds;
             }
             set
             {

@@ -113,7 +113,7 @@ namespace AEWidget.Footage
 				if (!isBoundsSetted) {
 					calcBounds();
 				}
-				return _bounds;
+				return isBoundsSetted ? _settedBounds : _bounds;
 			}
 			set {
 				_settedBounds = value;
