@@ -205,6 +205,9 @@ namespace AEWidget.Impl
 
         public override void Generate(AE.MeshGenerator gen)
         {
+            if (!videoActive)
+                return;
+
             if (m_sprite == null)
             {
                 return;
