@@ -53,9 +53,8 @@ namespace AEWidget.Impl
         protected override void RenderSprite(Matrix4x4 inMatrix, Color inColor, MeshGenerator inGen)
         {
             if (_fontRender.IsDisposed) return;
-            // Passes the raw color and not inColor, so the premultiplied or additive color
-            // prepared by the base is not used here.
-            _fontRender.Generate(ref inMatrix, color, inGen);
+            // Passes inColor, the premultiplied or additive color prepared by the base.
+            _fontRender.Generate(ref inMatrix, inColor, inGen);
         }
         void updateText(string inText)
         {
