@@ -106,8 +106,9 @@ namespace AEWidget {
 
 			SetState(loopState);
 			
-			// The hit area is not updated here, unlike in the constructor.
+			// The hit area is updated here, as in the constructor.
 			aeItem.anchorPoint = new Vector3(aeItem.contentSize.x*0.5f, aeItem.contentSize.y*0.5f);
+			touchArea.AreaUpdate();
 		}
 	}
 }
