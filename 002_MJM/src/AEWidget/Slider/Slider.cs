@@ -579,7 +579,7 @@ namespace AEWidget.Slider
 		private void OnReleased( TouchWrapper.ITouch touch ) {
 			if( !isReady() ) return;
 			if( isHoldingNob && !isDragged ) {
-					float localPosX = -ToAELocalPosition( touch.Position ).x;
+					float localPosX = ToAELocalPosition( touch.Position ).x;
 					localPosX += nobWidget.Width * 0.5f; //nobの端からの距離に変換					
 					if( localPosX < nobWidget.Width * 0.5f || localPosX > baseWidget.Width - ( nobWidget.Width * 0.5f ) ) {
 						MoveNobOnTouch( touch );						
