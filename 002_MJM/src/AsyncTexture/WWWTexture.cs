@@ -69,7 +69,7 @@ namespace AsyncTexture
 		private IEnumerator Watch()
 		{
 			while (true) {
-				// Checks once a second and finishes only when the error string is empty.
+				// Checks once a second and finishes on the first check, whether or not the error string is empty.
 				yield return new WaitForSeconds(1.0f);
 				
 				if (string.IsNullOrEmpty(this.www.error)) {
@@ -86,6 +86,15 @@ namespace AsyncTexture
 					}
 					// IsReady is set and OnLoad is raised on both success and failure; Error tells
 					// the two apart.
+					isReady = true;
+					if(OnLoad != null)
+					{
+						OnLoad(this);
+					}
+					yield break;
+				}
+				else {
+					errorType = AsyncError.InvalidImage;
 					isReady = true;
 					if(OnLoad != null)
 					{
