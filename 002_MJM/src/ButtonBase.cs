@@ -120,6 +120,7 @@ public class ButtonBase : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 		SingletonMonoBehaviour<GestureManager>.Instance.UpdateObject( eventData.pointerId, gameObject );
 
 		mPointerOut = false;
+		mPointerFlick = FlickDirection.None;
 		mPointerDown = true;
 		onDown.Invoke( eventData );
 		if( IsPointEnter(eventData.pointerId) )
@@ -161,8 +162,8 @@ public class ButtonBase : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 				onExit.Invoke( eventData ); // Enter/Exitセットで使う人もいますよ
 			}
 
-			// A release after a flick is not a click; mPointerFlick resets only when the pointer
-			// enters a button again.
+			// A release after a flick is not a click; mPointerFlick resets when the pointer
+			// is pressed or enters a button again.
 			if( mPointerFlick == FlickDirection.None && IsPointClick(eventData.pointerId, mPointerOut ))
 			{
 				// メインのイベント通知も
