@@ -146,6 +146,7 @@ namespace CasinoDisp.Card.Poker
 
             #region プレイヤー情報の演出を破棄する
             this.DisposePlayerCardEffectAll();
+            this.DisposeMyHandBlinkPlate();
             #endregion /プレイヤー情報の演出を破棄する
 
             #region 手札一式を破棄する
