@@ -93,6 +93,7 @@ namespace CasinoDisp
             this.disposeMainMessage();
             this.disposeSubMessage();
 
+            this.CancelDispBusyAuth();
             if (this.m_busy_auth != null)
             {
                 this.m_busy_auth.Dispose();
