@@ -68,14 +68,19 @@ namespace CasinoDisp
         private IEnumerator m_demo_task = null;
 
         /// <summary>
-        /// Stopping the coroutine skips the rest of the using block. The player is not disposed
-        /// from here.
+        /// Stopping the coroutine skips the rest of the using block. Disposing the iterator
+        /// afterwards still disposes the player.
         /// </summary>
         public void Dispose()
         {
             if (this.m_demo_task != null)
             {
                 CoroutineBeh.StopCoroutine(this.m_demo_task);
+                var disposable = this.m_demo_task as System.IDisposable;
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
                 this.m_demo_task = null;
             }
         }
