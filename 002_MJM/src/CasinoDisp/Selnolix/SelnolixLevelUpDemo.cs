@@ -28,8 +28,8 @@ namespace CasinoDisp.Selnolix
         {
             get
             {
-                // Also true while the player still exists. The coroutine clears the task but never
-                // clears _demoPlayer, so this stays true until Dispose is called.
+                // Also true while the player still exists. The coroutine clears both the task and
+                // _demoPlayer when the effect finishes.
                 return this._demoTask != null || this._demoPlayer != null;
             }
         }
@@ -66,6 +66,7 @@ namespace CasinoDisp.Selnolix
                 }
 
                 this._demoTask = null;
+                this._demoPlayer = null;
             }
         }
 
@@ -73,8 +74,8 @@ namespace CasinoDisp.Selnolix
         private AEPlayer _demoPlayer = null;
 
         /// <summary>
-        /// The player may be disposed here after the using block has already disposed it, since the
-        /// field is never cleared on normal completion.
+        /// The player is disposed here only if the coroutine was stopped before completion, since the
+        /// field is cleared on normal completion.
         /// </summary>
         public void Dispose()
         {
