@@ -25,6 +25,8 @@ namespace CasinoDisp.Slot
 
         private List<DraveBex.AEPlayer> m_odds_effects = new List<DraveBex.AEPlayer>();
 
+        private List<int> m_odds_ids = new List<int>();
+
         private List<DraveBex.AEPlayer> m_player_reel_waku = new List<DraveBex.AEPlayer>();
 
         public MainCompo1on3(DraveBex.AEPlayer basePlayer, TTS_GeneralStatus generalStatus)
@@ -149,10 +151,14 @@ namespace CasinoDisp.Slot
         {
             ClearBonusPlateLit();
 
-            // Bonus IDs start at 1 and map to list indexes starting at 0. This holds only if every
-            // ID from 1 up to this one had an odds entry, because missing IDs were skipped when
-            // the list was built. An ID of 0 or beyond the list throws.
-            int index = (int)in_bonus_id - 1;
+            // The list index is looked up from the bonus ID recorded when the list was built.
+            // An ID without an odds line lights nothing.
+            int index = m_odds_ids.IndexOf((int)in_bonus_id);
+
+            if(index < 0)
+            {
+                return;
+            }
 
             m_odds_effects[index].Seek(0f);
             m_odds_effects[index].Play();
@@ -278,6 +284,7 @@ namespace CasinoDisp.Slot
                 setOddsLineText(auth_bonus_plate_line, generalStatus, odds);
 
                 m_odds_effects.Add(auth_bonus_plate_line);
+                m_odds_ids.Add(id);
             }
         }
 
@@ -323,6 +330,7 @@ namespace CasinoDisp.Slot
                 }
             }
             m_odds_effects.Clear();
+            m_odds_ids.Clear();
         }
 
         private void updateBonusPlateNumbers_Inner(TTS_GeneralStatus generalStatus)
@@ -337,9 +345,8 @@ namespace CasinoDisp.Slot
             {
                 foreach(var data in m_odds_effects.Select((DraveBex.AEPlayer auth, int idx) => new { auth, idx }))
                 {
-                    // Assumes the list position matches the bonus ID, which holds only if no ID
-                    // was skipped when the list was built.
-                    int id = data.idx + 1;
+                    // The bonus ID recorded for this list position when the list was built.
+                    int id = m_odds_ids[data.idx];
 
                     int odds;
 
