@@ -94,7 +94,7 @@ namespace CasinoDisp.Slot {
         public void Dispose() {
             foreach(var sprite in m_symbol_sprite) {
                 if(sprite != null) {
-                    GameObject.Destroy(sprite);
+                    GameObject.Destroy(sprite.gameObject);
                 }
             }
             m_symbol_sprite[0] = null;
