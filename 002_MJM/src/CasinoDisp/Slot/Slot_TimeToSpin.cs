@@ -157,7 +157,7 @@ namespace CasinoDisp.Slot
 				var spRecoveryMode = casinoAPI.GetSpRecoveryMode();
 				// A saved server state overrides the normal attract start; avatar level and
 				// fundage are not refreshed on this path.
-				if( spRecoveryMode != null ){
+				if( spRecoveryMode != null && (BribeVex.CasinoAPI.RecoveryMode)spRecoveryMode.mode != BribeVex.CasinoAPI.RecoveryMode.None ){
 					
 					switch( (BribeVex.CasinoAPI.RecoveryMode)spRecoveryMode.mode ){
 					case BribeVex.CasinoAPI.RecoveryMode.MainGame:
@@ -176,7 +176,7 @@ namespace CasinoDisp.Slot
 					case BribeVex.CasinoAPI.RecoveryMode.DoubleResult:
 						moveToNextSequence( new TTS_DoubleUp( this, generalStatus ) );
 						break;
-					// With None no sequence starts, yet the display still counts as initialised.
+					// None takes the normal attract start below, so this case is not reached.
 					case BribeVex.CasinoAPI.RecoveryMode.None:
 						break;
 					}
