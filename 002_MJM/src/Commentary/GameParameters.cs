@@ -1259,7 +1259,7 @@ namespace Commentary
 
                 // Compared by tile number only. After an own call the stored tile is PN_NULL, so
                 // the next discard does not count as karagiri.
-                if (in_pd.paiNum == m_current_tsumohai.paiNum)
+                if (!in_is_tsumogiri && in_pd.paiNum == m_current_tsumohai.paiNum)
                 {
                     m_karagiri_count++;
                     isKaragiri = true;
