@@ -389,7 +389,7 @@ namespace Commentary
 				Manager.requestSeatCallVoice(m_dahai_seat, Util.SeatCallKind.CallOfHost, 0.0f, first_flag);
 				first_flag &= ~TalkEntryFlag.PrioChecker;
 				
-				 return( Manager.RequestVoice_WithLoadCheck( CVID.H_SUF_OPPDAHAI_AWASEUCHI, 0.0f, param.m_flag ) );
+				 return( Manager.RequestVoice_WithLoadCheck( CVID.H_SUF_OPPDAHAI_AWASEUCHI, 0.0f, first_flag ) );
 			}
 		}
 
@@ -430,7 +430,7 @@ namespace Commentary
 				Manager.requestSeatCallVoice(m_dahai_seat, Util.SeatCallKind.CallOfHost, 0.0f, first_flag);
 				first_flag &= ~TalkEntryFlag.PrioChecker;
 				
-				return Manager.RequestVoice_WithLoadCheck( CVID.H_SUF_OPPDAHAI_DORA_KABUTTA, 0.0f, param.m_flag );
+				return Manager.RequestVoice_WithLoadCheck( CVID.H_SUF_OPPDAHAI_DORA_KABUTTA, 0.0f, first_flag );
 			}
 		}
 
