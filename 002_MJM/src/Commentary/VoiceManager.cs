@@ -708,8 +708,9 @@ namespace Commentary
 		} 
 
 		/// <summary>
-		/// Queued entries do not play until this is called. An empty queue leaves the manager
-		/// unstarted and returns false.
+		/// Marks the queued entries as started, so that later NeverFollow requests are dropped;
+		/// Update plays a non-empty queue either way. An empty queue leaves the manager unstarted
+		/// and returns false.
 		/// </summary>
 		public bool StartVoice()
 		{
