@@ -1590,9 +1590,10 @@ namespace Commentary
                         }
                         
                         Game.GyakutenInfo.GC tumo_gc = gyakuten_info.GetGyakutenCondition(GyakutenType.TUMO);
-                        // Both bounds start at the opposite extremes: the minimum starts at the
-                        // smallest GC and the maximum at the largest. As a result, an opponent's
-                        // condition only replaces them when it lies outside that range.
+                        // Both bounds start at the opposite extremes of the GC values: the minimum
+                        // at the largest value (GC_1HAN_30FU) and the maximum at the smallest
+                        // (GC_4_YAKUMAN), so the scan below keeps the lowest and the highest
+                        // value among the opponents' conditions.
                         Game.GyakutenInfo.GC ron_gc_min = Game.GyakutenInfo.GC.GC_1HAN_30FU;
                         Game.GyakutenInfo.GC ron_gc_max = Game.GyakutenInfo.GC.GC_4_YAKUMAN;
                         GyakutenType ron_max_gt = GyakutenType.MAX;
