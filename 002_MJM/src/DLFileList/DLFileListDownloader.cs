@@ -67,10 +67,10 @@ namespace DLFileList
     {
       foreach ( var request in request_list ) {
         using ( var www = new WWWWrapper( request.URL, request.TimeOut ) ) {
-          // Waits until done or an error appears; an error before isDone skips the save and,
-          // unlike the isDone branch, sets no IsError.
+          // Waits until done or an error appears; an error before isDone is handled like one
+          // reported after isDone.
           while ( !www.isDone && string.IsNullOrEmpty( www.error ) ) { yield return null; }
-          if ( www.isDone ) {
+          if ( www.isDone || !string.IsNullOrEmpty( www.error ) ) {
             if ( www.error != null ) {
               // An allowed error is ignored: nothing is written and IsError stays false.
               if ( request.IsErrorAllowed ) {
