@@ -32,6 +32,7 @@ namespace DLFileList
         public bool IsDownloading { get; private set; }     //受信中(Bundle,Auth,Others)
         public bool IsError { get; private set; }           //エラー発生しました
         private Coroutine m_dl_task = null;  //コルーチン
+        private IEnumerator m_dl_enum = null;
 
         /// <summary>
         /// Only hides the busy indicator; the download itself runs the same.
@@ -50,7 +51,8 @@ namespace DLFileList
             IsError = false;
 
             //ダウンロードを開始する
-            m_dl_task = CoroutineBeh.StartCoroutine(this.dlTask(reqTarget));
+            m_dl_enum = this.dlTask(reqTarget);
+            m_dl_task = CoroutineBeh.StartCoroutine(m_dl_enum);
         }
 
 		public void Dispose()
@@ -59,6 +61,13 @@ namespace DLFileList
             {
                 CoroutineBeh.StopCoroutine(m_dl_task);
                 m_dl_task = null;
+                IDisposable dlEnum = m_dl_enum as IDisposable;
+                if (dlEnum != null)
+                {
+                    dlEnum.Dispose();
+                }
+                m_dl_enum = null;
+                IsDownloading = false;
             }
 		}
 
