@@ -655,7 +655,7 @@ public class DispConfig : MonoBehaviour {
 
     /// <summary>
     /// Empties only the cut-in tehai, sutehai and nakihai containers. The OFFSETTER children are
-    /// destroyed too, because they sit under tehai and nakihai.
+    /// emptied but kept, because the seat table still returns them.
     /// </summary>
     public static void sweepCutinObjects() {
         for (int i=0; i<SeatMax; ++i) {
@@ -683,6 +683,7 @@ public class DispConfig : MonoBehaviour {
 			if ( l_obj.transform.childCount > 0 ) {
 				sweepChildren(l_obj);
 			}
+			if ( l_obj.name == "OFFSETTER" ) continue;
             UnityEngine.Object.Destroy(l_obj);
         }
     }
