@@ -2217,7 +2217,7 @@ public class DispManager : MonoBehaviour {
 
         bool is_success = false;
 
-        for(int seat = 1; seat < 3; seat++) {
+        for(int seat = 1; seat < 4; seat++) {
             // A seat that has declared a win, other than by nagashi mangan, or that is tenpai at
             // ryukyoku has its hand opened elsewhere, so its tiles are neither laid down nor
             // locked here.
