@@ -841,9 +841,9 @@ namespace DraveBex
 		public static void RestTimeRange(AEU.PlayerBase player)
 		{
 			player.startTime = player.composition.workAreaStart;
-			// endTime takes workAreaDuration directly, while SetTimeRangeByMarker adds its
+			// endTime adds workAreaDuration to the start, as SetTimeRangeByMarker adds its
 			// duration to the start time.
-			player.endTime = player.composition.workAreaDuration;
+			player.endTime = player.composition.workAreaStart + player.composition.workAreaDuration;
 		}
 
 		#endregion
