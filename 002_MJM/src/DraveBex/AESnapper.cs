@@ -68,7 +68,7 @@ namespace DraveBex
                 AEFunctions.SnapToAELayer(parent, layer, self.transform, offsetMtx);
             }
             else
-            if(!transformOnly && inheritColor)
+            if(!transformOnly && !inheritColor)
             {
                 AEFunctions.SnapToAELayer(parent, layer, self, offsetMtx);
             }
