@@ -328,7 +328,7 @@ namespace DraveBex.FileManage
             });
 
             var builtinStreamingAssetDirPath = Application.dataPath;
-            var filePath = string.Format("{0}{1}/{2}/{3}{4}", aeStreamingAssetsPrefix, builtinStreamingAssetDirPath, aeStreamingAssetsPath, Name, aeStreamingAssetsSuffix);
+            var filePath = string.Format("{0}{1}{2}/{3}{4}", aeStreamingAssetsPrefix, builtinStreamingAssetDirPath, aeStreamingAssetsPath, Name, aeStreamingAssetsSuffix);
             IEnumerator loadBuiltinStreamingAssetTask = Task<byte[]>.Create<string>(loadFromStreamingAssetsTask, new Argument(filePath))
                 .ContinueWith<TarFile>(readTarEntryTask)
                 .ContinueWith<AEAuthFileSet>(createAEAuthFileSetTask)
@@ -420,13 +420,25 @@ namespace DraveBex.FileManage
             {
                 using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read,  FileShare.Read, 4096, true))
                 {
-                    // Reads chain through readBytesCB in 4096-byte chunks until a read returns
+                    // Reads 4096-byte chunks one after another until a read returns
                     // zero, appending each chunk to ms.
-                    var ar = fs.BeginRead(readBytes, 0, readBytes.Length, readBytesCB, fs);
+                    var ar = fs.BeginRead(readBytes, 0, readBytes.Length, null, fs);
 
-                    while (!ar.IsCompleted)
+                    while (true)
                     {
-                        yield return new WaitForEndOfFrame();
+                        while (!ar.IsCompleted)
+                        {
+                            yield return new WaitForEndOfFrame();
+                        }
+
+                        var readSize = fs.EndRead(ar);
+                        if (readSize <= 0)
+                        {
+                            break;
+                        }
+
+                        ms.Write(readBytes, 0, readSize);
+                        ar = fs.BeginRead(readBytes, 0, readBytes.Length, null, fs);
                     }
 
                     LoadPath = filePath;
