@@ -118,6 +118,8 @@ namespace DraveBex.SpriteDB {
 					// The shared material takes its texture from the first footage layer with a
 					// file, so every sprite is expected to sit on one atlas.
 					material = new UnityEngine.Material( UnityEngine.Shader.Find("AEAuth/Default") );
+				}
+				if ( material.mainTexture == null ) {
 					material.mainTexture = ct.Texture;
 				}
 			}
