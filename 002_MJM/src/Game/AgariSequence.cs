@@ -183,9 +183,9 @@ namespace Game
 			}
 
 			//終局牌姿データPL更新　来ないとめくれません
-			if (!BribeVex.SpAPI.IsReplayGSE() && !DispManager.IsFinKyokuPlDataReceived())
+			while (!BribeVex.SpAPI.IsReplayGSE() && !DispManager.IsFinKyokuPlDataReceived())
 			{
-				// This waits a single frame, not until the data arrives, and then carries on.
+				// This waits frame by frame until the data arrives.
 				yield return new UnityEngine.WaitForFixedUpdate();
 			}
 
