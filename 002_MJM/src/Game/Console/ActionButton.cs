@@ -571,7 +571,9 @@ namespace Game.Console
 			{
 				if ( m_state == State.ON_PUSHED )
 				{
-					if ( m_aep.currentTime >= m_aep.endTime )
+					// The held animation loops and its release cannot arrive once the touch area
+					// is gone, so a requested deactivate is not made to wait for the end time.
+					if ( m_deactivate_requested || m_aep.currentTime >= m_aep.endTime )
 					{
 						if ( m_deactivate_requested )
 						{
