@@ -168,8 +168,9 @@ namespace Game.Console
                 //  コールバック呼出し
                 if (this._onFinished != null)
                 {
-                    this._onFinished(isCancel);
+                    OnFinishedEffect onFinished = this._onFinished;
                     this._onFinished = null;
+                    onFinished(isCancel);
                 }
 
                 LogWriter.WriteLog("好配牌演出　再生終了");
