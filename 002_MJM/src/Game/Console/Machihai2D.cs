@@ -235,7 +235,10 @@ namespace Game.Console
             float pai_local_x = Mathf.Ceil( -(win_width * 0.5f) + (pai_size.x * 0.5f));
             float pai_local_y = -Mathf.Ceil( win_height * 0.5f - pai_size.y * 0.5f );
             // The row is raised by the lines reserved below it for counts and the tsumo label.
-            pai_local_y += restpai_font_size;
+            if( in_disp_rest )
+            {
+                pai_local_y += restpai_font_size;
+            }
             if( st_tsumoguri )
             {
                 pai_local_y += restpai_font_size;
