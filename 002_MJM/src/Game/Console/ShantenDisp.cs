@@ -93,7 +93,8 @@ namespace Game.Console
 				if(!getFlag)
 				{
 					// When no reading is available, the last count is kept on screen rather than
-					// hiding the panel.
+					// hiding the panel. A hidden panel stays hidden until a count is available.
+					if(!m_shanten_disp.videoActive)	return;
 					cur_shanten		= m_current_shanten;
 				}
 
