@@ -170,8 +170,9 @@ public class Tehai2D
 		 int in_tehai_id
 	)
 	{
-		// Any existing sprite is overwritten without being destroyed, and no plates are made, so
+		// Any existing sprite and plates are released first, and no plates are made, so
 		// selectGetaColor becomes a no-op.
+		if( m_pai != null ) { m_pai.OnDestroy(); }
 		m_pai = GameConsole.spawnPai2D(
 			in_painum,
 			in_pos,
@@ -180,6 +181,8 @@ public class Tehai2D
 			DraveBex.LayoutBase.BOTTOM_LEFT
 		);
 
+		if( m_base_naki_on != null ) { UnityEngine.Object.Destroy( m_base_naki_on.gameObject ); }
+		if( m_base_naki_off != null ) { UnityEngine.Object.Destroy( m_base_naki_off.gameObject ); }
 		m_base_naki_on  = null;
 		m_base_naki_off = null;
 	}
