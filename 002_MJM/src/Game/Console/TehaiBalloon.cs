@@ -81,7 +81,7 @@ namespace Game.Console
                     // The new sprite takes over the old sprite's placement before the old one is
                     // destroyed.
                     ObjDisp.ObjDispUtil.setupToSnatchObject( paimoji.gameObject, m_pai.gameObject, false);
-					UnityEngine.Object.Destroy( m_pai);
+					UnityEngine.Object.Destroy( m_pai.gameObject);
 				}
 				m_pai = paimoji;
 				m_painum = in_painum;
