@@ -64,8 +64,8 @@ namespace Game.Console
 		}
 
 		/// <summary>
-		/// This disposes the wait plates as well as the warning, so any reqWindow call that opens a
-		/// different warning removes every seat plate too.
+		/// This disposes the wait plates as well as the warning. Warning expiry and reqWindow only
+		/// remove the warning and leave the seat plates in place.
 		/// </summary>
 		public void clear()
 		{
@@ -91,6 +91,17 @@ namespace Game.Console
 		}
 
 
+		private void clearWarning()
+		{
+			if(m_mes_box != null)
+			{
+				m_mes_box.Dispose();
+				m_mes_box = null;
+			}
+			m_timer = 0.0f;
+			m_current_type = Type.NONE;
+		}
+
 		public void update()
 		{
 			// A timer of zero or less never counts down, so a window requested with in_time <= 0
@@ -100,7 +111,7 @@ namespace Game.Console
 				m_timer -= Time.deltaTime;
 				if(m_timer <= 0.0f)
 				{
-					clear();
+					clearWarning();
 				}
 			}
 		}
@@ -116,7 +127,7 @@ namespace Game.Console
 				return;
 			}
 
-			clear();
+			clearWarning();
 
 			// The value is negated when applied below, so a positive value places the box below
 			// the pivot. For example, 120 becomes localPosition.y -120 before the hand-area
@@ -210,8 +221,8 @@ namespace Game.Console
             }
             else
 			{
-				// An unlisted type still ran clear() above, so the previous warning and all plates
-				// are gone and the current type is NONE.
+				// An unlisted type still ran clearWarning() above, so the previous warning is
+				// gone and the current type is NONE.
 				return;
 			}
 
