@@ -363,8 +363,9 @@ namespace Game
 			cardInfo.Disp(false);
 
 			// Assumes CardDisplay was built first; Prepare calls makeCardDisplay before
-			// makeCardInfo, and a null CardDisplay here would throw.
-			CardDisplay.SnapInfo(cardInfo, MJM.CardItem.CardPosition.Game);
+			// makeCardInfo, and if no card view was created the info panel is left unsnapped.
+			if (CardDisplay != null)
+				CardDisplay.SnapInfo(cardInfo, MJM.CardItem.CardPosition.Game);
 		}
 
 		private static void makeTouchArea()
