@@ -407,14 +407,14 @@ namespace Game.Player
 						if (remain_furiten > max_tsumo_machi)
 						{
 							maxi = dahai_idx;
-							max_tsumo_machi = dahai_list[maxi].nani_kiru.tump_machi_remain;
+							max_tsumo_machi = remain_furiten;
 						}
-						else if (dahai_list[dahai_idx].nani_kiru.tump_machi_remain == max_tsumo_machi)
+						else if (remain_furiten == max_tsumo_machi)
 						{
 							if (dahai_list[dahai_idx].nani_kiru.max_point > dahai_list[maxi].nani_kiru.max_point)
 							{
 								maxi = dahai_idx;
-								max_tsumo_machi = dahai_list[maxi].nani_kiru.tump_machi_remain;
+								max_tsumo_machi = remain_furiten;
 							}
 
 							if (dahai_list[dahai_idx].nani_kiru.max_point == dahai_list[maxi].nani_kiru.max_point)
@@ -433,7 +433,7 @@ namespace Game.Player
 								if (chk_dora1 < chk_dora2)
 								{
 									maxi = dahai_idx;
-									max_tsumo_machi = dahai_list[maxi].nani_kiru.tump_machi_remain;
+									max_tsumo_machi = remain_furiten;
 								}
 								else
 								{
@@ -442,14 +442,14 @@ namespace Game.Player
 									if (prio1 > prio2)
 									{
 										maxi = dahai_idx;
-										max_tsumo_machi = dahai_list[maxi].nani_kiru.tump_machi_remain;
+										max_tsumo_machi = remain_furiten;
 									}
 								}
 							}
 						}
 					}
 				}
-				if (max_tsumo_machi > 0)
+				if (maxi >= 0 && dahai_list[maxi].nani_kiru.tump_machi_remain > 0)
 				{
 					tenpai_idx = maxi;
 				}
