@@ -1125,6 +1125,7 @@ namespace Game.Player
                         {
                             //  不正データ
                             processStep = 0;
+                            return;
                         }
                         actionState.IsDahaiRequested = true;
                         if (nextCommand == BribeVex.Cmd.ACT_RICHI)
