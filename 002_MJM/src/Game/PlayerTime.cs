@@ -163,7 +163,7 @@ namespace Game
         {
             get
             {
-                return (this.IsActive) ? (this.ThinkTime > currentLimitSec) : false;
+                return (this.IsActive) ? (this.ThinkTime >= currentLimitSec) : false;
             }
         }
 
