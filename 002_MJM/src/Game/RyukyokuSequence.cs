@@ -189,7 +189,7 @@ namespace Game
 					ryukyoku_step = Step.FINISH;
 					break;
 				} else {
-					next = new ReplayContinueSequence(parent);
+					if (!MJM.ReplayUtil.isReplayForceStop()) next = new ReplayContinueSequence(parent);
 					_isFinish = true;
 					ryukyoku_step = Step.FINISH;
 					break;
