@@ -41,7 +41,7 @@ namespace IXRIRO
 		/// <param name="keyBuff"> シードとして利用するデータ </param>
 		static void flipBuffer(byte[] bytes, byte[] keyBuff)
 		{
-			for(var i = 0; i < bytes.Length; i++){
+			for(var i = 0; i < bytes.Length && keyBuff.Length > 0; i++){
 				// シード座標キーを取得
 				var fB = getByte(keyBuff, i);
 				// 入力情報の座標を更新
