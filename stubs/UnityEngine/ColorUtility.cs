@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: ColorUtility, parsing HTML colour strings for real.
+using System;
 using System.Globalization;
 
 namespace UnityEngine
@@ -61,6 +62,13 @@ namespace UnityEngine
             }
             color = new Color(r, g, b, a);
             return true;
+        }
+
+        /// <summary>RRGGBBAA in upper-case hex, without the '#'.</summary>
+        public static string ToHtmlStringRGBA(Color color)
+        {
+            Func<float, int> b = c => (int)Math.Round(Math.Max(0f, Math.Min(1f, c)) * 255f);
+            return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", b(color.r), b(color.g), b(color.b), b(color.a));
         }
     }
 }

@@ -180,9 +180,9 @@ namespace IXRIRO{
             {
                 // Null values become empty fields, CR is dropped and LF is written as the two
                 // characters backslash-n, which SetProperty turns back into a newline for string
-                // properties; commas inside values are not escaped and will shift columns on
-                // reading.
-                var csvColomns = properties.Select(p => (p.GetValue(row, null) ?? string.Empty).ToString().Replace("\r", string.Empty).Replace("\n", "\\n"));
+                // properties; colours are written as hex, as SetProperty reads them; commas inside
+                // values are not escaped and will shift columns on reading.
+                var csvColomns = properties.Select(p => CSVField(p.GetValue(row, null)));
                 string line = string.Join(",", csvColomns.ToArray());
                 sb.AppendLine(line);
             }
@@ -205,6 +205,13 @@ namespace IXRIRO{
         public static bool CSVWriter<T>(T[] _target) where T : class
 		{
             return CSVWriter(_target, typeof(T));
+        }
+
+        private static string CSVField(object _value)
+        {
+            if (_value == null) return string.Empty;
+            if (_value is Color) return ColorUtility.ToHtmlStringRGBA((Color)_value);
+            return _value.ToString().Replace("\r", string.Empty).Replace("\n", "\\n");
         }
 
 		/// <summary>
@@ -335,6 +342,11 @@ namespace IXRIRO{
 		/// </summary>
 		private static void SetProperty<T>(ref T ret, PropertyInfo _info, object _value)
 		{
+			if (!_info.CanWrite)
+			{
+				return;
+			}
+
 			if (_info.PropertyType == typeof(string))
 			{
 				// 文字列に出てくる、'\',と'n'を
