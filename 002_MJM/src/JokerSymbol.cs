@@ -94,8 +94,14 @@ public class JokerSymbol : IDisposable
     /// </summary>
     public void StartAction()
     {
-        // StartAction does not stop a task that is already running; calling it while IsBusy leaves
-        // two coroutines reading the same queue.
+        // StartAction stops a task that is already running, so only one coroutine reads the queue.
+        if(m_action_task != null)
+        {
+            CoroutineBeh.StopCoroutine(m_action_task);
+
+            m_action_task = null;
+        }
+
         clear();
 
         m_action_task = actionTask();
