@@ -60,11 +60,12 @@ public static class KeyboardWrapper
 		if (keyboard.IsActive)
 			keyboard.End();
 
-		// Cleared after the call, so the callback runs at most once per attach.
+		// Cleared before the call, so the callback runs at most once per attach.
 		if (onDetach != null)
 		{
-			onDetach();
+			var callback = onDetach;
 			onDetach = null;
+			callback();
 		}
 	}
 
