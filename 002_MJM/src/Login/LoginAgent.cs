@@ -452,11 +452,12 @@ namespace Login
 			this.PostLoginStatusCode = postLoginStatus;
 			this.StatusMessage = statusMessage;
 
-			// OK_NO_PLAYDATA is missing from this list, so that status ends the login even though
-			// updateAccountData treats it as a save case.
+			// OK_NO_PLAYDATA is in this list, so that status continues the login, matching
+			// updateAccountData, which treats it as a save case.
 			bool postLoginSucceeded =
 				this.PostLoginStatusCode == PostLoginStatusCode.OK ||
 				this.PostLoginStatusCode == PostLoginStatusCode.OK_PENALTY ||
+				this.PostLoginStatusCode == PostLoginStatusCode.OK_NO_PLAYDATA ||
 				this.PostLoginStatusCode == PostLoginStatusCode.OK_PLAY_READY ||
 				this.PostLoginStatusCode == PostLoginStatusCode.OK_PLAY_NOW ||
 				this.PostLoginStatusCode == PostLoginStatusCode.OK_PLAY_CASINO_READY ||
