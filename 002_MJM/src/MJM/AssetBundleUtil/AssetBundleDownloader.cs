@@ -131,6 +131,9 @@ namespace MJM.AssetBundleUtil {
 		 */
 		public IEnumerator download(string in_filename, string in_www_path, string in_local_filename, string in_cache_path, TimeSpan in_timeout) {
 			this.m_is_loading = true;
+			this.m_is_error = false;
+			this.m_error_message = string.Empty;
+			this.m_progress = 0.0f;
 			// The cache directory is created on demand; the file writes below need it to exist.
 			if (!System.IO.Directory.Exists(in_cache_path)) {
 				System.IO.Directory.CreateDirectory(in_cache_path);
@@ -173,6 +176,8 @@ namespace MJM.AssetBundleUtil {
 						dl_done = true;
 						if (e.Error != null) {
 							Debug.LogWarning("failed to download asset bundle(" + e.Error + "):" + dl_filename);
+							this.m_is_error = true;
+							this.m_error_message = "ダウンロードに失敗しました。";
 						}
 						else if (e.Cancelled) {
 							//キャンセル
@@ -204,6 +209,8 @@ namespace MJM.AssetBundleUtil {
 						// in_timeout. Leaving the using block disposes the client.
 						if (time.TotalSeconds > MJM.Network.Addon.timeout_seconds
 							|| time.TotalSeconds > in_timeout.TotalSeconds) {
+							this.m_is_error = true;
+							this.m_error_message = "ダウンロードに失敗しました。\nサーバーの応答がありませんでした。";
 							break;
 						}
 
