@@ -170,6 +170,8 @@ namespace MJM.Avatar
                 {
                     ratingFootage.Layer.videoActive = false;
                     ratingLayer.videoActive = false;
+                    TextureUpdate();
+                    return;
                 }
 
                 ratingFootage.Text = value;
@@ -216,6 +218,7 @@ namespace MJM.Avatar
                 // Showing the avatar hides the special character; SPCharaTexture does the
                 // opposite.
                 spCharaFootage.Layer.videoActive = false;
+                WarningAvatar = false;
                 avatarFootage.Layer.videoActive = true;
 
                 avatarFootage.UpdateTexture(value);
@@ -243,6 +246,7 @@ namespace MJM.Avatar
                     WarningAvatar = true;
                     return;
                 }
+                WarningAvatar = false;
                 avatarFootage.Layer.videoActive = false;
                 spCharaFootage.Layer.videoActive = true;
 
@@ -269,6 +273,7 @@ namespace MJM.Avatar
                 if (bgFootage != null)
                 {
                     bgFootage.UpdateTexture(value);
+                    WarningBG = false;
                     bgFootage.Layer.videoActive = true;
 
                     TextureUpdate();
