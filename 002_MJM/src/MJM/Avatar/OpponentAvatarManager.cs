@@ -133,8 +133,8 @@ namespace MJM.Avatar
                     datas[index] = null;
                 }
             }
-            // A reply that arrives after this point finds currentRequestData null and is ignored
-            // by the guard at the top of each callback.
+            // A reply that arrives after this point is ignored: each request's callback runs only
+            // while the set that sent it is still the current one (ifCurrent).
             if (currentRequestData != null)
             {
                 currentRequestData.Dispose();
@@ -222,24 +222,24 @@ namespace MJM.Avatar
                         // item. Zero means the player's own uploaded avatar is used.
                         if (currentRequestData.CharacterItemID != 0)
                         {
-                            ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Special, ItemCategory.Character, currentRequestData.CharacterItemID, receiveSpAvatarCallback);
+                            ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Special, ItemCategory.Character, currentRequestData.CharacterItemID, ifCurrent(receiveSpAvatarCallback));
                         }
                         else
                         {
-                            ApplicationServerAPI.RequestDownloadAvatar(currentRequestData.UserID, receiveAvatarCallback);
+                            ApplicationServerAPI.RequestDownloadAvatar(currentRequestData.UserID, ifCurrent(receiveAvatarCallback));
                         }
                     }
                     else if (currentRequestData.AvatarWaku == null)
                     {
-                        ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Waku, currentRequestData.WakuItemID, receiveWakuCallback);
+                        ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Waku, currentRequestData.WakuItemID, ifCurrent(receiveWakuCallback));
                     }
                     else if (currentRequestData.AvatarBG == null)
                     {
-                        ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.BG, currentRequestData.BGItemID, receiveBGCallback);
+                        ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.BG, currentRequestData.BGItemID, ifCurrent(receiveBGCallback));
                     }
                     else if (currentRequestData.SurfaceItemID != 0 && currentRequestData.AvatarSurface == null)
                     {
-                        ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, receiveSurfaceCallback);
+                        ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, ifCurrent(receiveSurfaceCallback));
                     }
                 }
             }
@@ -278,6 +278,22 @@ namespace MJM.Avatar
         #region Callback
 
         /// <summary>
+        /// Wraps a reply callback so that it runs only while the set that sent the request is still
+        /// the current one; a reply to a set dropped by Reset is ignored.
+        /// </summary>
+        private static MJM.Network.AvatarParts.ReceiveDownloadAvatarPartsTarCallback ifCurrent(MJM.Network.AvatarParts.ReceiveDownloadAvatarPartsTarCallback callback)
+        {
+            OpponentAvatarData requestData = currentRequestData;
+            return (s, c, t) => { if (requestData == currentRequestData) { callback(s, c, t); } };
+        }
+
+        private static MJM.Network.Userdata.ReceiveDownloadAvatarCallback ifCurrent(MJM.Network.Userdata.ReceiveDownloadAvatarCallback callback)
+        {
+            OpponentAvatarData requestData = currentRequestData;
+            return (s, c, d) => { if (requestData == currentRequestData) { callback(s, c, d); } };
+        }
+
+        /// <summary>
         /// When the special item yields no face texture, or when the retries have run out, this
         /// falls back to the player's uploaded avatar. currentRequestData stays set so that the
         /// next reply continues the same set.
@@ -296,7 +312,7 @@ namespace MJM.Avatar
 
                 if (texture == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatar(currentRequestData.UserID, receiveAvatarCallback);
+                    ApplicationServerAPI.RequestDownloadAvatar(currentRequestData.UserID, ifCurrent(receiveAvatarCallback));
                     return;
                 }
                 else
@@ -312,15 +328,15 @@ namespace MJM.Avatar
 
                 if (currentRequestData.AvatarWaku == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Waku, currentRequestData.WakuItemID, receiveWakuCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Waku, currentRequestData.WakuItemID, ifCurrent(receiveWakuCallback));
                 }
                 else if (currentRequestData.AvatarBG == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.BG, currentRequestData.BGItemID, receiveBGCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.BG, currentRequestData.BGItemID, ifCurrent(receiveBGCallback));
                 }
                 else if (currentRequestData.SurfaceItemID != 0 && currentRequestData.AvatarSurface == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, receiveSurfaceCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, ifCurrent(receiveSurfaceCallback));
                 }
             }
             else
@@ -335,7 +351,7 @@ namespace MJM.Avatar
                 }
                 else
                 {
-                    ApplicationServerAPI.RequestDownloadAvatar(currentRequestData.UserID, receiveAvatarCallback);
+                    ApplicationServerAPI.RequestDownloadAvatar(currentRequestData.UserID, ifCurrent(receiveAvatarCallback));
                     return;
                 }
                 currentRequestData = null;
@@ -362,15 +378,15 @@ namespace MJM.Avatar
 
                 if (currentRequestData.AvatarWaku == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Waku, currentRequestData.WakuItemID, receiveWakuCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Waku, currentRequestData.WakuItemID, ifCurrent(receiveWakuCallback));
                 }
                 else if (currentRequestData.AvatarBG == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.BG, currentRequestData.BGItemID, receiveBGCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.BG, currentRequestData.BGItemID, ifCurrent(receiveBGCallback));
                 }
                 else if (currentRequestData.SurfaceItemID != 0 && currentRequestData.AvatarSurface == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, receiveSurfaceCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, ifCurrent(receiveSurfaceCallback));
                 }
             }
             else
@@ -416,11 +432,11 @@ namespace MJM.Avatar
 
                 if (currentRequestData.AvatarBG == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.BG, currentRequestData.BGItemID, receiveBGCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.BG, currentRequestData.BGItemID, ifCurrent(receiveBGCallback));
                 }
                 else if (currentRequestData.SurfaceItemID != 0 && currentRequestData.AvatarSurface == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, receiveSurfaceCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, ifCurrent(receiveSurfaceCallback));
                 }
             }
             else
@@ -467,7 +483,7 @@ namespace MJM.Avatar
                 // the set on its next call.
                 if (currentRequestData.SurfaceItemID != 0 && currentRequestData.AvatarSurface == null)
                 {
-                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, receiveSurfaceCallback);
+                    ApplicationServerAPI.RequestDownloadAvatarParts(CharacterType.Street, ItemCategory.Surface, currentRequestData.SurfaceItemID, ifCurrent(receiveSurfaceCallback));
                 }
             }
             else
