@@ -113,8 +113,7 @@ namespace MJM.Build
 			}
 
 			/// <summary>
-			/// Only the main add-on stash is moved back here; the Selnolix stash stays where
-			/// moveToStash put it.
+			/// Moves both the main add-on stash and the Selnolix stash back to StreamingAssets.
 			/// </summary>
 			private void dispose()
 			{
@@ -124,6 +123,14 @@ namespace MJM.Build
 				else{
 					Debug.Log("Move stash dir to addon dir");
 					Directory.Move(StashDir,AddonDir);
+				}
+
+				if(!Directory.Exists(SelnolixStashDir)){
+					Debug.LogError(SelnolixStashDir+" not found!");
+				}
+				else{
+					Debug.Log("Move selnolix stash dir to addon dir");
+					Directory.Move(SelnolixStashDir,SelnolixAddonDir);
 				}
 			}
 			
