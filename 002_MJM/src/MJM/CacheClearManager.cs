@@ -126,8 +126,10 @@ namespace MJM
 	        	_completeDialog.OnPush.AddOnceEventListener((btn)=>
 	       	 	{
 					_option.completeCheckDialogDelegate(this);
-	        		_completeDialog.Dispose();
-					_completeDialog=null;
+					if(_completeDialog!=null){
+	        			_completeDialog.Dispose();
+						_completeDialog=null;
+					}
 	       	 	});
 			}
 		}
