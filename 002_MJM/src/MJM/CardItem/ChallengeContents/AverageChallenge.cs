@@ -65,9 +65,9 @@ namespace MJM.CardItem.ChallengeContents
                 return false;
             }
 
-            // While games remain, success must hold even if every remaining game ends in last
-            // place.
-            if (challengeCard.UsedGameNum < challengeCard.BaseGameNum)
+            // While games remain or a counted game is undecided, success must hold even if every
+            // remaining game ends in last place.
+            if (challengeCard.UsedGameNum < challengeCard.BaseGameNum || hasUndecidedScore(challengeCard))
             {
                 return this.isSuccessUnderBaseGameNum(challengeCard);
             }
@@ -92,9 +92,9 @@ namespace MJM.CardItem.ChallengeContents
                 return false;
             }
 
-            // While games remain, failure is declared only when even winning every remaining game
-            // cannot reach the target.
-            if (challengeCard.UsedGameNum < challengeCard.BaseGameNum)
+            // While games remain or a counted game is undecided, failure is declared only when even
+            // winning every remaining game cannot reach the target.
+            if (challengeCard.UsedGameNum < challengeCard.BaseGameNum || hasUndecidedScore(challengeCard))
             {
                 return this.isNoChance(challengeCard);
             }
@@ -185,6 +185,13 @@ namespace MJM.CardItem.ChallengeContents
 
             var average = averageMultipledBy100(scoreList);
             return average > this.TargetAverageMultipledBy100;
+        }
+
+        private static bool hasUndecidedScore(CardItemChallenge card)
+        {
+            return GetScoreList<RankScore>(card)
+                .Take(card.BaseGameNum)
+                .Any(score => score.Rank == RankScore.RankType.Undecided);
         }
 
         protected override IChallengeContents deepClone()
