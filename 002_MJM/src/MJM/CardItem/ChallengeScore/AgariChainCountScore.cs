@@ -43,8 +43,8 @@ namespace MJM.CardItem.ChallengeScore
             }
 
             var contents = card.Contents as ChallengeContents.AgariChainChallenge;
-            // A running chain is treated as success even before it reaches the target.
-            if (this.CurrentChainCount > 0)
+            // A running chain is treated as success once it reaches the target.
+            if (this.CurrentChainCount >= contents.TargetChain)
             {
                 return true;
             }
