@@ -240,6 +240,7 @@ namespace MJM.Delivery
             var tarFiles = new List<TarFile>(urlList.Count);
             var dlFrameCount = new List<int>(urlList.Count);
             bool is_download_error = false;
+            bool is_cancelling = false;
             byte[] download_bytes = null;
             var now_name = string.Empty;
             this.DownloadingCount = 0;
@@ -268,6 +269,11 @@ namespace MJM.Delivery
                     };
                     www.DownloadDataCompleted += delegate (object s, DownloadDataCompletedEventArgs e)
                     {
+                        if (is_cancelling)
+                        {
+                            is_cancelling = false;
+                            return;
+                        }
                         if (e.Error != null)
                         {
                             is_download_error = true;
@@ -345,6 +351,12 @@ namespace MJM.Delivery
                             if (!this.IsSkipDownloadErrorExcepiton)
                             {
                                 throw new ApplicationException("ダウンロードに失敗しました。\nサーバーの応答がありませんでした。");
+                            }
+                            is_cancelling = true;
+                            www.CancelAsync();
+                            while ((is_cancelling || www.IsBusy) && !this.isInterruptRequested)
+                            {
+                                yield return new WaitForEndOfFrame();
                             }
                         }
                         else
