@@ -35,6 +35,7 @@ namespace MJM
       SequenceBase<T> incompletedSequence;
 
       Coroutine mainTask;
+      System.Collections.IEnumerator mainTaskRoutine;
 
       public DownloadAgariEffectItemAssetsDecorator(SequenceBase<T> target, 
                                                     SequenceBase<T> onDownloadIncompletedSequence,
@@ -54,7 +55,8 @@ namespace MJM
         // ダウンロード処理
         if (!isDLDone)
         {
-          mainTask = global::CoroutineBeh.StartCoroutine(dlTask());
+          mainTaskRoutine = dlTask();
+          mainTask = global::CoroutineBeh.StartCoroutine(mainTaskRoutine);
         }
 
         // ダウンロード不要か、ダウンロード処理が終了していたら毎フレーム更新が呼ばれるModelインスタンスを生成
@@ -75,6 +77,12 @@ namespace MJM
           // disposed just below.
           global::CoroutineBeh.StopCoroutine(mainTask);
           mainTask = null;
+          var routineDisposable = mainTaskRoutine as System.IDisposable;
+          if (routineDisposable != null)
+          {
+            routineDisposable.Dispose();
+          }
+          mainTaskRoutine = null;
         }
 
         if (dialog != null)
