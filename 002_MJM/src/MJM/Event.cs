@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Collections;
 
@@ -28,10 +29,10 @@ namespace MJM
 			public string ToJSONString()
 			{
 				Hashtable dic = new Hashtable();
-				// Short date strings drop the time of day, so a round trip through JSON loses
-				// hours and minutes and the result can differ under Equals.
-				dic.Add("StartDate", StartDate.ToShortDateString());
-				dic.Add("EndDate", EndDate.ToShortDateString());
+				// Round-trip date strings keep the time of day, so a round trip through JSON keeps
+				// hours and minutes.
+				dic.Add("StartDate", StartDate.ToString("o"));
+				dic.Add("EndDate", EndDate.ToString("o"));
 				
 				return NewJSON.JsonEncode(dic);
 			}
@@ -44,8 +45,8 @@ namespace MJM
 					var dic = NewJSON.JsonDecode(jsonString) as Hashtable;
 
 					return new ScheduleSettings(
-							DateTime.Parse(JSONUtil.GetStringFromJSON(dic, "StartDate")),
-							DateTime.Parse(JSONUtil.GetStringFromJSON(dic, "EndDate")));
+							DateTime.Parse(JSONUtil.GetStringFromJSON(dic, "StartDate"), null, DateTimeStyles.RoundtripKind),
+							DateTime.Parse(JSONUtil.GetStringFromJSON(dic, "EndDate"), null, DateTimeStyles.RoundtripKind));
 				}
 				catch (Exception e)
 				{
@@ -694,7 +695,8 @@ namespace MJM
 				// bestScoreVariation and treasureChanceResult are not compared; scoreDetail uses
 				// default struct equality through Nullable.Equals.
 				return eventId == other.eventId && syumokuNo == other.syumokuNo
-					&& playerData.Equals(other.playerData) && resultData.Equals(other.resultData)
+					&& playerData.Equals(other.playerData)
+					&& (resultData.HasValue ? other.resultData.HasValue && resultData.Value.Equals(other.resultData.Value) : !other.resultData.HasValue)
 					&& scoreVariation.Equals(other.scoreVariation) && scoreDetail.Equals(other.scoreDetail) && scoreType == other.scoreType;
 			}
 		}
