@@ -786,6 +786,8 @@ namespace MJM.Item
 				if( in_time <= 0.0f )
 				{
 					m_screen.color = in_color;
+					m_fade_timer = 0.0f;
+					m_fade_end = 0.0f;
 				}
 				else
 				{
