@@ -655,6 +655,8 @@ namespace MJM.Item {
             /// ヘッダーを持っているかをチェック
             /// </summary>
             public bool Contains(CardItem.CardItemHeader header) {
+                if (header == null)
+                    return false;
                 var key = makeCacheFileName(header);
 
 				lock(mainThreadTasksLock)
