@@ -26,8 +26,8 @@ namespace MJM
 
                     public PropertyChallengeCardGenTexDB(MJM.CardItem.CardItemChallenge itemHeader, int priority, AEAuthScreenManager aeManager) : base(itemHeader, priority, aeManager)
                     {
-                        // The callback may run after Dispose, in which case the texture is neither
-                        // stored nor set.
+                        // The callback may run after Dispose, in which case the texture is released
+                        // instead of stored and set.
                         LocalItemDB.RequestCardItemImage(itemHeader, (_header, _clipTexture) =>
                         {
                             if (!IsDisposed)
@@ -36,6 +36,10 @@ namespace MJM
                                 texRef = _clipTexture;
                                 // テクスチャを設定する
                                 SetTexture(_clipTexture.Texture);
+                            }
+                            else if (_clipTexture != null)
+                            {
+                                _clipTexture.Dispose();
                             }
 
 

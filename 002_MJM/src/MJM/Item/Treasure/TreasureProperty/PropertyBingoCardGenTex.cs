@@ -22,12 +22,16 @@ namespace MJM.Item.Treasure.TreasureProperty
         {
             LocalItemDB.RequestCardItemImage(itemHeader, delegate (CardItemHeader _header, IClipTexture _clipTexture)
             {
-                // The callback can arrive after Dispose, and in that case the texture is neither
-                // kept nor applied.
+                // The callback can arrive after Dispose, and in that case the texture is released
+                // instead of kept and applied.
                 if (!IsDisposed)
                 {
                     texRef = _clipTexture;
                     SetTexture(_clipTexture.Texture);
+                }
+                else if (_clipTexture != null)
+                {
+                    _clipTexture.Dispose();
                 }
             });
 
