@@ -1234,17 +1234,19 @@ namespace MJM.Item {
         {
             // The tasks run while the lock is held, so a task must not wait on another thread that
             // needs this lock. The same thread can take the lock again, so a task that queues a
-            // new task adds it to the list that is cleared at the end of this call.
+            // new task adds it to a fresh list that runs on the next Update.
             lock (mainThreadTasksLock)
             {
-                mainThreadTasks.ForEach(task => 
+                List<Action> tasks = mainThreadTasks;
+                mainThreadTasks = new List<Action>();
+                tasks.ForEach(task => 
                 {
                     if(task != null)
                     {
                         task();
                     }
                  });
-                mainThreadTasks.Clear();
+                tasks.Clear();
             }
         }
 

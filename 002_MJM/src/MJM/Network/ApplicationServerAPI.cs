@@ -53,11 +53,13 @@ namespace MJM.Network {
         public static void Update() {
             // AddMainThreadTask takes the same lock, so a task queued from another thread while
             // this runs waits until the queue has been cleared. A task that calls
-            // AddMainThreadTask itself re-enters the lock on the same thread. List.ForEach then
-            // throws because the list changed during enumeration.
+            // AddMainThreadTask itself re-enters the lock on the same thread, and its new task
+            // goes to a fresh queue that runs on the next Update.
             lock( mainThreadTasksLock ) {
+                List< Action > tasks = mainThreadTasks;
+                mainThreadTasks = new List< Action >();
                 try {
-                    mainThreadTasks.ForEach( ( task ) => {
+                    tasks.ForEach( ( task ) => {
                         if( task != null ) {
                             task.Invoke();
                         }
@@ -71,7 +73,7 @@ namespace MJM.Network {
                 }
                 finally {
                     // The queue is cleared whether or not a task threw, so no task runs twice.
-                    mainThreadTasks.Clear();
+                    tasks.Clear();
 
                     // This runs inside the task lock, once per Update, and also when a task
                     // failed.
