@@ -58,6 +58,11 @@ namespace MJM.Network
             }
             catch (WebException e)
             {
+                if (e.Status == WebExceptionStatus.RequestCanceled && IsFinish)
+                {
+                    // タイムアウト処理済み
+                    return;
+                }
                 HttpStatusCode stat = (HttpStatusCode)(-1);
                 RecvType res = null;
                 string message = e.ToString();
@@ -121,8 +126,15 @@ namespace MJM.Network
                 HttpWebRequest request = state as HttpWebRequest;
                 if (request != null)
                 {
-                    Receive<RecvType>(HttpStatusCode.RequestTimeout, default(RecvType) ,HttpStatusCode.RequestTimeout.ToString());
                     IsFinish = true;
+                    request.Abort();
+                    ApplicationServerAPI.AddMainThreadTask(
+                            // [UnityAPI]
+                            () =>
+                            {
+                                Receive<RecvType>(HttpStatusCode.RequestTimeout, default(RecvType) ,HttpStatusCode.RequestTimeout.ToString());
+                            }
+                        );
                 }
             }
         }
