@@ -34,7 +34,7 @@ namespace MJM.Network
                              );
 
             System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(SSLServerCertificateValidationChecker.Check);
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls;
+            System.Net.ServicePointManager.SecurityProtocol = (System.Net.SecurityProtocolType)3072 | (System.Net.SecurityProtocolType)768 | System.Net.SecurityProtocolType.Tls;
             HttpWebRequest httpWebRequest = HttpWebRequest_IPv6Fix.Create(apiURL);
             httpWebRequest.Timeout = Settings.TimeoutTimeSec * 1000;
             httpWebRequest.Proxy = HttpWebRequest.GetSystemWebProxy();
