@@ -90,7 +90,7 @@ namespace MJM {
 			// キャラの並び順を決める(ランダムにする)
 			for (int i = 0; i < 4; ++i) {
 				// とりあえず候補からランダムで並ばせる
-				int random = UnityEngine.Random.Range(0, set_chara.Count-1);
+				int random = UnityEngine.Random.Range(0, set_chara.Count);
 				// The chosen candidate is removed below, which prevents the same character from
 				// taking two seats.
 				m_chara_list[i] = set_chara[random];
