@@ -163,6 +163,8 @@ namespace MJM
 		{
 			// Searching from 19 finds the ']' that closes the tag, so the timestamp and tag stay
 			// readable and make up the key.
+			if(str.Length < 19)
+				return str;
 			int xi = str.IndexOf(']', 19) + 1;
 			if(xi < 0)
 				return str;
@@ -277,18 +279,28 @@ namespace MJM
 			string fstr = sr.ReadLine();
 
 			Stream stream = sr.BaseStream;
-			// Only the last 128 bytes are scanned for the last line, which assumes no line is
-			// longer than that.
-			if (stream.Length > 128) {
-				stream.Seek (-128, System.IO.SeekOrigin.End);
-			} else {
-				stream.Seek (0, System.IO.SeekOrigin.Begin);
-			}
-			
+			// The last 128 bytes are scanned for the last line first, and the window doubles
+			// until it holds the whole last line.
+			long back = 128;
 			string lstr = string.Empty;
-			string rstr;
-			while((rstr = sr.ReadLine()) != null) {
-				lstr = rstr;
+			while (true) {
+				if (stream.Length > back) {
+					stream.Seek (-back, System.IO.SeekOrigin.End);
+				} else {
+					stream.Seek (0, System.IO.SeekOrigin.Begin);
+				}
+				sr.DiscardBufferedData();
+				
+				lstr = string.Empty;
+				int n = 0;
+				string rstr;
+				while((rstr = sr.ReadLine()) != null) {
+					lstr = rstr;
+					n++;
+				}
+				if (n > 1 || stream.Length <= back)
+					break;
+				back *= 2;
 			}
 			
 			stream.Close();
