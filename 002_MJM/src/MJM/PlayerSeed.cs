@@ -395,7 +395,7 @@ namespace MJM
             for (int i = 0; i < player_order.Length; i++) { player_order[i] = i; }
             // Sorting by seed text gives each player index a rank that all clients agree on.
             player_sort_from_seed(ref player_order, seed);
-            return player_order[id];
+            return Array.IndexOf(player_order, id);
         }
 
 
