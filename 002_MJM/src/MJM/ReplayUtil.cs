@@ -310,7 +310,7 @@ namespace MJM
 
             string action;
             action = getUrlCommand(splt, "A=");
-            if (action == null) return null;
+            if (action == null || action.Length == 0) return null;
 
             // Replays whose action string starts with 'D' are refused on purpose.
             if (action[0] == 'D') return null;  //2014/12/13 ビビりで投了リプレイ再生を封印
@@ -600,6 +600,7 @@ namespace MJM
             sanma = getUrlCommand(splt, "SA=");
             if (sanma != null)
             {
+                if (sanma.Length < 2) return false;
                 int empty;
                 // The first character is the empty seat as a decimal digit. If it is not a digit,
                 // empty seat 3 is used instead.
@@ -620,8 +621,7 @@ namespace MJM
                 }
 
                 int hon;
-                // The second character must be a decimal digit. sanma must be at least 2
-                // characters long, or Substring throws.
+                // The second character must be a decimal digit.
                 if (!int.TryParse(sanma.Substring(1, 1), out hon)) return false;
 
                 rep1time.setHaiyamaTon(hon);
