@@ -142,7 +142,7 @@ namespace MJM {
                 var tmpBytes = BitConverter.GetBytes(sjisCode);
                 //格納.
                 if(sjisCode <= 255)sjisBytes.Add(tmpBytes[0]);
-                else foreach(var b in tmpBytes) sjisBytes.Add(b); 
+                else { sjisBytes.Add((byte)(sjisCode >> 8)); sjisBytes.Add((byte)(sjisCode & 0xff)); }
             }
             
             return sjisBytes.ToArray();
@@ -158,14 +158,16 @@ namespace MJM {
             while(reader.HasNext8()) {
                 if(reader.HasNext16()) {
                     // 文字コードが存在する確認
-                    var tmpCode = new byte[2] { reader.Get8(), reader.Get8() };
-                    // The pair is checked in the order it was read. For the bytes 5F 81 written
-                    // above, bytes[1]=0x81 is in the lead range and bytes[0]=0x5F is in the trail
-                    // range, so it decodes as 0x815F.
+                    var first = reader.Get8();
+                    var tmpCode = new byte[2] { reader.Get8(), first };
+                    // The first byte read is the lead byte and is stored in bytes[1]. For the bytes
+                    // 81 5F written above, bytes[1]=0x81 is in the lead range and bytes[0]=0x5F is
+                    // in the trail range, so it decodes as 0x815F.
                     if(!isZenkakuSJIS(tmpCode)) {
                         // Not a two-byte character, so the second byte is put back and the first
                         // is converted on its own, with a zero high byte.
                         reader.Back8();
+                        tmpCode[0] = first;
                         tmpCode[1] = 0;
                     }
 
