@@ -74,8 +74,8 @@ namespace MJM {
 			if (LocalStorage.Exist( file_name )) {
 				hash = LocalStorage.Read( file_name );
 				int _work;
-				// Throws if an existing file has no "ctr" entry, because hash["ctr"] is then null.
-				if( Int32.TryParse( hash["ctr"].ToString(), out _work ) ) {
+				// If an existing file has no "ctr" entry, ctr stays 0.
+				if( Int32.TryParse( Convert.ToString( hash["ctr"] ), out _work ) ) {
 					ctr = _work + 1;
 					if( index == 0 ) {
 						// With index 0, at most 16 further writes are kept. Beyond that the call
