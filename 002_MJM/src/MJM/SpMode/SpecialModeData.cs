@@ -116,9 +116,9 @@ namespace MJM.SpMode {
 				RewardTable = rewardTable;
 			}
 			/// <summary>
-			/// Keys are written with the enum name through kv.Key, not through ToJsonKey, so Han1
-			/// is written as "Han1", not "1han". For example {Han1:10, Mangan:50} gives {"Han1":10,
-			/// "Mangan":50}. A null RewardTable throws.
+			/// Keys are written through ToJsonKey, so Han1
+			/// is written as "1han". For example {Han1:10, Mangan:50} gives {"1han":10,
+			/// "mangan":50}. A null RewardTable throws.
 			/// </summary>
 			public string ToJSONString() {
 				return string.Format(
@@ -126,7 +126,7 @@ namespace MJM.SpMode {
 					PrjStringUtil.ConcatWithDelimiter(
 						RewardTable.Select( kv => string.Format(
 							@"""{0}"":{1}",
-							kv.Key,
+							ToJsonKey( kv.Key ),
 							kv.Value ) ),
 						", " ) );
 			}
