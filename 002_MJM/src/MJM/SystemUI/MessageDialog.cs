@@ -86,6 +86,8 @@ namespace MJM.SystemUI
 
     private bool disposed;
 
+    private bool tookPrioritySlot = false;
+
     public EventHandlerObject<ButtonType> OnPush = new EventHandlerObject<ButtonType>();
 
     public MessageDialog(string message, Usage usage, ButtonData customButtonData, params ButtonType[] buttonTypes)
@@ -107,6 +109,7 @@ namespace MJM.SystemUI
         // Example: the first dialog gets 200 (box 201, buttons 203) and the next one gets 210;
         // Dispose subtracts the span again.
         Priority += PrioritySpan;
+        tookPrioritySlot = true;
       }
 
       // ダイアログの土台
@@ -284,8 +287,11 @@ namespace MJM.SystemUI
             }
 
             // Returns this dialog's priority slot. Quit dialogs never took one, so disposing one
-            // still lowers the counter.
-            Priority -= PrioritySpan;
+            // leaves the counter alone.
+            if (tookPrioritySlot)
+            {
+              Priority -= PrioritySpan;
+            }
 
             isDisposed = true;
           }
