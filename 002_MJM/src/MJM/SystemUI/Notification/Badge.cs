@@ -69,7 +69,9 @@ namespace MJM.SystemUI.Notification {
 						// Keeps the badge snapped to the NEW_ARRIVAL__POS layer when the button's
 						// transform changes.
 						targetButton.AEPlayer.OnTransformChanged += delegate (Transform target) {
-							DraveBex.AEFunctions.SnapToAELayer(targetButton.AEPlayer, newArrivalPos, badge.transform);
+							if(badge != null) {
+								DraveBex.AEFunctions.SnapToAELayer(targetButton.AEPlayer, newArrivalPos, badge.transform);
+							}
 						};
 					}
 				}
@@ -93,7 +95,9 @@ namespace MJM.SystemUI.Notification {
 
 							DraveBex.AEFunctions.SnapToAELayer(targetButton.AEPlayer, newArrivalPos, badge.transform);
 							targetButton.AEPlayer.OnTransformChanged += delegate (Transform target) {
-								DraveBex.AEFunctions.SnapToAELayer(targetButton.AEPlayer, newArrivalPos, badge.transform);
+								if(badge != null) {
+									DraveBex.AEFunctions.SnapToAELayer(targetButton.AEPlayer, newArrivalPos, badge.transform);
+								}
 							};
 						}
 					}
