@@ -74,11 +74,10 @@ namespace MJM
 			PaiData.Comparer		comparer = new PaiData.Comparer();
 			Array.Sort( work, comparer );
 
-			// For ANKAN the first sorted tile fills slots 0 and 1, so the fourth sorted entry is
-			// dropped.
+			// For ANKAN the sorted tiles are copied back in order into all four slots.
 			if( this.type == NakiType.ANKAN )
 			{
-				int		j = 0;
+				int		j = 1;
 				this.pai[0] = work[0];
 				for( int i=1; i<this.pai.Length; i++ )
 				{
