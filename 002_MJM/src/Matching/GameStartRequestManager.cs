@@ -140,7 +140,13 @@ namespace Matching
         public static System.Collections.IEnumerator WaitFunc(float seconds)
         {
             log_out("retry timing " + seconds);
+            GetGameStartResponse _response = game_start_response;
             yield return new UnityEngine.WaitForSeconds(seconds);
+            // A newer Request has replaced this run, so this wait no longer drives the machine.
+            if (_response != game_start_response)
+            {
+                yield break;
+            }
             // giveUpGameStart during the wait clears isRunning, so the retry is skipped and the
             // machine ends instead.
             if (isRunning == true)
