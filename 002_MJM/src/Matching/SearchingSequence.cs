@@ -179,12 +179,12 @@ namespace Matching
             base.OnUpdate();
             updateMatching();
             // When the intro ends, its player is destroyed and replaced by the looping map on the
-            // parent. The new player sits at Main priority with Loop wrap, so this check does not
-            // fire a second time.
-            if (matchingAuthPlayer.wrapMode == AEU.WrapMode.ClampForever && matchingAuthPlayer.playState == AEU.PlayState.Paused)
+            // parent. The field is then cleared, so this check does not fire a second time.
+            if (matchingAuthPlayer != null && matchingAuthPlayer.wrapMode == AEU.WrapMode.ClampForever && matchingAuthPlayer.playState == AEU.PlayState.Paused)
             {
                 matchingAuthPlayer.Stop();
                 DraveBex.AEItemCreator.DestroyAEPlayer(matchingAuthPlayer);
+                matchingAuthPlayer = null;
                 parent.matchingAuthPlayer = DraveBex.AEItemCreator.CreateAEPlayar("JAPAN_LOOP", DraveBex.FileSets.MATCHING.JAPANMAP.FileSet, MatchingAEManager.Instance.UserScreenManager);
                 parent.matchingAuthPlayer.wrapMode = AEU.WrapMode.Loop;
                 parent.matchingAuthPlayer.priority = (int)MatchingAEManager.Priority.Main;
@@ -364,17 +364,16 @@ namespace Matching
                 {
                     // If a player drops before the table fills again, the request and the finish
                     // notice are reset and the cancel button comes back for a new search.
-                    if (gameInfoStat == GameInfoStat.WAIT)
-                    {
-                        gameInfoStat = GameInfoStat.NONE;
-                    }
                     if (IsSendFinish || gameInfoStat != GameInfoStat.NONE)
                     {
                         SpAPI.ClrVsPlayerData();
 
                         // 操作ボタン作成
-                        cancelButton = new MatchingCancelButton(); ;
-                        cancelButton.OnPushAnimEnded.AddOnceEventListener(delegate (object sender) { isCancel = isSearchDone = true; cancelReason = PlayCancelReason.USER; });
+                        if (cancelButton == null)
+                        {
+                            cancelButton = new MatchingCancelButton(); ;
+                            cancelButton.OnPushAnimEnded.AddOnceEventListener(delegate (object sender) { isCancel = isSearchDone = true; cancelReason = PlayCancelReason.USER; });
+                        }
 
                         IsSendFinish = false;
                         isWriteMI = false;
