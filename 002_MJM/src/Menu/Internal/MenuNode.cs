@@ -159,7 +159,7 @@ namespace Menu.Internal
 
 			if (buttons != null)
 			{
-				buttons.ForEach(btn => btn.Dispose());
+				buttons.ForEach(btn => { if (btn != null) btn.Dispose(); });
 				buttons.Clear();
 				buttons = null;
 			}
