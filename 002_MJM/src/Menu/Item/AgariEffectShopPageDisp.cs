@@ -144,7 +144,7 @@ namespace Menu.Item
 			UpdatePageNumber(m_current_page, page_max);
 
 			int current_contents_id = 0;
-			foreach (MJM.Item.MedalExchangeShopProduct produce in in_headers)
+			foreach (MJM.Item.MedalExchangeShopProduct produce in (in_headers ?? new MJM.Item.MedalExchangeShopProduct[0]))
 			{
 				// At most NUM_OF_CONTENT buttons are made even if the server returns more rows;
 				// skipped rows do not use a slot.
