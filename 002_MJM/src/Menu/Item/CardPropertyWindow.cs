@@ -382,10 +382,14 @@ namespace Menu.Item
             this.requestWindowDisappear();
 
             this.m_busy_auth = null;
+            bool is_released = this.m_equip_request_status == RequestStatus.Success;
             this.m_equip_request_status = RequestStatus.None;
-            // This runs after the wait whatever the reply was, so the player window drops the
-            // equipped card even when the release failed.
-            this.m_args.m_player_window.ChangeEquipCardItem(null);
+            // This runs after the wait only when the release succeeded, so the player window keeps
+            // the equipped card when the release failed.
+            if (is_released)
+            {
+                this.m_args.m_player_window.ChangeEquipCardItem(null);
+            }
 
             ItemEquipUtil.IsChangingEquip = false;
         }
@@ -505,6 +509,7 @@ namespace Menu.Item
 
             // Resetting the status to None means the next task starts from a known state.
             this.m_busy_auth = null;
+            bool is_discarded = this.m_discard_request_status == RequestStatus.Success;
             this.m_discard_request_status = RequestStatus.None;
 
             // サーバ取得結果を元に、DMで所持済みをClearした結果を反映
@@ -514,7 +519,10 @@ namespace Menu.Item
             // 手前のウインドを閉じるように指定
             this.requestWindowDisappear();
 
-            this.m_args.m_player_window.OnDiscardCardItem(this.m_args.getCardItemHeader());
+            if (is_discarded)
+            {
+                this.m_args.m_player_window.OnDiscardCardItem(this.m_args.getCardItemHeader());
+            }
 
             ItemEquipUtil.IsDiscardingItem = false;
         }
