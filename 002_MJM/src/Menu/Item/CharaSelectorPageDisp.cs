@@ -64,6 +64,7 @@ namespace Menu.Item
         private PlayerInfoWindow m_player_window = null;
         private LoadedVoiceItemDB m_loaded_voice_item_db = null;
         private ItemListLoader m_loader = null;
+        private List<string> m_requested_voice_keys = new List<string>();
 
         bool m_is_default_item_ready = false;
         bool m_is_equip_item_ready = false;
@@ -126,6 +127,15 @@ namespace Menu.Item
         {
             m_my_item_info.clearCurrentMainWindow();
             if (m_loader != null) m_loader.OnDispose();            
+            // Entries still loading are removed, so the next visit requests the voice again.
+            foreach (var key in m_requested_voice_keys)
+            {
+                if (m_loaded_voice_item_db.GetStatus(key) == VoiceLoadInfo.LoadStatus.Loading)
+                {
+                    m_loaded_voice_item_db.RemoveLoadedSound(key);
+                }
+            }
+            m_requested_voice_keys.Clear();
             Dispose();
         }
         public void OnUpdate()
@@ -278,6 +288,7 @@ namespace Menu.Item
                                 // DBにこのアイテムの情報を書き込んでおく
                                 // ダウンロード中は処理を送らないようにする
                                 m_loaded_voice_item_db.AddLoadedSound(plus_voice_key, new VoiceLoadInfo());
+                                m_requested_voice_keys.Add(plus_voice_key);
 
                                 // プラスキャラで、声付きの場合、ダウンロード処理を発行して、終わる。
                                 // 終わったら、本処理を実行する。
