@@ -153,11 +153,12 @@ namespace Menu.Item
 			IsDiscardingItem = false;
 			TmpPlayerWindow = null;
 			TmpMyItemInfo = null;
-			// m_dialog is disposed but not set to null, so the request*Dialog methods that check
-			// for null stay blocked until the field is reassigned.
+			// m_dialog is disposed and set to null, so the request*Dialog methods that check
+			// for null can open a dialog again.
 			if (m_dialog != null)
 			{
 				m_dialog.Dispose();
+				m_dialog = null;
 			}
 			m_recent_player_window_disp_mode = PlayerInfoWindow.DispMode.DEFAULT;
 			tmp_my_item_info = null;
