@@ -233,7 +233,7 @@ namespace Menu.Item
         public bool isDefaultItemLoaded()
         {
             MyDefaultCharaInfo info = getMyDefaultCharaInfo(PreferredCharaType);
-            if (!info.m_is_default_item_loaded) { return false; }
+            if (info == null || !info.m_is_default_item_loaded) { return false; }
 
             return true;
         }
@@ -247,8 +247,8 @@ namespace Menu.Item
         }
 
         /// <summary>
-        /// True only when the list is non-empty, no query is pending, and every listed character's
-        /// default items have finished loading.
+        /// True only when the list is non-empty, no query is pending, and every listed character
+        /// that has default info has finished loading its default items.
         /// </summary>
         public bool isAllChangeableCharactersLoaded()
         {
@@ -258,7 +258,7 @@ namespace Menu.Item
 
             foreach( var type in m_changeable_chara_list) {
                 MyDefaultCharaInfo info = getMyDefaultCharaInfo(type);
-                if (!info.m_is_default_item_loaded) { return false; }
+                if (info != null && !info.m_is_default_item_loaded) { return false; }
             }
 
             return true;
@@ -375,6 +375,7 @@ namespace Menu.Item
                 }
             }
 
+            bool requested = false;
             for ( int i = 0; i < m_wearing_equip.Length; i++) {
                 if (m_wearing_equip[i].m_item_id == 0) { continue; }
 
@@ -388,14 +389,19 @@ namespace Menu.Item
                 } else {
 
                     ItemDispUtil.addNowLoadingEffect(1);
+                    requested = true;
                     LocalItemDB.Request( CurrentCharaType, m_wearing_equip[i].m_equip.Header, onReceiveEquipItemData);
                 }
+            }
+
+            if (!requested) {
+                m_is_equip_item_loaded = true;
             }
         }
 
         /// <summary>
         /// Stores textures for one worn item and marks loading complete once no non-empty texture
-        /// category is still inactive. An empty or missing archive clears that category and skips
+        /// category is still inactive. An empty or missing archive clears that category before
         /// the completion check.
         /// </summary>
         void onReceiveEquipItemData( CharacterType type, ItemHeader header, Prj.Tar.TarFile tarFile)
@@ -409,7 +415,6 @@ namespace Menu.Item
                 entryCreatedTextureArray( textures);
             } else {
                 m_wearing_equip[(int)category].clear();
-                return;
             }
 
             bool loadedAll = true;
@@ -434,7 +439,7 @@ namespace Menu.Item
         public void requestDownloadDefaultItems(CharacterType in_chara_type)
         {
             MyDefaultCharaInfo info = getMyDefaultCharaInfo(in_chara_type);
-            if (info.m_is_default_item_loaded) { return; }
+            if (info == null || info.m_is_default_item_loaded) { return; }
 
             info.requestDownloadDefaultItems();
         }
@@ -442,7 +447,7 @@ namespace Menu.Item
         public void retryDownloadDefaultItems(CharacterType in_chara_type)
         {
             MyDefaultCharaInfo info = getMyDefaultCharaInfo(in_chara_type);
-            if (info.m_is_default_item_loaded) {
+            if (info != null && info.m_is_default_item_loaded) {
                 info.m_is_default_item_loaded = false;
 
                 requestDownloadDefaultItems(in_chara_type);
@@ -493,7 +498,7 @@ namespace Menu.Item
             List<LoadedItemInfo> item_list = new List<LoadedItemInfo>();
 
             MyDefaultCharaInfo info = getMyDefaultCharaInfo(PreferredCharaType);
-            List<ILoadedItem> all_list = info.getLoadedItemList();
+            List<ILoadedItem> all_list = (info != null) ? info.getLoadedItemList() : null;
             if (all_list != null) {
                 foreach( var iitem in all_list) {
                     var linfo = iitem as LoadedItemInfo;
@@ -955,9 +960,9 @@ namespace Menu.Item
                 MyEquipInfo info = getPreferredEquipInfo((ItemCategory)i);
 
                 if (info.m_item_id != m_wearing_equip[i].m_item_id) {
-                    // moveTo clears the source. When the preferred entry is a default item, the
-                    // default character's slot is cleared too.
-                    info.moveTo(m_wearing_equip[i]);
+                    // copyTo keeps the source, so a default item stays in the default character's
+                    // slot; the other sources are cleared below.
+                    info.copyTo(m_wearing_equip[i]);
                 }
 
                 // Worn items must carry no shop location or price, or isShopItem and isShopArticle
