@@ -152,6 +152,7 @@ namespace Menu.Item
 			int page_max = MJM.Item.ItemDispUtil.calcMaxPageNumber(in_total_item_count, NUM_OF_CONTENT);
 			UpdatePageNumber(m_current_page, page_max);
 
+			if(in_headers==null) { OnAllContentsLoadEnd(); }
 			if(in_headers!=null && disp_pos < NUM_OF_CONTENT) {
 				foreach( MJM.Item.MedalExchangeShopProduct md_header in in_headers
 				        ) {
