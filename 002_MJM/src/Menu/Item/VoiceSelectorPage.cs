@@ -152,6 +152,7 @@ namespace Menu.Item
 		private PlayerInfoWindow	m_player_window = null;
 		private LoadedVoiceItemDB	m_loaded_voice_item_db = null;
 		private ItemListLoader		m_loader = null;
+		private List<string>		m_requested_voice_keys = new List<string>();
 		private int					m_nb_system_buttons = 0;
 		private	bool				m_is_voice_list_ready = false;
 		private	bool				m_is_equip_item_ready = false;
@@ -209,6 +210,13 @@ namespace Menu.Item
 			if (m_loader != null) {
 				m_loader.OnDispose();
 			}
+			// Entries still loading are removed, so the next visit requests the voice again.
+			foreach (var key in m_requested_voice_keys) {
+				if (m_loaded_voice_item_db.GetStatus(key) == VoiceLoadInfo.LoadStatus.Loading) {
+					m_loaded_voice_item_db.RemoveLoadedSound(key);
+				}
+			}
+			m_requested_voice_keys.Clear();
 			Dispose();
 		}
 
@@ -386,8 +394,9 @@ namespace Menu.Item
 						}
 					} else if (sp_voice_load_status == VoiceLoadInfo.LoadStatus.Loading) {
 						// Another request is already loading this key. This button is left for
-						// that load's callback, which visits every current button. It is not added
-						// to out_item_list here.
+						// that load's callback, which visits every current button. It is still
+						// added to out_item_list so the list stays aligned with the buttons.
+						out_item_list.Add(loaded_item);
 						continue;
 					} else {
 						if (sp_voice_load_status == VoiceLoadInfo.LoadStatus.Failed) {
@@ -402,6 +411,7 @@ namespace Menu.Item
 						AddonSoundAssetInfo asset_info = CharaVoiceLoader.GetValidVoiceInfo(AddonSoundInfo.SoundGroup.SP_VOICE, sp_voice_id);
 						if (asset_info == null) {
 							isys.SetEquipState(TreasureDisp.EquipStates.NOT_DOWNLOADED_YET);
+							isys.IsLoadFailed = true;
 							VoiceLoadInfo voice_info;
 							if (m_loaded_voice_item_db.TryGetValue(sp_voice_key, out voice_info)) {
 								voice_info.Status = VoiceLoadInfo.LoadStatus.Failed;
@@ -409,6 +419,7 @@ namespace Menu.Item
 							addNoDataVoiceButtonTouchEvent(isys, "PUSHED:" + button_id_for_push_func);
 							isys.IsTouchable = true;
 						} else {
+							m_requested_voice_keys.Add(sp_voice_key);
 							isys.RequestLoadVoice(sp_voice_id, (CharaVoiceLoadFinishEventArgs in_data) => {
 								if (this.IsShutDowned()) {
 									return;
