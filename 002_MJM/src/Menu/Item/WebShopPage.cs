@@ -142,7 +142,7 @@ namespace Menu.Item {
 
 				int? seedIdTonpu = JSONUtil.NoExeption.GetNumberFromJSON(json, "seed_event_id_tonpu") is double _tonpu ? (int?)_tonpu : null;
 				int? seedIdSanma = JSONUtil.NoExeption.GetNumberFromJSON(json, "seed_event_id_sanma") is double _sanma ? (int?)_sanma : null;
-				if (seedIdTonpu.HasValue || seedIdSanma.HasValue) {
+				if (seedIdTonpu.HasValue && seedIdSanma.HasValue) {
 					this.parent.playerInfoWindow.UpdatePlayerProfile_SeedEventID(seedIdTonpu.Value, seedIdSanma.Value);
 				}
 
