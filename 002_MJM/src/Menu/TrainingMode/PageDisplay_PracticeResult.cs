@@ -169,6 +169,7 @@ namespace Menu.TrainingMode
 						// Drawn above the page text, which uses priority 2.
 						main_telop.priority = 7;
 						main_telop.wrapMode = AEU.WrapMode.ClampForever;
+						main_telop.Play();
 						m_main_telop_demo_auth = main_telop;
 
 						// 次のステップ
