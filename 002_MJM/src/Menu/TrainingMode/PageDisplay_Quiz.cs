@@ -117,7 +117,7 @@ namespace Menu.TrainingMode
 
             // Runs every frame, even in WAIT_OK and FINISH. Once the index passes the last page,
             // or the page is not quiz data, the sequence is forced to FINISH.
-            if( m_question_id >= m_page_list.Count ){
+            if( m_page_list == null || m_question_id >= m_page_list.Count ){
                 m_seq_step = SeqStep.FINISH;
                 return;
             }
@@ -699,7 +699,7 @@ namespace Menu.TrainingMode
         public override void Dispose()
         {
             foreach( AEWidget.Impl.RichTextComponent component in m_text_components ){
-                UnityEngine.Object.Destroy( component );
+                UnityEngine.Object.Destroy( component.gameObject );
             }
             base.Dispose();
         }
