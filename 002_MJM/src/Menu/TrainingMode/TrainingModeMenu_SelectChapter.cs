@@ -108,12 +108,12 @@ namespace Menu.TrainingMode
         /// <param name="in_is_error"></param>
         private void LoadChapterEndFunc(List<Training.ChapterData> in_chapter_data_list, bool in_is_error)
         {
-            // On error the exit to the main menu is taken only when next is already set; otherwise
-            // next stays null and this sequence keeps running.
+            // On error the exit to the main menu is taken unless next is already set; otherwise
+            // the sequence already chosen is kept.
             if (in_is_error)
             {
                 //エラー起動
-                if (next != null)
+                if (next == null)
                 {
                     next = Training.Util.ExitToMainMenu(parent);
                 }
