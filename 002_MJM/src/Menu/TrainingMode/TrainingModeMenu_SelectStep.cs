@@ -105,12 +105,12 @@ namespace Menu.TrainingMode
         /// <param name="in_is_error"></param>
         private void LoadChapterEndFunc(List<Training.ChapterData> in_chapter_data_list, bool in_is_error)
         {
-            // As in the chapter menu, the main-menu exit on error is taken only when next is
-            // already non-null.
+            // As in the chapter menu, the main-menu exit on error is taken only when no next
+            // sequence has been chosen yet.
             if (in_is_error)
             {
                 //エラー起動
-                if (next != null)
+                if (next == null)
                 {
                     next = Training.Util.ExitToMainMenu(parent);
                 }
