@@ -62,7 +62,7 @@ namespace Menu
 				// Rich-text objects are not owned by the AE player and must be destroyed here
 				// before the base releases the button.
 				foreach(var text in m_text_components){
-					GameObject.Destroy(text);
+					GameObject.Destroy(text.gameObject);
 				}
 
 				base.Dispose();

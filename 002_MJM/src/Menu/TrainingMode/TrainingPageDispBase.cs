@@ -93,7 +93,7 @@ namespace Menu.TrainingMode
 					// Objects are hidden first because Destroy takes effect only at the end of the
 					// frame.
 					elem.gameObject.SetActive(false);
-					UnityEngine.Object.Destroy(elem);
+					UnityEngine.Object.Destroy(elem.gameObject);
 				}
 				res_list.Clear();
 				m_text_object_dict.Remove(in_rect_layer_name);
@@ -124,7 +124,7 @@ namespace Menu.TrainingMode
 				foreach (var res in elem.Value)
 				{
 					res.gameObject.SetActive(false);
-					UnityEngine.Object.Destroy(res);
+					UnityEngine.Object.Destroy(res.gameObject);
 				}
 				// Lists are emptied in the loop and the dictionary cleared afterwards, since
 				// removing entries while enumerating would throw.
