@@ -110,7 +110,7 @@ namespace Menu
 			{
 				if(in_is_error){
 					
-					if(next != null){
+					if(next == null){
 					next = Training.Util.ExitToMainMenu(parent);
 					}
 				}
@@ -125,7 +125,7 @@ namespace Menu
 			{
 				if(in_is_error){
 					
-					if(next != null){
+					if(next == null){
 						next = Training.Util.ExitToMainMenu(parent);
 					}
 				}
