@@ -509,9 +509,9 @@ public class AgariResult
 	)
 	{
 		int point_ko 
-			= GetOtherPayTumo(sanma, agari_oya, true, honba);
+			= GetOtherPayTumo(sanma, agari_oya, true, 0);
 		int point_oya
-			= GetOtherPayTumo(sanma, agari_oya, false, honba);
+			= GetOtherPayTumo(sanma, agari_oya, false, 0);
 
 		int ret = 0;
 		if(agari_oya)
