@@ -79,6 +79,7 @@ namespace NORLATEC
             this.div_total = src.div_total;
             this.end_shanten = src.end_shanten;
             this.finished = src.finished;
+            this.div_tmp = src.div_tmp != null ? new DivWork(src.div_tmp) : null;
         }
         public void set_end_shanten (int end_shanten)
         {
