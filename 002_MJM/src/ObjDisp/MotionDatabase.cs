@@ -191,8 +191,8 @@ namespace ObjDisp {
 				prefix = "TMO_";
 				suffs = new string[]{"TMO00",};
 				m_tsumo_normal = createMotionArrays(dict,in_minfo,prefix,suffs);
-				// Both fields share one array with a single entry, so indexing it by a rest form
-				// above zero is out of range.
+				// Both fields share one array with a single entry, so the forecast always takes
+				// entry 0, whatever the rest form.
 				m_tsumo_yokoku = m_tsumo_normal;	// ツモ予告は通常ツモと同じやで
 				suffs = new string[]{
 					"GHL001",
@@ -331,7 +331,7 @@ namespace ObjDisp {
 					case TSUMO_LEVEL.GODHAND:
 						return m_tsumo_god[(int)restp];
 					case TSUMO_LEVEL.YOKOKU:
-						return m_tsumo_yokoku[(int)restp];
+						return m_tsumo_yokoku[0];
 					case TSUMO_LEVEL.NORMAL:
 					default:
 						break;
