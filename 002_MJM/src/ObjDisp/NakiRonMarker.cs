@@ -203,7 +203,7 @@ public class NakiRonMarker {
 			if (this.m_gobj_rainbow_outside.activeSelf) {
 				this.m_gobj_rainbow_outside.transform.position = tmp_new_pos;
 				this.m_gobj_rainbow_outside.transform.rotation = Quaternion.identity;
-				this.m_gobj_rainbow_outside.transform.localScale = Vector3.one * 1.5f;
+				this.m_gobj_rainbow_outside.transform.localScale = Vector3.one;
 			}
 		}
 	}
