@@ -303,7 +303,7 @@ return list.ToArray();
 
 
 public GameObject[] getGameObjectArray_WithoutMotion(){
-return getGameObjectArray(MJM.PaiNum.PN_NULL, false, false);
+return getGameObjectArray(MJM.PaiNum.PN_NULL, false, true);
 }
 
 
@@ -317,7 +317,7 @@ if( m_last_naki_set == -1 ) {
 if( m_front[m_last_naki_set] == null ) {
   return;
 }
-m_front[m_last_naki_set].m_motion_now = false;
+m_front[m_last_naki_set].m_motion_now = true;
 }
 
 
