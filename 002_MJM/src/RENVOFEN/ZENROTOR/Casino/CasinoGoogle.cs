@@ -147,32 +147,30 @@ namespace RENVOFEN.ZENROTOR.Casino
 
 		public static bool conv(List<int> dst, string data)
 		{
-			// The length written is the UTF-16 char count, while the reader takes this word as a
-			// byte count. The two agree only for single-byte characters.
-			int size = data.Length;
+			// The length written is the UTF-8 byte count, which the reader takes as a byte count.
+			Byte[] bytes = System.Text.Encoding.UTF8.GetBytes(data);
+			int size = bytes.Length;
 
 			dst.Add(IPAddress.HostToNetworkOrder(size));
-			char[] chars = data.ToCharArray();
 			for (int i = 0; i < (size / 4) * 4; i += 4)
 			{
-				// Encodes four chars at a time from the char offset. The word is added without a
+				// Packs four UTF-8 bytes at a time from the byte offset. The word is added without a
 				// byte-order swap, so its bytes stay in encoding order, matching the unswapped
 				// reader.
-				Byte[] utf8 = System.Text.Encoding.UTF8.GetBytes(chars, i, 4);
-				int c = BitConverter.ToInt32(utf8, 0);	// バイト列のオフセットではなく、char配列のオフセットをわたす。
+				int c = BitConverter.ToInt32(bytes, i);	// バイト列のオフセットをわたす。
 				dst.Add(c);
 			}
 			int rest = (size % 4);
 			if (rest > 0)
 			{
 				Int32 buf = 0;
-				// Leftover chars are packed from the high byte down. For example, a remainder of 2
-				// puts char0<<24 | char1<<16 into one word.
-				int[] rest_shift_tbl = { 24, 16, 8, 0 };
+				// Leftover bytes are packed in host memory order, so they come first in the word's
+				// byte representation, as the reader expects.
+				int[] rest_shift_tbl = BitConverter.IsLittleEndian ? new int[] { 0, 8, 16, 24 } : new int[] { 24, 16, 8, 0 };
 				// 剩余分はビットシフトで構成する。
 				for (int i = 0; i < rest; i++)
 				{
-					buf |= data[size - rest + i] << rest_shift_tbl[i];
+					buf |= bytes[size - rest + i] << rest_shift_tbl[i];
 				}
 				dst.Add((int)buf);
 			}
