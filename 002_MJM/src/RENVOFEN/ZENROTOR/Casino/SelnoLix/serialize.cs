@@ -34,9 +34,9 @@ namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
             // and two data words follow the count. An empty string writes only the count 0. A null
             // string throws at data.Length.
             string work = data;
-            // This is the count of chars, not of encoded bytes, and it is written before any
+            // This is the count of UTF-8 encoded bytes, and it is written before any
             // padding.
-            Int32 length = data.Length;
+            Int32 length = Encoding.UTF8.GetByteCount(data);
             dst.Add(IPAddress.HostToNetworkOrder(length));
             // Rounds the length up to the next multiple of 4, e.g. 1..4 to 4 and 5..8 to 8.
             Int32 xx = (length + 3) / 4 * 4;
@@ -45,15 +45,14 @@ namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
             {
                 work += "\0";
             }
-            char[] datawork = work.ToCharArray();
-            // Each group of four chars becomes one word. These data words are not passed through
+            byte[] datawork = Encoding.UTF8.GetBytes(work);
+            // Each group of four encoded bytes becomes one word. These data words are not passed through
             // HostToNetworkOrder, so their bytes keep string order instead of being swapped like
             // the count.
             for (int i = 0; i < xx; i += 4)
             {
-                byte[] xxx = Encoding.UTF8.GetBytes(datawork, i, 4);
-                // Reads the first four encoded bytes in the machine's own byte order.
-                Int32 xxxx = BitConverter.ToInt32(xxx, 0);
+                // Reads the next four encoded bytes in the machine's own byte order.
+                Int32 xxxx = BitConverter.ToInt32(datawork, i);
                 dst.Add(xxxx);
             }
             return (true);
