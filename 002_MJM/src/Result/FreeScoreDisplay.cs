@@ -736,6 +736,12 @@ namespace Result
 		{
 			sequence = (int)FreeSequence.MOVIE_CM;
 
+			// 入場時にウィンドウが作られていなければここで作る
+			if (movieCMWindow == null)
+			{
+				this.dispMovieCMWindow();
+			}
+
 			// ボタンを押せるようにする
 			enableMovieButton();
 		}
