@@ -288,14 +288,13 @@ namespace Result
 				RankDiff = 0;
 				RankIndex = -1;
 
-				// The indexer throws if no seat was counted, since TopRank is then RANK_4TH and
-				// absent from the map.
-				if (RankToSeat[TopRank] == ResultSeatType.JICHA)
+				// When no seat was counted the map is empty, so RankDiff stays 0 and RankIndex -1.
+				if (RankToSeat.Count > 0 && RankToSeat[TopRank] == ResultSeatType.JICHA)
 				{
 					// 上位の方が自分
 					RankDiff = (int)LastRank - (int)TopRank;
 				}
-				else if (RankToSeat[LastRank] == ResultSeatType.JICHA)
+				else if (RankToSeat.Count > 0 && RankToSeat[LastRank] == ResultSeatType.JICHA)
 				{
 					// 下位の方が自分
 					RankDiff = (int)TopRank - (int)LastRank;
@@ -453,7 +452,7 @@ namespace Result
 				}
 
 				// Each generated rank needs inner plus outer Gen above the previous demotion line,
-				// e.g. with inner 3 and outer 2: promotion 5, 8, 11 and demotion 0, 3, 6.
+				// e.g. with inner 3 and outer 2: promotion 5, 7, 9 and demotion 0, 2, 4.
 				var promotion = prevDemotion + param.SaikyouiInnerGen + param.SaikyouiOuterGen;
 				var display = new DaniData(saikyouLevel).ToString();
 				highDnaiList[i] = new HighDaniList(
@@ -462,7 +461,8 @@ namespace Result
 					prevDemotion,
 					param.SaikyouiInnerGen,
 					param.SaikyouiOuterGen);
-				// The next rank's demotion line sits inner Gen below this rank's promotion.
+				// The next rank's demotion line sits inner Gen below this rank's promotion, so a
+				// promoted player starts the next rank with its inner ring full.
 				prevDemotion = promotion - param.SaikyouiInnerGen;
 				saikyouLevel++;
 			}
