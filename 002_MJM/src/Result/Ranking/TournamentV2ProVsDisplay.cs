@@ -91,7 +91,11 @@ namespace Result.Ranking {
             }
 
             // 位置も調整
-            float plate_height = this.m_plate_list[0].PlateBase.contentSize.y;
+            var first_plate = this.m_plate_list.FirstOrDefault(x => x != null);
+            if (first_plate == null) {
+                return;
+            }
+            float plate_height = first_plate.PlateBase.contentSize.y;
             float offset = plate_height * 1.2f;   // 20パーはマージンを開ける
 
             float start_pos = offset;
