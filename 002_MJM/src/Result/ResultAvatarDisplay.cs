@@ -171,8 +171,12 @@ namespace Result
 		public void SetChipScore(float score, bool chipActive, float chipScore)
 		{
 			this.SetScore(score);
+			if (this.AvatarPlate == null)
+			{
+				return;
+			}
 
-			// This runs without a null check, so it needs both rankPlayer and the SCORE2 layer to
+			// The SCORE2 lookup below runs without a null check, so the SCORE2 layer must
 			// exist.
 			var ffEx = this.rankPlayer.FindTextLayer("SCORE2__TEXT");
 			ffEx.Layer.videoActive = chipActive;
@@ -189,7 +193,7 @@ namespace Result
 
 		public void ChipPlateDisable()
 		{
-			var ffEx = this.rankPlayer.FindTextLayer("SCORE2__TEXT");
+			var ffEx = (this.rankPlayer != null) ? this.rankPlayer.FindTextLayer("SCORE2__TEXT") : null;
 			if (ffEx != null)
 				ffEx.Layer.videoActive = false;
 			
