@@ -207,6 +207,10 @@ namespace Result.ResultDani
 
 		public void SetSoudatuSPTitle(ResultRankType rank, int addGen, int priority)
 		{
+			if (tablePlayer != null)
+			{
+				tablePlayer.Dispose();
+			}
 			tablePlayer =
 				DraveBex.AEItemCreator.CreateAEPlayar(
 					DraveBex.FileSets.RESULT.GAUGE.CompList.SDT_SP,
