@@ -308,7 +308,7 @@ namespace Result.ResultDani
                 expFootage.SpriteFont = new AEW.SpriteFont( this.fontMinusComp );
                 this.fontExpPlusFlag = false;
             }
-            expFootage.Text = HighDaniEvent.WaterToString( exp );
+            this.setGaugeWaterExp( exp );
         }
 
         private void setGaugeWaterExp( int exp )
