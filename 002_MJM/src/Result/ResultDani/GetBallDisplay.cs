@@ -298,8 +298,8 @@ namespace Result.ResultDani
             default:
                 break;
             }
-            // Each state shows its own layer; StopMinus also turns off the BATSU layer, which is
-            // passed with the value false.
+            // Each state shows its own layer; StopMinus also shows the BATSU layer, passed with
+            // erase_other false so that the BALL layer stays shown under it.
             if ( layer != string.Empty )
             {
                 AEU.AEFunctions.SetVisibleLayer( player.composition, layer, true );
