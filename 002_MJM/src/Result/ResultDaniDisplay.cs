@@ -1193,9 +1193,8 @@ namespace Result
             else
             {
                 // Negative exp fills the lower half. For example, exp -20 with a demotion border
-                // of 40 gives 500 - (-0.5)*500... this subtracts a negative ratio, so the result
-                // rises above 500 and is not mirrored below it.
-                setDaniGauge = 500f - (exp / downHigh) * 500f;
+                // of 40 gives 500 + (-0.5)*500 = 250 frames, mirrored below the midpoint.
+                setDaniGauge = 500f + (exp / downHigh) * 500f;
             }
             if (setDaniGauge > 1000f)
             {
