@@ -178,7 +178,7 @@ namespace Result.ResultEffect
 				}
 				// Each part starts 2/15 s after the one before; with five parts the last starts
 				// 8/15 s after the first.
-				playr.Seek(delay);
+				playr.Seek(-delay);
 				playr.Play();
 				delay += delayVal;
 			}
