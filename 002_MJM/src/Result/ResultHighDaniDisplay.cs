@@ -261,6 +261,10 @@ namespace Result {
 			switch ((Sequence)sequence)
 			{
 				case Sequence.Start:
+					mes = "Skip in " + ((Sequence)sequence).ToString();
+					if (messageWindow != null) { messageWindow.Dispose(); messageWindow = null; }
+					if (highDaniEvent.noChangeExp) { IsFinish = true; break; }
+					goto case Sequence.DetailDisp;
 				case Sequence.DetailDisp:
 					mes = "Skip in " + ((Sequence)sequence).ToString();
 					exitDetailDisp();
@@ -307,12 +311,14 @@ namespace Result {
 					exitWaterChange();
 					break;
 				case Sequence.DownStart:
+					initDown10Dan(highDaniEvent.rankDownInfo);
+					goto case Sequence.DownDetailDisp;
 				case Sequence.DownDetailDisp:
 				case Sequence.DownTotalDisp:
 				case Sequence.DownGaugeMove:
 					mes = "Skip in " + ((Sequence)sequence).ToString();
 					// Skipping anywhere in the demotion path jumps to the final exp values.
-					// entryDownStart must already have run initDown10Dan, or the gauge still shows
+					// The DownStart case runs initDown10Dan first, or the gauge would still show
 					// water.
 					exitDownGaugeMove();
 					break;
@@ -788,9 +794,9 @@ namespace Result {
 				{
 					// A class-up halves stones and converts the odd remainder into water. For
 					// example, with 5 stones and 4000 water, 2 remain and the water becomes (4000
-					// + 3*10000)/2 = 17000.
+					// + 1*10000)/2 = 7000.
 					int getBallNumLast = getBallNum / 2; 
-					gaugeWater = (gaugeWater + (getBallNum - getBallNumLast) * 10000) / 2;
+					gaugeWater = (gaugeWater + (getBallNum - getBallNumLast * 2) * 10000) / 2;
 					getBallNum = getBallNumLast; 
 					requestClassChangeMessage(true);
 					delay += 3.0f;
