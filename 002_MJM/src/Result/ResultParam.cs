@@ -768,14 +768,14 @@ namespace Result
         public override string ToString()
         {
             // The message is quoted but not escaped, so a quote inside TimeLimitMessage breaks the
-            // JSON. The boolean is formatted with string.Format rather than ToJsonBooleanString.
+            // JSON. The boolean goes through ToJsonBooleanString.
             return string.Format(
                 "{{\"good_order_score\":{0}, \"ranking\":{1}, \"grade\":{2}, \"time_limit_message\":\"{3}\", \"is_show_ranking_first\":{4}}}",
                 GoodOrderScore == null ? "null" : GoodOrderScore.ToString(),
                 Ranking == null ? "null" : Ranking.ToString(),
                 (int)Grade,
                 TimeLimitMessage,
-                IsShowRankingFirst);
+                MJM.Network.NetworkUtil.ToJsonBooleanString(IsShowRankingFirst));
         }
 
         public class GoodOrderScoreData
