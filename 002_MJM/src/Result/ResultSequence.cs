@@ -1108,6 +1108,7 @@ namespace Result
         {
             if(display != null)
             {
+                SkipManager.SkipEnd();
                 display.Dispose();
                 display = null;
             }
