@@ -227,14 +227,14 @@ namespace Result
 			}
 
 			/// <summary>
-			/// Unlike the private constructor, this one throws if the server sends a null Members,
-			/// Before, After or RankRewardList, since Select and ToArray run on them first.
+			/// A null Members, Before, After or RankRewardList from the server is passed on as
+			/// null, so the private constructor turns it into an empty list.
 			/// </summary>
 			public V2RankingData(GameResultReceiveData.TournamentV2ResultData.V2RankingData networkParam) :
-				this(networkParam.Members.Select(a => new V2MemberData(a)).ToArray(),
-					networkParam.Before.Select(a => new V2RankingElement(a)).ToArray(),
-					networkParam.After.Select(a => new V2RankingElement(a)).ToArray(),
-					networkParam.RankRewardList.ToArray())
+				this(networkParam.Members != null ? networkParam.Members.Select(a => new V2MemberData(a)).ToArray() : null,
+					networkParam.Before != null ? networkParam.Before.Select(a => new V2RankingElement(a)).ToArray() : null,
+					networkParam.After != null ? networkParam.After.Select(a => new V2RankingElement(a)).ToArray() : null,
+					networkParam.RankRewardList != null ? networkParam.RankRewardList.ToArray() : null)
 			{ }
 
 			/// <summary>
