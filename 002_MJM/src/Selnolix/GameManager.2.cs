@@ -167,14 +167,14 @@ namespace Selnolix
 		//
 		private void setModeRequest( GameState state )
 		{
-			// A YakumanBonus request is also passed through the ParenChallenge check below, whose
-			// else branch sends it to SetNormalRequest as well.
+			// A YakumanBonus request goes only to SetBonusRequest; other modes go to the
+			// challenge or normal request.
 			if( this.mGameMode == GameMode.YakumanBonus )
 			{
 				// 役満ボーナス
 				this.SetBonusRequest( state );
 			}
-            if( this.mGameMode == GameMode.ParenChallenge )
+            else if( this.mGameMode == GameMode.ParenChallenge )
 			{
 				// パレンチャレンジ
 				this.SetChallengeRequest( state );
@@ -189,14 +189,14 @@ namespace Selnolix
 		//
 		private void setModeState( GameState state )
 		{
-			// As in setModeRequest, the YakumanBonus case reaches the following if/else as well,
-			// so SetNormalState also runs for it.
+			// As in setModeRequest, the YakumanBonus case runs only SetBonusState and skips the
+			// challenge and normal states.
 			if( this.mGameMode == GameMode.YakumanBonus )
 			{
 				// 役満ボーナス
 				this.SetBonusState( state );
 			}
-            if( this.mGameMode == GameMode.ParenChallenge )
+            else if( this.mGameMode == GameMode.ParenChallenge )
 			{
 				// パレンチャレンジ
 				this.SetChallengeState( state );
