@@ -287,7 +287,7 @@ namespace Selnolix
 		{
 			AssetBundle commonAsset = GetAssetBundle(AssetBundlePath.E000Common);
 			GameObject message = InstantiatePrefab(commonAsset, DataLoadId.Message, EntryId.TopCenterCanvas, true);
-			SetEntry(EntryId.Message, "Message", EntryId.TopCanvas);
+			SetEntry(EntryId.Message, "Message", EntryId.TopCenterCanvas);
 			SetEntry(EntryId.Message_Bt, "LayerMiddle/Waku/ButtonOk",   EntryId.Message);
 			SetEntry(EntryId.Message_Text, "LayerMiddle/Waku/Text",   EntryId.Message);
 			UnityEngine.UI.Text text = GetEntry(EntryId.Message_Text).GetComponent<UnityEngine.UI.Text>();
@@ -728,7 +728,7 @@ namespace Selnolix
 					yield return null;
 				}
 
-				SetAnimeTrigger(EntryId.Telop_Win, -1342879815);
+				SetAnimeTrigger(EntryId.Telop_Down, -1342879815);
 			}
 			else
 			{
@@ -742,7 +742,7 @@ namespace Selnolix
 					}
 					yield return null;
 				}
-				SetAnimeTrigger(EntryId.Telop_Win, -1066611157);
+				SetAnimeTrigger(EntryId.Telop_Down, -1066611157);
 			}
 		}
 
