@@ -180,7 +180,7 @@ namespace Selnolix
                 (MJM.SystemUI.MessageDialog.ButtonType btn) => { is_waiting = false; }
             );
 
-            while (is_waiting)
+            while (is_waiting && m_message_dialog != null)
                 yield return new WaitForEndOfFrame();
             disposeDialog();
 
