@@ -867,6 +867,7 @@ namespace Selnolix
             {
                 NumImage num_image = mSideNumImages[((int)SideNumGrafic.Syanten)];
                 SetImage(wk_BT_shanten, num_image.getImage(num % 10));
+                wk_BT_shanten.SetActive(true);
                 SyantenOn();
             }
             else if ( num <= 0)
