@@ -77,7 +77,7 @@ namespace Selnolix.Mahjong
                     }
                 }
                 int pai_num = GetResiduePai( chk_pai );
-                if ( pai_num <= 1 ) {
+                if ( pai_num <= 1 && jihai_ids.Sum( id => chk_pai[id] ) == pai_num ) {
                     // No leftovers means all 13 kinds are present plus one pair, so any of the 13
                     // completes it.
                     if ( 0 == pai_num ) {
