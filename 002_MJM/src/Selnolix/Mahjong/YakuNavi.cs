@@ -216,22 +216,24 @@ namespace Selnolix.Mahjong{
 					// replaced with 100.
 					value [i] = 100;
 					pai_cnt [id]++;
+				} else {
+					pai_cnt [(int)check_pai [i].mPaiId]++;
 				}
 			}
 
 			// 欲しい牌計算
 			PaiId rain_bow = PaiId.BLANK_ID;
-			// rain_bow is the first non-wind tile seen with a count of two or more; since pai_cnt
-			// only counts winds, this test can only hold for wind ids, so non-wind tiles never set
-			// it.
+			for (int i = 0; i < dai.Length; ++i) {
+				int id = (int)dai [i];
+				if (pai_cnt [id] < 3) {
+					// 足りなければwant
+					want [id] += 100;
+				}
+			}
+			// rain_bow is the first non-wind tile seen with a count of two or more.
 			for (int i = 0; i < check_pai.Length; ++i) {
 				int id = (int)check_pai [i].mPaiId;
-				if(dai.Contains (check_pai [i].mPaiId)) {
-					if (pai_cnt [id] < 3) {
-						// 足りなければwant
-						want [id] += 100;
-					}
-				} else {
+				if(!dai.Contains (check_pai [i].mPaiId)) {
 					// dai以外
 					if (2 <= pai_cnt [id] && !same_flag) {
 						// 2枚以上あり
