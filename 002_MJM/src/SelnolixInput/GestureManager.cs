@@ -126,6 +126,11 @@ namespace SelnolixInput
 							g.delta = eventData.position - info.basePostion;
 							g.deltaTime = ( nowTime - info.baseTime);
 						}
+						else
+						{
+							g.delta = delta;
+							g.deltaTime = ( nowTime - info.baseTime);
+						}
 					}
 
 					// Kept as the previous sample so a later turn can close the segment at this
