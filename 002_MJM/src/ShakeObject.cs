@@ -44,7 +44,7 @@ public class ShakeObject : MonoBehaviour
             init = true;
             basePoint = transform.localPosition;
             Selnolix.GameManager gameManager = Selnolix.GameManager.Instance;
-            if (mainObject == null)
+            if (mainObject == null || underObject == null || sideObject == null)
             {
                 // Without the game manager no canvas can be found, so the error flag stops all
                 // later updates.
@@ -54,7 +54,10 @@ public class ShakeObject : MonoBehaviour
                     return;
                 }
                 // Canvases left empty in the inspector are taken from the game manager's entries.
-                mainObject = gameManager.GetEntry(Selnolix.EntryId.MainCanvas).transform;
+                if (mainObject == null)
+                {
+                    mainObject = gameManager.GetEntry(Selnolix.EntryId.MainCanvas).transform;
+                }
             }
             if(underObject == null)
             {
