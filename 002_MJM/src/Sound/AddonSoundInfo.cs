@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using ZENROTOR;
@@ -175,7 +176,7 @@ namespace Sound
                 }
                 else if (get_target.StartsWith("rewindTime:")) {
                     // ループ時のリワインド位置情報設定
-                    if (float.TryParse(get_content, out rewindTime) == false) {
+                    if (float.TryParse(get_content, NumberStyles.Float, CultureInfo.InvariantCulture, out rewindTime) == false) {
                         // floatへの変換失敗は0とする
                         rewindTime = 0;
                     }

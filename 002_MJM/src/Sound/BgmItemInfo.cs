@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using UnityEngine;
 
 namespace Sound {
@@ -130,7 +131,7 @@ namespace Sound {
 					}
 				} else if(key_name == "rewindTime") {
 					float value;
-					if(float.TryParse(str_value, out value)) {
+					if(float.TryParse(str_value, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) {
 						bgm_info.REWIND_TIME = value;
 					} else {
 						error_occur = true;
