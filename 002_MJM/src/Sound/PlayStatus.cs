@@ -262,7 +262,7 @@ namespace Sound
                             {
                                 // Without a clip after the delay, the sound finishes rather than
                                 // waiting forever.
-                                m_step = Step.FINISH;
+                                stop();
                             }
                         }
                     }
@@ -280,10 +280,10 @@ namespace Sound
                     if (!m_audio_source.loop)
                     {
                         // 1シーンの再生
-                        var playing = true;
+                        var playing = !m_is_paused;
                         // A non-looping sound ends when the source stops playing, or when the
                         // timeout set in reqPlay runs out.
-                        if (!m_audio_source.isPlaying)
+                        if (playing && !m_audio_source.isPlaying)
                         {
                             // 1シーンの再生終了
                             stop();
