@@ -46,8 +46,11 @@ namespace Sound {
 				return false;
 			}
 
-			// Unlike the other add methods, a duplicate name makes Dictionary.Add throw, and a
-			// non-AudioClip asset makes the cast throw.
+			if( m_dict.ContainsKey( obj_clip.name ) ) {
+				return true;
+			}
+
+			// Unlike the other add methods, a non-AudioClip asset makes the cast throw.
 			m_clips.Add( (AudioClip)obj_clip );
 			m_dict.Add( obj_clip.name, m_clips.Count - 1 );
 
