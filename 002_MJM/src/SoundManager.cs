@@ -1609,10 +1609,16 @@ public class SoundManager : MonoBehaviour
 			// BGMを再生
 			if (t_info.WRAP_TYPE == AddonSoundInfo.WrapType.INTRO_LOOP)
 			{
-                // Intro-loop addon BGM is played from the item BGM set, not the scene BGM set.
-                // This matches addAddonSound only when the info's group is BGM_ITEM. Otherwise the
-                // clip sits in scene BGM, and this request returns 0.
-                t_unique_id = requestItemBGM_IntroLoop(in_sound_name, in_source_category, in_delay_time, in_end_delegate, t_info.REWIND_TIME, in_stop_sound);
+                // Intro-loop addon BGM is played from the set addAddonSound stored it in: the item
+                // BGM set when the info's group is BGM_ITEM, and the scene BGM set otherwise.
+                if (t_info.GROUP == AddonSoundInfo.SoundGroup.BGM_ITEM)
+                {
+                    t_unique_id = requestItemBGM_IntroLoop(in_sound_name, in_source_category, in_delay_time, in_end_delegate, t_info.REWIND_TIME, in_stop_sound);
+                }
+                else
+                {
+                    t_unique_id = requestSceneBGM_IntroLoop(in_sound_name, in_source_category, in_delay_time, in_end_delegate, t_info.REWIND_TIME, in_stop_sound);
+                }
 			}
 			else if (t_info.WRAP_TYPE == AddonSoundInfo.WrapType.LOOP)
 			{
