@@ -164,11 +164,14 @@ public class TestDraveBexFileManager : MonoBehaviour
 				this.loadFromAuthPlayer = null;
 			}
 			// The manager is created only on the F press, so pressing G before F leaves it null.
-			this.loadFromFileManager.Unload();
-			UnityEngine.Debug.Log("Unload (loadFrom) requested.");
-			while (this.loadFromFileManager.IsLoaded)
+			if (this.loadFromFileManager != null)
 			{
-				yield return new WaitForEndOfFrame();
+				this.loadFromFileManager.Unload();
+				UnityEngine.Debug.Log("Unload (loadFrom) requested.");
+				while (this.loadFromFileManager.IsLoaded)
+				{
+					yield return new WaitForEndOfFrame();
+				}
 			}
 			yield return new WaitForSeconds(0.5f);
 		}
