@@ -44,6 +44,10 @@ namespace TestScene.SceneLoader
             {
                 yield return new UnityEngine.WaitForEndOfFrame();
             }
+            if (!this.isGenerateSucceeded)
+            {
+                yield break;
+            }
 
 			// アカウントファイル作成
 			AccountFileWriter writer = new AccountFileWriter();
@@ -66,14 +70,15 @@ namespace TestScene.SceneLoader
         }
 
         bool isIDGenerated = false;
+        bool isGenerateSucceeded = false;
         string id = string.Empty;
         string pass = string.Empty;
         /// <summary>
-        /// The success and status arguments are not checked, so whatever strings arrive are treated
-        /// as the generated ID and password.
+        /// The success flag is recorded so that no account file is written when generation fails.
         /// </summary>
         private void onReceive(bool success, HttpStatusCode statusCode, string mjmID , string password)
         {
+            this.isGenerateSucceeded = success;
             this.id = mjmID;
             this.pass = password;
             this.isIDGenerated = true;
