@@ -27,6 +27,8 @@ public class TouchAreaBeh : MonoBehaviour
 
 	public Rect rect = new Rect(0,0,100,100);
 
+	private bool started;
+
 	protected virtual void TouchEventInit()
 	{
 		collider2d = new RectCollider(rect);
@@ -56,6 +58,7 @@ public class TouchAreaBeh : MonoBehaviour
 	{
 		// Registers in Start, after every Awake, so all areas exist first.
 		TouchManager.AddTouchArea(touchArea, TouchAreaGroupName.System);
+		started = true;
 	}
 
 	public virtual void TouchAreaUpdate()
@@ -75,9 +78,13 @@ public class TouchAreaBeh : MonoBehaviour
 	protected virtual void OnEnable()
 	{
 		TouchAreaUpdate();
+		if (started)
+			TouchManager.AddTouchArea(touchArea, TouchAreaGroupName.System);
 	}
 
 	protected virtual void OnDisable()
 	{
+		if (started)
+			TouchManager.RemoveTouchArea(touchArea);
 	}
 }
