@@ -27,6 +27,7 @@ namespace TouchWrapper.Impl
                 if (target != null)
                 {
                     RandomTouch n = target.clone();
+                    touches.Remove(n);
                     switch (target.Phase)
                     {
                         case TouchPhase.Began:
