@@ -253,7 +253,7 @@ namespace Tournament
 
             // アバター情報の入ったプレートを拾って反映させましょう
             // 見つからないのは残念なこと、ダウンロード中にキャンセルされると、こういうこともあるかもしれない
-            var plate_data = m_avatar_list.Find(x => x.UserID == in_avatar_info.UserID);
+            var plate_data = m_avatar_list.FindLast(x => x.UserID == in_avatar_info.UserID);
             if (plate_data != null)
             {
                 // ニックネーム
@@ -445,7 +445,7 @@ namespace Tournament
         /**
         * @brief 破棄する
         */
-        public void Dispose() // うっかり実装してないと嫌な思いしますよ
+        public virtual void Dispose() // うっかり実装してないと嫌な思いしますよ
         {
             // Set first so that a server response arriving later returns early.
             m_is_disposed = true;
@@ -485,14 +485,15 @@ namespace Tournament
         /// </summary>
         int m_loading_effect_count;
         float m_timeout_timer;
+        readonly float m_timeout_time;
         readonly bool m_is_disp_loading_effect;
 
         public AvatarPlateLoader_Advanced(bool in_is_disp_loading_effect = true, float in_timeout_time = 5.0f)
         {
             m_is_disp_loading_effect = in_is_disp_loading_effect;
-            // A single shared countdown, started at construction rather than per CreateAvatars
-            // call. With the default of 5 seconds, plates created 6 seconds after construction
-            // become ready on the first Update.
+            // A single shared countdown, started at construction and restarted by each
+            // CreateAvatars call.
+            m_timeout_time = in_timeout_time;
             m_timeout_timer = in_timeout_time;
         }
 
@@ -517,6 +518,7 @@ namespace Tournament
             // The base returns its cumulative list. Plates from earlier calls are reset to not
             // ready as well, and add a second loading effect each.
             base.CreateAvatars(in_user_info_list, in_cache_round_id);
+            m_timeout_timer = m_timeout_time;
 
             foreach (var plate in AvatarPlateList)
             {
@@ -555,10 +557,10 @@ namespace Tournament
         }
 
         /// <summary>
-        /// Hides the base Dispose with new, so this cleanup runs only when the object is typed as
-        /// AvatarPlateLoader_Advanced and not through IDisposable or a base reference.
+        /// Overrides the base Dispose, so this cleanup also runs through IDisposable or a base
+        /// reference.
         /// </summary>
-        public new void Dispose()
+        public override void Dispose()
         {
             base.Dispose();
 
