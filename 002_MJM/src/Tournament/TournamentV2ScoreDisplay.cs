@@ -565,6 +565,10 @@ namespace Tournament{
         }
 
         private void disposeProVsDisp() {
+            if (m_pro_vs_display != null) {
+                m_pro_vs_display.Dispose();
+                m_pro_vs_display = null;
+            }
             if (m_pro_vs_title_auth != null) {
                 m_pro_vs_title_auth.Dispose();
                 m_pro_vs_title_auth = null;
