@@ -52,6 +52,7 @@ namespace Trajectory
             }
 
             int prevIndex = mPlayIndex;
+            bool prevDrawn = prevIndex >= 0;
             if (prevIndex < 0)
             {
                 prevIndex = 0;
@@ -109,6 +110,7 @@ namespace Trajectory
                     {
                         mFrameZoomLists.Clear();
                         mFrameLists.Clear();
+                        prevDrawn = false;
                     }
                     // index
                     mPlayPartsIndex = mPartsLists.Count - 1;
@@ -128,7 +130,7 @@ namespace Trajectory
                 {
                     // Fires events for every frame skipped since the last tick, so sounds and
                     // triggers are not lost when a tick covers several frames.
-                    for (int i = prevIndex; i < mPlayIndex; ++i)
+                    for (int i = prevDrawn ? prevIndex + 1 : prevIndex; i < mPlayIndex; ++i)
                     {
                         tm.updateFrame(mFrameLists[i], mFrameZoomLists[i], mCriSource);
                     }
