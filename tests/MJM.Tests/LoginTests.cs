@@ -82,5 +82,21 @@ namespace MJM.Tests
             Assert.Equal(LoginStatusCode.NG_ID_PASS, agent.LoginStatusCode);
             Assert.Equal(PostLoginStatusCode.Unknown, agent.PostLoginStatusCode);
         }
+
+        [Fact]
+        public void AnAccountWithoutPlayDataEndsItsLoginForTheSignUp()
+        {
+            // a generated account whose sign-up was left after the licence, before its play data, logged in as a program starts (no event info yet)
+            string id = null, password = null;
+            ApplicationServerAPI.RequestGenerateAccount((ok, status, mjmID, pw) => { id = mjmID; password = pw; });
+            Wait(() => id != null);
+            bool agreed = false;
+            ApplicationServerAPI.RequestLicenseAgreement(LogIn(id, password).LicenseAgreeKey, (ok, status, code) => agreed = ok);
+            Wait(() => agreed);
+            typeof(ApplicationServerAPI).Assembly.GetType("MJM.Event.EventManager")
+                .GetField("eventInfoManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            var agent = LogIn(id, password);  // ends, so that the Login scene goes on to Regist
+            Assert.Equal(PostLoginStatusCode.OK_NO_PLAYDATA, agent.PostLoginStatusCode);
+        }
     }
 }
