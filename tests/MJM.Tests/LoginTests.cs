@@ -98,5 +98,22 @@ namespace MJM.Tests
             var agent = LogIn(id, password);  // ends, so that the Login scene goes on to Regist
             Assert.Equal(PostLoginStatusCode.OK_NO_PLAYDATA, agent.PostLoginStatusCode);
         }
+
+        /// <summary>
+        /// The play log that a login sends when the server asks for it (PlayLog.getUploadLog) holds the lines that the
+        /// game logged and flushed: one of two lines, and lines longer than 128 bytes, the file's last among them.
+        /// </summary>
+        [Fact]
+        public void ThePlayLogHoldsWhatWasLogged()
+        {
+            var begin = DateTime.Now.AddSeconds(-2);
+            var longText = string.Join(" ", Enumerable.Repeat("ron by player 2", 12));
+            PlayLog.AppendLine("LOGINTEST", "first line\nnext");
+            for (int line = 0; line < 40; line++) PlayLog.AppendLine("LOGINTEST", longText);
+            PlayLog.Flush();
+            var log = PlayLog.getUploadLog(new[] { "LOGINTEST" }, begin, DateTime.Now.AddSeconds(2), 100000);
+            Assert.Contains("[LOGINTEST]first line", log);
+            Assert.Contains("[LOGINTEST]" + longText, log);
+        }
     }
 }
