@@ -25,11 +25,15 @@ namespace MJM.Tests
 
         static void LogInNewAccount()
         {
+            LogInNewAccount(new CharacterAvatar { Type = CharacterType.Street, HeadItemID = 1003, AcceItemID = 1004, InnerItemID = 1008 });
+        }
+
+        static void LogInNewAccount(CharacterAvatar avatar)
+        {
             string id = null, password = null;
             bool created = false;
             ApplicationServerAPI.RequestGenerateAccount((ok, status, mjmID, pw) => { id = mjmID; password = pw; });
             LoginTests.Wait(() => id != null);
-            var avatar = new CharacterAvatar { Type = CharacterType.Street, HeadItemID = 1003, AcceItemID = 1004, InnerItemID = 1008 };
             ApplicationServerAPI.RequestCreatePlaydata(id, password, "jiro", (Region)3, avatar, (ok, status, made, fox) => created = ok && made);
             LoginTests.Wait(() => created);
             LoginTests.LogIn(id, password);
@@ -46,6 +50,16 @@ namespace MJM.Tests
             LoginTests.Wait(() => info.isEquipAndDefaultItemLoaded());
             Assert.Equal(1004u, info.getCurrentEquipItemID(ItemCategory.Acce));
             Assert.Equal(1003u, info.getDefaultItemHeader(ItemCategory.Head).ID);
+        }
+
+        /// <summary>An avatar that wears no part: the worn items count as loaded, as the closet's and the selectors' pages wait for.</summary>
+        [Fact]
+        public void TheWornItemsLoadWhenNoPartIsWorn()
+        {
+            LogInNewAccount(new CharacterAvatar { Type = CharacterType.Street });
+            var info = new Menu.Item.MyItemInfo();
+            info.requestDownloadEquipItems();
+            LoginTests.Wait(() => info.isEquipItemLoaded());
         }
 
         /// <summary>An exchange that the account's medals can't pay is refused by the server, and nothing is taken.</summary>
