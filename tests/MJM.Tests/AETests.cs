@@ -39,5 +39,27 @@ namespace MJM.Tests
             EngineLoop.Run(10);
             Assert.Equal(1, ends);
         }
+
+        [Fact]
+        public void ALoopingCompositionFiresItsStartMarkerOnEveryLoop()
+        {
+            var screen = new GameObject("screen").AddComponent<AEAuthScreenManager>();
+            var player = new GameObject("player").AddComponent<AEAuthPlayer>();
+            player.manager = screen;
+
+            var comp = new AE.Impl.Composition();
+            comp.duration = 0.25f; comp.frameRate = 60; comp.width = 200; comp.height = 100;
+            comp.markers = new System.Collections.Generic.List<AE.Marker> { new AE.Marker { time = 0, comment = "start" } };
+            player.composition = comp;
+            player.wrapMode = DraveBex.WrapMode.Loop;
+            int loops = 0, starts = 0;
+            player.PlayLooped += s => loops++;
+            player.CompositionMarker += (s, c, m) => starts++;
+            player.Play();
+
+            Assert.True(EngineLoop.RunUntil(() => loops == 3, 120));
+            EngineLoop.Run(2);
+            Assert.Equal(4, starts);
+        }
     }
 }

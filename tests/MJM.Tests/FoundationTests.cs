@@ -63,6 +63,13 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void JsonWithAClosingBraceInAStringIsStillIndented()
+        {
+            var text = MJM.JSONUtil.MakeIndentFormattedJSONString("{\"nickname\":\"ton}\",\"chip\":1200}");
+            Assert.Equal("{\"nickname\":\"ton}\",\"chip\":1200}", text.Replace("\n", "").Replace(" ", ""));
+        }
+
+        [Fact]
         public void JsonGettersThrowOnAMissingKeyWhereTheNoExceptionOnesAnswerNull()
         {
             var json = MJM.JSONUtil.ToJSONObject("{\"chip\":\"many\"}");
@@ -129,6 +136,22 @@ namespace MJM.Tests
             Assert.True(EngineLoop.RunUntil(() => finished == 1, 60));
             Assert.Equal(26, task.Result);
             Assert.Null(task.Error);
+        }
+
+        static IEnumerator Step(Action done) { yield return null; done(); }
+
+        [Fact]
+        public void CoroutineTaskChainStopsWhenItsInterrupterAsks()
+        {
+            bool quit = false;
+            int later = 0, finished = 0;
+            var task = Task.Create(() => Step(() => quit = true)).InterruptOn(() => quit)
+                .ContinueWith(() => Step(() => later++));
+            var runner = new GameObject("runner").AddComponent<Runner>();
+            runner.StartCoroutine(task.OnComplete(() => finished++));
+            Assert.True(EngineLoop.RunUntil(() => finished == 1, 60));
+            EngineLoop.Run(5);
+            Assert.Equal(0, later);
         }
     }
 }
