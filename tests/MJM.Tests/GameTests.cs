@@ -135,6 +135,23 @@ namespace MJM.Tests
                     using (var w = new StreamWriter(zip.CreateEntry(e).Open())) w.Write(content);
         }
 
+        /// <summary>The commentary counts the discard of the tile just drawn as a tsumogiri, not as a karagiri (the same tile out of the hand).</summary>
+        [Fact]
+        public void DiscardingTheDrawnTileIsNoKaragiri()
+        {
+            var players = new Game.Player.PlayerBase[4];
+            players[0] = new Game.Player.TsumogiriCPUPlayer(0, NORLATEC.MahjongDefine.Kaze.Ton, NORLATEC.MahjongDefine.Kaze.Ton, 0, false);
+            var table = new GameParameters(GameParameters.StartupMode.Default);
+            table.setBaseParameters(new Game.BaManager(NORLATEC.MahjongDefine.Kaze.Ton, 0), players);
+            table.resetOnInitKyoku();
+            var drawn = new PaiData(PaiNum.PN_PIN_2);
+            table.onTsumo(0, drawn, ObjDisp.TSUMO_LEVEL.NORMAL);
+            table.onDahai(0, drawn, false, true);
+            Assert.True(table.LatestDahaiInfo.IsTsumogiri);
+            Assert.False(table.LatestDahaiInfo.IsKaragiri);
+            Assert.Equal(0u, table.MyKaragiriCount);
+        }
+
         /// <summary>The opening judge names the round from the table the commentary reads (Manager.GameParam's BaManager).</summary>
         [Fact]
         public void OpeningCommentaryAnnouncesTheRoundOnTheTable()
