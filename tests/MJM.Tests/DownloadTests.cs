@@ -48,5 +48,21 @@ namespace MJM.Tests
             Assert.Single(kept);
             Assert.Equal(File.ReadAllBytes(Path.Combine(addonFolder, "a.addon")), File.ReadAllBytes(kept[0]));
         }
+
+        /// <summary>A list that the server doesn't send within the request's time-out is a failed download.</summary>
+        [Fact]
+        public void AListNotSentInTimeIsAnError()
+        {
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/list";
+                var list = new DLFileListDownloader(new List<DLFileListDownloader.ReqArgs> { new DLFileListDownloader.ReqArgs(url, Util.GetOnlineAddonDLFileListFullPath(), false, TimeSpan.FromSeconds(1)) });
+                LoginTests.Wait(() => list.IsFinished);
+                Assert.True(list.IsError);
+            }
+            finally { silent.Stop(); }
+        }
     }
 }
