@@ -95,6 +95,9 @@ namespace MJM.Tests
             var far = Hand13.ToArray();
             far[0] = PaiId.TON; far[5] = PaiId.HAKU;
             Assert.DoesNotContain(true, SearchAgariPai.SearchAgari(Tiles(far)));
+
+            // twelve orphans and a simple tile: the missing orphan completes nothing
+            Assert.DoesNotContain(true, SearchAgariPai.SearchAgari(Tiles(Orphans.Take(12).Concat(new[] { PaiId.MANZU_5 }).ToArray())));
         }
     }
 }

@@ -34,5 +34,24 @@ namespace MJM.Tests
             EngineLoop.Frame();
             Assert.Null(se.GetComponent<CriAtomSource>());
         }
+
+        [Fact]
+        public void PausedSoundStaysUntilItIsResumed()
+        {
+            var source = new GameObject("sound").AddComponent<AudioSource>();
+            source.clip = AudioClip.Create("JG_RON", 44100, 1, 44100, false);
+            bool ended = false;
+            var status = new Sound.PlayStatus(1, "JG_RON", source, SoundManager.SourceCategory.SE_2D, SoundManager.SoundLayer.DEFAULT, 0f, () => ended = true, 0f, 0f);
+            Assert.Equal(Sound.PlayStatus.Step.PLAY, status.step);
+
+            status.setPauseFlag(true);
+            EngineLoop.Frame();
+            status.update();
+            Assert.Equal(Sound.PlayStatus.Step.PLAY, status.step);
+            Assert.False(ended);
+
+            status.setPauseFlag(false);
+            Assert.True(source.isPlaying);
+        }
     }
 }
