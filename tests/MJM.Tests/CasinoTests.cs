@@ -252,5 +252,26 @@ namespace MJM.Tests
             Assert.False(janq.IsEnableBetRate());
             Assert.True(EngineLoop.RunUntil(janq.IsEnableBetRate, Frames));
         }
+
+        /// <summary>A string as the casino link writes it (its byte count, then its bytes four to a word) and reads it back.</summary>
+        static string WrittenAndRead(System.Action<List<int>> write)
+        {
+            var words = new List<int>();
+            write(words);
+            Assert.True(new RENVOFEN.ZENROTOR.Casino.DeserializeArgs(words, words.Count * 4).GetString(out string read));
+            return read;
+        }
+
+        [Fact]
+        public void AStringThatDoesNotFillItsLastWordIsReadBackWhole()
+        {
+            Assert.Equal("abcde", WrittenAndRead(w => RENVOFEN.ZENROTOR.Casino.Serialize.conv(w, "abcde")));
+        }
+
+        [Fact]
+        public void AGameStringWithAnAccentedLetterIsReadBackWhole()
+        {
+            Assert.Equal("Noël", WrittenAndRead(w => RENVOFEN.ZENROTOR.Casino.SelnoLix.Serialize.conv(w, "Noël")));
+        }
     }
 }
