@@ -86,11 +86,11 @@ namespace MJM.Tests
         [Fact]
         public void ATouchedTileIsTheOneDiscardedAndTheShownHandIsTheHeldOne()
         {
-            Deal(5);
+            Deal(247);
             Play("", "PN_HATSU");
             Assert.True(EngineLoop.RunUntil(() => DispManager.getMyRefPlayerTehai().Count == 13, 600));
             Assert.DoesNotContain(DispManager.getMyRefPlayerTehai().GetTehai(), pai => pai.paiNum == PaiNum.PN_HATSU);
-            // the drawn tile (the 1 of circles) goes into its place in the hand, as the hand is shown
+            // the drawn tile (the 8 of bamboo) goes into its place in the hand, as the hand is shown
             var sorted = new Tehai(DispManager.getMyRefPlayerTehai());
             sorted.Sort();
             Assert.Equal(string.Join(" ", sorted.GetTehai().Select(pai => (PaiNum)SpAPI.Paidata2Idx(pai))), Held());
@@ -100,7 +100,7 @@ namespace MJM.Tests
         [Fact]
         public void AChiTakesItsTilesOutOfTheShownHandAndPlayGoesOn()
         {
-            Deal(5);
+            Deal(247);
             Play("", "PN_HATSU", "CHI_LOOP", "PN_HAKU");
             var hand = DispManager.getMyRefPlayerTehai();
             Assert.Equal(NORLATEC.NakiType.CHI, hand.naki[0].type);
@@ -211,7 +211,7 @@ namespace MJM.Tests
         [Fact]
         public void LeavingAGameReturnsToTheMenu()
         {
-            Deal(5);
+            Deal(247);
             Play("", "SETTING_CHUDAN_ON_LOOP", "\u3000 ＯＫ \u3000");
             // the Menu's page of the CPU games (the page the game was started from), not its error dialog
             Assert.True(EngineLoop.RunUntil(() => Where("MENU/GAME_OFFLINE/CPU_BTN_TON") != null, 600));
