@@ -319,9 +319,10 @@ namespace MJM.AgariEffectItem {
 			// scene, so each Contents carries just what its scene uses.
 			if(AssetUsage == Usage.GameScene) {
 				if(!string.IsNullOrEmpty(info.AddonFileName)){
-					// The addon asset is cast to TextAsset, so a differently typed asset with that
-					// name would give null here and throw on .bytes.
-					byte[] addon_data = (asset.LoadAsset(info.AddonFileName) as TextAsset).bytes;
+					// The addon asset is cast to TextAsset, so a missing or differently typed asset
+					// with that name gives null here and no addon data is read.
+					TextAsset addon_asset = asset.LoadAsset(info.AddonFileName) as TextAsset;
+					byte[] addon_data = addon_asset != null ? addon_asset.bytes : null;
 					if(addon_data != null) {
 						addonTar = Prj.Tar.TarFile.Read(addon_data);
 						addonTar.FileName = info.AddonFileName;
