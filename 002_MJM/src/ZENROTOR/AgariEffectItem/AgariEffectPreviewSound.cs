@@ -39,6 +39,7 @@ namespace MJM.AgariEffectItem {
 		public void ClearRequestSound()
 		{
 			_requestList.Clear();
+			_requestIndex = 0;
 		}
 
 		/// <summary>
@@ -50,8 +51,8 @@ namespace MJM.AgariEffectItem {
 				SoundManager.stopAllSE(false);
 			}
 
-			// An empty list throws here; the index is not reset by ClearRequestSound, so it must
-			// still be below Count after new sounds are added.
+			// An empty list throws here; the index is reset to 0 by ClearRequestSound, so playback
+			// starts from the first sound after new sounds are added.
 			string request_sound_name = _requestList[_requestIndex];
 
 			SoundManager.requestSceneSE(request_sound_name, SoundManager.SourceCategory.SE_2D, false, 0f, null);
