@@ -454,7 +454,11 @@ namespace MJM.BunpuGraph
 			{
 				borderMarker.Seek(borderRatio * bunpuBelfSec);
 			}
-			// borderMarker is dereferenced even when the request returned null.
+			else
+			{
+				return false;
+			}
+			// borderMarker is only dereferenced once the request has returned a part.
 			var bunpuFont = borderMarker.FindTextLayer("BUNPU__TEXT");
 			if (bunpuFont != null)
 			{
