@@ -193,10 +193,10 @@ namespace MJM.CardItem
                 UsedGameNum == other.UsedGameNum &&
                 ThemeString == other.ThemeString &&
                 ThumbnailText == other.ThumbnailText &&
-                System.Linq.Enumerable.SequenceEqual(ScoreHistory, other.ScoreHistory) &&
+                (ScoreHistory == other.ScoreHistory || (ScoreHistory != null && other.ScoreHistory != null && System.Linq.Enumerable.SequenceEqual(ScoreHistory, other.ScoreHistory))) &&
                 isSameHas &&
                 isSameHasContents &&
-                System.Linq.Enumerable.SequenceEqual(Rewards, other.Rewards);
+                (Rewards == other.Rewards || (Rewards != null && other.Rewards != null && System.Linq.Enumerable.SequenceEqual(Rewards, other.Rewards)));
         }
 
         public override bool Equals(object other)
