@@ -165,12 +165,13 @@ namespace MJM.Delivery
 			WriteLog("  dlListTask done.");
 			IsWaitingDownloadListResponse = false;
 
-			// A failed request throws, which ends the main task with an error, and the OnComplete
-			// handler then restarts it.
+			// A failed request signals the end before it throws, so the main task goes on to wait
+			// for the next Reacquire, which asks again.
 			if(dlFiles == null)
 			{
 				HasValidSettings = false;
 				WriteLog("dlListTask throws exception.");
+				endAction();
 				throw new InterruptException("download list is empty.");
 			}
 
