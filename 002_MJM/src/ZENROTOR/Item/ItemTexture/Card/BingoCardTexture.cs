@@ -101,6 +101,7 @@ namespace MJM.Item.ItemTexture.Card
             if (isDisposed)
             {
                 renderTex.DiscardContents();
+                GameObject.Destroy(renderTex);
                 yield break;
             }
 
@@ -108,6 +109,7 @@ namespace MJM.Item.ItemTexture.Card
             _tex.name = Name;
             AETextureRenderer.RenderTexToTex2dFit(ref renderTex, ref _tex);
             renderTex.DiscardContents();
+            GameObject.Destroy(renderTex);
 
             isReady = true;
             if (OnLoad != null)

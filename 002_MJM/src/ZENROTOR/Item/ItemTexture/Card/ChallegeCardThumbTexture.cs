@@ -138,6 +138,7 @@ namespace MJM.Item.ItemTexture.Card
             if (isDisposed)
             {
                 renderTex.DiscardContents();
+                GameObject.Destroy(renderTex);
                 yield break;
             }
 
@@ -145,6 +146,7 @@ namespace MJM.Item.ItemTexture.Card
             _tex.name = Name;
             AETextureRenderer.RenderTexToTex2dFit(ref renderTex, ref _tex);
             renderTex.DiscardContents();
+            GameObject.Destroy(renderTex);
 
             // Ready is set before OnLoad fires so that listeners already see IsReady as true.
             isReady = true;
