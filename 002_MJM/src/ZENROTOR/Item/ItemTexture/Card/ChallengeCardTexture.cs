@@ -181,6 +181,7 @@ namespace MJM.Item.ItemTexture.Card
             if (isDisposed)
             {
                 renderTex.DiscardContents();
+                UnityEngine.Object.Destroy(renderTex);
                 yield break;
             }
 
@@ -193,6 +194,7 @@ namespace MJM.Item.ItemTexture.Card
             AETextureRenderer.RenderTexToTex2dFit(ref renderTex, ref _tex);
 
             renderTex.DiscardContents();
+            UnityEngine.Object.Destroy(renderTex);
             // isReady is set only after the pixels are copied, so readers never see an empty
             // texture marked ready.
             isReady = true;
