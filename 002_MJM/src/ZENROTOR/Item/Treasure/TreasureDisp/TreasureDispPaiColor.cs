@@ -31,8 +31,8 @@ namespace MJM.Item.Treasure.TreasureDisp
         }
 
         /// <summary>
-        /// Each call replaces the stored callback, so if two requests overlap, both replies go to
-        /// the latest callback and the second reply finds it already cleared.
+        /// Each call replaces the stored callback, so if two requests overlap, the first reply goes
+        /// to the latest callback and clears it, and the second reply is dropped.
         /// </summary>
         public void Request(uint itemId, ReceivePaiColorId onReceive) 
         {
@@ -74,7 +74,10 @@ namespace MJM.Item.Treasure.TreasureDisp
             }
 
             // Cleared after the call so the callback is invoked at most once per request.
-            this._onReceive(success, resultPaiColorId);
+            if (this._onReceive != null)
+            {
+                this._onReceive(success, resultPaiColorId);
+            }
             this._onReceive = null;
         }
 
