@@ -340,6 +340,12 @@ namespace MJM.ReloadButtonImpl
 			}
 
 			this.isReloading = false;
+
+			if (this.busyAuth != null)
+			{
+				this.busyAuth.Dispose ();
+				this.busyAuth = null;
+			}
 		}
 	}
 }
