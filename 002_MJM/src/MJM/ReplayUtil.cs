@@ -624,7 +624,7 @@ namespace MJM
                 // The second character must be a decimal digit.
                 if (!int.TryParse(sanma.Substring(1, 1), out hon)) return false;
 
-                rep1time.setHaiyamaTon(hon);
+                rep1time.setHaiyamaTon(sanma[1]);
                 rep1time.setPlayerListFromEmptySeat(empty);
 
             }

@@ -174,7 +174,7 @@ namespace MJM
 				return false;
 			}
 
-			setHaiyamaTon(ton);
+			setHaiyamaTon(comm[1]);
 			// rule only switches to three players on success. The haipai array keeps the length it
 			// was given in the constructor.
 			rule = 3;
@@ -885,9 +885,12 @@ namespace MJM
 				case "DAHAI":		//! 打牌
 					sb.Append(ReplayUtil.Pai2Chr(tmp[1]));
 					break;
+				case "TSUMOGIRI":	//! ツモ切り
+					sb.Append("_");
+					break;
 				case "PON":			//! ポン
 					int extra_dora = 0;
-					for (int j = 2; j < tmp.Length; j++)
+					for (int j = 4; j < tmp.Length; j++)
 					{
 						if (tmp[j].Contains("_A"))
 						{
@@ -909,7 +912,8 @@ namespace MJM
 					int kan_seat = 0;
 					if (int.TryParse(tmp[1], out kan_seat) == false)
 					{
-						return null;
+						sb.Append("K" + ReplayUtil.Pai2Chr(tmp[1]));
+						break;
 					}
 					sb.Append("M" + kan_seat);
 					break;
@@ -926,7 +930,9 @@ namespace MJM
 					sb.Append("R_");
 					break;
 				case "CHI":			//! チー
-					sb.Append("C" + ReplayUtil.Pai2Chr(tmp[1]) + ReplayUtil.Pai2Chr(tmp[2]));
+					List<string> chi_hand = new List<string> { tmp[1], tmp[2], tmp[3] };
+					if (idx > 0) chi_hand.Remove(action[idx - 1][1]);
+					sb.Append("C" + ReplayUtil.Pai2Chr(chi_hand[0]) + ReplayUtil.Pai2Chr(chi_hand[1]));
 					break;
 				case "RON":			//! ロン
 					int ron_seat = 0;
@@ -956,7 +962,7 @@ namespace MJM
 					sb.Append("~" + tsumo_seat + ReplayUtil.chgNum2Char(hupu));
 					for (int idxx = 0; idxx < ura_dora.Count; idxx++)
 					{
-						sb.Append(ura_dora[idxx]);
+						sb.Append("U" + ReplayUtil.Pai2Chr(ura_dora[idxx]));
 					}
 					break;
 				case "OPEN_DORA":	//! ドラ表示牌
@@ -972,7 +978,10 @@ namespace MJM
 					sb.Append(".4");
 					break;
 				case "RYUKYOKU":		//! 流局
-					sb.Append("." + tmp[1]);		//! 流局の種類
+					if (idx == 0 || (action[idx - 1][0] != "_99HAI" && action[idx - 1][0] != "_4FUSHI" && action[idx - 1][0] != "_4KAN"))
+					{
+						sb.Append("." + tmp[1]);		//! 流局の種類
+					}
 					switch (tmp[1])
 					{
 					case "1":			//! 聴牌宣言
