@@ -494,7 +494,7 @@ namespace MJM.SequenceAuthController
             if (this.requestAuthPartsOnlyExistLayer && tag != string.Empty && this.authPlayer != null
                 && AEFunctions.FindLayerByPath(this.authPlayer.composition, tag) == null) return null;
             for (int i = 0; i < this.authPartsParams.Length; i++) {
-                if (this.authPartsParams[i].authCompName != authCompName) continue;
+                if (this.authPartsParams[i].authCompName != authCompName || this.authPartsPlayers[i] == null) continue;
                 // With an empty tag the first slot with a matching comp is taken, even if it is in
                 // use; with a tag, only a free slot (one with an empty tag) is taken.
                 if (tag == string.Empty || (tag != string.Empty && this.authPartsTags[i] == string.Empty)) {
@@ -535,7 +535,7 @@ namespace MJM.SequenceAuthController
             for (int i = 0; i < this.authPartsParams.Length; i++) {
                 // Only the first slot whose comp and tag both match is reset; the player is kept
                 // and rewound for reuse rather than destroyed.
-                if (this.authPartsParams[i].authCompName == authCompName && this.authPartsTags[i] == tag) {
+                if (this.authPartsParams[i].authCompName == authCompName && this.authPartsTags[i] == tag && this.authPartsPlayers[i] != null) {
                     this.authPartsPlayers[i].Pause();
                     this.authPartsPlayers[i].videoActive = false;
                     this.authPartsPlayers[i].audioActive = false;
