@@ -74,5 +74,30 @@ namespace MJM.Tests
                 Assert.NotNull(contents.Thumbnail);
             }
         }
+
+        /// <summary>A win effect whose asset list names an addon that its bundle lacks still loads for the Game scene, without the addon.</summary>
+        [Fact]
+        public void AWinEffectWithoutItsListedAddonLoadsForTheGameScene()
+        {
+            if (Directory.Exists(DeliveryFileSettings.DLResourcesPath)) Directory.Delete(DeliveryFileSettings.DLResourcesPath, true);
+            Manager.Reset();
+            MenuPagesTests.SignUpAndLogIn();
+            var list = new DLFileListReceiver(DLFileListReceiver.AssetFileListType.Bundle);
+            LoginTests.Wait(() => !list.IsDownloading);
+            var files = new DLFileListResourceDownloader(new List<DLFileListResourceDownloader.ReqArgs> { Util.CreateDLFileListResourceDownloaderReqArgs(DLFileList.Defines.FileListID.BundleAssets) }, null);
+            LoginTests.Wait(() => files.IsFinished);
+            AgariEffectItemListLoader.StartLoad();
+            LoginTests.Wait(() => !AgariEffectItemListLoader.IsLoading);
+            AgariEffectItemListLoader.GetItemAssetInfo(20101).AddonFileName = "Addon_ag20101.bytes";
+
+            var loader = new AgariEffectItemLoader();
+            AgariEffectItemLoader.Contents contents = null;
+            loader.StartLoad(AgariEffectItemLoader.Usage.GameScene, 20101, c => contents = c);
+            LoginTests.Wait(() => contents != null);
+            Assert.False(loader.IsLoading);
+            Assert.False(loader.IsError);
+            Assert.Equal(20101, contents.ItemID);
+            Assert.False(contents.IsExistAddon());
+        }
     }
 }
