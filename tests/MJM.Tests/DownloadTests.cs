@@ -64,5 +64,27 @@ namespace MJM.Tests
             }
             finally { silent.Stop(); }
         }
+
+        /// <summary>
+        /// A delivery download list whose request fails (no server at the address) is asked for again, and the list of
+        /// the next answer is kept.
+        /// </summary>
+        [Fact]
+        public void AFailedDeliveryListIsAskedForAgain()
+        {
+            typeof(GlobalSceneManager).GetField("deliveryFileManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            Environment.SetEnvironmentVariable("MJM_SERVER_URL", "http://127.0.0.1:" + port + "/");
+            Settings.ApplicationServerURL = "stand-in";
+            GlobalSceneManager.BootDeliveryDownloadList();
+
+            Environment.SetEnvironmentVariable("MJM_SERVER_URL", serverUrl);
+            Settings.ApplicationServerURL = "stand-in";
+            GlobalSceneManager.ReacquireDeliveryFiles();
+            LoginTests.Wait(() => GlobalSceneManager.HasValidDeliveryDownloadList);
+        }
     }
 }
