@@ -174,5 +174,39 @@ namespace MJM.Tests
             var again = LoginTests.LogIn(refused.LoginData.ID, refused.LoginData.Password);
             Assert.Equal(LoginStatusCode.OK, again.LoginStatusCode);
         }
+
+        /// <summary>
+        /// The status bar's reload, left unanswered by the server: at the reloader's time-out (ten seconds of real time)
+        /// its busy mask goes with it, so the screen takes touches again.
+        /// </summary>
+        [Fact]
+        public void AnUnansweredReloadTakesItsBusyMaskAwayAtItsTimeOut()
+        {
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);  // takes the request, never answers
+            silent.Start();
+            Environment.SetEnvironmentVariable("MJM_SERVER_URL", "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/");
+            var reloader = (IDisposable)Activator.CreateInstance(typeof(MJM.ReloadButtonImpl.ReloadButton).Assembly.GetType("MJM.ReloadButtonImpl.Reloader"));
+            try
+            {
+                reloader.GetType().GetMethod("Reload").Invoke(reloader, null);
+                TouchWrapper.TouchManager.Update();  // as a frame of the Global scene takes the touch areas added and removed
+                Assert.Contains(PlayerMovesTests.Areas(), a => a.Name == "BusyAuth");
+                var begin = DateTime.Now;
+                while ((bool)reloader.GetType().GetProperty("IsReloading").GetValue(reloader) && DateTime.Now - begin < TimeSpan.FromSeconds(14))
+                {
+                    EngineLoop.Frame();
+                    System.Threading.Thread.Sleep(5);
+                }
+                Assert.False((bool)reloader.GetType().GetProperty("IsReloading").GetValue(reloader));
+                TouchWrapper.TouchManager.Update();
+                Assert.DoesNotContain(PlayerMovesTests.Areas(), a => a.Name == "BusyAuth");
+            }
+            finally
+            {
+                reloader.Dispose();
+                silent.Stop();
+                Environment.SetEnvironmentVariable("MJM_SERVER_URL", serverUrl);
+            }
+        }
     }
 }
