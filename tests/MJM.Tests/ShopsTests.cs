@@ -59,12 +59,7 @@ namespace MJM.Tests
             LoginTests.Wait(() => articles != null);
             Assert.NotEmpty(articles);
 
-            var list = new DLFileListReceiver(DLFileListReceiver.AssetFileListType.Bundle);
-            LoginTests.Wait(() => !list.IsDownloading);
-            var files = new DLFileListResourceDownloader(new List<DLFileListResourceDownloader.ReqArgs> { Util.CreateDLFileListResourceDownloaderReqArgs(DLFileList.Defines.FileListID.BundleAssets) }, null);
-            LoginTests.Wait(() => files.IsFinished);
-            AgariEffectItemListLoader.StartLoad();
-            LoginTests.Wait(() => !AgariEffectItemListLoader.IsLoading);
+            LoadWinEffectList();
             foreach (var article in articles)
             {
                 Assert.Equal(TreasureItemType.AgariEffect, article.Product.ItemType);
@@ -82,12 +77,7 @@ namespace MJM.Tests
             if (Directory.Exists(DeliveryFileSettings.DLResourcesPath)) Directory.Delete(DeliveryFileSettings.DLResourcesPath, true);
             Manager.Reset();
             MenuPagesTests.SignUpAndLogIn();
-            var list = new DLFileListReceiver(DLFileListReceiver.AssetFileListType.Bundle);
-            LoginTests.Wait(() => !list.IsDownloading);
-            var files = new DLFileListResourceDownloader(new List<DLFileListResourceDownloader.ReqArgs> { Util.CreateDLFileListResourceDownloaderReqArgs(DLFileList.Defines.FileListID.BundleAssets) }, null);
-            LoginTests.Wait(() => files.IsFinished);
-            AgariEffectItemListLoader.StartLoad();
-            LoginTests.Wait(() => !AgariEffectItemListLoader.IsLoading);
+            LoadWinEffectList();
             AgariEffectItemListLoader.GetItemAssetInfo(20101).AddonFileName = "Addon_ag20101.bytes";
 
             var loader = new AgariEffectItemLoader();
@@ -98,6 +88,17 @@ namespace MJM.Tests
             Assert.False(loader.IsError);
             Assert.Equal(20101, contents.ItemID);
             Assert.False(contents.IsExistAddon());
+        }
+
+        /// <summary>Downloads the asset bundles' file list and files, then loads the win-effect list, as the Menu does.</summary>
+        static void LoadWinEffectList()
+        {
+            var list = new DLFileListReceiver(DLFileListReceiver.AssetFileListType.Bundle);
+            LoginTests.Wait(() => !list.IsDownloading);
+            var files = new DLFileListResourceDownloader(new List<DLFileListResourceDownloader.ReqArgs> { Util.CreateDLFileListResourceDownloaderReqArgs(DLFileList.Defines.FileListID.BundleAssets) }, null);
+            LoginTests.Wait(() => files.IsFinished);
+            AgariEffectItemListLoader.StartLoad();
+            LoginTests.Wait(() => !AgariEffectItemListLoader.IsLoading);
         }
     }
 }
