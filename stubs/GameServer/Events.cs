@@ -1,4 +1,4 @@
-// Part of the server stand-in (issue 29): the event (event/getEventInfo), the special mode, event D and the event C kinds (playdata/getSpecialMode) that it runs with --events KIND, and their plays.
+// Part of the server stand-in: the event (event/getEventInfo), the special mode, event D and the event C kinds (playdata/getSpecialMode) that it runs with --events KIND, and their plays.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

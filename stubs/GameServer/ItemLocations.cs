@@ -1,4 +1,4 @@
-// Part of the server stand-in (stubs/GameServer): My items' other locations (issue 37): the garage, the temporary box, the
+// Part of the server stand-in (stubs/GameServer): My items' other locations: the garage, the temporary box, the
 // card binder and the BGM, tile-colour and win-effect selectors; the equipped BGM, tile colour and win effect; items moved
 // between locations; the BGM items' data (with --voices). The win effects and their data are the win-effect exchange's (Shops.cs).
 using System;

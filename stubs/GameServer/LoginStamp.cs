@@ -1,4 +1,4 @@
-// Part of the server stand-in (stubs/GameServer): the login stamp cards (login/stamp, login/newAccountStamp), issue 30.
+// Part of the server stand-in (stubs/GameServer): the login stamp cards (login/stamp, login/newAccountStamp).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, its private rooms (issue 24): the make-room page, playdata/getGroupInfo and a play authorized with a room's key.
+// Stand-in for the game's server, its private rooms: the make-room page, playdata/getGroupInfo and a play authorized with a room's key.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -517,7 +517,7 @@ namespace GameServer
                     return Tar.Make(new[] { item + ".txt" }, new[] { Encoding.ASCII.GetBytes((item % 100).ToString()) });
                 }
 
-                // ---- test scenes (issue 19): item locations, the items in one, the equipped items ----
+                // ---- test scenes: item locations, the items in one, the equipped items ----
                 case "user_customize/getItemLocations":
                 {
                     me = SessionAccount(ctx);
@@ -576,7 +576,7 @@ namespace GameServer
                     me.Session = null;
                     return new Dictionary<string, object> { { "status_code", "OK" } };
 
-                // ---- menu pages (issue 17): purchase products, Shop, mode pages, item headers, online play ----
+                // ---- menu pages: purchase products, Shop, mode pages, item headers, online play ----
                 case "payment/productList":
                     // Asked before and after login; no shop behind this server (payment/status): no product is sold.
                     return new Dictionary<string, object> { { "product_list", new object[0] } };
@@ -673,7 +673,7 @@ namespace GameServer
                 case "playdata/tournamentV2SelectPro":
                     return TournamentEntry(path, q, ctx, out status);
 
-                // ---- casino (issue 18): the casino menu, a play's auth, end and cancel; the casino server stand-in
+                // ---- casino: the casino menu, a play's auth, end and cancel; the casino server stand-in
                 // reads the funds of the play it is given (by its auth key) and settles them when the play ends ----
                 case "casino_menu/get":
                 {
@@ -753,7 +753,7 @@ namespace GameServer
             };
         }
 
-        // ---- test scenes (issue 19): the items a player owns ----
+        // ---- test scenes: the items a player owns ----
         // Item ids follow InitAvatar: 1000 * (character type + 1) + slot, slots 1-9 the avatar's parts (categories Waku, BG,
         // Head, Acce, Face, Deco, Outer, Inner, Surface), 10 the character and 11 the voice of that type.
         const int Closet = 1, CharaSelector = 5, VoiceSelector = 6, LocationCapacity = 100;
@@ -919,7 +919,7 @@ namespace GameServer
             return sb.Append("</body></html>").ToString();
         }
 
-        // ---- casino (issue 18) ----
+        // ---- casino ----
         /// <summary>The casino menu's modes: mode id, game (MJM.Casino.CasinoGame), rule (SlotRule / PokerRule), priority.</summary>
         static readonly int[][] CasinoModes =
         {

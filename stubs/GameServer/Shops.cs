@@ -1,4 +1,4 @@
-// Part of the server stand-in (stubs/GameServer): the Shop's other shops (the web shop, the Noah offer, the nickname change, the win-effect exchange) and the win-effect data, issue 38.
+// Part of the server stand-in (stubs/GameServer): the Shop's other shops (the web shop, the Noah offer, the nickname change, the win-effect exchange) and the win-effect data.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,4 +1,4 @@
-// Part of the server stand-in (stubs/GameServer): tournament entry (issue 25). Each account's entry tickets and the
+// Part of the server stand-in (stubs/GameServer): tournament entry. Each account's entry tickets and the
 // tournaments it has entered; a tournament's tickets sold for gold, spent on the entry; the pro picked; the play's check.
 using System;
 using System.Collections.Generic;
