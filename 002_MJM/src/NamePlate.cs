@@ -575,7 +575,7 @@ public class NamePlate
                         if (m_seat != 0 && AvatarUtil.HideAnotherPlayerName)
                         {
                             // 他プレイヤーの方の名前は仮想プレイヤ名を表示する。
-                            // #10611 3人用照合通信の仮想プレイヤ名
+                            // 3人用照合通信の仮想プレイヤ名
                             // A:人間 B:人間 C:空き
                             // 表示  Aから見て Bは"プレイヤーＡ" Cは"プレイヤーＢ"
                             string[] name_list = { string.Empty, "プレイヤーＡ", "プレイヤーＢ", "プレイヤーＣ" };

@@ -549,7 +549,7 @@ namespace ObjDisp {
 			// Clearing to a fully transparent colour leaves alpha 0 outside the plates, which is
 			// what the transparent plane relies on.
 			name_plate_camera.backgroundColor = new UnityEngine.Color(0.0f, 0.0f, 0.0f, 0.0f);	//	透過指定
-			name_plate_camera.clearFlags = UnityEngine.CameraClearFlags.SolidColor;				//	一旦全クリア【#16974】
+			name_plate_camera.clearFlags = UnityEngine.CameraClearFlags.SolidColor;				//	一旦全クリア
 			return true;
 		}
 		private void resetCamera_NamePlate() {

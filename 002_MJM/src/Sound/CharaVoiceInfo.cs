@@ -796,7 +796,7 @@ public class CharaVoiceInfo
 		
 		Stopwatch sw = Stopwatch.StartNew();
 		//-----------------------------------
-		// もし、情報取得中（issue#37102対処）、
+		// もし、情報取得中、
 		// その場合は3秒まで待ち、それでもチェック中のままなら処理からキャンセルさせる。
 		bool is_waited = false;
 		while( IsCheckingGreetingVoiceInfo )
