@@ -114,7 +114,7 @@ namespace Commentary
                 foreach (var info in talk_info_list)
                 {
                     //成立条件の一致したトークの中で、最も若い番号の物を選ぶ
-                    if (info.m_function(info.m_func_args) != 0)
+                    if (info.m_function(info.m_func_args) != CommentFuncResult.OK)
                     {
                         continue;
                     }

@@ -184,7 +184,7 @@ namespace Commentary
             if( !Manager.GameParam.getMyAgari( out agari_info ) )
                 return CommentFuncResult.Failed_InCheck;
 
-            if( (int)agari_info.UanAgariInfo.getUnAgariManganNum() < 5 )
+            if( agari_info.UanAgariInfo.getUnAgariManganNum() < ManganNum.MN_YAKUMAN )
                 return CommentFuncResult.Failed_InCheck;
             
             return Manager.RequestVoice_WithLoadCheck( CVID.H_AGARI_KAMIGA_HOHOENDA, 0.0f, param.m_flag );
@@ -199,7 +199,7 @@ namespace Commentary
             if( agari_info.IsRon )
                 return CommentFuncResult.Failed_InCheck;
 
-            if( (int)agari_info.UanAgariInfo.getUnAgariManganNum() < 2 )
+            if( agari_info.UanAgariInfo.getUnAgariManganNum() < ManganNum.MN_HANEMAN )
                 return CommentFuncResult.Failed_InCheck;
 
             return Manager.RequestVoice_WithLoadCheck( CVID.H_AGARI_BIGWAVE, 0.0f, param.m_flag );
@@ -304,7 +304,7 @@ namespace Commentary
                 return CommentFuncResult.Failed_Other;
 
             // Needs at least one mangan-level value. A count of 0 fails.
-            if( (int)agari_info.UanAgariInfo.getUnAgariManganNum() < 1 )
+            if( agari_info.UanAgariInfo.getUnAgariManganNum() < ManganNum.MN_MANGAN )
                 return CommentFuncResult.Failed_InCheck;
 
             TalkEntryFlag flag = param.m_flag;
@@ -429,7 +429,7 @@ namespace Commentary
             GameParameters.AgariInfo agari_info = agari_player[0];
 
             // A ron worth less than one mangan gets no line at all, not even the default.
-            if ((int)agari_info.UanAgariInfo.getUnAgariManganNum() < 1)
+            if (agari_info.UanAgariInfo.getUnAgariManganNum() < ManganNum.MN_MANGAN)
             {
                 return CommentFuncResult.Failed_InCheck;
             }
@@ -553,7 +553,7 @@ namespace Commentary
                 if( !param.TryGetSeatInfo( i, out si ) )
                     continue;
 
-                if( si.Kaze != 0 )
+                if( si.Kaze != MahjongDefine.Kaze.Ton )
                     continue;
 
                 // No riichi from the seat with Kaze 0 ends the search with false. Later seats are
@@ -767,7 +767,7 @@ namespace Commentary
 
             // This uses getAgariManganNum. The other checks use getUnAgariManganNum. Keep the two
             // apart when adjusting thresholds.
-            if( (int)agari.UanAgariInfo.getAgariManganNum() < 2 )
+            if( agari.UanAgariInfo.getAgariManganNum() < ManganNum.MN_HANEMAN )
             {
                 return CommentFuncResult.Failed_InCheck;
             }
@@ -810,7 +810,7 @@ namespace Commentary
 
             // Limited to the first round with zero honba, and only while the game continues. Wins
             // above 3 han are left to the stronger lines.
-            if( p.getBaKaze() != 0 
+            if( p.getBaKaze() != MahjongDefine.Kaze.Ton 
                 || p.getBaKyoku() != 1
                 || p.getBaHonba() != 0
               )
@@ -849,7 +849,7 @@ namespace Commentary
             // hand must be the first round, zero honba, and 4 han or more.
             if (!p.IsFirstAgariKyoku)
             {
-                if( p.getBaKaze() != 0 
+                if( p.getBaKaze() != MahjongDefine.Kaze.Ton 
                     || p.getBaKyoku() != 1
                     || p.getBaHonba() != 0
                   )
@@ -1131,7 +1131,7 @@ namespace Commentary
 
             // Skipped when the game ends on the very first round. That case is left to the other
             // end-of-game lines.
-            if( p.getBaKaze() == 0 && p.getBaKyoku() == 1 )
+            if( p.getBaKaze() == MahjongDefine.Kaze.Ton && p.getBaKyoku() == 1 )
             {
                 return CommentFuncResult.Failed_InCheck;
             }
@@ -1330,7 +1330,7 @@ namespace Commentary
                 return CommentFuncResult.Failed_InCheck;
             }
 
-            if( p.getBaKaze() != 0 
+            if( p.getBaKaze() != MahjongDefine.Kaze.Ton 
                 || p.getBaKyoku() != 1
                 || p.getBaHonba() != 0
               )

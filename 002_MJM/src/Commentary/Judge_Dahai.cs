@@ -2606,7 +2606,7 @@ namespace Commentary
             // func_117 share this source tile and split on how many copies are already exposed in
             // calls: 0, then 1, then 2 or more.
             MJM.PaiNum pn = korituInfo.GetKorituJihaiRefusedShantenDownOrUkeireUp();
-            if ((int)pn == 0)
+            if (pn == MJM.PaiNum.PN_NULL)
             {
                 goto FINISH;
             }
@@ -2697,7 +2697,7 @@ namespace Commentary
             }
 
             MJM.PaiNum pn = korituInfo.GetKorituJihaiRefusedShantenDownOrUkeireUp();
-            if ((int)pn == 0)
+            if (pn == MJM.PaiNum.PN_NULL)
             {
                 goto FINISH;
             }
@@ -2776,7 +2776,7 @@ namespace Commentary
             }
 
             MJM.PaiNum pn = korituInfo.GetKorituJihaiRefusedShantenDownOrUkeireUp();
-            if ((int)pn == 0)
+            if (pn == MJM.PaiNum.PN_NULL)
             {
                 goto FINISH;
             }
@@ -3837,7 +3837,7 @@ namespace Commentary
             int numColOther = 0; 
 
             // 手牌に残っているのが字牌＋数牌１色であるかどうかを確認する．
-            for (MJM.PaiCol col = MJM.PaiCol.PC_MANZU; (int)col < 4; col++)
+            for (MJM.PaiCol col = MJM.PaiCol.PC_MANZU; col < MJM.PaiCol.PC_MAX; col++)
             {
                 int numMenzenHand = user.tehai.GetPaiColNumInMenzenTehai(col);
                 if (numMenzenHand == 0)    // その色の牌が一枚も無い
@@ -3878,7 +3878,7 @@ namespace Commentary
             int numOpenNo0 = 0;
             // This counts the number suits that still have any acceptance after the discard. Honor
             // acceptance is ignored.
-            for (MJM.PaiCol col = MJM.PaiCol.PC_MANZU; (int)col < 4; col++)
+            for (MJM.PaiCol col = MJM.PaiCol.PC_MANZU; col < MJM.PaiCol.PC_MAX; col++)
             {
                 if (col == MJM.PaiCol.PC_JIHAI)
                 {
@@ -3900,7 +3900,7 @@ namespace Commentary
             }
 
             // 受け入れが3枚未満から3枚以上に増えた色があるか
-            for (MJM.PaiCol col = MJM.PaiCol.PC_MANZU; (int)col < 4; col++)
+            for (MJM.PaiCol col = MJM.PaiCol.PC_MANZU; col < MJM.PaiCol.PC_MAX; col++)
             {
                 if (col == MJM.PaiCol.PC_JIHAI)
                 {

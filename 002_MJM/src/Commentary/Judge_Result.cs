@@ -91,7 +91,7 @@ using CFuncArg = CommentFuncArgs;
         private CommentFuncResult func_h_top_mamorikitta(CommentFuncArgs param) {
             var param2 = Manager.GameParam;
             // Skips the case where getBaKaze() is 0 and getBaKyoku() is 1.
-            if(param2.getBaKaze() == 0 && param2.getBaKyoku() == 1) {
+            if(param2.getBaKaze() == NORLATEC.MahjongDefine.Kaze.Ton && param2.getBaKyoku() == 1) {
                 return CommentFuncResult.Failed_InCheck;
             }
 
@@ -192,7 +192,7 @@ using CFuncArg = CommentFuncArgs;
         /// <summary>接戦物の勝利発表！(アガリ系)</summary>
         private CommentFuncResult func_237(CommentFuncArgs param) {
             var param2 = Manager.GameParam;
-            if(param2.getBaKaze() == 0 && param2.getBaKyoku() == 1) {
+            if(param2.getBaKaze() == NORLATEC.MahjongDefine.Kaze.Ton && param2.getBaKyoku() == 1) {
                 return CommentFuncResult.Failed_InCheck;
             }
 

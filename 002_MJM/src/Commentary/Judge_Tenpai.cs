@@ -942,12 +942,12 @@ namespace Commentary
                 return CommentFuncResult.Failed_InCheck;
             }
             //現在が単騎待ちでない
-            if (jm_sh_num_info[jm_sh_num_info.Count - 1].m_tanki_machi_pn == 0)
+            if (jm_sh_num_info[jm_sh_num_info.Count - 1].m_tanki_machi_pn == MJM.PaiNum.PN_NULL)
             {
                 return CommentFuncResult.Failed_InCheck;
             }
             //一つ前が単騎待ちでなければ語らない。
-            if (jm_sh_num_info[jm_sh_num_info.Count - 2].m_tanki_machi_pn == 0)
+            if (jm_sh_num_info[jm_sh_num_info.Count - 2].m_tanki_machi_pn == MJM.PaiNum.PN_NULL)
             {
                 return CommentFuncResult.Failed_InCheck;
             }

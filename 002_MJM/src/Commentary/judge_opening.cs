@@ -485,7 +485,7 @@ namespace Commentary
                                                 int countPair = 0;
                                                 // PaiNum values up to 36 are scanned, and values
                                                 // that CHK_PN rejects are skipped.
-                                                for (PaiNum paiNum = PaiNum.PN_NULL; (int)paiNum < 37; paiNum++)
+                                                for (PaiNum paiNum = PaiNum.PN_NULL; paiNum < PaiNum.PN_PAI_MAX; paiNum++)
                                                 {
                                                         if (!Utility.CHK_PN(paiNum))
                                                         {
@@ -608,7 +608,7 @@ namespace Commentary
                         }
 
                         //3翻満貫あがり
-                        if ((int)myAgariInfo.Info.UanAgariInfo.getAgariManganNum() < 3)
+                        if (myAgariInfo.Info.UanAgariInfo.getAgariManganNum() < ManganNum.MN_BAIMAN)
                         {
                                 return CommentFuncResult.Failed_InCheck;
                         }
@@ -647,7 +647,7 @@ namespace Commentary
                         }
 
                         //1翻以上の満貫あがり
-                        if ((int)myAgariInfo.Info.UanAgariInfo.getAgariManganNum() < 1)
+                        if (myAgariInfo.Info.UanAgariInfo.getAgariManganNum() < ManganNum.MN_MANGAN)
                         {
                                 return CommentFuncResult.Failed_InCheck;
                         }
@@ -698,7 +698,7 @@ namespace Commentary
                         if (myAgariInfo.IsMyAgari)
                         {
                                 //2翻以上の満貫あがり
-                                if ((int)myAgariInfo.Info.UanAgariInfo.getAgariManganNum() >= 2)
+                                if (myAgariInfo.Info.UanAgariInfo.getAgariManganNum() >= ManganNum.MN_HANEMAN)
                                 {
                                 }
                                 else
@@ -737,7 +737,7 @@ namespace Commentary
                         if (myAgariInfo.IsMyAgari)
                         {
                                 //1翻以上の満貫あがり
-                                if ((int)myAgariInfo.Info.UanAgariInfo.getAgariManganNum() >= 1)
+                                if (myAgariInfo.Info.UanAgariInfo.getAgariManganNum() >= ManganNum.MN_MANGAN)
                                 {
                                 }
                                 else
@@ -1599,7 +1599,7 @@ namespace Commentary
                         GyakutenType ron_max_gt = GyakutenType.MAX;
                         // Only the ron entries of GyakutenType below 4 are scanned; entries with
                         // no data are skipped.
-                        for (GyakutenType i = GyakutenType.SHIMOCHA_RON; (int)i < 4; ++i)
+                        for (GyakutenType i = GyakutenType.SHIMOCHA_RON; i < GyakutenType.MAX; ++i)
                         {
                                 if (gyakuten_info.isNoneData(i))
                                 {
@@ -1695,10 +1695,10 @@ namespace Commentary
                         // to its single-line voices.
                         List<CVID> cvid_list = new List<CVID>();
 
-                        if ((int)gc_tumo < 7)
+                        if (gc_tumo < Game.GyakutenInfo.GC.GC_HANEMAN)
                         {
                         }
-                        else if ((int)gc_ron_max < 7)
+                        else if (gc_ron_max < Game.GyakutenInfo.GC.GC_HANEMAN)
                         {
                         }
                         else if (gc_tumo == Game.GyakutenInfo.GC.GC_HANEMAN && gc_ron_max != Game.GyakutenInfo.GC.GC_HANEMAN)
@@ -1717,7 +1717,7 @@ namespace Commentary
                                 // With four players (is_detail), a tsumo condition above 8 always
                                 // takes the split form. This holds even when it equals the ron
                                 // condition, so the detailed tsumo wording can be spoken.
-                                if (is_detail && ((int)gc_tumo > 8))
+                                if (is_detail && (gc_tumo > Game.GyakutenInfo.GC.GC_1_MANGAN))
                                 {
                                         is_include_tumo_only = false;
                                 }
