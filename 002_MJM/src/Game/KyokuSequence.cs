@@ -464,7 +464,7 @@ namespace Game {
 			string name = string.Empty;
 			// Wind 0 gives TON, so East round 1 gives "TON1"; an unlisted wind gives only the
 			// number. "_LAST" is added for the all-last round except in replay.
-			name += ((int)baKaze == 0 ? "TON" : 
+			name += (baKaze == MahjongDefine.Kaze.Ton ? "TON" : 
 					baKaze == MahjongDefine.Kaze.Nan ? "NAN" :
 					baKaze == MahjongDefine.Kaze.Sha ? "SHA" :
 					baKaze == MahjongDefine.Kaze.Pei ? "PEI" : string.Empty);
@@ -478,7 +478,7 @@ namespace Game {
 
 		static private string getPlayerKazeLayerString (MahjongDefine.Kaze plKaze) {
 			string name = string.Empty;
-			name += ((int)plKaze == 0 ? "CHA_TON" : 
+			name += (plKaze == MahjongDefine.Kaze.Ton ? "CHA_TON" : 
 					plKaze == MahjongDefine.Kaze.Nan ? "CHA_NAN" :
 					plKaze == MahjongDefine.Kaze.Sha ? "CHA_SHA" :
 					plKaze == MahjongDefine.Kaze.Pei ? "CHA_PEI" : string.Empty);

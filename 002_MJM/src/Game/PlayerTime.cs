@@ -130,13 +130,13 @@ namespace Game
                 dani = profile.Dani3nin.daniLevel;
             }
             // Rank bands: below 5 is LONGEST, 5 to 9 LONG, 10 to 13 MIDDLE, 14 and up SHORT.
-            if ((int) dani < 5) {
+            if (dani < DaniLevel.KYU_5) {
                 return time_params[(int) TimeSettings.LONGEST];
             }
-            if ((int) dani < 10) {
+            if (dani < DaniLevel.DAN_1) {
                 return time_params[(int) TimeSettings.LONG];
             }
-            if ((int) dani < 14) {
+            if (dani < DaniLevel.DAN_5) {
                 return time_params[(int) TimeSettings.MIDDLE];
             }
             return time_params[(int) TimeSettings.SHORT];
@@ -200,7 +200,7 @@ namespace Game
 
         #endregion
 
-        public PlayerTime() : this(60f)
+        public PlayerTime() : this(MaxTime)
         {
         }
         public PlayerTime(float myAllottedTime)

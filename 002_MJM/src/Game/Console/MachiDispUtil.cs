@@ -70,7 +70,7 @@ namespace Game.Console
 				// After the discard has been made, entries with no leftover tile and swap-call
 				// discards are still listed.
 				if( !in_is_after_dahai ){
-					if( ( int ) apb.amari_pai.paiNum == 0 ) {
+					if( apb.amari_pai.paiNum == PaiNum.PN_NULL ) {
 						continue;
 					}
 					if( is_must_tsumo && in_player.tehai.KuikaeCheck( apb.amari_pai ) ) {	// ロンが出来ない間は喰い替えならそもそも表示しない

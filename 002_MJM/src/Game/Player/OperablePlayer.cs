@@ -1883,7 +1883,7 @@ namespace Game.Player
             strBuilder.Append("＜逆転条件＞\n");
 
             GyakutenInfo GInfo = bakyou.GetGyakutenInfo(playerID);
-            for (GyakutenType get = GyakutenType.TUMO; (int)get < 4; get += 1)
+            for (GyakutenType get = GyakutenType.TUMO; get < GyakutenType.MAX; get += 1)
             {
                 switch (get)
                 {
@@ -2137,7 +2137,7 @@ namespace Game.Player
                         if (DispConfig.checkUseGUI_NakiSelector())
                         {
                             if (GUI.Button(r, naki.pai.ToList<PaiData>().
-                                Aggregate("|", (res, x) => res + (x.paiNum == 0 ? "" : ((int)x.paiNum).ToString() + "|"))))
+                                Aggregate("|", (res, x) => res + (x.paiNum == PaiNum.PN_NULL ? "" : ((int)x.paiNum).ToString() + "|"))))
                             {
                                 reactionState.nakiPattern = naki;
                                 isNakiDecided = true;
@@ -2156,7 +2156,7 @@ namespace Game.Player
                         if (DispConfig.checkUseGUI_NakiSelector())
                         {
                             if (GUI.Button(r, naki.pai.ToList<PaiData>().
-                                Aggregate("|", (res, x) => res + (x.paiNum == 0 ? "" : ((int)x.paiNum).ToString() + "|"))))
+                                Aggregate("|", (res, x) => res + (x.paiNum == PaiNum.PN_NULL ? "" : ((int)x.paiNum).ToString() + "|"))))
                             {
                                 reactionState.nakiPattern = naki;
                                 isNakiDecided = true;
@@ -2200,7 +2200,7 @@ namespace Game.Player
                         if (DispConfig.checkUseGUI_NakiSelector())
                         {
                             if (GUI.Button(r, naki.pai.ToList<PaiData>().
-                                Aggregate("|", (res, x) => res + (x.paiNum == 0 ? "" : ((int)x.paiNum).ToString() + "|"))))
+                                Aggregate("|", (res, x) => res + (x.paiNum == PaiNum.PN_NULL ? "" : ((int)x.paiNum).ToString() + "|"))))
                             {
                                 actionState.nakiPattern = naki;
                                 actionState.IsAnKanRequested = true;
@@ -2218,7 +2218,7 @@ namespace Game.Player
                         if (DispConfig.checkUseGUI_NakiSelector())
                         {
                             if (GUI.Button(r, naki.pai.ToList<PaiData>().
-                                Aggregate("|", (res, x) => res + (x.paiNum == 0 ? "" : ((int)x.paiNum).ToString() + "|"))))
+                                Aggregate("|", (res, x) => res + (x.paiNum == PaiNum.PN_NULL ? "" : ((int)x.paiNum).ToString() + "|"))))
                             {
                                 actionState.nakiPattern = naki;
                                 // For kakan, the fourth tile of the pattern is the tile that gets

@@ -1154,7 +1154,7 @@ namespace Game.Player {
 					// Tile kinds are ordered by how many the hand holds, from 4 down to 1, so each
 					// indicator is given to the kind that adds the most ura-dora.
 					for (int n = 4; n > 0; n--) {
-						for (MJM.PaiNum i = MJM.PaiNum.PN_NULL; (int)i < 37; i++) {
+						for (MJM.PaiNum i = MJM.PaiNum.PN_NULL; i < MJM.PaiNum.PN_PAI_MAX; i++) {
 							if (h_map.GetHave(i) == n) {
 								ura_dora_w.Add(i);
 							}

@@ -1676,7 +1676,7 @@ namespace Game.Player
                         {
                             // The label joins the nonzero tile numbers with "|". For example,
                             // tiles 3, 3 and 3 with an empty slot give "|3|3|3|".
-                            string label = s.pai.ToList().Aggregate("|", (res, x) => res + ((int)x.paiNum != 0 ? (int)x.paiNum + "|" : string.Empty));
+                            string label = s.pai.ToList().Aggregate("|", (res, x) => res + (x.paiNum != PaiNum.PN_NULL ? (int)x.paiNum + "|" : string.Empty));
                             if (GUI.Button(position, label))
                             {
                                 this.reactionState.nakiPattern = s;
@@ -1695,7 +1695,7 @@ namespace Game.Player
                         position.x -= position.width + 10.0f;
                         if (DispConfig.checkUseGUI_NakiSelector())
                         {
-                            string label = s.pai.ToList().Aggregate("|", (res, x) => res + ((int)x.paiNum != 0 ? (int)x.paiNum + "|" : string.Empty));
+                            string label = s.pai.ToList().Aggregate("|", (res, x) => res + (x.paiNum != PaiNum.PN_NULL ? (int)x.paiNum + "|" : string.Empty));
                             if (GUI.Button(position, label))
                             {
                                 this.reactionState.nakiPattern = s;
@@ -1747,7 +1747,7 @@ namespace Game.Player
                         position.x -= position.width + 10.0f;
                         if (DispConfig.checkUseGUI_NakiSelector())
                         {
-                            string label = s.pai.ToList().Aggregate("|", (res, x) => res + ((int)x.paiNum != 0 ? (int)x.paiNum + "|" : string.Empty));
+                            string label = s.pai.ToList().Aggregate("|", (res, x) => res + (x.paiNum != PaiNum.PN_NULL ? (int)x.paiNum + "|" : string.Empty));
                             if (GUI.Button(position, label))
                             {
                                 this.actionState.nakiPattern = s;
@@ -1764,7 +1764,7 @@ namespace Game.Player
                         position.x -= position.width + 10.0f;
                         if (DispConfig.checkUseGUI_NakiSelector())
                         {
-                            string label = s.pai.ToList().Aggregate("|", (res, x) => res + ((int)x.paiNum != 0 ? (int)x.paiNum + "|" : string.Empty));
+                            string label = s.pai.ToList().Aggregate("|", (res, x) => res + (x.paiNum != PaiNum.PN_NULL ? (int)x.paiNum + "|" : string.Empty));
                             if (GUI.Button(position, label))
                             {
                                 this.actionState.nakiPattern = s;
