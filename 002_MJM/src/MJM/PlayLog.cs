@@ -203,8 +203,8 @@ namespace MJM
 		{
 			// Starts after the current file, so files are visited from oldest to newest.
 			int idx = (ssd_index + 1) % RING_SSD_NUM;
-			System.DateTime?[] bgn_log_dt = new System.DateTime?[4];
-			System.DateTime?[] end_log_dt = new System.DateTime?[4];
+			System.DateTime?[] bgn_log_dt = new System.DateTime?[RING_SSD_NUM];
+			System.DateTime?[] end_log_dt = new System.DateTime?[RING_SSD_NUM];
 
 			for(int i = 0; i < RING_SSD_NUM; i++) {
 				end_log_dt[i] = getSSDdatetime(getSSDFileName(idx), ref bgn_log_dt[i]);

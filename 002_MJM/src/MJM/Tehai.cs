@@ -387,7 +387,7 @@ namespace MJM
             {
 				for(int j = 0; j < 4; j++)
                 {
-                    if (naki[i].pai[j].paiNum != 0) {
+                    if (naki[i].pai[j].paiNum != PaiNum.PN_NULL) {
                         all_pai.Add(naki[i].pai[j]);
                     }
                 }
@@ -818,7 +818,7 @@ namespace MJM
             
             for (int i = 0; i < 4; i++)
             {
-                if (pattern.pai[i].paiNum == 0)
+                if (pattern.pai[i].paiNum == PaiNum.PN_NULL)
                 {
                     continue;
                 }
@@ -1046,8 +1046,8 @@ namespace MJM
                             }
                         }
                         // paiNum 0 means GetPaiDataMenzen found no such tile.
-                        if(tmp_pai[0].paiNum == 0 || 
-                           tmp_pai[1].paiNum == 0){
+                        if(tmp_pai[0].paiNum == PaiNum.PN_NULL || 
+                           tmp_pai[1].paiNum == PaiNum.PN_NULL){
                             continue;
                         }
                         if(i == 1){
@@ -1087,8 +1087,8 @@ namespace MJM
                                 tmp_pai[j] = GetPaiDataMenzen(paiNumTable[j], 0);
                             }
                         }
-                        if(tmp_pai[0].paiNum == 0 || 
-                           tmp_pai[1].paiNum == 0){
+                        if(tmp_pai[0].paiNum == PaiNum.PN_NULL || 
+                           tmp_pai[1].paiNum == PaiNum.PN_NULL){
                             continue;
                         }
                         if(i == 1){
@@ -1134,8 +1134,8 @@ namespace MJM
                             tmp_pai[j] = GetPaiDataMenzen(paiNumTable[j], 0);
                         }
                     }
-                    if(tmp_pai[0].paiNum == 0 || 
-                       tmp_pai[1].paiNum == 0){
+                    if(tmp_pai[0].paiNum == PaiNum.PN_NULL || 
+                       tmp_pai[1].paiNum == PaiNum.PN_NULL){
                         continue;
                     }
                     if(i == 1) {
@@ -1184,7 +1184,7 @@ namespace MJM
             
             for (int i = 0; i < 4; i++)
             {
-                if (pattern.pai[i].paiNum == 0)
+                if (pattern.pai[i].paiNum == PaiNum.PN_NULL)
                 {
                     continue;
                 }

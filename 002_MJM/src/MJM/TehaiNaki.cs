@@ -53,7 +53,7 @@ namespace MJM
 
 			// An empty fourth slot (paiNum 0) is marked as the maximum so it sorts to the end
 			// instead of the front.
-			if( work[3].paiNum == 0 )
+			if( work[3].paiNum == PaiNum.PN_NULL )
 			{
 				work[3].paiNum = PaiNum.PN_JIHAI_MAX;
 			}

@@ -195,7 +195,7 @@ namespace MJM.CardItem
 		{
 			// Difficulty shows as pips 1 to 5. Pip n is visible when n is at most the card's
 			// difficulty, e.g. 3 lights pips 1, 2 and 3.
-			for( CardDifficulty i = CardDifficulty._1; (int)i <= 5; i++ )
+			for( CardDifficulty i = CardDifficulty._1; i <= CardDifficulty._5; i++ )
 			{
 				int num = (int)i;
 				string layerPath = "DIFFICULTY/NUM/" + num.ToString();

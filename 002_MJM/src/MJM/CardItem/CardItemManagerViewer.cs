@@ -136,7 +136,7 @@ body {{  background:white;  color:black;  font-weight:bold;  font-size:42px; }}
                 result = string.Format("<td class=\"{0}\"><span class=\"{1}\">{2}</span></td>",
                                         data.GetIsFillNow(x, y) == FillNowStatus.Kyoku ? "kyoku" : data.GetIsFillNow(x, y) == FillNowStatus.Game ? "game" : (data.GetIsFill(x, y) ? "fill" : "hide"),
                                         !paiData.aka ? "normalPai" : "akaPai",
-                                        (int)paiData.paiNum == 0 ? "☆" :
+                                        paiData.paiNum == PaiNum.PN_NULL ? "☆" :
                                         paiData.paiNum == PaiNum.PN_TON ? "東" :
                                         paiData.paiNum == PaiNum.PN_NAN ? "南" :
                                         paiData.paiNum == PaiNum.PN_SHA ? "西" :
@@ -331,7 +331,7 @@ span.akaPai { color:red; }");
                         {
                             // 0 is the free cell, and values of 30 or more are shown as "?"
                             // followed by the raw number.
-                            if ((int)paiData.paiNum == 0)
+                            if (paiData.paiNum == PaiNum.PN_NULL)
                             {
                                 result.Append("FREE");
                             }

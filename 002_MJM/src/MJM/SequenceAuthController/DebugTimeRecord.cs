@@ -70,8 +70,8 @@ namespace MJM.SequenceAuthController
                     recordList[i].count++;
                     recordList[i].startTime = -1;
                     //--overTime以上
-                    if (recordList[i].overTimeMsec > 0 && recordList[i].overTimeMsec <= sec * 1000) recordList[i].overCount++;
-                    return sec * 1000;
+                    if (recordList[i].overTimeMsec > 0 && recordList[i].overTimeMsec <= sec * milli) recordList[i].overCount++;
+                    return sec * milli;
                 }
             }
             return 0;
@@ -87,11 +87,11 @@ namespace MJM.SequenceAuthController
                 // A single run shows only its time; averages, max and over counts appear from two
                 // runs on.
                 if (record.count == 1) {
-                    str += $"{record.totalTime * 1000, 8:0.000}";
+                    str += $"{record.totalTime * milli, 8:0.000}";
                 }
                 else {
                     var averageTime = record.totalTime / record.count;
-                    str += $"{averageTime * 1000, 8:0.000} [max{record.maxTime * 1000, 8:0.000}] [count {record.count}]";
+                    str += $"{averageTime * milli, 8:0.000} [max{record.maxTime * milli, 8:0.000}] [count {record.count}]";
                     if (record.overTimeMsec > 0) str += $" [over {record.overTimeMsec,5:0.000}msec count {record.overCount}]";
                 }
                 retString += str + "\r\n";

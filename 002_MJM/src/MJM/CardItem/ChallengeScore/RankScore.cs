@@ -68,7 +68,7 @@ namespace MJM.CardItem.ChallengeScore
                     }
 
                     // An undecided rank never counts as success.
-                    if ((int)this.Rank == 0)
+                    if (this.Rank == RankType.Undecided)
                     {
                         return false;
                     }
@@ -93,7 +93,7 @@ namespace MJM.CardItem.ChallengeScore
                         break;
                     }
 
-                    if ((int)this.Rank == 0)
+                    if (this.Rank == RankType.Undecided)
                     {
                         return false;
                     }
@@ -122,12 +122,12 @@ namespace MJM.CardItem.ChallengeScore
         /// </summary>
         public bool IsHigherThan(RankScore other)
         {
-            if ((int)other.Rank == 0)
+            if (other.Rank == RankType.Undecided)
             {
                 throw new ArgumentOutOfRangeException();
             }
 
-            if ((int)this.Rank == 0)
+            if (this.Rank == RankType.Undecided)
             {
                 throw new InvalidOperationException();
             }
@@ -137,12 +137,12 @@ namespace MJM.CardItem.ChallengeScore
 
         public bool IsHigherThanOrEqualTo(RankScore other)
         {
-            if ((int)other.Rank == 0)
+            if (other.Rank == RankType.Undecided)
             {
                 throw new ArgumentOutOfRangeException();
             }
 
-            if ((int)this.Rank == 0)
+            if (this.Rank == RankType.Undecided)
             {
                 throw new InvalidOperationException();
             }
@@ -152,12 +152,12 @@ namespace MJM.CardItem.ChallengeScore
 
         public bool IsLessThan(RankScore other)
         {
-            if ((int)other.Rank == 0)
+            if (other.Rank == RankType.Undecided)
             {
                 throw new ArgumentOutOfRangeException();
             }
 
-            if ((int)this.Rank == 0)
+            if (this.Rank == RankType.Undecided)
             {
                 throw new InvalidOperationException();
             }
@@ -167,12 +167,12 @@ namespace MJM.CardItem.ChallengeScore
 
         public bool IsLessThanOrEqualTo(RankScore other)
         {
-            if ((int)other.Rank == 0)
+            if (other.Rank == RankType.Undecided)
             {
                 throw new ArgumentOutOfRangeException();
             }
 
-            if ((int)this.Rank == 0)
+            if (this.Rank == RankType.Undecided)
             {
                 throw new InvalidOperationException();
             }
@@ -185,12 +185,12 @@ namespace MJM.CardItem.ChallengeScore
         /// </summary>
         public static RankType WorstScore(TargetMode targetMode)
         {
-            if (targetMode == 0)
+            if (targetMode == TargetMode.Unknown)
             {
                 throw new ArgumentOutOfRangeException();
             }
 
-            return (RankType)(targetMode == TargetMode.OfficialSanma ? 3 : 4);
+            return (targetMode == TargetMode.OfficialSanma ? RankType._3rd : RankType._4th);
         }
 
         protected override string toString()

@@ -662,7 +662,7 @@ namespace MJM.Network.Playdata
 										GameResultReceiveData.MessageData.Sequence sequence = (GameResultReceiveData.MessageData.Sequence)(int)(JSONUtil.NoExeption.GetNumberFromJSON( hashtableEntry, "sequence" ) ?? (double)0);
 										string messageText = JSONUtil.NoExeption.GetStringFromJSON( hashtableEntry, "message" );
 										// 不正値であったらそもそも組み込まない
-										if( sequence == 0 )
+										if( sequence == GameResultReceiveData.MessageData.Sequence.Unknown )
 										{
 											continue;
 										}

@@ -53,11 +53,11 @@ namespace MJM.Item.Treasure.TreasureBoxDisp.Impl
 			if (fontFootage != null)
 			{
 				fontFootage.Text = "『" + treasureAttributes.name + "』";
-				if (fontFootage.Width > 540f)
+				if (fontFootage.Width > ITEM_NAME_LIMIT)
 				{
 					// For example, text 720 wide gets scaleX 540 / 720 = 0.75; resetting to 1
 					// otherwise clears any earlier squeeze.
-					fontFootage.Layer.scaleX = 540f / fontFootage.Width;
+					fontFootage.Layer.scaleX = ITEM_NAME_LIMIT / fontFootage.Width;
 				}
 				else
 				{
@@ -78,9 +78,9 @@ namespace MJM.Item.Treasure.TreasureBoxDisp.Impl
 				if (fontFootage3 != null)
 				{
 					fontFootage3.Text = "※一時預り所に空きがない場合、預り所内の一番古いアイテムが削除されます";
-					if (fontFootage3.Width > 540f)
+					if (fontFootage3.Width > ITEM_NAME_LIMIT)
 					{
-						fontFootage3.Layer.scaleX = 540f / fontFootage3.Width;
+						fontFootage3.Layer.scaleX = ITEM_NAME_LIMIT / fontFootage3.Width;
 					}
 					else
 					{
