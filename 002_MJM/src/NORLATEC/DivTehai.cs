@@ -241,7 +241,7 @@ namespace NORLATEC
                             // Redoes pairs in this suit from pn, then in the later suits, and then
                             // redoes runs in every suit.
                             tmp.mj_analyze_toitu_HmapC_cont (col, type, pn);
-                            for (MJM.PaiCol i = (col + 1); (int)i < 3; i++) {
+                            for (MJM.PaiCol i = (col + 1); i < MJM.PaiCol.PC_JIHAI; i++) {
                                 tmp.mj_analyze_toitu_HmapC (i, Utility.GET_START_COLPN (i));
                             }
                             tmp.mj_analyze_shuntu_HmapC (MJM.PaiCol.PC_MANZU, MJM.PaiNum.PN_MAN_1);
@@ -255,7 +255,7 @@ namespace NORLATEC
                         // held, or if pn+1 is now held at least twice.
                         if (Utility.GET_NUM (pn) <= 6 && (tmp.hmap.GetHave ((MJM.PaiNum)((int)pn + 3)) > 0 || tmp.hmap.GetHave ((MJM.PaiNum)((int)pn + 1)) >= 2)) {
                             tmp.mj_analyze_shuntu_HmapC_cont (col, type, pn);
-                            for (MJM.PaiCol i = col + 1; (int)i < 3; i++) {
+                            for (MJM.PaiCol i = col + 1; i < MJM.PaiCol.PC_JIHAI; i++) {
                                 tmp.mj_analyze_shuntu_HmapC (i, Utility.GET_START_COLPN (i));
                             }
                             return true;
@@ -264,7 +264,7 @@ namespace NORLATEC
                     case MentuType.KANCHAN:
                         if (Utility.GET_NUM (pn) <= 6 && tmp.hmap.GetHave ((MJM.PaiNum)((int)pn + 3)) > 0) {
                             tmp.mj_analyze_shuntu_HmapC_cont (col, type, pn);
-                            for (MJM.PaiCol i = col + 1; (int)i < 3; i++) {
+                            for (MJM.PaiCol i = col + 1; i < MJM.PaiCol.PC_JIHAI; i++) {
                                 tmp.mj_analyze_shuntu_HmapC (i, Utility.GET_START_COLPN (i));
                             }
                             return true;

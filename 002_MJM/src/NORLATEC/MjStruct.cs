@@ -546,9 +546,9 @@ namespace NORLATEC
             if (this.hmap.GetHave(pn) < 2) { }
             else
             {
-                // Compares the type's enum value with 4 and 5 (below in _cont); changing the order
+                // Compares the type with TOITU and RYANMEN (below in _cont); changing the order
                 // of MentuType changes which group types get rebuilt.
-                if ((int)type < 4) this.ToituMakeHmap(pn);
+                if (type < MentuType.TOITU) this.ToituMakeHmap(pn);
             }
             pn = Utility.GET_NEXT_COLPN(col, pn);
             if (pn != PaiNum.PN_NULL) this.mj_analyze_toitu_HmapC(col, pn);
@@ -578,7 +578,7 @@ namespace NORLATEC
                 if (this.hmap.GetHave(pn) == 0) break;
                 else
                 {
-                    if ((int)type < 5)
+                    if (type < MentuType.RYANMEN)
                     {
                         if (this.RyanmenMakeHmap(pn))
                         {

@@ -343,7 +343,7 @@ namespace ObjDisp {
 			public MotionInfo getTsumoagariMotionInfo(TSUMOAGARI_DAHAI_LEVEL in_level){
 				// Only levels 0 to 2 have motions; anything higher falls back to NORMAL after
 				// pausing the editor.
-				if((int)in_level >= 3){
+				if(in_level >= TSUMOAGARI_DAHAI_LEVEL.MAX){
 					Debug.LogError("illegal tsumoagari level.");
 					Debug.Break();
 					in_level = TSUMOAGARI_DAHAI_LEVEL.NORMAL;

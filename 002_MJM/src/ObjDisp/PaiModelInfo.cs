@@ -50,7 +50,7 @@ namespace ObjDisp{
 		}
 		public GameObject findByPaiNum( MJM.PaiNum num ){
 			// Out-of-range numbers give null instead of throwing.
-			if( (int)num < 0 || (int)num >= 42 ){ return null; }
+			if( (int)num < 0 || num >= MJM.PaiNum.PN_PAI_ALL_MAX ){ return null; }
 			return pai_objects[ (int)num ];
 		}
 	}

@@ -18,7 +18,7 @@ private int           m_last_naki_set;
 public PaiSeatNAKIHAI(int in_seat, bool in_is_for_cutin){
 m_seat            = in_seat;
 m_is_for_cutin    = in_is_for_cutin;
-m_front = new DispNakiSet[4];
+m_front = new DispNakiSet[MAX_NAKI_SET];
 clear();
 }
 
@@ -603,7 +603,7 @@ for(int i=0; i<(int)MAX_NAKI_SET; ++i){
   m_front[i].m_nakare_seat = -1;
   // The red fives count only decides how many tiles are red. They fill slots in the order 2, 1, 0,
   // 3, so one red five lands in slot 2 and two fill slots 2 and 1.
-  var painum_ank = new MJM.PaiNum[4];
+  var painum_ank = new MJM.PaiNum[MAX_PAI];
   int red_num  = 0;
   for(int j=0; j<in_painum_array.Length; ++j) {
     if( PaiControlUtil.checkPaiNumRED5(in_painum_array[j]) ){
@@ -749,7 +749,7 @@ public Vector3       m_base_offset;
 public bool          m_motion_now;
 
 public DispNakiSet(){
-  m_dpai = new DispPai[4];
+  m_dpai = new DispPai[MAX_PAI];
   clear();
 }
 
