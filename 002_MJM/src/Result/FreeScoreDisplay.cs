@@ -1101,9 +1101,9 @@ namespace Result
 
 			// Past eight games the list scrolls, so the newest score always lands in slot 8; for
 			// example game 11 writes SCORE08__TEXT from history[7].
-			if (index >= 8)
+			if (index >= dispGameNumMax)
 			{
-				index = 8;
+				index = dispGameNumMax;
 			}
 
 			string layerName = string.Format("SCORE{0:00}__TEXT", index);
@@ -1250,9 +1250,9 @@ namespace Result
 				return false;
 			}
 
-			if (index >= 8)
+			if (index >= dispGameNumMax)
 			{
-				index = 8;
+				index = dispGameNumMax;
 			}
 
 			// The latest game sits at history[min(nowGameNum, 8) - 1]; for example game 11 reads
@@ -1266,9 +1266,9 @@ namespace Result
 			int index = param.nowGameNum;
 			if (index > 0)
 			{
-				if (index >= 8)
+				if (index >= dispGameNumMax)
 				{
-					index = 8;
+					index = dispGameNumMax;
 				}
 			}
 			else
@@ -1319,9 +1319,9 @@ namespace Result
 			int index = param.nowGameNum;
 			if (index > 0)
 			{
-				if (index >= 8)
+				if (index >= dispGameNumMax)
 				{
-					index = 8;
+					index = dispGameNumMax;
 				}
 			}
 			else

@@ -264,7 +264,7 @@ namespace Result
 				LastRank = ResultRankType.RANK_1ST; // 1位の場合もあるので初期値を1位に
 
 				// 総打の判定を考慮した順位とプレイヤー情報を作る
-				for (ResultSeatType seat = ResultSeatType.JICHA; (int)seat < 4; ++seat)
+				for (ResultSeatType seat = ResultSeatType.JICHA; seat < ResultSeatType.TYPE_MAX; ++seat)
 				{
 					ResultRankType rank = rankPlayers[(int)seat].rank;
 
@@ -446,7 +446,7 @@ namespace Result
 			{
 				// Stops generating once the level reaches 139, so entries up to index 118 are
 				// filled.
-				if ((int)saikyouLevel >= 139)
+				if (saikyouLevel >= DaniLevel.MAX)
 				{
 					break;
 				}
@@ -562,7 +562,7 @@ namespace Result
 		{
 			// Only values in -10000..10000 (-1.0..+1.0) are formatted; anything else gives an
 			// empty string.
-			if (waterx10000 > WaterMulti || waterx10000 < -10000)
+			if (waterx10000 > WaterMulti || waterx10000 < -WaterMulti)
 			{
 				return string.Empty;
 			}

@@ -1091,11 +1091,11 @@ namespace Result {
 					else {
 						// Seat 0 being top or last decides the sign of the stone change. If the
 						// player is both, the loss wins because it is assigned second.
-						if (rankDiffInfo.RankToSeat[rankDiffInfo.TopRank] == 0)
+						if (rankDiffInfo.RankToSeat[rankDiffInfo.TopRank] == ResultSeatType.JICHA)
 						{
 							daniBallNum = param.resultSoudatu.rankDiffGen;
 						}
-						if (rankDiffInfo.RankToSeat[rankDiffInfo.LastRank] == 0)
+						if (rankDiffInfo.RankToSeat[rankDiffInfo.LastRank] == ResultSeatType.JICHA)
 						{
 							daniBallNum = -param.resultSoudatu.rankDiffGen;
 						}

@@ -317,7 +317,7 @@ namespace Result.ResultDani
             if (flashPlayer != null) return false;
 
             // Valid indices are 0..5, matching the six table rows.
-            if (idx < 0 || idx >= 6) { return false; }
+            if (idx < 0 || idx >= rankDiffTableLine) { return false; }
 
             flashPlayer = DraveBex.AEItemCreator.CreateAEPlayar(FileSets.RESULT.GAUGE.CompList.JUNNI_LIGHT, AEScreens.User);
             flashPlayer.wrapMode = AEU.WrapMode.Loop;

@@ -27,7 +27,7 @@ namespace Result.ResultEffect
 		int tableNum;
 		string priorCompName;
 		AuthController authController = new AuthController();
-		AuthParam[] partsAuthParams = new AuthParam[5];
+		AuthParam[] partsAuthParams = new AuthParam[effectNum];
 		bool[] seReqFlag = new bool[effectNum];
 
 		#endregion
