@@ -349,7 +349,7 @@ namespace Selnolix
             SetAnimeTrigger(EntryId.Tumo_Effect, 2100644650);
 
             // Waits until no main button type is active before contacting the server.
-            while( mMainButtonType != 0 ){ yield return null;}
+            while( mMainButtonType != MainButtonType.None ){ yield return null;}
             StartLoading();
 
             var client = new ApiClient();
@@ -792,7 +792,7 @@ namespace Selnolix
             SetAnimeTrigger(EntryId.Tumo_Effect, 2100644650);
 
 
-            while( mMainButtonType != 0 ){ yield return null;}
+            while( mMainButtonType != MainButtonType.None ){ yield return null;}
             StartLoading();
 
             var client = new ApiClient();

@@ -20,7 +20,7 @@ namespace CasinoDisp.Slot {
         /// The 0 initialiser is only a placeholder for a readonly field. The constructor always
         /// overwrites it.
         /// </summary>
-        protected readonly SlotRule Rule = 0;
+        protected readonly SlotRule Rule = SlotRule.Unknown;
 
 		// 初期化済み
         bool m_is_init_task_end = false;

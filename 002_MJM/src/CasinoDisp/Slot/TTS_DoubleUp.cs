@@ -461,7 +461,7 @@ namespace CasinoDisp.Slot
 							{
 								m_demo_task = jackpotDemoTask();
 							}
-							else if(m_general_status.LatestResult_DoubleUp.BonusID == 0)
+							else if(m_general_status.LatestResult_DoubleUp.BonusID == SlotDefines.DoubleUpBonusID.NONE)
 							{
 								m_demo_task = drawDemoTask();
 							}
@@ -478,7 +478,7 @@ namespace CasinoDisp.Slot
 								m_demo_task = jackpotDemoTask();
 							}
 							else
-							if(m_general_status.LatestResult_DoubleUp.BonusID == 0)
+							if(m_general_status.LatestResult_DoubleUp.BonusID == SlotDefines.DoubleUpBonusID.NONE)
 							{
 								m_demo_task = winDemoTask();
 							}
@@ -495,7 +495,7 @@ namespace CasinoDisp.Slot
 								m_demo_task = jackpotDemoTask();
 							}
 							else 
-							if(m_general_status.LatestResult_DoubleUp.BonusID == 0)
+							if(m_general_status.LatestResult_DoubleUp.BonusID == SlotDefines.DoubleUpBonusID.NONE)
 							{
 								// loseWinはWinNumを0にして表示する.
 								Defines.CasinoPlayerStatus c_fun = m_general_status.PlayerStatus;
@@ -810,7 +810,7 @@ namespace CasinoDisp.Slot
 			m_parent.ReplaceMainMessage(DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_SLOT.CompList.TEXT_PUSH_WITH_BONUS, DraveBex.AEScreens.User), AEU.WrapMode.Loop);	
 			
 			Casino.Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
-			if(m_general_status.LatestResult_DoubleUp.BonusID != 0)
+			if(m_general_status.LatestResult_DoubleUp.BonusID != SlotDefines.DoubleUpBonusID.NONE)
 			{
 				m_main_compo.RequestBonusPlateLit(m_general_status.LatestResult_DoubleUp.BonusID);
 			}			
@@ -833,7 +833,7 @@ namespace CasinoDisp.Slot
 			
 			Casino.Functions.RequestJackpotJingle();
 			
-			if(m_general_status.LatestResult_DoubleUp.BonusID != 0)
+			if(m_general_status.LatestResult_DoubleUp.BonusID != SlotDefines.DoubleUpBonusID.NONE)
 			{
 				m_main_compo.RequestBonusPlateLit(m_general_status.LatestResult_DoubleUp.BonusID);
 			}			
@@ -871,7 +871,7 @@ namespace CasinoDisp.Slot
 			m_parent.ReplaceMainMessage(DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_SLOT.CompList.TEXT_WIN_WITH_BONUS, DraveBex.AEScreens.User), AEU.WrapMode.Loop);	
 			
 			Casino.Functions.RequestWinJingle(m_correctable_win, m_general_status.LatestResult_DoubleUp.IsJackpot);
-			if(m_general_status.LatestResult_DoubleUp.BonusID != 0)
+			if(m_general_status.LatestResult_DoubleUp.BonusID != SlotDefines.DoubleUpBonusID.NONE)
 			{
 				m_main_compo.RequestBonusPlateLit(m_general_status.LatestResult_DoubleUp.BonusID);
 			}			
@@ -897,7 +897,7 @@ namespace CasinoDisp.Slot
 		{
 			m_parent.ReplaceMainMessage(DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_SLOT.CompList.TEXT_BONUS_WIN, DraveBex.AEScreens.User), AEU.WrapMode.Loop);	
 
-			if(m_general_status.LatestResult_DoubleUp.BonusID != 0)
+			if(m_general_status.LatestResult_DoubleUp.BonusID != SlotDefines.DoubleUpBonusID.NONE)
 			{
 				m_main_compo.RequestBonusPlateLit(m_general_status.LatestResult_DoubleUp.BonusID);
 			}

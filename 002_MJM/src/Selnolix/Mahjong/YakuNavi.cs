@@ -370,10 +370,10 @@ namespace Selnolix.Mahjong{
 						value [i] += 40;
 					}
 					if (pai_cnt [id] != 0) {
-						// The '< 12' and '10 <' checks rely on the numeric values of the green sou
+						// The SOZU_4 and SOZU_2 bounds rely on the order of the green sou
 						// ids in PaiId; id + 1 and id - 1 index pai_cnt directly, so they must
 						// stay within 0..33.
-						if((int)check_pai [i].mPaiId < 12){
+						if(check_pai [i].mPaiId < PaiId.SOZU_4){
 							// 順子関係
 							if (pai_cnt [id + 1] != 0) {
 								// 順子の可能性
@@ -386,7 +386,7 @@ namespace Selnolix.Mahjong{
 								}
 							}
 						}
-						if(10 < (int)check_pai [i].mPaiId){
+						if(PaiId.SOZU_2 < check_pai [i].mPaiId){
 							// 順子関係
 							if (pai_cnt [id - 1] != 0) {
 								// 順子の可能性
