@@ -112,9 +112,9 @@ public class ResolutionSetting
             {
                 // Volumes are capped at 100 (MaxVol), so a stored 150 loads as 100. There is no
                 // lower bound, so a negative stored value passes through unchanged.
-                this.BGMVolume = Math.Min((int)MJM.JSONUtil.GetNumberFromJSON(json, "BGMVolume"), 100);
-                this.SEVolume = Math.Min((int)MJM.JSONUtil.GetNumberFromJSON(json, "SEVolume"), 100);
-                this.CommentVolume = Math.Min((int)MJM.JSONUtil.GetNumberFromJSON(json, "CommentVolume"), 100);
+                this.BGMVolume = Math.Min((int)MJM.JSONUtil.GetNumberFromJSON(json, "BGMVolume"), MaxVol);
+                this.SEVolume = Math.Min((int)MJM.JSONUtil.GetNumberFromJSON(json, "SEVolume"), MaxVol);
+                this.CommentVolume = Math.Min((int)MJM.JSONUtil.GetNumberFromJSON(json, "CommentVolume"), MaxVol);
                 this.CommentSW = MJM.JSONUtil.GetBooleanFromJSON(json, "CommentSW");
             }
 

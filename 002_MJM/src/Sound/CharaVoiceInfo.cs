@@ -420,7 +420,7 @@ public class CharaVoiceInfo
 			if( header_value.ID != 0 &&
 				header_value.Category == ItemCategory.Character &&
 				header_value.CharacterType == CharacterType.Special &&
-				(int)header_value.DefaultVoiceType != 0
+				header_value.DefaultVoiceType != DefaultVoiceType.Unknown
 			){
 				for( int i=0; i<4; ++i ){
 					if( DispManager.isEmptySeat(i) ){ continue; }

@@ -302,7 +302,7 @@ namespace Menu.Item
 			IsUploadingEquip = true;
 			IsChangingEquip = true;
 			MyItemInfo.IllegalEquipmentCheckStatus illegalEquipmentCheckStatus = in_my_item_info.checkIllegalEquipment();
-			if (illegalEquipmentCheckStatus != 0)
+			if (illegalEquipmentCheckStatus != MyItemInfo.IllegalEquipmentCheckStatus.OK)
 			{
 				if (illegalEquipmentCheckStatus == MyItemInfo.IllegalEquipmentCheckStatus.NG_COPYRIGHT)
 				{
@@ -523,7 +523,7 @@ namespace Menu.Item
 				myItemInfo.fitNewEquipItem_Character(ItemCategory.Character, in_change_item_header, in_change_texture);
 			}
 			MyItemInfo.IllegalEquipmentCheckStatus illegalEquipmentCheckStatus = myItemInfo.checkIllegalEquipment();
-			if (illegalEquipmentCheckStatus != 0)
+			if (illegalEquipmentCheckStatus != MyItemInfo.IllegalEquipmentCheckStatus.OK)
 			{
 				if (illegalEquipmentCheckStatus == MyItemInfo.IllegalEquipmentCheckStatus.NG_COPYRIGHT)
 				{
@@ -699,7 +699,7 @@ namespace Menu.Item
 			IsUploadingEquip = true;
 			IsChangingEquip = true;
 			MyItemInfo.IllegalEquipmentCheckStatus illegalEquipmentCheckStatus = in_my_item_info.checkIllegalEquipment();
-			if (illegalEquipmentCheckStatus != 0)
+			if (illegalEquipmentCheckStatus != MyItemInfo.IllegalEquipmentCheckStatus.OK)
 			{
 				if (illegalEquipmentCheckStatus == MyItemInfo.IllegalEquipmentCheckStatus.NG_COPYRIGHT)
 				{
@@ -858,10 +858,10 @@ namespace Menu.Item
 					// Only items from medal-exchange shops are bought. The last such shop found is
 					// used for the whole list, and an empty list or a shop of type 0 counts as a
 					// failure.
-					if (empty.Type != 0 && list.Count > 0)
+					if (empty.Type != ShopType.Unknown && list.Count > 0)
 					{
 						MyItemInfo.IllegalEquipmentCheckStatus illegalEquipmentCheckStatus = in_my_item_info.checkIllegalEquipment();
-						if (illegalEquipmentCheckStatus != 0)
+						if (illegalEquipmentCheckStatus != MyItemInfo.IllegalEquipmentCheckStatus.OK)
 						{
 							if (illegalEquipmentCheckStatus == MyItemInfo.IllegalEquipmentCheckStatus.NG_COPYRIGHT)
 							{
