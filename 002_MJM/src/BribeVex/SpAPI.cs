@@ -173,7 +173,7 @@ namespace BribeVex
 			public int kyoutaku;
 			public int chicha;
 			public int[] seat = new int[] { 0, 1, 2, 3 };
-			public int[] score = new int[4];
+			public int[] score = new int[PLAYER_MAX];
 		}
 
 		/// <summary>局終了時のプレイヤーデータ（アガリ牌と手牌）</summary>
@@ -188,7 +188,7 @@ namespace BribeVex
 
 		public class PaoInfo
 		{
-			private int[] paoPlayer = new int[4];
+			private int[] paoPlayer = new int[PLAYER_MAX];
 
 			public void InitInfo()
 			{
