@@ -58,7 +58,7 @@ namespace MJM.Tests
             bool created = false;
             ApplicationServerAPI.RequestGenerateAccount((ok, status, mjmID, pw) => { id = mjmID; password = pw; });
             Wait(() => id != null);
-            ApplicationServerAPI.RequestCreatePlaydata(id, password, "taro", (Region)3, new CharacterAvatar { Type = CharacterType.Street },
+            ApplicationServerAPI.RequestCreatePlaydata(id, password, "taro", Region.Akita, new CharacterAvatar { Type = CharacterType.Street },
                 (ok, status, made, fox) => created = ok && made);
             Wait(() => created);
             return new[] { id, password };

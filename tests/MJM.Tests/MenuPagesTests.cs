@@ -34,7 +34,7 @@ namespace MJM.Tests
             if (signUp)
             {
                 bool created = false;
-                ApplicationServerAPI.RequestCreatePlaydata(id, password, "hanako", (Region)3, new CharacterAvatar { Type = CharacterType.Street },
+                ApplicationServerAPI.RequestCreatePlaydata(id, password, "hanako", Region.Akita, new CharacterAvatar { Type = CharacterType.Street },
                     (ok, status, made, fox) => created = ok && made);
                 LoginTests.Wait(() => created);
             }

@@ -34,7 +34,7 @@ namespace MJM.Tests
             bool created = false;
             ApplicationServerAPI.RequestGenerateAccount((ok, status, mjmID, pw) => { id = mjmID; password = pw; });
             LoginTests.Wait(() => id != null);
-            ApplicationServerAPI.RequestCreatePlaydata(id, password, "jiro", (Region)3, avatar, (ok, status, made, fox) => created = ok && made);
+            ApplicationServerAPI.RequestCreatePlaydata(id, password, "jiro", Region.Akita, avatar, (ok, status, made, fox) => created = ok && made);
             LoginTests.Wait(() => created);
             LoginTests.LogIn(id, password);
         }
