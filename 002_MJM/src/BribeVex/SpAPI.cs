@@ -890,11 +890,11 @@ namespace BribeVex
 			for (int p = 0; p < PLAYER_MAX; p++) {
 				haipai[p] = null;
 			}
-			for (int k = 0; k < 13; k++) {
+			for (int k = 0; k < GSEmu.NB_HAIPAI; k++) {
 				for (int p = 0; p < PLAYER_MAX; p++) {
 					int pid = (oya_id + p) % PLAYER_MAX;
 					if (sanma && pid == 3) { continue; } // three players: player 3's seat is empty
-					if (haipai[pid] == null) { haipai[pid] = new int[13]; }
+					if (haipai[pid] == null) { haipai[pid] = new int[GSEmu.NB_HAIPAI]; }
 					PaiData pd = DrawYamahai();
 					haipai[pid][k] = (int)pd.paiNum | (pd.aka ? 0x80 : 0);
 				}
