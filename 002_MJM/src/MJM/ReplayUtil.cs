@@ -722,105 +722,105 @@ namespace MJM
             try
             {
 
-                int num;
+                int winnerCount;
                 int hontsumi;
-                int num4;
+                int value;
                 int plural;
 
 
                 StringBuilder sH = new StringBuilder();
                 sH.Append(H);
-                num4 = chgChar2Num(sH[0]);
+                value = chgChar2Num(sH[0]);
                 sH.Remove(0, 1);
 
-                num = num4;
+                winnerCount = value;
                 // The winner count must be between 0 and 4.
-                if ((num < 0) || (4 < num))
+                if ((winnerCount < 0) || (4 < winnerCount))
                 {
                     return false;
                 }
-                num4 = chgChar2Num(sH[0]);
+                value = chgChar2Num(sH[0]);
                 // This removes two characters: the honba field and the one after it, which is
                 // skipped.
                 sH.Remove(0, 2);
 
-                hontsumi = num4;
+                hontsumi = value;
                 //resultあり
-                num4 = rep1time.getKyoku() / 4;
-                result = result + num4.ToString() + ",";
-                num4 = rep1time.getKyoku() % 4 + 1;
-                result = result + num4.ToString() + ",";
-                num4 = rep1time.getHonba();
-                result = result + num4.ToString() + ",";
+                value = rep1time.getKyoku() / 4;
+                result = result + value.ToString() + ",";
+                value = rep1time.getKyoku() % 4 + 1;
+                result = result + value.ToString() + ",";
+                value = rep1time.getHonba();
+                result = result + value.ToString() + ",";
                 result = result + hontsumi.ToString() + ",";
-                result = result + num.ToString() + ",";
+                result = result + winnerCount.ToString() + ",";
                 bool IkkiNagashi = false;
 
 
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < winnerCount; i++)
                 {
                     int seat;
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
 
                     seat = (int)chgChar2Num(sH[0]);
-                    num4 = rep1time.chgSeat2Index(seat);
+                    value = rep1time.chgSeat2Index(seat);
 
-                    result = result + num4.ToString() + ",";
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
 
-                    num4 = chgChar2Num(sH[0]);
+                    value = chgChar2Num(sH[0]);
                     // This field is sent divided by 5. For example, '8' becomes 40.
-                    num4 = num4 * 5;
-                    result = result + num4.ToString() + ",";
+                    value = value * 5;
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
 
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
 
                     char[] delimiterChars = { '_' };
-                    string[] s2 = sH.ToString().Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries);
-                    if (s2 == null) return false; ;
+                    string[] parts = sH.ToString().Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries);
+                    if (parts == null) return false; ;
 
                     // The score runs up to the next '_' and is sent in hundreds. For example,
                     // "80_" becomes "8000". The removal also drops the '_'.
-                    result = result + s2[0] + "00,";
-                    sH.Remove(0, s2[0].Length + 1);
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    result = result + parts[0] + "00,";
+                    sH.Remove(0, parts[0].Length + 1);
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
 
-                    plural = num4;
+                    plural = value;
                     // The number of 3-field groups that follow must be between 0 and 16.
                     if ((plural < 0) || (0x10 < plural))
                     {
                         return false;
                     }
 
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
-                    if ((num4 < 0) || (5 < num4))
+                    if ((value < 0) || (5 < value))
                     {
                         return false;
                     }
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
                     // A value of 1 here ends this winner's record after the groups, and the hand
                     // and dora fields are skipped.
-                    if (num4 == 1)
+                    if (value == 1)
                     {
                         IkkiNagashi = true;
                     }
@@ -828,16 +828,16 @@ namespace MJM
 
                     for (int j = 0; j < plural; j++)
                     {
-                        num4 = chgChar2Num(sH[0]);
-                        result = result + num4.ToString() + ",";
+                        value = chgChar2Num(sH[0]);
+                        result = result + value.ToString() + ",";
                         sH.Remove(0, 1);
 
-                        num4 = chgChar2Num(sH[0]);
-                        result = result + num4.ToString() + ",";
+                        value = chgChar2Num(sH[0]);
+                        result = result + value.ToString() + ",";
                         sH.Remove(0, 1);
 
-                        num4 = chgChar2Num(sH[0]);
-                        result = result + num4.ToString() + ",";
+                        value = chgChar2Num(sH[0]);
+                        result = result + value.ToString() + ",";
                         sH.Remove(0, 1);
                     }
                     if (IkkiNagashi)
@@ -846,14 +846,14 @@ namespace MJM
                     }
 
 
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
 
                     // The hand field counts pairs of tiles, from 0 to 5. For example, 3 means 6
                     // tile characters follow.
-                    int jancnt = num4 * 2;
-                    if ((num4 < 0) || (5 < num4))
+                    int jancnt = value * 2;
+                    if ((value < 0) || (5 < value))
                     {
                         return false;
                     }
@@ -867,11 +867,11 @@ namespace MJM
                         sH.Remove(0, 1);
                     }
 
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
 
-                    int doracnt = num4;
+                    int doracnt = value;
                     // Between 0 and 14 dora tiles are listed. One more tile always follows them.
                     if ((doracnt < 0) || (14 < doracnt))
                     {
@@ -894,10 +894,10 @@ namespace MJM
                         sH.Remove(0, 1);
                     }
 
-                    num4 = chgChar2Num(sH[0]);
-                    result = result + num4.ToString() + ",";
+                    value = chgChar2Num(sH[0]);
+                    result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
-                    int urcnt = num4;
+                    int urcnt = value;
                     // Between 0 and 4 extra records follow. Each has four values, and the fourth
                     // value gives how many tiles come after it, from 0 to 4.
                     if ((urcnt < 0) || (4 < urcnt))
