@@ -318,24 +318,24 @@ namespace Game.Console
             string[] nums = new string[]{"0", "1", "2", "3", "4", "5", "6", "7", "8", "9"};
             {
                 // Splits m_rest_time into four digits from the hundreds place down to tenths; e.g.
-                // 123.4 gives num0=1, num00=2, num000=3, num0000=4.
-                int num0 = (int)(m_param.m_rest_time * 0.01f) % 10;
-                int num00 = (int)(m_param.m_rest_time * 0.1f) % 10;
-                int num000 = (int)(m_param.m_rest_time * 1) % 10;
-                int num0000 = (int)(m_param.m_rest_time * 10) % 10;
+                // 123.4 gives hundreds=1, tens=2, ones=3, tenths=4.
+                int hundreds = (int)(m_param.m_rest_time * 0.01f) % 10;
+                int tens = (int)(m_param.m_rest_time * 0.1f) % 10;
+                int ones = (int)(m_param.m_rest_time * 1) % 10;
+                int tenths = (int)(m_param.m_rest_time * 10) % 10;
 
 
                 bool num0000_is_visible = false;
                 // Only the leading (hundreds) digit is blanked when zero; the layer names run
-                // opposite to the digit names, so num0 is drawn on the num0000 layer.
-                if (num0 == 0)
+                // opposite to the digits, so hundreds is drawn on the num0000 layer.
+                if (hundreds == 0)
                 {
                     // 残り時間の上の桁だけゼロの場合は、ゼロを表示しない
                     SetVisibleLayer(m_layers.num0000.sourceItem as AE.IComposition, null);
                 }
                 else
                 {
-                    SetVisibleLayer(m_layers.num0000.sourceItem as AE.IComposition, nums[num0]);
+                    SetVisibleLayer(m_layers.num0000.sourceItem as AE.IComposition, nums[hundreds]);
                     num0000_is_visible = true;
                 }
 
@@ -343,24 +343,24 @@ namespace Game.Console
                 // 【残り時間が上の桁が非ゼロと、ゼロの混在する場合】
                 // ・残り時間が10以上の場合、数字の配置の性質上上の桁がゼロでも表示しなければならない
                 // ・残り時間が10未満の場合、上の桁は表示しないで「ゼロ」と表示しなければならない(その操作は済)
-                // [num00を非ゼロ表示する条件]
+                // [tensを非ゼロ表示する条件]
                 // ・num0000に何か表示されているなら、常に表示する
-                if (num00 == 0 && !num0000_is_visible)
+                if (tens == 0 && !num0000_is_visible)
                 {
                     // 残り時間の上から二つ目の桁だけゼロの場合は、ゼロを表示しない
                     SetVisibleLayer(m_layers.num000.sourceItem as AE.IComposition, null);
                 }
                 else
                 {
-                    SetVisibleLayer(m_layers.num000.sourceItem as AE.IComposition, nums[num00]);
+                    SetVisibleLayer(m_layers.num000.sourceItem as AE.IComposition, nums[tens]);
                 }
 
 
 
                 // The ones and tenths layers are always drawn, so a time below 1 still reads as 0
                 // and a tenths digit.
-                SetVisibleLayer(m_layers.num00.sourceItem as AE.IComposition, nums[num000]);
-                SetVisibleLayer(m_layers.num0.sourceItem as AE.IComposition, nums[num0000]);
+                SetVisibleLayer(m_layers.num00.sourceItem as AE.IComposition, nums[ones]);
+                SetVisibleLayer(m_layers.num0.sourceItem as AE.IComposition, nums[tenths]);
             }
 
             if (!old_status)
