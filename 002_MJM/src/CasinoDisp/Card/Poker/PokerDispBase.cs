@@ -250,34 +250,34 @@ namespace CasinoDisp.Card.Poker
             DraveBex.AEPlayer tmp_player = DraveBex.AEItemCreator.CreateAEPlayar(DraveBex.FileSets.CASINO.CASINO_POKER.CompList.TEXT_PLAY1TO_WINUP, DraveBex.AEScreens.User);
 
             //!< Part.1
-            var text1 = tmp_player.FindTextLayer("PLAY1TO15CHIPS__TEXT");
-            if (text1 != null)
+            var playUpToText = tmp_player.FindTextLayer("PLAY1TO15CHIPS__TEXT");
+            if (playUpToText != null)
             {
                 if (mode == SubMessageMode.PLAY_1_TO_X_CHIPS)
                 {
                     // Thousands separator and no decimals, e.g. 1500 becomes "PLAY 1 TO 1,500
                     // CHIPS".
-                    text1.Text = string.Format("PLAY 1 TO {0:#,0} CHIPS", disp_num);
-                    text1.Layer.videoActive = true;
+                    playUpToText.Text = string.Format("PLAY 1 TO {0:#,0} CHIPS", disp_num);
+                    playUpToText.Layer.videoActive = true;
                 }
                 else
                 {
-                    text1.Layer.videoActive = false;
+                    playUpToText.Layer.videoActive = false;
                 }
             }
 
             //!< Part.2
-            var text2 = tmp_player.FindTextLayer("WINUPTO__TEXT");
-            if (text2 != null)
+            var winUpToText = tmp_player.FindTextLayer("WINUPTO__TEXT");
+            if (winUpToText != null)
             {
                 if (mode == SubMessageMode.WIN_UPTO_X_CHIPS)
                 {
-                    text2.Text = string.Format("WIN UPTO {0:#,0} CHIPS", disp_num);
-                    text2.Layer.videoActive = true;
+                    winUpToText.Text = string.Format("WIN UPTO {0:#,0} CHIPS", disp_num);
+                    winUpToText.Layer.videoActive = true;
                 }
                 else
                 {
-                    text2.Layer.videoActive = false;
+                    winUpToText.Layer.videoActive = false;
                 }
             }
 
