@@ -157,9 +157,9 @@ namespace MJM {
 						}
 					}
 					// --　共通アイテム情報
-					Hashtable[] tmp0 = ( JSONUtil.GetArrayFromJSON( stampData, "item_data_list" ).ToArray( typeof( Hashtable ) ) ) as Hashtable[];
+					Hashtable[] itemTables = ( JSONUtil.GetArrayFromJSON( stampData, "item_data_list" ).ToArray( typeof( Hashtable ) ) ) as Hashtable[];
 					List<LoginStampItemData> itemData_list = new List<LoginStampItemData>();
-					foreach ( Hashtable subItemTable in tmp0 ) {
+					foreach ( Hashtable subItemTable in itemTables ) {
 						// 付与条件がない場合、ランク１とする
 						double? tmpMemberRank = JSONUtil.NoExeption.GetNumberFromJSON( subItemTable, "member_rank" );
 						itemData_list.Add(
@@ -173,9 +173,9 @@ namespace MJM {
 					}	// foreach
 
 					// --　報酬情報
-					Hashtable[] tmp1 = ( ( JSONUtil.GetArrayFromJSON( stampData, "reward_data_list" ) ?? new ArrayList() ).ToArray( typeof( Hashtable ) ) ) as Hashtable[];
+					Hashtable[] rewardTables = ( ( JSONUtil.GetArrayFromJSON( stampData, "reward_data_list" ) ?? new ArrayList() ).ToArray( typeof( Hashtable ) ) ) as Hashtable[];
 					List<LoginStampRewardData> rewardData_list = new List<LoginStampRewardData>();
-					foreach ( Hashtable subRewardTable in tmp1 ) {
+					foreach ( Hashtable subRewardTable in rewardTables ) {
 						rewardData_list.Add(
 							new LoginStampRewardData(
 								ItemHeaderReceiveUtil.CreateRewardDataFromJSONObject( JSONUtil.GetTableFromJSON( subRewardTable, "item" ) ),

@@ -482,15 +482,15 @@ namespace MJM.Delivery
             }
             if (hist.Count <= 0)
             {
-                float num = ((float)frame) / 150f;
-                return Math.Min(0.999f, num);
+                float estimate = ((float)frame) / 150f;
+                return Math.Min(0.999f, estimate);
             }
-            float num2 = hist.Aggregate(0f, (res, x) => (res + x)) / ((float)hist.Count);
-            if ((int)num2 == 0)
+            float averageFrames = hist.Aggregate(0f, (res, x) => (res + x)) / ((float)hist.Count);
+            if ((int)averageFrames == 0)
             {
                 return 0f;
             }
-            return Math.Min(0.999f, ((float)frame) / num2);
+            return Math.Min(0.999f, ((float)frame) / averageFrames);
         }
 
         private static string createMessage(int totalCount, int currentNum, float progress)

@@ -252,14 +252,14 @@ namespace MJM.SequenceAuthController
         {
             // Returns seconds spent in a full collection; memory is sampled before and after the
             // collection.
-            float s1 = Time.realtimeSinceStartup;
+            float startTime = Time.realtimeSinceStartup;
             long m1 = System.GC.GetTotalMemory(false);
             System.GC.Collect();
             long m2 = System.GC.GetTotalMemory(false);
-            float s2 = Time.realtimeSinceStartup;
+            float endTime = Time.realtimeSinceStartup;
 
             long a = m1 - m2;
-            float t = s2 - s1;
+            float t = endTime - startTime;
             return t;
         }
     }
