@@ -217,11 +217,11 @@ namespace MJM.Avatar
         /// <summary>
         /// 方括に描く文字のセット
         /// </summary>
-        /// <param name="text1">1行目</param>
-        /// <param name="text2">2行目</param>
-        public void SetKatagaki(string text1, string text2)
+        /// <param name="line1">1行目</param>
+        /// <param name="line2">2行目</param>
+        public void SetKatagaki(string line1, string line2)
         {
-            katagakiTexture.SetKatagaki(text1, text2);
+            katagakiTexture.SetKatagaki(line1, line2);
             KatagakiVisible = true;
         }
 

@@ -85,11 +85,11 @@ namespace MJM.Item.ItemTexture.Avatar
         /// <summary>
         /// Two lines of title text.
         /// </summary>
-        public void SetKatagaki(string text1, string text2)
+        public void SetKatagaki(string line1, string line2)
         {
             setText(singleFootage, null);
-            setText(line1Footage, text1);
-            setText(line2Footage, text2);
+            setText(line1Footage, line1);
+            setText(line2Footage, line2);
         }
 
         /// <summary>
