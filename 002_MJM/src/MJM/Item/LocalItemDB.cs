@@ -85,7 +85,7 @@ namespace MJM.Item {
                 m_additional_entry_name = in_additional_entry_name;
             }
 			public virtual KeyType GetKey(DataType in_data) { return default(KeyType); }
-			public virtual bool IsSameData(DataType arg0, DataType arg1) { return false; }
+			public virtual bool IsSameData(DataType in_cached, DataType in_data) { return false; }
             public virtual string makeCacheFileName(DataType in_data) { return string.Empty; }
             public virtual Hashtable DataToJSON(DataType in_data) { return null; }
             public virtual DataType GetDataFromJSON(Hashtable in_data) { return default(DataType); }
@@ -600,7 +600,7 @@ namespace MJM.Item {
             /// The key already contains the user ID, so any entry found is reported as current. A
             /// user's new image is fetched only when the caller asks for overwrite.
             /// </summary>
-            public override bool IsSameData(int arg0, int arg1) { return arg0 == arg1; }
+            public override bool IsSameData(int in_cached, int in_data) { return in_cached == in_data; }
             public override string makeCacheFileName(int in_data) { return "usericon_" + in_data.ToString(); }
             public override Hashtable DataToJSON(int in_data)
             {
@@ -920,7 +920,7 @@ namespace MJM.Item {
         {
             public ShopIconDataCache() : base(shopDataPath, "texture.png", "shop_data") { }
             public override string GetKey(ShopData in_data) { return makeCacheFileName(in_data); }
-            public override bool IsSameData(ShopData arg0, ShopData arg1) { return arg0.IsSameShopData(arg1); }
+            public override bool IsSameData(ShopData in_cached, ShopData in_data) { return in_cached.IsSameShopData(in_data); }
             public override string makeCacheFileName(ShopData in_data) { return "shopicon_" + in_data.ShopID.ToString(); }
             public override Hashtable DataToJSON(ShopData in_data) { return in_data.ToJSONObject(); }
             public override ShopData GetDataFromJSON(Hashtable in_table) { return ShopData.CreateFromJSONObject(in_table); }
@@ -1016,7 +1016,7 @@ namespace MJM.Item {
             public UrlTextureCache(string in_cache_path_name, string in_texture_entry_name = "texture.png", string in_additional_entry_name = "urltexinfo")
                 : base(in_cache_path_name, in_texture_entry_name, in_additional_entry_name) { }
             public override string GetKey(UrlTextureInfo in_data) { return makeCacheFileName(in_data); }
-            public override bool IsSameData(UrlTextureInfo arg0, UrlTextureInfo arg1) { return arg0.IsSameUrl(arg1); }
+            public override bool IsSameData(UrlTextureInfo in_cached, UrlTextureInfo in_data) { return in_cached.IsSameUrl(in_data); }
             public override string makeCacheFileName(UrlTextureInfo in_data) { return "urltxc_" + in_data.GetUniqueCode(); }
             public override Hashtable DataToJSON(UrlTextureInfo in_data) {
                 Hashtable table = new Hashtable();
@@ -1408,7 +1408,7 @@ namespace MJM.Item {
                 m_filename_prefix = in_filename_prefix;
             }
             public override string GetKey(AvatarImageCacheKey in_data) { return makeCacheFileName(in_data); }
-            public override bool IsSameData(AvatarImageCacheKey arg0, AvatarImageCacheKey arg1) { return arg0.Equals(arg1); }
+            public override bool IsSameData(AvatarImageCacheKey in_cached, AvatarImageCacheKey in_data) { return in_cached.Equals(in_data); }
             public override string makeCacheFileName(AvatarImageCacheKey in_data) {
                 return string.Format("{0}_{1}_{2}", m_filename_prefix, in_data.UserID, in_data.CacheRoundID);
             }
@@ -1607,7 +1607,7 @@ namespace MJM.Item {
         {
             public AvatarPartsCache(string in_save_path) : base(in_save_path, "texture.png", "parts_info") { }
             public override string GetKey(AvatarPartsKey in_data) { return makeCacheFileName(in_data); }
-            public override bool IsSameData(AvatarPartsKey arg0, AvatarPartsKey arg1) { return arg0.Equals(arg1); }
+            public override bool IsSameData(AvatarPartsKey in_cached, AvatarPartsKey in_data) { return in_cached.Equals(in_data); }
             public override string makeCacheFileName(AvatarPartsKey in_data) { return string.Format("parts_" + in_data.ToString()); }
             public override Hashtable DataToJSON(AvatarPartsKey in_data) { return in_data.DataToJSON(); }
             public override AvatarPartsKey GetDataFromJSON(Hashtable in_table) { return new AvatarPartsKey(in_table); }
