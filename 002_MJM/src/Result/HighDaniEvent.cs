@@ -58,19 +58,19 @@ namespace Result
 
 			/// <summary>
 			/// Flags are stored by seat index (TOIMEN, KAMICHA, SHIMOCHA, JICHA), not by argument
-			/// order, so flag1 lands wherever TOIMEN points.
+			/// order, so toimenFlag lands wherever TOIMEN points.
 			/// </summary>
-			public ResultSoudatu(int rankDiffGen, int rankDiff1Water, int rankDiff2Water, int rankDiff3Water, bool flag1, bool flag2, 
-				bool flag3, bool flag4)
+			public ResultSoudatu(int rankDiffGen, int rankDiff1Water, int rankDiff2Water, int rankDiff3Water, bool toimenFlag, bool kamichaFlag, 
+				bool shimochaFlag, bool jichaFlag)
 			{
 				this.rankDiffGen = rankDiffGen;
 				this.rankDiff1Water = rankDiff1Water;
 				this.rankDiff2Water = rankDiff2Water;
 				this.rankDiff3Water = rankDiff3Water;
-				flag[(int) ResultSeatType.TOIMEN] = flag1;
-				flag[(int) ResultSeatType.KAMICHA] = flag2;
-				flag[(int) ResultSeatType.SHIMOCHA] = flag3;
-				flag[(int) ResultSeatType.JICHA] = flag4;
+				flag[(int) ResultSeatType.TOIMEN] = toimenFlag;
+				flag[(int) ResultSeatType.KAMICHA] = kamichaFlag;
+				flag[(int) ResultSeatType.SHIMOCHA] = shimochaFlag;
+				flag[(int) ResultSeatType.JICHA] = jichaFlag;
 			}
 
 			public override string ToString()
