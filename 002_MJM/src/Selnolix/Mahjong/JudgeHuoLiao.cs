@@ -32,14 +32,14 @@ namespace Selnolix.Mahjong
         public static bool isHuoLiao(Pai[] pais)
         {
             int[] count = toCount(pais);
-            int num = total(count);
+            int tileCount = total(count);
 
             for (int i = 0; i < JanPai.TYPE_MAX; i++)
             {
                 sSuteSyanten[i] = NOT_HELD;
             }
 
-            if (num < JanPai.TEHAI_MAX)
+            if (tileCount < JanPai.TEHAI_MAX)
             {
                 // ツモ前の手牌: その手牌の向聴数
                 sHuoLiao = false;
@@ -154,12 +154,12 @@ namespace Selnolix.Mahjong
 
         static int total(int[] count)
         {
-            int num = 0;
+            int sum = 0;
             foreach (int n in count)
             {
-                num += n;
+                sum += n;
             }
-            return num;
+            return sum;
         }
 
         /// <summary>

@@ -380,12 +380,12 @@ namespace Selnolix.Mahjong
         // 旧formFlag
         public static int setFlag(YakuInfos yakuinfo, int[] flag, YAKU yaku)
         {
-            int num = (int)yaku;
+            int yaku_id = (int)yaku;
             // Each yaku id maps to one bit in a two-int array: flag[id / 32] holds bit id % 32.
             // For example, id 40 sets bit 8 of flag[1]. Ids must therefore stay below 64.
-            flag[num / YAKUMAN_POINT] |= 1 << (num % YAKUMAN_POINT);
+            flag[yaku_id / YAKUMAN_POINT] |= 1 << (yaku_id % YAKUMAN_POINT);
 
-            YakuData data = yakuinfo.mDatas[num];
+            YakuData data = yakuinfo.mDatas[yaku_id];
 
             // 役満判定
             yakumanflag = data.mYakuman;
@@ -560,7 +560,7 @@ namespace Selnolix.Mahjong
             {
                 if (agari.type != AGARI.NONE)
                 {
-                    bool flag = true;
+                    bool is_new = true;
 
                     foreach (AgariPattern compare_agari in new_agari)
                     {
@@ -577,13 +577,13 @@ namespace Selnolix.Mahjong
 
                             if (comp_flag)
                             {
-                                flag = false;
+                                is_new = false;
                                 break;
                             }
                         }
                     }
 
-                    if (flag)
+                    if (is_new)
                     {
                         new_agari.Add(agari);
                     }
@@ -1264,29 +1264,29 @@ namespace Selnolix.Mahjong
             for (int i = 0; i < 2; i++)
             {
                 int tmp_count = 0;
-                int num = 9;
+                int shift = 9;
                 for (int j = i + 1; j < 4; j++)
                 {
                     // If a shifted id would fall in the honor range, the comparison is skipped for
                     // that j.
-                    if (zi_6.Contains((PaiId)(pattern[i * 3] + num)))
+                    if (zi_6.Contains((PaiId)(pattern[i * 3] + shift)))
                     {
                         continue;
                     }
-                    if (zi_6.Contains((PaiId)(pattern[i * 3 + 1] + num)))
+                    if (zi_6.Contains((PaiId)(pattern[i * 3 + 1] + shift)))
                     {
                         continue;
                     }
-                    if (zi_6.Contains((PaiId)(pattern[i * 3 + 2] + num)))
+                    if (zi_6.Contains((PaiId)(pattern[i * 3 + 2] + shift)))
                     {
                         continue;
                     }
-                    if (((pattern[i * 3] + num) == pattern[j * 3])
-                        && ((pattern[i * 3 + 1] + num) == pattern[j * 3 + 1])
-                        && ((pattern[i * 3 + 2] + num) == pattern[j * 3 + 2]))
+                    if (((pattern[i * 3] + shift) == pattern[j * 3])
+                        && ((pattern[i * 3 + 1] + shift) == pattern[j * 3 + 1])
+                        && ((pattern[i * 3 + 2] + shift) == pattern[j * 3 + 2]))
                     {
                         tmp_count++;
-                        num += 9;
+                        shift += 9;
                     }
                 }
                 if (tmp_count == 2)
@@ -1303,18 +1303,18 @@ namespace Selnolix.Mahjong
             for (int i = 0; i < 2; i++)
             {
                 int count_for_ikkitukan = 0;
-                int num = 3;
+                int shift = 3;
                 // 各色の1から始まる面子か
                 if ((pattern[i * 3] == 0) || (pattern[i * 3] == 9) || (pattern[i * 3] == 18))
                 {
                     for (int j = i + 1; j < 4; j++)
                     {
-                        if (((pattern[i * 3] + num) == pattern[j * 3])
-                            && ((pattern[i * 3 + 1] + num) == pattern[j * 3 + 1])
-                            && ((pattern[i * 3 + 2] + num) == pattern[j * 3 + 2]))
+                        if (((pattern[i * 3] + shift) == pattern[j * 3])
+                            && ((pattern[i * 3 + 1] + shift) == pattern[j * 3 + 1])
+                            && ((pattern[i * 3 + 2] + shift) == pattern[j * 3 + 2]))
                         {
                             count_for_ikkitukan++;
-                            num += 3;
+                            shift += 3;
                             if (count_for_ikkitukan == 2)
                             {
                                 return true;
@@ -1400,25 +1400,25 @@ namespace Selnolix.Mahjong
                 return false;
             }
 
-            PaiId[] manzu = { PaiId.MANZU_9, PaiId.SOZU_9, PaiId.PINZU_9 };
-            PaiId[] pinzu = { PaiId.MANZU_1, PaiId.SOZU_1, PaiId.PINZU_1 };
+            PaiId[] nines = { PaiId.MANZU_9, PaiId.SOZU_9, PaiId.PINZU_9 };
+            PaiId[] ones = { PaiId.MANZU_1, PaiId.SOZU_1, PaiId.PINZU_1 };
 
             // The winning tile must be the low end of a run whose top is not a 9, or the top end
             // of a run whose bottom is not a 1, which gives a two-sided wait. For example, winning
             // on id 1 in the run 1-2-3 qualifies.
             for (int i = 0; i < 4; i++)
             {
-                int num = i * 3;
-                if (pattern[num] == tumo)
+                int head = i * 3;
+                if (pattern[head] == tumo)
                 {
-                    if (!(manzu.Contains((PaiId)pattern[num + 2])))
+                    if (!(nines.Contains((PaiId)pattern[head + 2])))
                     {
                         return true;
                     }
                 }
-                if (pattern[num + 2] == tumo)
+                if (pattern[head + 2] == tumo)
                 {
-                    if (!(pinzu.Contains((PaiId)pattern[num])))
+                    if (!(ones.Contains((PaiId)pattern[head])))
                     {
                         return true;
                     }
