@@ -321,17 +321,17 @@ namespace Game {
 		}
 
 		public int AI_GetDoraFromMyTehai(Tehai tehai) {
-			int num = 0;
-			foreach (PaiData pd in tehai.GetAllPaiList()) { num += doraCount(pd); }
-			return num;
+			int count = 0;
+			foreach (PaiData pd in tehai.GetAllPaiList()) { count += doraCount(pd); }
+			return count;
 		}
 
 		public int AI_GetDoraFromSarashiNaki(int playerID) {
-			int num = 0;
+			int count = 0;
 			foreach (var n in naki[playerID]) {
-				foreach (PaiData pd in nakiPais(n)) { num += doraCount(pd); }
+				foreach (PaiData pd in nakiPais(n)) { count += doraCount(pd); }
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>他家の席ごとに、その牌が安全か</summary>
@@ -453,9 +453,9 @@ namespace Game {
 		}
 
 		private int doraCount(PaiData pd) {
-			int num = pd.aka ? 1 : 0;
-			foreach (PaiNum dora in omo_dora) { if (dora == pd.paiNum) { num++; } }
-			return num;
+			int count = pd.aka ? 1 : 0;
+			foreach (PaiNum dora in omo_dora) { if (dora == pd.paiNum) { count++; } }
+			return count;
 		}
 
 		private static IEnumerable<PaiData> nakiPais(TehaiNaki n) {

@@ -635,7 +635,7 @@ namespace Game {
 			//URLリプレイ中は不要
 			if ( MJM.ReplayUtil.isUrlReplay() ) { return; }
 
-			bool flag = false;
+			bool showWareme = false;
 
 			//割れ目候補席
 			int waremeSeat;
@@ -650,7 +650,7 @@ namespace Game {
 
 					if ( agariResult.PlayerID == local_waremePlayerID ) {
 						//割れ目候補者である
-						flag = true;
+						showWareme = true;
 
 					} else {
 						//精算情報を調べて、割れ目候補者が和了者に支払っているか調べる
@@ -658,14 +658,14 @@ namespace Game {
 						if ( searchPaymentInfoForAgari( agariResult.PlayerID, out info ) ) {
 							//収支確認の結果、収支がマイナス収支なら表示
 							if ( getBalance( info, local_waremePlayerID ) < 0 ) {
-								flag = true;
+								showWareme = true;
 							}
 						}
 					}
 				}
 			}
 
-			if ( flag ) {
+			if ( showWareme ) {
 				AEPlayer waremePlayer = authController.getAuthPartsPlayer( "WAREME" );
 
 				if ( waremePlayer == null ) {

@@ -1417,15 +1417,15 @@ namespace Game.Console
 					// direction.
 					pos_y -= 125;
 				} else if( GameConsole.isActionSelectorOpen() ) {
-					int num = in_machi.DispMachihai.Count;
+					int machi_count = in_machi.DispMachihai.Count;
 					// A wait list of 13 tiles is laid out as if it had 7.
-					if( num == 13 ){
-						num = 7;
+					if( machi_count == 13 ){
+						machi_count = 7;
 					}
 					// Lists longer than five tiles are shifted left by half the extra width. For 8
 					// tiles that is ceil(1.5 × tehai_width).
-					if( num > 5 ){
-						pos_x -= Mathf.CeilToInt( tehai_width * (num - 5) * 0.5f );
+					if( machi_count > 5 ){
+						pos_x -= Mathf.CeilToInt( tehai_width * (machi_count - 5) * 0.5f );
 					}
 				}
 				

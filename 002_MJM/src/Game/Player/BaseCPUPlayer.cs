@@ -667,21 +667,21 @@ namespace Game.Player
 
 			for (PaiNum pnum = PaiNum.PN_TON; pnum <= PaiNum.PN_CHUN; pnum++)
 			{
-				int num = 0;
+				int same_count = 0;
 				if (pnum <= PaiNum.PN_PEI && !isBakazeOrJikaze(pnum)) continue;
 
 				for (int i = 0; i < tehai.Count; i++)
 				{
 					if (tehai[i].paiNum == pnum)
 					{
-						num++;
+						same_count++;
 					}
 				}
-				if (num >= 3)
+				if (same_count >= 3)
 				{
 					is_nashi = true;
 				}
-				if (num == 2 && bakyou.AI_GetPaiCntFromSarashi(pnum) < 4)
+				if (same_count == 2 && bakyou.AI_GetPaiCntFromSarashi(pnum) < 4)
 				{
 					ai_aim_pon.Add(pnum);
 					is_nashi = true;

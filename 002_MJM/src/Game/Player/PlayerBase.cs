@@ -557,26 +557,26 @@ namespace Game.Player {
 		/// <returns>流局できる場合は true</returns>
 		protected bool is99Enable(PlayerActionData data)
 		{
-			bool flag = false;
+			bool isEnable = false;
 			if (bakyou == null) {
-				return flag;
+				return isEnable;
 			}
 			if (tehai == null) {
-				return flag;
+				return isEnable;
 			}
 			if (!SpAPI.IsTochuRyukyokuEnable()) {
-				return flag;
+				return isEnable;
 			}
 			// Only on the first draw: no call has been made, this seat has no discards, and the
 			// drawn tile is in the hand.
 			if (bakyou.isNaki == true) {
-				return flag;
+				return isEnable;
 			}
 			if (bakyou.my_sutehai.Count > 0) {
-				return flag;
+				return isEnable;
 			}
 			if (!tehai.IsTumoPaiContain()) {
-				return flag;
+				return isEnable;
 			}
 			Hmap hmap = new Hmap(tehai, false);
 			int ytcount = 0;
@@ -591,9 +591,9 @@ namespace Game.Player {
 				}
 			}
 			if (ytcount >= 9) {
-				flag = true;
+				isEnable = true;
 			}
-			return flag;
+			return isEnable;
 		}
 
 		/// <summary>
