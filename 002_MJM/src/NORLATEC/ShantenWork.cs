@@ -87,17 +87,17 @@ namespace NORLATEC{
 
 			/// 指定色に受け入れ牌が無いかチェック
 			public bool IsNoUkeire(MJM.PaiCol col){
-				bool flag = true;
+				bool no_ukeire = true;
 
-				if(pais == null)	return flag;
+				if(pais == null)	return no_ukeire;
 
 				for(int i=0; i<pais.Count; i++){
 					if(Utility.GET_COL(pais[i]) == (int)col){
-						flag = false;
+						no_ukeire = false;
 					}
 				}
 
-				return flag;
+				return no_ukeire;
 			}
 
 			/// 指定色の受け入れ牌数を取得
@@ -355,7 +355,7 @@ namespace NORLATEC{
 
 		// ・isFuriten ---------------------------------------
 		public bool isFuriten(Game.Bakyou bakyou){
-			bool	flag = false;
+			bool	furiten = false;
 
 			if(bakyou == null)return false;
 
@@ -365,21 +365,21 @@ namespace NORLATEC{
 			for(int i=0; i<this.apb.Count; i++){
 				AgariPatternBase pat_base = this.apb[i];
 				List<AgariPattern> pat = pat_base.ron;
-				flag = false;
+				furiten = false;
 				for(int t=0; t<pat.Count; t++){
 					for(int j=0; j<pat[t].machi_pai.Count; j++){
 						MJM.PaiNum machi_pn = pat[t].machi_pai[j];
 						if(bakyou.ChkFuriten(machi_pn) == true){
-							flag = true;
+							furiten = true;
 						}
 					}
 				}
 
-				if(flag == false){
+				if(furiten == false){
 					break;
 				}
 			}
-			return	flag;
+			return	furiten;
 		} // isFuriten
 
 
@@ -389,9 +389,9 @@ namespace NORLATEC{
 		/// waits.
 		/// </summary>
 		public bool	isFuritenPlusSutehai(Game.Bakyou bakyou, MJM.PaiNum sute_pai){
-			bool	flag = this.isFuriten(bakyou);
+			bool	furiten = this.isFuriten(bakyou);
 
-			if(flag == false){
+			if(furiten == false){
 				for(int j=0; j<this.apb.Count; j++){
 					AgariPatternBase pat_base = this.apb[j];
 					List<AgariPattern> pat = pat_base.ron;
@@ -399,13 +399,13 @@ namespace NORLATEC{
 						for(int i=0; i<pat[t].machi_pai.Count; i++){
 							MJM.PaiNum machi_pn = pat[t].machi_pai[i];
 							if(machi_pn == sute_pai){
-								flag = true;
+								furiten = true;
 							}
 						}
 					}
 				}
 			}
-			return	flag;
+			return	furiten;
 		} // isFuritenPlusSutehai
 
 		// ・isOverBasePoint(point) ---------------------------------------
