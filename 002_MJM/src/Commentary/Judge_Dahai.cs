@@ -1291,22 +1291,22 @@ namespace Commentary
 
             // Lines fire only on exactly 3, 6, 9 or 12 karagiri. Other counts fail, and counts
             // above 12 never speak. The count-9 line does not add the player-name shout.
-            uint num = Manager.GameParam.MyKaragiriCount;
-            if (num == 3)
+            uint karagiri_count = Manager.GameParam.MyKaragiriCount;
+            if (karagiri_count == 3)
             {
                 flag |= TalkEntryFlag.HostShoutsJichaName;
                 return Manager.RequestVoice_WithLoadCheck(CVID.H_SFX_TENPAI_AGARIKIRU, 0.0f, flag);
             }
-            else if (num == 6)
+            else if (karagiri_count == 6)
             {
                 flag |= TalkEntryFlag.HostShoutsJichaName;
                 return Manager.RequestVoice_WithLoadCheck(CVID.H_SFX_TENPAI_AGARUKOTOGA, 0.0f, flag);
             }
-            else if (num == 9)
+            else if (karagiri_count == 9)
             {
                 return Manager.RequestVoice_WithLoadCheck(CVID.H_KONOMAMA_RYUKYOKU, 0.0f, flag);
             }
-            else if (num == 12)
+            else if (karagiri_count == 12)
             {
                 flag |= TalkEntryFlag.HostShoutsJichaName;
                 return Manager.RequestVoice_WithLoadCheck(CVID.H_SFX_MADA_AGARENAI, 0.0f, flag);

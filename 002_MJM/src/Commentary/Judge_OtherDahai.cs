@@ -122,8 +122,8 @@ namespace Commentary
 			CVID target_cvid = genbutsu_otoshi_list[m_common_talk_count[(int)CommonTalkKind.GenbutsuOtoshi] % genbutsu_otoshi_list.Length];
 			++m_common_talk_count[(int)CommonTalkKind.GenbutsuOtoshi];
 
-			uint num = Manager.getNumOfVoicePlayedInKyoku(target_cvid);
-			if (num > 0)
+			uint played_count = Manager.getNumOfVoicePlayedInKyoku(target_cvid);
+			if (played_count > 0)
 			{
 				return CommentFuncResult.Failed_AlreadyTalked;
 			}

@@ -175,7 +175,7 @@ namespace Commentary
 
                 private CommentFuncResult func_1000(CommentFuncArgs param)
                 {
-                        bool flag = false;
+                        bool introduce = false;
                         GameParameters gParam = Manager.GameParam;
                         //演出オフ
                         if (gParam.IsIntoroductionOff)
@@ -194,11 +194,11 @@ namespace Commentary
                                 {
                                         Manager.UpdateIntroduction();
 
-                                        flag = true;
+                                        introduce = true;
                                 }
                         }
 
-                        if (flag)
+                        if (introduce)
                         {
                                 return Manager.RequestVoice_WithLoadCheck(CVID.H_SELF_INTRODUCTION, 0.0f, param.m_flag);
                         }
@@ -1468,7 +1468,7 @@ namespace Commentary
                                 return false;
                         }
 
-                        int num = 0;
+                        int yakuhaiDoraCount = 0;
                         Kaze baKaze = gParam.getBaKaze();
                         Kaze kaze = pData.kaze;
 
@@ -1483,12 +1483,12 @@ namespace Commentary
                                 {
                                         continue;
                                 }
-                                num++;
+                                yakuhaiDoraCount++;
                         }
 
                         // At least two tiles that are both value tiles and dora are needed, and
                         // copies count separately.
-                        if (num < 2)
+                        if (yakuhaiDoraCount < 2)
                         {
                                 return false;
                         }
