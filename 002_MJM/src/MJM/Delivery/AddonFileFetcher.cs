@@ -379,45 +379,45 @@ namespace MJM.Delivery
             }
             else
             {
-                foreach (var file2 in urlList)
+                foreach (var file in urlList)
                 {
                     this.DownloadingCount++;
                     if (this.isInterruptRequested)
                     {
                         break;
                     }
-                    using (var www2 = new WWWWrapper(file2.URL, timeout))
+                    using (var www = new WWWWrapper(file.URL, timeout))
                     {
                         this.IsDownloading = true;
                         int dlFrame = 1;
                         // Progress falls back to frame-based estimates when the wrapper reports
                         // none; see getProgress.
-                        this.Progress = getProgress(dlFrame, dlFrameCount, www2);
+                        this.Progress = getProgress(dlFrame, dlFrameCount, www);
                         this.ProgressMessage = createMessage(urlList.Count, this.DownloadingCount, this.Progress);
-                        while (!www2.isDone && string.IsNullOrEmpty(www2.error))
+                        while (!www.isDone && string.IsNullOrEmpty(www.error))
                         {
                             if (this.isInterruptRequested)
                             {
                                 break;
                             }
-                            this.Progress = getProgress(dlFrame, dlFrameCount, www2);
+                            this.Progress = getProgress(dlFrame, dlFrameCount, www);
                             this.ProgressMessage = createMessage(urlList.Count, this.DownloadingCount, this.Progress);
-                            this.DownloadedSize = this.downloadedFileSize + Mathf.CeilToInt((float)(file2.Size * this.Progress));
+                            this.DownloadedSize = this.downloadedFileSize + Mathf.CeilToInt((float)(file.Size * this.Progress));
                             yield return new WaitForEndOfFrame();
                             dlFrame++;
                         }
                         bool isError = false;
-                        if (!string.IsNullOrEmpty(www2.error))
+                        if (!string.IsNullOrEmpty(www.error))
                         {
                             isError = true;
-                            if (www2.isTimedout)
+                            if (www.isTimedout)
                             {
                                 if (!this.IsSkipDownloadErrorExcepiton)
                                 {
                                     throw new ApplicationException("ダウンロードに失敗しました。\nサーバーの応答がありませんでした。");
                                 }
                             }
-                            else if (www2.error.Contains("404"))
+                            else if (www.error.Contains("404"))
                             {
                                 if (!this.IsSkipDownloadErrorExcepiton)
                                 {
@@ -426,7 +426,7 @@ namespace MJM.Delivery
                             }
                             else
                             {
-                                DLFileList.Util.WriteLogAndAddPlayLog(string.Format("AddonFileFetcher: download error({0})", file2.URL));
+                                DLFileList.Util.WriteLogAndAddPlayLog(string.Format("AddonFileFetcher: download error({0})", file.URL));
                                 if (!this.IsSkipDownloadErrorExcepiton)
                                 {
                                     throw new ApplicationException("ダウンロードに失敗しました。");
@@ -437,14 +437,14 @@ namespace MJM.Delivery
                         {
                             dlFrameCount.Add(dlFrame);
                         }
-                        this.Progress = getProgress(dlFrame, dlFrameCount, www2);
+                        this.Progress = getProgress(dlFrame, dlFrameCount, www);
                         this.ProgressMessage = createMessage(urlList.Count, this.DownloadingCount, this.Progress);
-                        if (www2.isDone && !isError)
+                        if (www.isDone && !isError)
                         {
-                            TarFile item2 = TarFile.Read(www2.bytes);
-                            item2.FileName = string.Format("{0}/{1}", (file2.Type == FileType.Addon) ? DeliveryFileSettings.Addon.BasePath : DeliveryFileSettings.Delivery.BasePath, file2.Name);
-                            tarFiles.Add(item2);
-                            this.downloadedFileSize += file2.Size;
+                            TarFile item = TarFile.Read(www.bytes);
+                            item.FileName = string.Format("{0}/{1}", (file.Type == FileType.Addon) ? DeliveryFileSettings.Addon.BasePath : DeliveryFileSettings.Delivery.BasePath, file.Name);
+                            tarFiles.Add(item);
+                            this.downloadedFileSize += file.Size;
                             this.DownloadedSize = this.downloadedFileSize;
                         }
                     }
@@ -644,46 +644,46 @@ namespace MJM.Delivery
         /// </summary>
         private IEnumerator makeHeaderListJSONTask(List<Hashtable> deliveryFileHeader, Action<Prj.Tuple<List<Hashtable>, Hashtable>> resultCallback)
         {
-            Hashtable hashtable = DeliveryFileUtil.ReadHeaderListJSON();
-            if (hashtable == null)
+            Hashtable headerListJSON = DeliveryFileUtil.ReadHeaderListJSON();
+            if (headerListJSON == null)
             {
-                hashtable = new Hashtable();
+                headerListJSON = new Hashtable();
             }
-            Hashtable hashtable2 = JSONUtil.NoExeption.GetTableFromJSON(hashtable, "Addon") ?? new Hashtable();
+            Hashtable addonIndex = JSONUtil.NoExeption.GetTableFromJSON(headerListJSON, "Addon") ?? new Hashtable();
             foreach (Hashtable item in deliveryFileHeader)
             {
                 string dirName = new DirectoryInfo((string) item["name"]).Parent.Name;
                 try
                 {
                     Enum.Parse(typeof(FileType), dirName);
-                    Hashtable hashtable4 = new Hashtable();
-                    hashtable4.Add("endDate", item["endDate"]);
-                    hashtable4.Add("aeFileList", item["aeFileList"]);
-                    hashtable4.Add("type", dirName);
+                    Hashtable entry = new Hashtable();
+                    entry.Add("endDate", item["endDate"]);
+                    entry.Add("aeFileList", item["aeFileList"]);
+                    entry.Add("type", dirName);
                     // A re-downloaded file replaces its earlier entry; no duplicates arise.
-                    hashtable2[Path.GetFileName((string) item["name"])] = hashtable4;
+                    addonIndex[Path.GetFileName((string) item["name"])] = entry;
                 }
                 catch (ArgumentException)
                 {
                 }
             }
-            List<string> list = new List<string>();
-            foreach (string fileName in hashtable2.Keys)
+            List<string> missing = new List<string>();
+            foreach (string fileName in addonIndex.Keys)
             {
-                DeliveryFileHeader header = DeliveryFileHeader.CreateFromJSONObject(fileName, hashtable2[fileName] as Hashtable);
+                DeliveryFileHeader header = DeliveryFileHeader.CreateFromJSONObject(fileName, addonIndex[fileName] as Hashtable);
                 if (!File.Exists(header.FullPath))
                 {
-                    list.Add(fileName);
+                    missing.Add(fileName);
                 }
             }
             // Removal happens in a second pass because a Hashtable can't be changed while its keys
             // are being enumerated.
-            foreach (string str3 in list)
+            foreach (string fileName in missing)
             {
-                hashtable2.Remove(str3);
+                addonIndex.Remove(fileName);
             }
-            hashtable["Addon"] = hashtable2;
-            resultCallback(TupleUtil.Make(deliveryFileHeader, hashtable));
+            headerListJSON["Addon"] = addonIndex;
+            resultCallback(TupleUtil.Make(deliveryFileHeader, headerListJSON));
             yield break;
         }
 

@@ -361,10 +361,10 @@ namespace MJM.Delivery
 					if(System.IO.Path.IsPathRooted((string)key))
 					{
 						// 絶対パスの場合
-						var key2 = System.IO.Path.GetFileName((string)key);
+						var newKey = System.IO.Path.GetFileName((string)key);
 
 						var value = (System.Collections.Hashtable)addonList[key];
-						changeList.Add(TupleUtil.Make(key as string, TupleUtil.Make(key2, value)));
+						changeList.Add(TupleUtil.Make(key as string, TupleUtil.Make(newKey, value)));
 					}
 				}
 
