@@ -113,10 +113,10 @@ namespace Login
 			ReplayUtil.setUrlReplay();
 
 			if(isUrlPossible()) {
-				int num = ReplayUtil.PlayerNumFromUrl(PlayerPrefs.GetString(MJM.Replay.Mobile.Settings.ReplayURLKey));
+				int playerNum = ReplayUtil.PlayerNumFromUrl(PlayerPrefs.GetString(MJM.Replay.Mobile.Settings.ReplayURLKey));
 				// Only a player count of 4 selects the four-player East-only mode; any other
 				// count, including 3 or an unparsed value, selects three-player half game.
-				if(num == 4) {
+				if(playerNum == 4) {
 					UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle4NinTonpu);
 				} else {
 					UserDataManager.SetData(UserDataType.GameMode, GameMode.FreeSingle3NinHanchan);

@@ -87,70 +87,70 @@ namespace MJM
 
         static public DaniType GetDaniType(DaniLevel level)
         {
-            DaniType num = DaniType.NULL;
+            DaniType daniType = DaniType.NULL;
             int intNum = (int)level;
             // Ranks from KYU1 through DAN10 count as NORMAL and from MONO1 up to the top as UPPER;
             // NULL and MAX give DaniType.NULL.
             if (intNum >= (int)DaniLevel.KYU_10 &&
                 intNum <= (int)DaniLevel.DAN_10)
             {
-                num = DaniType.NORMAL;
+                daniType = DaniType.NORMAL;
             }
             else if (intNum >= (int)DaniLevel.MONO_TSUWAMONO &&
                 intNum <= (int)DaniLevel.MAX - 1)
             {
-                num = DaniType.UPPER;
+                daniType = DaniType.UPPER;
             }
 
-            return num;
+            return daniType;
         }
 
         static public DaniClass GetDaniClass(DaniLevel level)
         {
-            var num = DaniClass.NULL;
+            var daniClass = DaniClass.NULL;
             int intNum = (int)level;
             if (intNum >= (int)DaniLevel.KYU_10 &&
                 intNum <= (int)DaniLevel.KYU_1)
             {
-                num = DaniClass.KYU;
+                daniClass = DaniClass.KYU;
             }
             else if (intNum >= (int)DaniLevel.DAN_1 &&
                 intNum <= (int)DaniLevel.DAN_10)
             {
-                num = DaniClass.DAN;
+                daniClass = DaniClass.DAN;
             }
             else if (intNum >= (int)DaniLevel.MONO_TSUWAMONO &&
                 intNum <= (int)DaniLevel.MONO_HAJYA)
             {
-                num = DaniClass.MONO;
+                daniClass = DaniClass.MONO;
             }
             else if (intNum >= (int)DaniLevel.KING_TOUOU &&
                 intNum <= (int)DaniLevel.KING_HAOU)
             {
-                num = DaniClass.KING;
+                daniClass = DaniClass.KING;
             }
             else if (intNum >= (int)DaniLevel.RYU_FUKURYU &&
                 intNum <= (int)DaniLevel.RYU_SINRYU)
             {
-                num = DaniClass.RYU;
+                daniClass = DaniClass.RYU;
             }
             else if (intNum >= (int)DaniLevel.GOD_FUJIN &&
                 intNum <= (int)DaniLevel.GOD_MAJIN)
             {
-                num = DaniClass.GOD;
+                daniClass = DaniClass.GOD;
             }
             else if (intNum >= (int)DaniLevel.JYAN_JYANROU &&
                 intNum <= (int)DaniLevel.JYAN_JYANSEI)
             {
-                num = DaniClass.JYAN;
+                daniClass = DaniClass.JYAN;
             }
             else if (intNum >= (int)DaniLevel.SAIKYOUI &&
                 intNum < (int)DaniLevel.MAX)
             {
-                num = DaniClass.SAIKYOUI;
+                daniClass = DaniClass.SAIKYOUI;
             }
 
-            return num;
+            return daniClass;
         }
 
         static public DaniClassColor GetDaniClassColor(DaniLevel level)

@@ -197,8 +197,8 @@ namespace MJM.CardItem
 			// difficulty, e.g. 3 lights pips 1, 2 and 3.
 			for( CardDifficulty i = CardDifficulty._1; i <= CardDifficulty._5; i++ )
 			{
-				int num = (int)i;
-				string layerPath = "DIFFICULTY/NUM/" + num.ToString();
+				int pip = (int)i;
+				string layerPath = "DIFFICULTY/NUM/" + pip.ToString();
 				AE.ILayer layer = DraveBex.AEFunctions.FindLayerByPath( this.authController.authPlayer.composition, layerPath );
 				
 				if( layer != null )

@@ -411,10 +411,10 @@ namespace MJM.Item
 			}
 
 			// 差し替え
-			uint num = in_number % 10;
-			uint tenth = in_number / 10 % 10;
-			selectSingleChildLayer( result.Composition , "NUM__0" , num.ToString() );
-			selectSingleChildLayer( result.Composition , "NUM__00" , tenth.ToString() );
+			uint ones = in_number % 10;
+			uint tens = in_number / 10 % 10;
+			selectSingleChildLayer( result.Composition , "NUM__0" , ones.ToString() );
+			selectSingleChildLayer( result.Composition , "NUM__00" , tens.ToString() );
 			
 			// 個数表示ボタン表示消去
 			setCapacityToMyItemButton( result , 0 , 0 );

@@ -43,13 +43,13 @@ namespace MJM.SequenceAuthController
                 // second part is not a number are skipped. With no files, count becomes 0.
                 string[] nameSplit = fileName.Split(new char[] { '.', '_' });
                 if (nameSplit.Length < 2) continue;
-                var num = -1;
+                var fileNumber = -1;
                 try {
-                    num = int.Parse(nameSplit[1]);
+                    fileNumber = int.Parse(nameSplit[1]);
                 } catch (Exception) {
                     continue;
                 }
-                if (num > count) count = num;
+                if (fileNumber > count) count = fileNumber;
             }
             count = count + 1;
 

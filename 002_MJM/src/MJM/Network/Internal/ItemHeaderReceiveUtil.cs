@@ -77,8 +77,8 @@ namespace MJM.Network.Internal
 					var expireDate =	JSONUtil.GetStringFromJSON(itemData, "expire_date" );
 					var name =			JSONUtil.NoExeption.GetStringFromJSON(itemData, "name" ) ?? string.Empty;
 					// A missing nb_ticket counts as one ticket.
-					var num =			JSONUtil.NoExeption.GetNumberFromJSON(itemData, "nb_ticket" ) ?? 1;
-					return new TreasureTicket (imageType, expireDate, name, (int)num);
+					var count =			JSONUtil.NoExeption.GetNumberFromJSON(itemData, "nb_ticket" ) ?? 1;
+					return new TreasureTicket (imageType, expireDate, name, (int)count);
 				// Unknown item types give null, so callers must handle null treasure data.
 				default:
 					return null;

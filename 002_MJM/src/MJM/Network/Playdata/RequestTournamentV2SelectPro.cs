@@ -28,13 +28,13 @@ namespace MJM.Network.Playdata
 		}
 
 		/// <summary>
-		/// Parses the body even when the status is not OK. A parse error then leaves flag false and
+		/// Parses the body even when the status is not OK. A parse error then leaves is_select_success false and
 		/// the id 0, and isSuccess false.
 		/// </summary>
 		protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
 		{
 			bool isSuccess = (statusCode == HttpStatusCode.OK);
-			bool flag = false;
+			bool is_select_success = false;
 			int select_pro_user_id = 0;
 			try
 			{
@@ -46,14 +46,14 @@ namespace MJM.Network.Playdata
 				}
 				// is_success is the server's verdict on the selection itself, separate from the
 				// HTTP-level isSuccess.
-				flag = JSONUtil.GetBooleanFromJSON(jsonTable, "is_success");
+				is_select_success = JSONUtil.GetBooleanFromJSON(jsonTable, "is_success");
 				select_pro_user_id = (int)JSONUtil.GetNumberFromJSON(jsonTable, "select_pro_user_id");
 			}
 			catch (Exception)
 			{
 				isSuccess = false;
 			}
-			this.receiver(isSuccess, statusCode, flag, select_pro_user_id);
+			this.receiver(isSuccess, statusCode, is_select_success, select_pro_user_id);
 		}
 	}
 }

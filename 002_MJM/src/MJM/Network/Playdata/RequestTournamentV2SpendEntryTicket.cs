@@ -27,13 +27,13 @@ namespace MJM.Network.Playdata
 		}
 
 		/// <summary>
-		/// The body is parsed regardless of HTTP status. On any parse failure flag stays false and
+		/// The body is parsed regardless of HTTP status. On any parse failure is_spend_success stays false and
 		/// after_ticket_num stays 0.
 		/// </summary>
 		protected override void Receive<ResultType>(HttpStatusCode statusCode, ResultType result, string message)
 		{
 			bool isSuccess = (statusCode == HttpStatusCode.OK);
-			bool flag = false;
+			bool is_spend_success = false;
 			int after_ticket_num = 0;
 			string result_status_str = string.Empty;
 			try
@@ -46,7 +46,7 @@ namespace MJM.Network.Playdata
 				}
 				// is_spend_success reports whether a ticket was actually consumed, independent of
 				// the HTTP result.
-				flag = JSONUtil.GetBooleanFromJSON(jsonTable, "is_spend_success");
+				is_spend_success = JSONUtil.GetBooleanFromJSON(jsonTable, "is_spend_success");
 				after_ticket_num = (int)JSONUtil.GetNumberFromJSON(jsonTable, "after_ticket_num");
 				// Normalised to empty so the receiver never gets null.
 				result_status_str = JSONUtil.NoExeption.GetStringFromJSON(jsonTable, "result_status_str") ?? string.Empty;
@@ -55,7 +55,7 @@ namespace MJM.Network.Playdata
 			{
 				isSuccess = false;
 			}
-			this.receiver(isSuccess, statusCode, flag, after_ticket_num, result_status_str);
+			this.receiver(isSuccess, statusCode, is_spend_success, after_ticket_num, result_status_str);
 		}
 	}
 }

@@ -249,10 +249,10 @@ namespace MJM.Network.Playdata
 									// example "add_chip_by_game2". Index i stays the local seat
 									// order, while the key uses the server seat ID from SeatToID.
 									string key = string.Format("add_chip_by_game{0}", seat_id == 4 ? string.Empty : seat_id.ToString());
-									var num = JSONUtil.NoExeption.GetNumberFromJSON(chip_event, key);
+									var add_chip = JSONUtil.NoExeption.GetNumberFromJSON(chip_event, key);
 									// A missing per-seat key leaves that entry at 0 instead of
 									// failing the whole parse.
-									if (num != null) { resultReceiveData.MJChip.AddChipByGame[i] = (int)num; }
+									if (add_chip != null) { resultReceiveData.MJChip.AddChipByGame[i] = (int)add_chip; }
 								}
 
 								resultReceiveData.MJChip.AddChipByBorder = (int)JSONUtil.GetNumberFromJSON(chip_event, "add_chip_by_border");
