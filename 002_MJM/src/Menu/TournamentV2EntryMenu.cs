@@ -199,19 +199,19 @@ namespace Menu
                 }
             }
             this.button_list.Clear();
-            using (List<DraveBex.AEPlayer>.Enumerator enumerator2 = this.parts_list.GetEnumerator())
+            using (List<DraveBex.AEPlayer>.Enumerator enumerator = this.parts_list.GetEnumerator())
             {
-                while (enumerator2.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    enumerator2.Current.Dispose();
+                    enumerator.Current.Dispose();
                 }
             }
             this.parts_list.Clear();
-            using (List<MJM.Avatar.AvatarPlate>.Enumerator enumerator3 = this.avatar_list.GetEnumerator())
+            using (List<MJM.Avatar.AvatarPlate>.Enumerator enumerator = this.avatar_list.GetEnumerator())
             {
-                while (enumerator3.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    enumerator3.Current.Dispose();
+                    enumerator.Current.Dispose();
                 }
             }
             this.avatar_list.Clear();

@@ -409,21 +409,21 @@ namespace Menu.Item
 		private static void requestCopyrightConflictDialog_Inner(List<ItemHeader> in_headers)
 		{
 			string text = string.Empty;
-			int num = 0;
-			bool flag = false;
+			int count = 0;
+			bool hasOthers = false;
 			foreach (ItemHeader in_header in in_headers)
 			{
 				// At most five names are listed. A sixth entry only switches the ending to the
 				// "and others" wording. An empty list yields just the ending text.
-				if (++num <= 5)
+				if (++count <= 5)
 				{
 					text = text + "「" + in_header.NameJP + "」\n";
 					continue;
 				}
-				flag = true;
+				hasOthers = true;
 				break;
 			}
-			if (flag)
+			if (hasOthers)
 			{
 				text += "\nなどは同時に装着できません";
 			}

@@ -105,25 +105,25 @@ namespace Menu.Item
 				this.changePage(this.m_current_page);
 				return;
 			}
-			int num = 0;
+			int slot = 0;
 			foreach (ILoadedItem iloadedItem in in_loaded_item_list)
 			{
 				// Never places more buttons than one page holds, even if the loader returns more.
-				if (num >= base.NUM_OF_CONTENT)
+				if (slot >= base.NUM_OF_CONTENT)
 				{
 					break;
 				}
 				LoadedCardInfo loadedCardInfo = iloadedItem as LoadedCardInfo;
 				if (loadedCardInfo != null)
 				{
-					MJM.Item.Treasure.TreasureDisp.ITreasureDisp itreasureDisp = this.createCardButton(num, loadedCardInfo);
+					MJM.Item.Treasure.TreasureDisp.ITreasureDisp itreasureDisp = this.createCardButton(slot, loadedCardInfo);
 					if (itreasureDisp != null)
 					{
 						this.addContentsButton<MJM.Item.Treasure.TreasureDisp.ITreasureDisp>(itreasureDisp);
-						this.addCardSubMenuReaction(itreasureDisp, loadedCardInfo, "PUSHED:" + num.ToString());
+						this.addCardSubMenuReaction(itreasureDisp, loadedCardInfo, "PUSHED:" + slot.ToString());
 						// The slot index advances only for buttons actually created, so skipped
 						// entries leave no gaps.
-						num++;
+						slot++;
 					}
 				}
 			}
