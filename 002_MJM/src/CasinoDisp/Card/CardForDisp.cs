@@ -253,9 +253,9 @@ namespace CasinoDisp.Card
 			}
 
 			// 数字変換
-			int num = (int)info.Symbol;
+			int rank = (int)info.Symbol;
 			// 数字が不正
-			if (num < 1 || 13 < num)
+			if (rank < 1 || 13 < rank)
 			{
 				// This assumes Symbol values 1 to 13 map to ranks. Any other non-joker value gets
 				// no face.
@@ -275,7 +275,7 @@ namespace CasinoDisp.Card
 			}
 
 			// 数字を文字列に変換して追加
-			name += string.Format("{0:D02}", num);
+			name += string.Format("{0:D02}", rank);
 
 			return name;
 		}

@@ -81,7 +81,7 @@ namespace CasinoDisp.Slot
                     //当選配当ビジュアル点灯
                     m_reel_unit.RequestBlink(resultSpin);
 
-                    int num = m_general_status.PlayerStatus.WinNum;
+                    int win_num = m_general_status.PlayerStatus.WinNum;
                     if (m_general_status.LatestResult_MainMode.IsJackpot)
                     {
                         // A jackpot replaces the normal win text; both loop until the next
@@ -93,7 +93,7 @@ namespace CasinoDisp.Slot
                         m_parent.ReplaceMainMessage(AEItemCreator.CreateAEPlayar(FileSets.CASINO.CASINO_SLOT.CompList.TEXT_WIN_WIN_WIN, AEScreens.User), AEU.WrapMode.Loop);
                     }
                     // 当選結果の当選サウンド
-                    Casino.Functions.RequestWinJingle(num, m_general_status.LatestResult_MainMode.IsJackpot);
+                    Casino.Functions.RequestWinJingle(win_num, m_general_status.LatestResult_MainMode.IsJackpot);
 
                     m_demo_timer = DEMO_MIN_TIME;
                     m_sub_mode = SubMode.WAIT_BLINK;
