@@ -42,8 +42,8 @@ namespace FontRender
                 CharacterInfo ch;
                 bool ret = font.GetCharacterInfo(text[i], out ch, fontSize);
                 if (ret) {
-                    float minY = (float)ch.minY;
-                    float maxY = (float)ch.maxY;
+                    float minY = ch.minY;
+                    float maxY = ch.maxY;
 
                     // Bearing の度数分布
                     if (distanceFrequency.ContainsKey(minY)) {

@@ -81,8 +81,8 @@ namespace DraveBex
 				glyph.advanceWidth = (short)le16(dat, pos + 16);
 				pos += 18;
 
-				float tw = m_pages[(int)glyph.page].width;
-				float th = m_pages[(int)glyph.page].height;
+				float tw = m_pages[glyph.page].width;
+				float th = m_pages[glyph.page].height;
 				glyph.u0 = u0 / tw;
 				// V is flipped because pixel rows go downward while texture v goes upward; e.g. v0
 				// = 0 on a 256-high page gives 1.0.
@@ -97,18 +97,18 @@ namespace DraveBex
 
 		static uint le32(byte[] ar, int pos)
 		{
-			return (uint)ar[pos + 0] | ((uint)ar[pos + 1] << 8) | ((uint)ar[pos + 2] << 16) | ((uint)ar[pos + 3] << 24);
+			return ar[pos + 0] | ((uint)ar[pos + 1] << 8) | ((uint)ar[pos + 2] << 16) | ((uint)ar[pos + 3] << 24);
 		}
 
 		static uint le24(byte[] ar, int pos)
 		{
 			// Code points take 24 bits, which covers the whole Unicode range.
-			return (uint)ar[pos + 0] | ((uint)ar[pos + 1] << 8) | ((uint)ar[pos + 2] << 16);
+			return ar[pos + 0] | ((uint)ar[pos + 1] << 8) | ((uint)ar[pos + 2] << 16);
 		}
 
 		static ushort le16(byte[] ar, int pos)
 		{
-			return (ushort)((uint)ar[pos + 0] | ((uint)ar[pos + 1] << 8));
+			return (ushort)(ar[pos + 0] | ((uint)ar[pos + 1] << 8));
 		}
 
 		static byte le8(byte[] ar, int pos)

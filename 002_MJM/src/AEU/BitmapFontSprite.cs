@@ -60,8 +60,8 @@ namespace DraveBex
 			for (int i = 0; i < m_sprites.Count; i++) {
 				var sprite = m_sprites[i];
 				if (sprite != null) {
-					gen.AddSprite(ref matrix, (float)sprite.x, (float)sprite.y,
-								  (float)sprite.width, (float)sprite.height, ref color,
+					gen.AddSprite(ref matrix, sprite.x, sprite.y,
+								  sprite.width, sprite.height, ref color,
 								  sprite.u0, sprite.v0, sprite.u1, sprite.v1,
 								  sprite.texture);
 				}

@@ -171,8 +171,8 @@ namespace DraveBex
 				m_camera.farClipPlane = m_screen.cameraZoom * 3.0f;
 				rt = _create_rendertarget((int)comp.width, (int)comp.height);
 				rt.name = "AERenderComposition(" + comp.name +")";
-				clp.contentWidth = (float)comp.width;
-				clp.contentHeight = (float)comp.height;
+				clp.contentWidth = comp.width;
+				clp.contentHeight = comp.height;
 				clp.contentBaseline = 0.0f;
 				clp.texture = rt;
 				m_camera.targetTexture = rt;

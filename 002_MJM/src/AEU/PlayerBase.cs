@@ -352,7 +352,7 @@ namespace DraveBex
 				AudioOneShot(this, sender, clip, ref handled);
 			if (!handled) {
 				// play audio clip if not yet
-				m_manager.PlayAudioOneShot(clip, ((AE.IHierarchyObj)sender).globalVolume);
+				m_manager.PlayAudioOneShot(clip, sender.globalVolume);
 			}
 		}
 

@@ -22,11 +22,11 @@ namespace DraveBex
 				var asm = Assembly.Load("UnityEditor");
 				var cGameView = asm.GetType("UnityEditor.GameView");
 				var cEA = asm.GetType("UnityEditor.EditorApplication");
-				S_GetSizeOfMainGameView = (MethodInfo)cGameView.GetMethod("GetSizeOfMainGameView"
+				S_GetSizeOfMainGameView = cGameView.GetMethod("GetSizeOfMainGameView"
 							, BindingFlags.NonPublic|BindingFlags.Static);
-				S_IsPlaying = (PropertyInfo)cEA.GetProperty("isPlaying"
+				S_IsPlaying = cEA.GetProperty("isPlaying"
 							, BindingFlags.Public|BindingFlags.Static);
-				S_IsPaused = (PropertyInfo)cEA.GetProperty("isPaused"
+				S_IsPaused = cEA.GetProperty("isPaused"
 							, BindingFlags.Public|BindingFlags.Static);
 			}
 		}

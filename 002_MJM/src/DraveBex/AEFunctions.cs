@@ -341,7 +341,7 @@ namespace DraveBex
 				{
 					// The cast assumes every layer is an IHierarchyObj. The loop continues only
 					// while the current layer's source is a composition.
-					AE.IComposition contents_container = (result_layer as AE.IHierarchyObj).sourceItem as AE.IComposition;
+					AE.IComposition contents_container = result_layer.sourceItem as AE.IComposition;
 					if (contents_container != null)
 					{
 						AE.ILayer result_layer_iter = FindLayerByNameInAComp(contents_container, comps[i]);
@@ -371,7 +371,7 @@ namespace DraveBex
         {
 			// The path is resolved inside this layer's source composition, not in the composition
 			// that contains the layer, so the path does not include the layer's own name.
-			AE.IComposition comp = (aeLayer as AE.IHierarchyObj).sourceItem as AE.IComposition;
+			AE.IComposition comp = aeLayer.sourceItem as AE.IComposition;
 			if(comp == null)
             {
 				return null;
@@ -440,7 +440,7 @@ namespace DraveBex
 			{
 				// Only the first layer named parentCompName is used, and it must have a
 				// composition as its source; false means it was missing or was not a composition.
-				AE.IComposition composition = (parentCompLayer as AE.IHierarchyObj).sourceItem as AE.IComposition;
+				AE.IComposition composition = parentCompLayer.sourceItem as AE.IComposition;
 				if (composition != null)
 				{
 					AEFunctions.SetVisibleLayer(composition, targetLayerName);
@@ -491,7 +491,7 @@ namespace DraveBex
 				// The order is manager world matrix * layer global matrix * anchor translation *
 				// offset, so the offset applies in the layer's own space, measured from its anchor
 				// point.
-				Matrix4x4 lMatrix = sourcePlayer.manager.transform.localToWorldMatrix * ((AE.IHierarchyObj)sourceLayer).globalMatrix * eachMat * offset;
+				Matrix4x4 lMatrix = sourcePlayer.manager.transform.localToWorldMatrix * sourceLayer.globalMatrix * eachMat * offset;
 
 				Conversion.SimpleTransform simpleTrans = Conversion.AEMatrixToSimpleTransform(lMatrix);
 				targetTrans.position = simpleTrans.position;
@@ -511,7 +511,7 @@ namespace DraveBex
 				eachMat.m03 = sourceLayer.anchorPointX;
 				eachMat.m13 = sourceLayer.anchorPointY;
 				eachMat.m23 = sourceLayer.anchorPointZ;
-				Matrix4x4 lMatrix = sourcePlayer.manager.transform.localToWorldMatrix * ((AE.IHierarchyObj)sourceLayer).globalMatrix * eachMat * offset;
+				Matrix4x4 lMatrix = sourcePlayer.manager.transform.localToWorldMatrix * sourceLayer.globalMatrix * eachMat * offset;
 
 				Conversion.SimpleTransform simpleTrans = Conversion.AEMatrixToSimpleTransform(lMatrix);
 				targetTrans.position = simpleTrans.position;
@@ -527,7 +527,7 @@ namespace DraveBex
 			// Copies the anchor and the global colour after the transform so the sprite draws like
 			// the layer; a PlayerBase target is updated so its own children follow.
 			aeItem.anchorPoint = sourceLayer.anchorPoint;
-			aeItem.color = (sourceLayer as AE.IHierarchyObj).globalColor;
+			aeItem.color = sourceLayer.globalColor;
 			if (aeItem is AEU.PlayerBase)
 			{
 				(aeItem as AEU.PlayerBase).PlayUpdate();
@@ -561,7 +561,7 @@ namespace DraveBex
 		{
 			SnapToAELayer(sourcePlayer, sourceLayer, aeItem.transform, offset);
 			aeItem.anchorPoint = sourceLayer.anchorPoint;
-			aeItem.color = (sourceLayer as AE.IHierarchyObj).globalColor;
+			aeItem.color = sourceLayer.globalColor;
 			if (aeItem is AEU.PlayerBase)
 			{
 				(aeItem as AEU.PlayerBase).PlayUpdate();
@@ -578,7 +578,7 @@ namespace DraveBex
 			SnapToAELayer(sourcePlayer, sourceLayer, aeItem.transform, Matrix4x4.identity);
 			// Unlike SnapToAELayer, this leaves aeItem.anchorPoint unchanged; only the transform
 			// and the colour are copied.
-			aeItem.color = (sourceLayer as AE.IHierarchyObj).globalColor;
+			aeItem.color = sourceLayer.globalColor;
 			if (aeItem is AEU.PlayerBase)
 			{
 				(aeItem as AEU.PlayerBase).PlayUpdate();
@@ -588,7 +588,7 @@ namespace DraveBex
 		public static void SnapToAELayerInheritColor(AEU.PlayerBase sourcePlayer, AE.ILayer sourceLayer, AEU.SpriteBase aeItem, Matrix4x4 offset)
 		{
 			SnapToAELayer(sourcePlayer, sourceLayer, aeItem.transform, offset);
-			aeItem.color = (sourceLayer as AE.IHierarchyObj).globalColor;
+			aeItem.color = sourceLayer.globalColor;
 			if (aeItem is AEU.PlayerBase)
 			{
 				(aeItem as AEU.PlayerBase).PlayUpdate();
@@ -784,7 +784,7 @@ namespace DraveBex
 					// Only the lowest digit of the quotient is kept, so a value too long for the
 					// slots is cut down to its low digits. A negative value gives quotients like
 					// -3, which match no digit layer and hide the slot.
-					id = (int)(id % 10);
+					id = id % 10;
 					AEFunctions.SetVisibleLayer(numberComps[i], id.ToString());
 				}
 			}

@@ -110,10 +110,10 @@ namespace DraveBex {
 			//テクスチャのピクセルにフィットさせるかで分岐
 			if( in_is_fit_pixel ){
 				//ピクセル数(切り上げ)
-				int x0 =  Mathf.CeilToInt((float)in_texture.width * in_uv_rect.xMin);
-				int y0 =  Mathf.CeilToInt((float)in_texture.height * in_uv_rect.yMin);
-				int x1 =  Mathf.CeilToInt((float)in_texture.width * in_uv_rect.xMax);
-				int y1 =  Mathf.CeilToInt((float)in_texture.height * in_uv_rect.yMax);
+				int x0 =  Mathf.CeilToInt(in_texture.width * in_uv_rect.xMin);
+				int y0 =  Mathf.CeilToInt(in_texture.height * in_uv_rect.yMin);
+				int x1 =  Mathf.CeilToInt(in_texture.width * in_uv_rect.xMax);
+				int y1 =  Mathf.CeilToInt(in_texture.height * in_uv_rect.yMax);
 				
 				int pixel_width = x1 - x0;
 				int pixel_height = y1 - y0;
@@ -139,7 +139,7 @@ namespace DraveBex {
 			
 			{
 				// unity的にはの左上が 0,0 で作る rect用
-				AESprite sprite = AEItemCreator.CreateAESprite(in_name,aeManager, Mathf.CeilToInt((float)in_texture.width * in_uv_rect.width), Mathf.CeilToInt((float)in_texture.height * in_uv_rect.height));
+				AESprite sprite = AEItemCreator.CreateAESprite(in_name,aeManager, Mathf.CeilToInt(in_texture.width * in_uv_rect.width), Mathf.CeilToInt(in_texture.height * in_uv_rect.height));
 				sprite.material = ObjDisp.ObjDispUtil.createTextureMaterial(in_texture, "Custom/Transparent2D");
 				
 				sprite.uv0 = new Vector2(in_uv_rect.xMin, in_uv_rect.yMax);

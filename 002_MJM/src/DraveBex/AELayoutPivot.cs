@@ -110,19 +110,19 @@ namespace DraveBex
 			m_transform = base.transform;
 			UnityEngine.Transform parent = m_transform.parent;
 			// Only a Container on the direct parent is used; without one, _update does nothing.
-			m_parent = (UnityEngine.Object)parent ? parent.GetComponent<AEU.Container>() : null;
+			m_parent = parent ? parent.GetComponent<AEU.Container>() : null;
 		}
 
 		void _update()
 		{
-			if ((UnityEngine.Object)m_parent != null)
+			if (m_parent != null)
 			{
 				UnityEngine.Rect parentRect = m_parent.rectangle;
 				// A margin missing after deserialization is treated as zero on all sides.
 				if (m_margin == null) m_margin = new UnityEngine.RectOffset(0, 0, 0, 0);
 
-				float px = parentRect.width - (float)(m_margin.left + m_margin.right);
-				float py = parentRect.height - (float)(m_margin.top + m_margin.bottom);
+				float px = parentRect.width - (m_margin.left + m_margin.right);
+				float py = parentRect.height - (m_margin.top + m_margin.bottom);
 
 				// Margins larger than the parent are clamped to an empty area rather than a
 				// negative size.
@@ -233,7 +233,7 @@ namespace DraveBex
 
 			// The default of 512x288 is replaced by the composition's size when a player with a
 			// composition is attached.
-			AEU.PlayerBase player = (AEU.PlayerBase)t.GetComponent<AEU.PlayerBase>();
+			AEU.PlayerBase player = t.GetComponent<AEU.PlayerBase>();
 			if ((bool)player)
 			{
 				AE.IComposition comp = player.composition;

@@ -57,7 +57,7 @@ namespace DraveBex
         {
             get
             {
-                return new UnityEngine.Vector2((float)width, (float)height);
+                return new UnityEngine.Vector2(width, height);
             }
         }
 

@@ -361,20 +361,20 @@ namespace DraveBex {
 						// Margins are the gaps between the safe area and the target resolution,
 						// rounded up. Example: target width 1136, safe xMin 44 and width 1048 give
 						// left 44 and right 44.
-						margin					= new RectOffset((int)Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.xMin),
-							(int)Mathf.CeilToInt(MJM.ScreenUtil.TARGET_WIDTH - (MJM.ScreenUtil.SAFE_AREA.xMin + MJM.ScreenUtil.SAFE_AREA.width)),
-							(int)Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.yMin),
-							(int)Mathf.CeilToInt(MJM.ScreenUtil.TARGET_HEIGHT - (MJM.ScreenUtil.SAFE_AREA.yMin + MJM.ScreenUtil.SAFE_AREA.height))
+						margin					= new RectOffset(Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.xMin),
+							Mathf.CeilToInt(MJM.ScreenUtil.TARGET_WIDTH - (MJM.ScreenUtil.SAFE_AREA.xMin + MJM.ScreenUtil.SAFE_AREA.width)),
+							Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.yMin),
+							Mathf.CeilToInt(MJM.ScreenUtil.TARGET_HEIGHT - (MJM.ScreenUtil.SAFE_AREA.yMin + MJM.ScreenUtil.SAFE_AREA.height))
 						);
 					}
 					break;
 
 					case LayoutMode.MAIN_VIEW:
 					{
-						margin					= new RectOffset((int)MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_X,
-							(int)MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_X,
-							(int)MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_Y,
-							(int)MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_Y
+						margin					= new RectOffset(MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_X,
+							MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_X,
+							MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_Y,
+							MJM.ScreenUtil.MAINVIEW_BASE_MARGINE_Y
 						);
 					}
 					break;
@@ -396,8 +396,8 @@ namespace DraveBex {
 						case LayoutMode.SAFE_AREA:
 						default:
 						{
-							aeLayout.contentHeight	= (int)Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.height - margin.vertical);
-							aeLayout.contentWidth	= (int)Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.width - margin.horizontal);
+							aeLayout.contentHeight	= Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.height - margin.vertical);
+							aeLayout.contentWidth	= Mathf.CeilToInt(MJM.ScreenUtil.SAFE_AREA.width - margin.horizontal);
 						}
 						break;
 

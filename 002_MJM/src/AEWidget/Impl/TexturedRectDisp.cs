@@ -60,7 +60,7 @@ namespace AEWidget.Impl {
 				// Chip size in pixels follows the texture height, e.g. a 64 px high skin with a
 				// bias of 0.375 gives chips of 24. Awake must have run first, since it creates the
 				// material.
-				ChipSize = (int)((float)value.height * ChipBias);
+				ChipSize = (int)(value.height * ChipBias);
 			}
 		}
 

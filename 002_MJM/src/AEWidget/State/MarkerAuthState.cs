@@ -28,9 +28,9 @@ namespace AEWidget.State {
 			}
 			
 			this.Marker = marker;
-			this.StartTime = (float) marker.time;
+			this.StartTime = marker.time;
 			// Example: a marker at 2.0 with a duration of 1.5 plays from 2.0 to 3.5.
-			this.EndTime = (float) (marker.duration + marker.time);
+			this.EndTime = marker.duration + marker.time;
 
 			Name = markerName;
 		}

@@ -99,7 +99,7 @@ namespace AEWidget.TextureRenderer
 			m_aeManager.Reset();
 			// The screen size is set to the target size before the camera settings and meshes are
 			// synced, so the layout matches the texture.
-			m_aeManager.screenSize = new Vector2((float)renderTexture.width,(float)renderTexture.height);		
+			m_aeManager.screenSize = new Vector2(renderTexture.width,renderTexture.height);		
 			m_cameraSetting.Update();
 			m_aeManager.UpdateMesh();
 			m_camera.Render();
@@ -174,7 +174,7 @@ namespace AEWidget.TextureRenderer
 		
 		public static AEBakeSprite AddSprite(Texture texture, int x, int y, int priority)
 		{
-			return AddSprite(texture, (float)x, (float)y, texture.width, texture.height, priority);
+			return AddSprite(texture, x, y, texture.width, texture.height, priority);
 		}
 
 		public static AEBakeSprite AddSprite(Texture texture)
@@ -198,7 +198,7 @@ namespace AEWidget.TextureRenderer
 		
 		public static AEBakeSprite AddSprite(Texture texture, Texture mask, int x, int y, int priority)
 		{
-			return AddSprite(texture, mask, (float)x, (float)y, texture.width, texture.height, priority);
+			return AddSprite(texture, mask, x, y, texture.width, texture.height, priority);
 		}
 
 		/// <summary>

@@ -67,7 +67,7 @@ namespace AEWidget.TextureRenderer
 				}
 			}
  
-			return new Vector2( (float)w, (float)h );
+			return new Vector2( w, h );
 		}
 		
 		protected void createTexture(int width, int height)
@@ -79,8 +79,8 @@ namespace AEWidget.TextureRenderer
 			
 			Vector2 textureSize = CalcTextureSize(width,height);
 
-			int newWitdh = (int)Mathf.CeilToInt(textureSize.x);
-			int newHeight = (int)Mathf.CeilToInt(textureSize.y);
+			int newWitdh = Mathf.CeilToInt(textureSize.x);
+			int newHeight = Mathf.CeilToInt(textureSize.y);
 			_renderTexture = new RenderTexture(newWitdh,newHeight,0,RenderTextureFormat.ARGB32);
 			// For example, a width of 100 in a 128 texture gives u=0.78125.
 			float u = (float)width / (float)newWitdh;

@@ -51,10 +51,10 @@ namespace AEWidget.Footage.Impl.GraphRender
             var _drawMat = Matrix4x4.Scale(new Vector2(u * (1.0f - 1.0f / Width),
                                                        v * (1.0f - 1.0f / Height)));
             // Shifts by one texel so lines at 0 are not clipped at the edge.
-            _drawMat.m03 += 1.0f / (float)_renderTexture.width;
+            _drawMat.m03 += 1.0f / _renderTexture.width;
             // 1 - v moves the used area to the top of the texture, since GL's origin is
             // bottom-left.
-            _drawMat.m13 += 1.0f - v + 1.0f / (float)_renderTexture.height;
+            _drawMat.m13 += 1.0f - v + 1.0f / _renderTexture.height;
 
             return _drawMat;
         }
