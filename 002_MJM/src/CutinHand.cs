@@ -430,7 +430,7 @@ public class OverlayCutin : MonoBehaviour
 	{
 		string prefab_obj_path = DispManager.prefab_path + "Camera/"+ in_prefab_name;
 		GameObject loadingObj = Resources.Load(prefab_obj_path) as GameObject;
-		GameObject cameraObj = Instantiate(loadingObj) as GameObject;
+		GameObject cameraObj = Instantiate(loadingObj);
 		
 		GameCamera cam = new GameCamera(in_prefab_name, GameCamera.CameraType.CUTIN, in_root_obj, cameraObj);
 		// GameCamera is built from the instantiated prefab, and the temporary instance is

@@ -478,7 +478,7 @@ public class NamePlate
                 }
 
                 m_avatar_plate.NameLabel = nickname != null ? nickname : default_nickname[player];
-                m_avatar_plate.AccountType = (MJM.UserAccountType)UserAccountType.Normal;
+                m_avatar_plate.AccountType = UserAccountType.Normal;
                 m_avatar_plate.AvatarTexture = MJM.NpcManager.getGuestTexture();
                 // A negative rank skips both the rank and the titles.
                 if (dan >= 0)
@@ -544,7 +544,7 @@ public class NamePlate
                     if (npc_data != null)
                     {
                         m_avatar_plate.NameLabel = npc_data.m_name;
-                        m_avatar_plate.AccountType = (MJM.UserAccountType)UserAccountType.Normal;
+                        m_avatar_plate.AccountType = UserAccountType.Normal;
                         if (!useOriginalAvatar) m_avatar_plate.AvatarTexture = npc_data.m_texture; // 新規アバターがない場合NpcManagerから
                         // CPU plates always show the fixed rank KYU_10.
                         m_avatar_plate.DaniLevel = MJM.DaniLevel.KYU_10;
@@ -558,7 +558,7 @@ public class NamePlate
                         // 見つからない場合はデフォルト
                         m_avatar_plate.NameLabel = "Unknown CPU";
 
-                        m_avatar_plate.AccountType = (MJM.UserAccountType)UserAccountType.Normal;
+                        m_avatar_plate.AccountType = UserAccountType.Normal;
                         m_avatar_plate.TextureUpdate();
                         
                         m_is_ready = true;
@@ -591,7 +591,7 @@ public class NamePlate
                             {
                                 m_avatar_plate.NameLabel = name_list[m_seat];
                             }
-                            m_avatar_plate.AccountType = (MJM.UserAccountType)UserAccountType.Normal;                            
+                            m_avatar_plate.AccountType = UserAccountType.Normal;                            
                         }
                         else
                         {

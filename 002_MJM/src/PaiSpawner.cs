@@ -181,7 +181,7 @@ public class PaiSpawner : MonoBehaviour
 		if(src_obj == null){
 			return null;
 		}
-		GameObject dst_obj = (GameObject)GameObject.Instantiate(src_obj);
+		GameObject dst_obj = GameObject.Instantiate(src_obj);
 		if(dst_obj){
 
 			dst_obj.layer = (int)getPaiLayer(in_layout_id);
@@ -236,7 +236,7 @@ public class PaiSpawner : MonoBehaviour
 		if(src_obj == null){
 			return null;
 		}
-		GameObject dst_obj = (GameObject)GameObject.Instantiate(src_obj);
+		GameObject dst_obj = GameObject.Instantiate(src_obj);
 		if(dst_obj){
 			if(in_layout_id == DispConfig.LayoutID.DEFAULT_SPACE){
 				dst_obj.layer = 12;
@@ -258,7 +258,7 @@ public class PaiSpawner : MonoBehaviour
 		if(src_obj == null){
 			return null;
 		}
-		GameObject dst_obj = (GameObject)GameObject.Instantiate(src_obj);
+		GameObject dst_obj = GameObject.Instantiate(src_obj);
 
 		return dst_obj;
 	}

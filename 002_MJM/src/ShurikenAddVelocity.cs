@@ -61,7 +61,7 @@ public class ShurikenAddVelocity : MonoBehaviour {
             v = particles[i].velocity;
 
             //speed/100fの値で現在の速度を修正
-            v = ((float)speed / 100.0f) * v; 
+            v = (speed / 100.0f) * v; 
             
             //求めた速度をparticles配列i番目に返す
             particles[i].velocity = v; 

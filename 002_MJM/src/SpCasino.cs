@@ -598,7 +598,7 @@ public class SpCasino {
 			List<Byte> l = new List<Byte>(bname);
 			// The native side expects a zero-terminated C string, so a trailing 0 byte is appended
 			// after the SJIS bytes.
-			l.Add((Byte)0);				// cstring セットアップ
+			l.Add(0);				// cstring セットアップ
 			Byte[] byteArray = l.ToArray();
 			// The size is passed in bytes: 8 ints * 4 = 32.
 			return spwInit_(byteArray,port, data, sz * 4, id);

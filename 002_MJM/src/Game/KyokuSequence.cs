@@ -383,9 +383,9 @@ namespace Game {
 			AE.ILayer honbaLayer = kyokuTitleAuth.composition.FindLayerByName("HONBA");
 			if (honbaLayer != null) {
 				AE.IComposition[] honbaNextComps = new AE.IComposition[]{
-					(honbaLayer.FindLayerByName("NUM0") as AE.IHierarchyObj).sourceItem as AE.IComposition,
-					(honbaLayer.FindLayerByName("NUM00") as AE.IHierarchyObj).sourceItem as AE.IComposition,
-					(honbaLayer.FindLayerByName("NUM000") as AE.IHierarchyObj).sourceItem as AE.IComposition,
+					honbaLayer.FindLayerByName("NUM0").sourceItem as AE.IComposition,
+					honbaLayer.FindLayerByName("NUM00").sourceItem as AE.IComposition,
+					honbaLayer.FindLayerByName("NUM000").sourceItem as AE.IComposition,
 				};
 
 				bool displayZero = false;	// 0表示有無
@@ -410,8 +410,8 @@ namespace Game {
 			AE.ILayer tsumiboLayer = kyokuTitleAuth.composition.FindLayerByName("TSUMIBO");
 			if (tsumiboLayer != null) {
 				AE.IComposition[] tsumiboNextComps = new AE.IComposition[]{
-					(tsumiboLayer.FindLayerByName("NUM0") as AE.IHierarchyObj).sourceItem as AE.IComposition,
-					(tsumiboLayer.FindLayerByName("NUM00") as AE.IHierarchyObj).sourceItem as AE.IComposition,
+					tsumiboLayer.FindLayerByName("NUM0").sourceItem as AE.IComposition,
+					tsumiboLayer.FindLayerByName("NUM00").sourceItem as AE.IComposition,
 				};
 				// 表示を調整
 				DraveBex.AEFunctions.SetNumberLayer(kyoutaku, true, tsumiboNextComps);

@@ -856,8 +856,8 @@ namespace Game
             // 3d対応で直接レイヤーつなげなくなったため ICompositionへのキャスト後にsourceItemを見てみる
             if (tensu != null && last_digit != null)
             {
-                AE.IComposition[] components = { ((IHierarchyObj)tensu).sourceItem as AE.IComposition,
-                ((IHierarchyObj)last_digit).sourceItem as AE.IComposition };
+                AE.IComposition[] components = { tensu.sourceItem as AE.IComposition,
+                last_digit.sourceItem as AE.IComposition };
 
                 if(components.All(comp => comp != null))
                 {

@@ -36,7 +36,7 @@ namespace HandControlSub
             m_is_for_cutin = in_is_for_cutin;
             m_seat = in_seat;
 
-            m_gobj = UnityEngine.Object.Instantiate( in_gobj_prefab ) as GameObject ;
+            m_gobj = UnityEngine.Object.Instantiate( in_gobj_prefab );
             if ( m_gobj == null ) 
             {
                 Debug.LogError( "hand instantiate failed." );

@@ -152,7 +152,7 @@ namespace ObjDisp {
 				m_capture_texture = null;
 				return;
 			}
-			UnityEngine.Rect size_rect = new UnityEngine.Rect(0.0f, 0.0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+			UnityEngine.Rect size_rect = new UnityEngine.Rect(0.0f, 0.0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 			UnityEngine.Rect uv_rect = new UnityEngine.Rect(0.0f, 0.0f, 1.0f, 1.0f);
 			m_capture_screen = ObjDispUtil.createScreenPlane(bg_camera.gameObject, m_capture_material, size_rect, uv_rect, "capturedBgPlane_Opaque");
 			if(m_capture_screen != null) {
@@ -199,7 +199,7 @@ namespace ObjDisp {
 				cap_camera.gameObject.SetActive(true);
 				// Moving the capture camera's depth places the snapshot at the right point in the
 				// draw order for each range.
-				cap_camera.depth = (float)(int)in_camera_depth;
+				cap_camera.depth = (int)in_camera_depth;
 			}
 		}
 
@@ -374,7 +374,7 @@ namespace ObjDisp {
 					}
 					UnityEngine.Camera cap_camera = cam.getChildCamera(GameCamera.CameraLayerID.CAPTURE_PLANE);
 					if(cap_camera != null) {
-						cap_camera.depth = (float)(int)DispConfig.CameraDepth.DEPTH_SHADOW_PLANE;
+						cap_camera.depth = (int)DispConfig.CameraDepth.DEPTH_SHADOW_PLANE;
 					}
 				}
 				//

@@ -35,7 +35,7 @@ namespace ObjDisp
 			m_parts_list.TryGetValue(in_name, out base_obj);
 			if(base_obj == null) return null;
 			
-			GameObject obj = (GameObject)GameObject.Instantiate(base_obj);
+			GameObject obj = GameObject.Instantiate(base_obj);
 			if(obj == null) return null;
 			ObjDispUtil.setLayerNumRecrusively(obj, in_layer);
 			ObjDispUtil.disableShadowCastFlagsRecrusively(obj);

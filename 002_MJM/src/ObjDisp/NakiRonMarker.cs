@@ -24,7 +24,7 @@ public class NakiRonMarker {
     public NakiRonMarker() {
 		m_naki_marker_prefab = Resources.Load("ObjDispPrefabs/Prop/CURSOR") as GameObject;
 		if (m_naki_marker_prefab != null) {
-			m_gobj_naki = GameObject.Instantiate(m_naki_marker_prefab) as GameObject;
+			m_gobj_naki = GameObject.Instantiate(m_naki_marker_prefab);
 			if (m_gobj_naki != null) {
 				m_gobj_naki.transform.parent = DispConfig.getLayoutRoot(DispConfig.LayoutID.DEFAULT_SPACE).transform;
 				m_gobj_naki.SetActive(false);
@@ -33,7 +33,7 @@ public class NakiRonMarker {
 
 		m_ron_marker_prefab = Resources.Load("ObjDispPrefabs/Prop/CURSOR_RAINBOW") as GameObject;
 		if (m_ron_marker_prefab != null) {
-			m_gobj_rainbow = GameObject.Instantiate(m_ron_marker_prefab) as GameObject;
+			m_gobj_rainbow = GameObject.Instantiate(m_ron_marker_prefab);
 			if (m_gobj_rainbow != null) {
 				m_gobj_rainbow.transform.parent = DispConfig.getLayoutRoot(DispConfig.LayoutID.DEFAULT_SPACE).transform;
 				m_gobj_rainbow.SetActive(false);
@@ -42,7 +42,7 @@ public class NakiRonMarker {
 
 		m_ron_marker_outside_prefab = Resources.Load("ObjDispPrefabs/Prop/CURSORRING") as GameObject;
 		if (m_ron_marker_outside_prefab != null) {
-			m_gobj_rainbow_outside = GameObject.Instantiate(m_ron_marker_outside_prefab) as GameObject;
+			m_gobj_rainbow_outside = GameObject.Instantiate(m_ron_marker_outside_prefab);
 			if (m_gobj_rainbow_outside != null) {
 				// Parented under the rainbow marker, so hiding that marker hides the ring too;
 				// this needs the rainbow marker to exist.

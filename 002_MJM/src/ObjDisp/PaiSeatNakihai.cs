@@ -31,7 +31,7 @@ private PaiSeatNAKIHAI(){
 /// </summary>
 public void clear(){
 m_chankan_target = null;
-for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+for(int i=0; i<MAX_NAKI_SET; ++i){
   if( m_front[i] != null ){
     m_front[i].clear();
     m_front[i] = null;
@@ -65,7 +65,7 @@ if( in_naki_type == NORLATEC.NakiType.ANKAN ){
 int pai_num   = in_painum_array.Length;
 var painum_nk = new MJM.PaiNum[ pai_num ];
 in_painum_array.CopyTo(painum_nk, 0);
-for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+for(int i=0; i<MAX_NAKI_SET; ++i){
   if( m_front[i] != null ){
     continue;
   }
@@ -141,7 +141,7 @@ var set_base = new Vector3(0.0f, pai_height*0.5f, 0.0f);
 //Adjusting coordinate
 //  from the center point of pai
 //  to the center origin
-for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+for(int i=0; i<MAX_NAKI_SET; ++i){
   //Obtain NakiSet
   DispNakiSet naki_set = m_front[i];
   if( naki_set == null ){
@@ -152,7 +152,7 @@ for(int i=0; i<(int)MAX_NAKI_SET; ++i){
 
   int side_loc = getSidewayLocation(naki_set.m_naki_type, m_seat, naki_set.m_nakare_seat);
 
-  for(int j=0; j<(int)MAX_PAI; ++j){
+  for(int j=0; j<MAX_PAI; ++j){
     //Obtain DispPai
     if( naki_set.m_dpai[j] == null ){
       continue;
@@ -160,7 +160,7 @@ for(int i=0; i<(int)MAX_NAKI_SET; ++i){
     GameObject go_pai = naki_set.m_dpai[j].gobj;
     go_pai.transform.parent = go_offsetter.transform;
 
-    if( naki_set.m_naki_type == NORLATEC.NakiType.KAKAN && j == (int)MAX_PAI-1 ) {
+    if( naki_set.m_naki_type == NORLATEC.NakiType.KAKAN && j == MAX_PAI-1 ) {
       // 追加した牌
       Vector3 adjust_pos = go_pai.transform.localPosition;
 
@@ -270,7 +270,7 @@ return ret;
 
 public GameObject[] getGameObjectArray(MJM.PaiNum in_painum=MJM.PaiNum.PN_NULL, bool in_ignore_red5=true, bool in_ignore_now_motion=false){
 var list = new List<GameObject>();
-for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+for(int i=0; i<MAX_NAKI_SET; ++i){
   if( m_front[i] == null ){
     continue;
   }
@@ -279,7 +279,7 @@ for(int i=0; i<(int)MAX_NAKI_SET; ++i){
       continue;
     }
   }
-  for(int j=0; j<(int)MAX_PAI; ++j){
+  for(int j=0; j<MAX_PAI; ++j){
     if( m_front[i].m_dpai[j] == null ){
       continue;
     }
@@ -325,7 +325,7 @@ public void clearPastNakihaiMotionFlag(){
 if( m_is_for_cutin ) {
   return;
 }
-for(int i=0; i<(int)MAX_NAKI_SET; ++i) {
+for(int i=0; i<MAX_NAKI_SET; ++i) {
   if( m_front[i] == null ) {
     continue;
   }
@@ -349,7 +349,7 @@ int valid_pai = 0;
 if( m_front[in_set_id] == null ){
   return null;
 }
-for(int i=0; i<(int)MAX_PAI; ++i){
+for(int i=0; i<MAX_PAI; ++i){
   if( m_front[in_set_id].m_dpai[i] == null ){
     continue;
   }
@@ -382,7 +382,7 @@ return null;
 }
 var return_val = new GameObject[valid_pai];
 int count=0;
-for(int i=0; i<(int)MAX_PAI; ++i){
+for(int i=0; i<MAX_PAI; ++i){
   DispPai dpai;
   if( in_array_order == NakiArrayOrder.MOTION_ORDER ){
     dpai = m_front[in_set_id].m_dpai[order_array[i]];
@@ -404,7 +404,7 @@ if( in_set_id >= 0 ) {
   return getDispPaiArray_Inner(in_set_id);
 } else {
   var list = new List<DispPai>();
-  for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+  for(int i=0; i<MAX_NAKI_SET; ++i){
     DispPai[] arr = getDispPaiArray_Inner(i);
     if( arr == null ) {
       continue;
@@ -423,7 +423,7 @@ if( m_front[in_set_id] == null ) {
 }
 
 var list = new List<DispPai>();
-for(int j=0; j<(int)MAX_PAI; ++j){
+for(int j=0; j<MAX_PAI; ++j){
   DispPai dpai = m_front[in_set_id].m_dpai[j];
   if( dpai == null ) {
     continue;
@@ -435,7 +435,7 @@ return list.ToArray();
 
 
 public Vector3 getBaseOffset(int in_naki_set){
-if( in_naki_set < 0 || in_naki_set >= (int)MAX_NAKI_SET ){
+if( in_naki_set < 0 || in_naki_set >= MAX_NAKI_SET ){
   return Vector3.zero;
 }
 if( m_front[in_naki_set] == null ){
@@ -446,7 +446,7 @@ return m_front[in_naki_set].m_base_offset;
 
 public int getNumOfNakiSet(NORLATEC.NakiType in_naki_type = NORLATEC.NakiType.NONE){
 int ret = 0;
-for(int i=0; i<(int)MAX_NAKI_SET; ++i) {
+for(int i=0; i<MAX_NAKI_SET; ++i) {
   if( m_front[i] == null ) {
     continue;
   }
@@ -461,7 +461,7 @@ return ret;
 }
 
 public NORLATEC.NakiType getNakiType(int in_naki_set) {
-if( in_naki_set < 0 || in_naki_set >= (int)MAX_NAKI_SET ){
+if( in_naki_set < 0 || in_naki_set >= MAX_NAKI_SET ){
   return NORLATEC.NakiType.NONE;
 }
 if( m_front[in_naki_set] == null ){
@@ -471,7 +471,7 @@ return m_front[in_naki_set].m_naki_type;
 }
 
 public int getNakiDir(int in_naki_set) {
-if( in_naki_set < 0 || in_naki_set >= (int)MAX_NAKI_SET ){
+if( in_naki_set < 0 || in_naki_set >= MAX_NAKI_SET ){
   return -1;
 }
 if( m_front[in_naki_set] == null ){
@@ -483,7 +483,7 @@ return (m_front[in_naki_set].m_nakare_seat + 4 - m_seat) % 4;
 }
 
 public MJM.PaiNum getPaiNumToKAKAN(){
-for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+for(int i=0; i<MAX_NAKI_SET; ++i){
   if( m_front[i] == null ){
     continue;
   }
@@ -509,11 +509,11 @@ m_nb_floor = in_nb_floor;
 }
 
 public void resetRenderActiveFlag(){
-for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+for(int i=0; i<MAX_NAKI_SET; ++i){
   if( m_front[i] == null ){
     continue;
   }
-  for(int j=0; j<(int)MAX_PAI; ++j){
+  for(int j=0; j<MAX_PAI; ++j){
     if( m_front[i].m_dpai[j] == null ){
       continue;
     }
@@ -561,7 +561,7 @@ return -1;
 
 
 private bool addKAKAN(MJM.PaiNum in_painum){
-for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+for(int i=0; i<MAX_NAKI_SET; ++i){
   if( m_front[i] == null ){
     continue;
   }
@@ -576,16 +576,16 @@ for(int i=0; i<(int)MAX_NAKI_SET; ++i){
     continue;
   }
   m_front[i].m_naki_type = NORLATEC.NakiType.KAKAN;
-  m_front[i].m_dpai[(int)MAX_PAI-1] = PaiSpawner.spawnDispPai(in_painum,
+  m_front[i].m_dpai[MAX_PAI-1] = PaiSpawner.spawnDispPai(in_painum,
                                                               Posture.OPEN_FACE,
                                                               DispConfig.LayoutID.DEFAULT_SPACE);
   if( DispConfig.checkDispSeat0Tehai() == false ) {
     if( m_seat == 0 ){
-      m_front[i].m_dpai[(int)MAX_PAI-1].setRenderActive(false);
+      m_front[i].m_dpai[MAX_PAI-1].setRenderActive(false);
     }
   }
   // Only the tile just added by an added quad becomes the robbing target.
-  m_chankan_target = m_front[i].m_dpai[(int)MAX_PAI-1];
+  m_chankan_target = m_front[i].m_dpai[MAX_PAI-1];
   m_last_naki_set = i;
   return true;
 }
@@ -593,7 +593,7 @@ return false;
 }
 
 private bool addANKAN(MJM.PaiNum[] in_painum_array){
-for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+for(int i=0; i<MAX_NAKI_SET; ++i){
   if( m_front[i] != null ){
     continue;
   }
@@ -613,7 +613,7 @@ for(int i=0; i<(int)MAX_NAKI_SET; ++i){
 
   int[] order_array_ankan   = new int[]{2, 1, 0, 3};
   MJM.PaiNum a_painum = in_painum_array[0];
-  for(int j=0; j<(int)MAX_PAI; ++j ) {
+  for(int j=0; j<MAX_PAI; ++j ) {
     if( j < red_num ) {
       painum_ank[order_array_ankan[j]] = PaiControlUtil.getPaiNumWithRED5(a_painum);
     } else {
@@ -621,10 +621,10 @@ for(int i=0; i<(int)MAX_NAKI_SET; ++i){
     }
   }
 
-  for(int j=0; j<(int)MAX_PAI; ++j){
+  for(int j=0; j<MAX_PAI; ++j){
     // Both end tiles of a concealed quad are spawned face down. recalcTranslation also flips slots
     // 0 and 3 with angle_inv.
-    if( j == 0 || j == (int)MAX_PAI-1 ){
+    if( j == 0 || j == MAX_PAI-1 ){
       m_front[i].m_dpai[j] = PaiSpawner.spawnDispPai(painum_ank[j],
                                                      Posture.CLOSE_FACE,
                                                      DispConfig.LayoutID.DEFAULT_SPACE);
@@ -655,11 +655,11 @@ if( m_is_for_cutin ){
   return;
 }
 if( DispConfig.checkAssistEnable() ){
-  for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+  for(int i=0; i<MAX_NAKI_SET; ++i){
     if( m_front[i] == null ){
       continue;
     }
-    for(int j=0; j<(int)MAX_PAI; ++j){
+    for(int j=0; j<MAX_PAI; ++j){
       DispPai dpai = m_front[i].m_dpai[j];
       if( dpai == null ){
         continue;
@@ -692,11 +692,11 @@ if( m_is_for_cutin ){
   return;
 }
 if( DispConfig.checkAssistEnable() ){
-  for(int i=0; i<(int)MAX_NAKI_SET; ++i){
+  for(int i=0; i<MAX_NAKI_SET; ++i){
     if( m_front[i] == null ){
       continue;
     }
-    for(int j=0; j<(int)MAX_PAI; ++j){
+    for(int j=0; j<MAX_PAI; ++j){
       DispPai dpai = m_front[i].m_dpai[j];
       if( dpai == null ){
         continue;
@@ -754,7 +754,7 @@ public DispNakiSet(){
 }
 
 public void clear(){
-  for(int i=0; i<(int)MAX_PAI; ++i){
+  for(int i=0; i<MAX_PAI; ++i){
     if( m_dpai[i] != null ){
       m_dpai[i].disableTouchArea();
       UnityEngine.Object.Destroy(m_dpai[i].gobj);

@@ -30,7 +30,7 @@ namespace ObjDisp
 
 			if( obj != null )
 			{
-				this.m_plate = GameObject.Instantiate(obj) as GameObject;
+				this.m_plate = GameObject.Instantiate(obj);
 				if( this.m_plate != null )
 				{
 					GameObject parent = DispConfig.getLayoutRoot(in_layout_id);

@@ -48,7 +48,7 @@ namespace ObjDisp
 			{
 				return null;
 			}
-			GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+			GameObject obj = GameObject.Instantiate(prefab);
 			if (obj == null)
 			{
 				return null;

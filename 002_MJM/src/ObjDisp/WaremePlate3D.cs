@@ -18,7 +18,7 @@ namespace ObjDisp{
 			// まずは割れプレートをロードしてインスタンス生成
 			GameObject load_obj = Resources.Load( "OBJECT/TAKU/WAREME/wareme" ) as GameObject;
 			if( load_obj != null ){
-				m_plate = GameObject.Instantiate( load_obj ) as GameObject;
+				m_plate = GameObject.Instantiate( load_obj );
 				if( m_plate != null ){
 					ObjDispUtil.setLayerNumRecrusively( m_plate, (int)in_layer_num );
 				}

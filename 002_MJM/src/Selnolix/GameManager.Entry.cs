@@ -210,7 +210,7 @@ namespace Selnolix
 			for (int i = start; i < start + count; i++)
 			{
 				GameObject anchor = FindOrCreate(root, prefix + i.ToString(format));
-				GameObject child = (prefab != null) ? (GameObject)Instantiate(prefab, anchor.transform) : new GameObject();
+				GameObject child = (prefab != null) ? Instantiate(prefab, anchor.transform) : new GameObject();
 				child.name = (prefab != null) ? prefab.name : "Null";
 				child.SetActive(true);
 			}
@@ -311,7 +311,7 @@ namespace Selnolix
 			GameObject obj;
 			if (prefab != null)
 			{
-				obj = (GameObject)Instantiate(prefab, root != null ? root.transform : null);
+				obj = Instantiate(prefab, root != null ? root.transform : null);
 				obj.name = prefab.name;
 				ResetParticleShader(obj);
 			}

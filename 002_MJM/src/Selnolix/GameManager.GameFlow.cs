@@ -469,7 +469,7 @@ namespace Selnolix
 			int total_rate = 0;
 			for (int ii = 0; ii < table.Length; ii += 4)
 			{
-				total_rate += (int)table[ii + type];
+				total_rate += table[ii + type];
 			}
 			
 			// If every rate in the column is zero, no row is picked and the method falls through
@@ -479,7 +479,7 @@ namespace Selnolix
 			total_rate = 0;
 			for (int ii = 0; ii < table.Length; ii += 4)
 			{
-				total_rate += (int)table[ii + type];
+				total_rate += table[ii + type];
 				if (random < total_rate)
 				{
 					// Returns the row number, not the byte offset; for example ii 8 is row 2.
@@ -1002,7 +1002,7 @@ namespace Selnolix
 						// The slot is overwritten in place to test each candidate; the held tile
 						// is written back after the loop, so the hand ends unchanged.
 						mPais[pai_index].Set(ii);
-						if (JudgeHuoLiao.isShantenDown(mPais, (int)shanten)) {	// 向聴数の計算機
+						if (JudgeHuoLiao.isShantenDown(mPais, shanten)) {	// 向聴数の計算機
 							blacklist.Add(ii);
 						}
 					}

@@ -27,7 +27,7 @@ namespace Selnolix
 			{
 				mNameBuilder.Length = 0;
 				mNameBuilder.AppendFormat("LayerUp/NyukyuNum/Null{0:D2}", i);
-				SetEntry((EntryId)(EntryId.NyukyuNumList01 + i), mNameBuilder.ToString(), EntryId.Board_Bg);
+				SetEntry(EntryId.NyukyuNumList01 + i, mNameBuilder.ToString(), EntryId.Board_Bg);
 			}
 			SetNyukyuBlack(null);
 
@@ -67,7 +67,7 @@ namespace Selnolix
 		{
 			for (int i = 0; i < JanPai.TYPE_MAX; i++)
 			{
-				GameObject obj = GetEntry((EntryId)(EntryId.NyukyuNumList01 + i));
+				GameObject obj = GetEntry(EntryId.NyukyuNumList01 + i);
 				if (obj != null)
 				{
 					obj.SetActive(pais != null && Array.IndexOf(pais, i) >= 0);

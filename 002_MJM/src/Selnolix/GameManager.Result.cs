@@ -532,7 +532,7 @@ namespace Selnolix
                 // "ResultYaku_3_2".
                 int subNo = yakulist[i] % 16;
                 mNameBuilder.Length = 0;
-                mNameBuilder.AppendFormat(png, (int)yakulist[i] / 16);
+                mNameBuilder.AppendFormat(png, yakulist[i] / 16);
                 // A sub number of 0 adds no suffix, so entries without a count use the plain
                 // sprite name.
                 if (subNo != 0)

@@ -489,7 +489,7 @@ namespace Selnolix
 			{
 				// The NyukyuNumList entries are indexed from 1 by mShotEntry, so entry n maps to
 				// NyukyuNumList01 + (n - 1).
-				GameObject item = GetEntry( (EntryId)(EntryId.NyukyuNumList01 + (this.mShotEntry - 1)) );
+				GameObject item = GetEntry( EntryId.NyukyuNumList01 + (this.mShotEntry - 1) );
 				if( !item.activeSelf )
 				{
 					// 現在表示中のニュウキュウ牌をすべて削除してから立上

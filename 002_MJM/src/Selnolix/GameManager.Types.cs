@@ -208,7 +208,7 @@ namespace Selnolix
 			//下の生成の時の見だしとして用意
 			for( int i = 0; i < 14; i++ )
 			{
-				SetEntry((EntryId)(EntryId.NullPrefab+i), string.Format( "null_{0:D2}", i ), EntryId.Tehai );
+				SetEntry(EntryId.NullPrefab+i, string.Format( "null_{0:D2}", i ), EntryId.Tehai );
 			}
 			
 

@@ -445,7 +445,7 @@ public class CharaVoiceInfo
 								requestLoadPlusVoice( vinfo );
 							}
 						}else{
-							string voice_name = getAvatarVoiceIdStr( (DefaultVoiceType)header_value.DefaultVoiceType );
+							string voice_name = getAvatarVoiceIdStr( header_value.DefaultVoiceType );
 							requestLoadVoice( voice_name );
 							vinfo.m_sp_chara_voice_id_str = voice_name;
 						}

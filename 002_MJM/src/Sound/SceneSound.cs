@@ -470,7 +470,7 @@ namespace Sound
             {
                 return false;
             }
-            GameObject work_audio_source_obj = (GameObject)UnityEngine.Object.Instantiate(in_audio_source_prefab);
+            GameObject work_audio_source_obj = UnityEngine.Object.Instantiate(in_audio_source_prefab);
             if (work_audio_source_obj == null)
             {
                 return false;

@@ -110,7 +110,7 @@ namespace Sound {
 				return false;
 			}
 
-			AudioClip clip = (AudioClip)m_clips[ clip_id ];
+			AudioClip clip = m_clips[ clip_id ];
 			if( clip == null ) {
 				return false;
 			}
@@ -133,7 +133,7 @@ namespace Sound {
 				if( m_clips[ i ] == null ) {
 					continue;
 				}
-				Resources.UnloadAsset( (AudioClip)m_clips[ i ] );
+				Resources.UnloadAsset( m_clips[ i ] );
 			}
 			m_clips.Clear();
 		}
@@ -159,7 +159,7 @@ namespace Sound {
 			if( !findClipID( in_sound_name, out clip_id ) ) {
 				return null;
 			}
-			AudioClip tmp_clip = (AudioClip)m_clips[ clip_id ];
+			AudioClip tmp_clip = m_clips[ clip_id ];
 			return tmp_clip;
 		}
 

@@ -161,7 +161,7 @@ namespace TouchWrapper {
         //
         // タッチエリア管理
 
-        private static TouchAreaGroup touchAreaRoot = new TouchAreaGroup("root", (int)0);
+        private static TouchAreaGroup touchAreaRoot = new TouchAreaGroup("root", 0);
         private static TouchAreaGroup[] touchAreaGroups;
         private static TouchInstanceManager touchInstanceManager = new TouchInstanceManager();
 
@@ -178,7 +178,7 @@ namespace TouchWrapper {
 
             touchAreaGroups = new TouchAreaGroup[groupCount];
             for (int i = 0; i < touchAreaGroups.Length; i++) {
-                touchAreaGroups[i] = new TouchAreaGroup(((TouchAreaGroupName)i).ToString(), (int)i);
+                touchAreaGroups[i] = new TouchAreaGroup(((TouchAreaGroupName)i).ToString(), i);
                 touchAreaRoot.Add(touchAreaGroups[i]);
 
                 addAreas[i] = new List<TouchArea>();

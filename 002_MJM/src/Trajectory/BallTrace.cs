@@ -118,7 +118,7 @@ namespace Trajectory
                     addFrameData();
                 }
                 //
-                mPlayFrame = ((float)mPlayIndex) / sFrameRate;           
+                mPlayFrame = mPlayIndex / sFrameRate;           
                 continue;
             }
 

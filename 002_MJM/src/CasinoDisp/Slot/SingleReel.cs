@@ -256,7 +256,7 @@ namespace CasinoDisp.Slot {
 			{
 				return;
 			}
-			m_stop_index = (int)in_stop_index;
+			m_stop_index = in_stop_index;
 			float currentOffset = m_reel_info.AdjustToFirstLap(m_current_offset);
 			int currentOffsetAsInt = Mathf.FloorToInt(currentOffset);
 
@@ -283,13 +283,13 @@ namespace CasinoDisp.Slot {
 			for(int i=m_reel_info.SymbolList.Count,j=0; j<i; j++){
 				// The target index keeps its own symbol so the reel really lands on it. Every
 				// other slot takes the original symbol shifted by reShuffleOffset.
-				if(j == (int)in_stop_index){
+				if(j == in_stop_index){
 					//何もしない
 				}
 				else{
 					// Adding i keeps the dividend non-negative before %, since a negative
 					// reShuffleOffset would give a negative index in C#.
-					int reShuffIndex = (int)(j + reShuffleOffset+i)%i;
+					int reShuffIndex = (j + reShuffleOffset+i)%i;
 					m_reel_info.SymbolList[j] = OriginalReelInfo.SymbolList[reShuffIndex];
 				}
 			}

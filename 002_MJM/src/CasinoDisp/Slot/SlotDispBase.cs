@@ -308,7 +308,7 @@ namespace CasinoDisp.Slot {
             AE.IComposition bg_composition = null;
             // If the layer path is missing, the 'as' cast yields null and reading sourceItem from
             // it throws.
-            bg_composition = (AEFunctions.FindLayerByPath(BaseAuth.composition, "BG_GRUNGE_BLUE/BG_SLOT") as AE.IHierarchyObj).sourceItem as AE.IComposition;
+            bg_composition = AEFunctions.FindLayerByPath(BaseAuth.composition, "BG_GRUNGE_BLUE/BG_SLOT").sourceItem as AE.IComposition;
             if(bg_composition != null) {
                 AEFunctions.SetVisibleLayerSwitch(bg_composition, "BG_NORMAL",  (level == CasinoAPI.ChanceZoneLevel.None));
                 // Red1 and Red2 share the same red background.

@@ -255,7 +255,7 @@ namespace CasinoDisp.Slot
                     ReelUnit3x3.Usage.Attract, in_bg_type,
                     m_general_status.Reel, m_general_status.Config.Bet.BaseBet);
 
-            AEFunctions.SnapToAELayer((AEU.PlayerBase)m_parent.BaseAuth,
+            AEFunctions.SnapToAELayer(m_parent.BaseAuth,
                     "SLOT_9BASE", m_reel_unit.BaseAuth);
 
             m_reel_unit.StartupReel();

@@ -30,7 +30,7 @@ namespace CasinoDisp.Slot
                     ReelUnit3x3.Usage.MainMode, ReelUnit3x3.BgType.MainMode,
                     m_general_status.Reel, m_general_status.Config.Bet.BaseBet);
 
-            AEFunctions.SnapToAELayer((AEU.PlayerBase)m_parent.BaseAuth,
+            AEFunctions.SnapToAELayer(m_parent.BaseAuth,
                     "SLOT_9BASE", m_reel_unit.BaseAuth);
 
             m_reel_unit.StartupReel();

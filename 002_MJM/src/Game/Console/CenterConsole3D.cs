@@ -590,7 +590,7 @@ namespace Game.Console
             m_combiner_fixed.addList(ba_wind);
 
             // 局数表示
-            GameObject kyokuKanji = spawnCenterParts("KYOKU_" + (int)(m_front_param.m_kyoku + 1), CenterConsoleLayout.CENTER_PIVOT.CENTER);
+            GameObject kyokuKanji = spawnCenterParts("KYOKU_" + (m_front_param.m_kyoku + 1), CenterConsoleLayout.CENTER_PIVOT.CENTER);
             m_combiner_fixed.addList(kyokuKanji);
 
             // 積み棒数表示
@@ -950,11 +950,11 @@ namespace Game.Console
                 // -0.5, so single-digit counts stay at the same place.
                 if (rest_pai >= 10)
                 {
-                    GameObject restPaiMesh10 = spawnCenterParts("PAI_" + (int)(rest_pai / 10 % 10), CenterConsoleLayout.CENTER_PIVOT.REST);
+                    GameObject restPaiMesh10 = spawnCenterParts("PAI_" + (rest_pai / 10 % 10), CenterConsoleLayout.CENTER_PIVOT.REST);
                     restPaiMesh10.transform.localPosition = new Vector3(0.5f, 0f, 0f);
                     m_combiner_flexible.addList(restPaiMesh10);
                 }
-                GameObject restPaiMesh1 = spawnCenterParts("PAI_" + (int)(rest_pai % 10), CenterConsoleLayout.CENTER_PIVOT.REST);
+                GameObject restPaiMesh1 = spawnCenterParts("PAI_" + (rest_pai % 10), CenterConsoleLayout.CENTER_PIVOT.REST);
                 restPaiMesh1.transform.localPosition = new Vector3(-0.5f, 0f, 0f);
                 m_combiner_flexible.addList(restPaiMesh1);
             }

@@ -44,7 +44,7 @@ namespace Game.Console
 			// Reuses the existing instance instead of creating another; clear() destroys it.
 			if ( m_koge_gobj == null )
 			{
-				m_koge_gobj = UnityEngine.Object.Instantiate( m_koge_prefab ) as GameObject;
+				m_koge_gobj = UnityEngine.Object.Instantiate( m_koge_prefab );
 			}
 			// Only x and z come from the parent; y is fixed at 0.1 and the object is not parented
 			// to it.

@@ -1429,8 +1429,8 @@ namespace Game.Console
 					}
 				}
 				
-				machi_gobj.transform.localPosition = new Vector3( (float)pos_x, 
-				                                                  (float)-pos_y, 
+				machi_gobj.transform.localPosition = new Vector3( pos_x, 
+				                                                  -pos_y, 
 				                                                  0.0f );
 				machi_gobj.transform.localScale = Vector3.one;
 			}

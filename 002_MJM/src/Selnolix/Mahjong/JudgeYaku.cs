@@ -80,8 +80,8 @@ namespace Selnolix.Mahjong
 
                 for (i = 0; i < 14; i++)
                 {
-                    count_list[(int)pattern.pattern[i]]++;
-                    pai_no_array[i] = (int)pattern.pattern[i];
+                    count_list[pattern.pattern[i]]++;
+                    pai_no_array[i] = pattern.pattern[i];
                 }
 
                 // 天和

@@ -114,7 +114,7 @@ namespace Game.Internal.Test
 				// case2
 				target = new PlayerTime();
 				target.Awake(PlayerTime.ThinkKind.Dahai);
-				if ((int)target.Kind != (int)PlayerTime.ThinkKind.Dahai)
+				if (target.Kind != (int)PlayerTime.ThinkKind.Dahai)
 				{
 					goto case_of_end;
 				}
@@ -172,7 +172,7 @@ namespace Game.Internal.Test
 				target = new PlayerTime();
 				target.Awake(PlayerTime.ThinkKind.Dahai);
 				target.Sleep();
-				if ((int)target.Kind != (int)PlayerTime.ThinkKind.Dahai)
+				if (target.Kind != (int)PlayerTime.ThinkKind.Dahai)
 				{
 					goto case_of_end;
 				}
