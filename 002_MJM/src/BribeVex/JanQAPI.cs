@@ -78,7 +78,7 @@ namespace BribeVex
 								room_key,
 								week_key,
 								boot_id,
-								(MJM.Casino.CasinoGame)game_id)
+								game_id)
 		{
 			debug = debug_;
 			retryFlag = false;
@@ -373,7 +373,7 @@ namespace BribeVex
 			requestKey = makeRequestKey();
 
 			send[0] = IPAddress.HostToNetworkOrder(1038);
-			send[1] = IPAddress.HostToNetworkOrder((int)requestKey);
+			send[1] = IPAddress.HostToNetworkOrder(requestKey);
 			
 			// Stale deal, result, draw and discard replies are cleared so screens wait for the
 			// fresh replies to this start request.
@@ -461,7 +461,7 @@ namespace BribeVex
 
 			requestKey = makeRequestKey();
 			send[0] = IPAddress.HostToNetworkOrder(1042);
-			send[1] = IPAddress.HostToNetworkOrder((int)requestKey);
+			send[1] = IPAddress.HostToNetworkOrder(requestKey);
 
 			DeleteSpRyukyoku();
 			SpCasino.spwSendGameData(send, 8, false);
@@ -474,7 +474,7 @@ namespace BribeVex
 
 			requestKey = makeRequestKey();
 			send[0] = IPAddress.HostToNetworkOrder(1043);
-			send[1] = IPAddress.HostToNetworkOrder((int)requestKey);
+			send[1] = IPAddress.HostToNetworkOrder(requestKey);
 			
 			SpCasino.spwSendGameData(send, 8, false);
 		}
@@ -487,7 +487,7 @@ namespace BribeVex
 			send[0] = IPAddress.HostToNetworkOrder(1034);
 			// The key is made inline and not stored in requestKey, so the previously stored key
 			// stays in place.
-			send[1] = IPAddress.HostToNetworkOrder((int)makeRequestKey());
+			send[1] = IPAddress.HostToNetworkOrder(makeRequestKey());
 
 			SpCasino.spwSendGameData(send, 8, false);
 		}
@@ -568,7 +568,7 @@ namespace BribeVex
 			// The server's bet table entries are copied into the shared spBetConfig type, keeping
 			// the same order.
 			for (int i = 0; i < bc.betTable.Count; i++) {
-				spBetUnit spbu = new spBetUnit((int)bc.betTable[i].borderLevel, (int)bc.betTable[i].bet);
+				spBetUnit spbu = new spBetUnit(bc.betTable[i].borderLevel, bc.betTable[i].bet);
 				betTable.Add(spbu);
 			}
 
@@ -588,7 +588,7 @@ namespace BribeVex
 			// Each han entry becomes a YakuOdds. The han value is cast straight to YakuLevel, so
 			// the server's numbers must match that enum's order.
 			for (int i = 0; i < hans.oddsList.Count; i++) {
-				YakuOdds y = new YakuOdds((YakuLevel)hans.oddsList[i].han, (int)hans.oddsList[i].odds);
+				YakuOdds y = new YakuOdds((YakuLevel)hans.oddsList[i].han, hans.oddsList[i].odds);
 				odds.Add(y);
 			}
 			sp_YakuOddsList = new spYakuOddsList(odds);
@@ -706,7 +706,7 @@ namespace BribeVex
 			DeserializeArgs 	cur = new DeserializeArgs(dataf, bytenum);
 			spHeaderDeserialize.conv(cur);
 			RENVOFEN.ZENROTOR.Casino.SelnoLix.spLogout		lo =  RENVOFEN.ZENROTOR.Casino.SelnoLix.spLogoutDeserialize.conv(cur);
-			sp_LogoutJ = new spLogout((Logoutreason)lo.reason, (int)lo.param1, (int)lo.param2, (int)lo.param3, (int)lo.param4);
+			sp_LogoutJ = new spLogout((Logoutreason)lo.reason, lo.param1, lo.param2, lo.param3, lo.param4);
 		}
 		
 		/// <summary>

@@ -256,7 +256,7 @@ namespace DLFileList
 		private static void getViewSize(long totalSize, out float kbSize, out float mbSize)
 		{
 			// Uses 1024-based units. For example, 1,572,864 bytes gives 1536 KB and 1.5 MB.
-			kbSize = (float)totalSize / 1024f;
+			kbSize = totalSize / 1024f;
 			mbSize = kbSize / 1024f;
 		}
 

@@ -19,7 +19,7 @@ namespace Global {
 
 		static BottomBar() {
 			// 64 units scaled by resolution and rounded up, e.g. scale 1.5 gives 96.
-			BarHeight = (int)Mathf.CeilToInt(64f * MJM.ScreenUtil.getResolutionScale());
+			BarHeight = Mathf.CeilToInt(64f * MJM.ScreenUtil.getResolutionScale());
 		}
 
 		/// <summary>

@@ -50,7 +50,7 @@ namespace Global
                 AE.ILayer connection = Player.composition.FindLayerByName("CONNECTION");
                 if (connection != null)
                 {
-                    AE.IComposition com = ((AE.IHierarchyObj)connection).sourceItem as AE.IComposition;
+                    AE.IComposition com = connection.sourceItem as AE.IComposition;
                     if (com != null)
                     {
                         // Order matters: SetNetworkStatus indexes this array by the integer value
@@ -73,7 +73,7 @@ namespace Global
                 {
                     // Assumes GAUGE exists once BATTERY does; without it the cast dereferences
                     // null and the constructor throws.
-                    GaugeComp = (((AE.IHierarchyObj)battery.FindLayerByName("GAUGE")).sourceItem as AE.IComposition);
+                    GaugeComp = (battery.FindLayerByName("GAUGE").sourceItem as AE.IComposition);
                     ChargingLayer = battery.FindLayerByName("CHARGING");
                 }
                 AE.ILayer time = Player.composition.FindLayerByName("TIME");
@@ -83,13 +83,13 @@ namespace Global
                     // AEFunctions.SetNumberLayer.
                     HourCompositions = new[]
                     {
-                        ((AE.IHierarchyObj)time.FindLayerByName("NUM000")).sourceItem as AE.IComposition,
-                        ((AE.IHierarchyObj)time.FindLayerByName("NUM0000")).sourceItem as AE.IComposition,
+                        time.FindLayerByName("NUM000").sourceItem as AE.IComposition,
+                        time.FindLayerByName("NUM0000").sourceItem as AE.IComposition,
                     };
                     MinuteCompositions = new[]
                     {
-                        ((AE.IHierarchyObj)time.FindLayerByName("NUM0")).sourceItem as AE.IComposition,
-                        ((AE.IHierarchyObj)time.FindLayerByName("NUM00")).sourceItem as AE.IComposition,
+                        time.FindLayerByName("NUM0").sourceItem as AE.IComposition,
+                        time.FindLayerByName("NUM00").sourceItem as AE.IComposition,
                     };
                 }
             }

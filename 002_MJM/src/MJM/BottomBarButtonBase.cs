@@ -64,7 +64,7 @@ namespace MJM
             // A null text leaves the label exactly as the composition defines it.
             if (this.text != null)
             {
-                var lblLayer = (AEWidget.Footage.FontFootage)aePlayer.FindTextLayer("LABEL__TEXT");
+                var lblLayer = aePlayer.FindTextLayer("LABEL__TEXT");
 
                 if (lblLayer != null)
                     lblLayer.Text = text;

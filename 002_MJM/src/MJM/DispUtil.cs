@@ -54,7 +54,7 @@ namespace MJM
 
 			int old_fontsize = GUI.skin.label.fontSize;
 			int new_fontsize = 36;
-			GUI.skin.label.fontSize = (int)((float)new_fontsize * ScreenUtil.getResolutionScale());
+			GUI.skin.label.fontSize = (int)(new_fontsize * ScreenUtil.getResolutionScale());
 
 			// Dot count cycles 0..3, advancing every two frames, so the text animates "Loading"
 			// through "Loading...".

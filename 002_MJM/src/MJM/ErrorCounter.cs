@@ -122,7 +122,7 @@ namespace MJM
 			private static readonly TimeSpan defaultSendInterval = new TimeSpan(0, 1, 0);
 			private static TimeSpan sendInterval = defaultSendInterval;
 			private static DateTime lastSendTime = DateTime.MinValue;
-			private static ErrorType lastError = (ErrorType)0;
+			private static ErrorType lastError = 0;
 
 			/// <summary>
 			/// Reports only online and in the Matching or Game scene, at most once per interval.

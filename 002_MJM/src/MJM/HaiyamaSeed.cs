@@ -143,7 +143,7 @@ namespace MJM
                 for (uint j = 0; j < MAISU - 1; j++)
                 {
                     uint c;
-                    if (use_LCGs) c = ((lcgs.rand()) % (uint)(MAISU - j));
+                    if (use_LCGs) c = ((lcgs.rand()) % (MAISU - j));
                     else c = 0;
                     swap(ref result[j], ref result[c + j]);
                 }
@@ -154,8 +154,8 @@ namespace MJM
                 // Dice come from the LCG state left after the last shuffle pass, so changing the
                 // shuffle changes the dice too. Dividing by 100000 first drops the low bits before
                 // taking the value mod 6.
-                dice[0] = 1 + (int)(((lcgs.rand()) / (100000)) % (uint)6);
-                dice[1] = 1 + (int)(((lcgs.rand()) / (100000)) % (uint)6);
+                dice[0] = 1 + (int)(((lcgs.rand()) / (100000)) % 6);
+                dice[1] = 1 + (int)(((lcgs.rand()) / (100000)) % 6);
             }
             return result;
         }
@@ -301,9 +301,9 @@ namespace MJM
                 for (int j = 0; j < 32; j++)
                 {
                     if (num_as_array[j] == '1')
-                        ret[i] = 1 + (uint)ret[i] * 2;
+                        ret[i] = 1 + ret[i] * 2;
                     else
-                        ret[i] = 0 + (uint)ret[i] * 2;
+                        ret[i] = 0 + ret[i] * 2;
                 }
             }
             return ret;

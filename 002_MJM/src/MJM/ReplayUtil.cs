@@ -764,7 +764,7 @@ namespace MJM
                     result = result + value.ToString() + ",";
                     sH.Remove(0, 1);
 
-                    seat = (int)chgChar2Num(sH[0]);
+                    seat = chgChar2Num(sH[0]);
                     value = rep1time.chgSeat2Index(seat);
 
                     result = result + value.ToString() + ",";

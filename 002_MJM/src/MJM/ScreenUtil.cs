@@ -86,12 +86,12 @@ namespace MJM
 			if( (float)MAINVIEW_WIDTH / (float)MAINVIEW_HEIGHT > safe_aspect )
 			{
 				// 縦に合わせて横幅を縮める
-				MAINVIEW_WIDTH  = (int)Mathf.CeilToInt( MAINVIEW_HEIGHT * safe_aspect );
+				MAINVIEW_WIDTH  = Mathf.CeilToInt( MAINVIEW_HEIGHT * safe_aspect );
 			}
 			else if( (float)MAINVIEW_WIDTH / (float)MAINVIEW_HEIGHT < ( 5.0f / 4.0f ) )
 			{
 				// 横に合わせて縦幅を縮める
-				MAINVIEW_HEIGHT  = (int)Mathf.CeilToInt( MAINVIEW_WIDTH * ( 4.0f / 5.0f ) );
+				MAINVIEW_HEIGHT  = Mathf.CeilToInt( MAINVIEW_WIDTH * ( 4.0f / 5.0f ) );
 			}
 
 			// 左上原点のセーフティエリア幅
@@ -241,7 +241,7 @@ namespace MJM
 			float tehaiSize = Game.Console.PaiSpawner2D.getDefaultPaiSize().x;
 			// A hand is treated as 14.5 tile widths.
 			tehaiSize *= 14.5f;
-			return (float)ORIGINAL_RESTRICTED_SAFE_AREA_WIDTH / tehaiSize;
+			return ORIGINAL_RESTRICTED_SAFE_AREA_WIDTH / tehaiSize;
 		}
 
 		// 解像度が960x640のものとして求めた基準スケール

@@ -235,7 +235,7 @@ namespace Prj.Coroutine
             {
                 callback(this);   
             };
-            return (IEnumerator)this;
+            return this;
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace Prj.Coroutine
         public IEnumerator OnComplete(Action callback)
         {
             taskCompletedEvent += callback;
-            return (IEnumerator)this;
+            return this;
         }
 
         protected void AddInterrupter(Interrupter interrupter)

@@ -596,7 +596,7 @@ namespace MJM.BunpuGraph
 			{
 				diff = 0;
 			}
-			float barScale = 1.0f / (float)bunpuData.userCount.Length;
+			float barScale = 1.0f / bunpuData.userCount.Length;
 			float width = 0.0f;
 			List<Vector2> graphPos = new List<Vector2>();
 			// The curve starts at the origin, so n bands produce n+1 points ending at x=1.

@@ -362,7 +362,7 @@ namespace MJM.BunpuGraph
 			{
 				diff = 0;
 			}
-			float barScale = 1.0f / (float)bunpuData.userCount.Length;
+			float barScale = 1.0f / bunpuData.userCount.Length;
 			float width = 0.0f;
 			List<Vector2> graphPos = new List<Vector2>();
 			graphPos.Add(new Vector2(0, 0));

@@ -49,7 +49,7 @@ namespace MJM.CardItem
                         // Each entry is deep-cloned through the score ICloneable, so every IScore
                         // passed here must implement that interface or the cast throws
                         // InvalidCastException.
-                        ScoreHistory[i] = ((MJM.CardItem.ChallengeScore.ICloneable) scoreHistory[i]).DeepClone();
+                        ScoreHistory[i] = scoreHistory[i].DeepClone();
                     }
                     else
                     {
@@ -68,14 +68,14 @@ namespace MJM.CardItem
             // null scores as equal.
             if (currentScore != null)
             {
-                CurrentGameScore = ((MJM.CardItem.ChallengeScore.ICloneable) currentScore).DeepClone();
+                CurrentGameScore = currentScore.DeepClone();
             }
 
             // Contents may stay null; the display code calls Contents.IsSuccess without a check,
             // so cards shown on screen need contents.
             if (contents != null)
             {
-                Contents = ((MJM.CardItem.ChallengeContents.ICloneable) contents).DeepClone();
+                Contents = contents.DeepClone();
             }
 
             // A fresh array is copied so later changes to the caller's array do not reach this

@@ -598,7 +598,7 @@ namespace MJM.CardItem
                 for( int w = 0; w < 3; w++ )
                 {
                     // ベースの牌
-                    switch( (BingoType)bingoCard.BingoType )
+                    switch( bingoCard.BingoType )
                     {
                     case BingoType.AgariHai:
                         {
@@ -669,7 +669,7 @@ namespace MJM.CardItem
         void requestBingoBaseAuth( CardItemBingo bingoCard )
         {
             string baseName = string.Empty;
-            switch( (BingoType)bingoCard.BingoType )
+            switch( bingoCard.BingoType )
             {
             case BingoType.AgariHai:
                 {

@@ -482,15 +482,15 @@ namespace MJM.Delivery
             }
             if (hist.Count <= 0)
             {
-                float estimate = ((float)frame) / 150f;
+                float estimate = frame / 150f;
                 return Math.Min(0.999f, estimate);
             }
-            float averageFrames = hist.Aggregate(0f, (res, x) => (res + x)) / ((float)hist.Count);
+            float averageFrames = hist.Aggregate(0f, (res, x) => (res + x)) / hist.Count;
             if ((int)averageFrames == 0)
             {
                 return 0f;
             }
-            return Math.Min(0.999f, ((float)frame) / averageFrames);
+            return Math.Min(0.999f, frame / averageFrames);
         }
 
         private static string createMessage(int totalCount, int currentNum, float progress)

@@ -93,7 +93,7 @@ namespace MJM.Delivery
 
                 // Picks a unit. 5,242,880 bytes shows "5.0 MB", 51,200 bytes (0.05 MB) shows "50.0
                 // KB", and 100 bytes shows "100.00 B".
-                float kbSize = (float)totalSize / 1024.0f;
+                float kbSize = totalSize / 1024.0f;
                 float mbSize = (float)kbSize / 1024.0f;
                 string viewSize = null;
 

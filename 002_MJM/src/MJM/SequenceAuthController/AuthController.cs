@@ -306,7 +306,7 @@ namespace MJM.SequenceAuthController
         /// </summary>
         public void setNumber(AE.ILayer layerStart, string nameCnt, int num, int maxKeta, int plusMinus)
         {
-            AE.IComposition comp = (layerStart as AE.IHierarchyObj).sourceItem as AE.IComposition;
+            AE.IComposition comp = layerStart.sourceItem as AE.IComposition;
             if (comp == null) return;
             setNumber(comp, nameCnt, num, maxKeta, plusMinus);
         }
@@ -360,7 +360,7 @@ namespace MJM.SequenceAuthController
                 // The digit slot is always made visible, even when keta is empty because the
                 // number is shorter than maxKeta.
                 this.setVisibleLayer(layer, true);
-                AE.IComposition comp = (layer as AE.IHierarchyObj).sourceItem as AE.IComposition;
+                AE.IComposition comp = layer.sourceItem as AE.IComposition;
                 if (comp == null) {
                     continue;
                 }
@@ -378,7 +378,7 @@ namespace MJM.SequenceAuthController
                 return;
             }
 
-            AE.IComposition comp = (layer as AE.IHierarchyObj).sourceItem as AE.IComposition;
+            AE.IComposition comp = layer.sourceItem as AE.IComposition;
             if (comp == null) {
                 return;
             }
@@ -395,7 +395,7 @@ namespace MJM.SequenceAuthController
 
         public void castAndSetVisibleLayer(AE.ILayer layer, string name)
         {
-            AE.IComposition comp = (layer as AE.IHierarchyObj).sourceItem as AE.IComposition;
+            AE.IComposition comp = layer.sourceItem as AE.IComposition;
             if (comp == null) return;
             AEFunctions.SetVisibleLayer(comp, name, true);
         }

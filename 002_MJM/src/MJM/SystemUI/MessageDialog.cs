@@ -329,7 +329,7 @@ namespace MJM.SystemUI
       }
 
       // ボタンのサイズが決定したら初めて把握出来る要素
-      float buttonTotalWidth = buttons.Aggregate((float)0, (float res, Button btn) => res = res + btn.Width) + ((buttons.Count - 1) * ButtonMargin.x);
+      float buttonTotalWidth = buttons.Aggregate(0, (float res, Button btn) => res = res + btn.Width) + ((buttons.Count - 1) * ButtonMargin.x);
       // The row starts half its total width left of centre. Example: two 200-wide buttons give
       // 200+200+25 = 425, so it starts at -212.5.
       Vector3 buttonPos = new Vector3(-(buttonTotalWidth * 0.5f), -(baseBox.Height - WindowMargin.bottom));

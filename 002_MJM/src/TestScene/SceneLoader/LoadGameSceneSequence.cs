@@ -95,7 +95,7 @@ namespace TestScene.SceneLoader
             // Network play is switched off before Init, so the avatar call below always receives
             // 0.
             SpAPI.SetVsNetwork(false);
-            SpAPI.SetPvGroupID((uint)00);
+            SpAPI.SetPvGroupID(00);
             SpAPI.Init(param, isMiore: false);
             MJM.NpcManager.createCharacters();
             MJM.Avatar.AvatarUtil.Start(SpAPI.IsVsNetwork() ? (short)SpAPI.GetMyID() : (short)0);

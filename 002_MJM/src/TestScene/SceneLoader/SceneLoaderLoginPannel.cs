@@ -271,7 +271,7 @@ namespace TestScene.SceneLoader
             var chara_list = CharaUtil.getNormalCharaList();
             // Random.Range with ints leaves out the upper bound, so id is always a valid index.
             int id = UnityEngine.Random.Range(0, chara_list.Count);
-            registData.CharaType = (CharacterType)chara_list[id];
+            registData.CharaType = chara_list[id];
             
             // 選んだキャラクターの初期アバターから選択にランダム
             ApplicationServerAPI.RequestFindInitAvatar(registData.CharaType, (_success, _statusCode, _imageURLs, _avatars) =>

@@ -73,7 +73,7 @@ namespace MJM.Network.Playdata
                             var s = menuList[i] as Hashtable;
                             if(s == null) continue;
                             var id = (Menu.MainModeType)(int)JSONUtil.GetNumberFromJSON(s, "menu_id");
-                            var isOpen = (bool)JSONUtil.GetBooleanFromJSON(s, "open");
+                            var isOpen = JSONUtil.GetBooleanFromJSON(s, "open");
                             if(System.Enum.IsDefined(typeof(Menu.MainModeType), id))
                             {
                                 isModeOpens[(int)id] = isOpen;

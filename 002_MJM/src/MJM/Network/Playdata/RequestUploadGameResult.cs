@@ -659,7 +659,7 @@ namespace MJM.Network.Playdata
 										{
 											continue;
 										}
-										GameResultReceiveData.MessageData.Sequence sequence = (GameResultReceiveData.MessageData.Sequence)(int)(JSONUtil.NoExeption.GetNumberFromJSON( hashtableEntry, "sequence" ) ?? (double)0);
+										GameResultReceiveData.MessageData.Sequence sequence = (GameResultReceiveData.MessageData.Sequence)(int)(JSONUtil.NoExeption.GetNumberFromJSON( hashtableEntry, "sequence" ) ?? 0);
 										string messageText = JSONUtil.NoExeption.GetStringFromJSON( hashtableEntry, "message" );
 										// 不正値であったらそもそも組み込まない
 										if( sequence == GameResultReceiveData.MessageData.Sequence.Unknown )
@@ -795,8 +795,8 @@ namespace MJM.Network.Playdata
 											= jsonRankingEntriesBefore.Select(table => new GameResultReceiveData.LeagueData.RankingData.RankingElement(
 												(int)JSONUtil.GetNumberFromJSON(table, "user_id"),
 												(int)JSONUtil.GetNumberFromJSON(table, "cpu_number"),
-												(bool)JSONUtil.GetBooleanFromJSON(table, "promotion"),
-												(bool)JSONUtil.GetBooleanFromJSON(table, "demotion"),
+												JSONUtil.GetBooleanFromJSON(table, "promotion"),
+												JSONUtil.GetBooleanFromJSON(table, "demotion"),
 												(int)JSONUtil.GetNumberFromJSON(table, "score"),
 												(int)JSONUtil.GetNumberFromJSON(table, "chip")
 												)).ToArray();
@@ -804,8 +804,8 @@ namespace MJM.Network.Playdata
 											= jsonRankingEntriesAfter.Select(table => new GameResultReceiveData.LeagueData.RankingData.RankingElement(
 												(int)JSONUtil.GetNumberFromJSON(table, "user_id"),
 												(int)JSONUtil.GetNumberFromJSON(table, "cpu_number"),
-												(bool)JSONUtil.GetBooleanFromJSON(table, "promotion"),
-												(bool)JSONUtil.GetBooleanFromJSON(table, "demotion"),
+												JSONUtil.GetBooleanFromJSON(table, "promotion"),
+												JSONUtil.GetBooleanFromJSON(table, "demotion"),
 												(int)JSONUtil.GetNumberFromJSON(table, "score"),
 												(int)JSONUtil.GetNumberFromJSON(table, "chip")
 												)).ToArray();
@@ -829,7 +829,7 @@ namespace MJM.Network.Playdata
 									(int)(JSONUtil.GetNumberFromJSON(doubleupTable, "straight_victories")),
 									(int)(JSONUtil.GetNumberFromJSON(doubleupTable, "score")),
 									(int)(JSONUtil.GetNumberFromJSON(doubleupTable, "add_chip_by_doubleup")),
-									(bool)(JSONUtil.GetBooleanFromJSON(doubleupTable, "is_reach_bet_limit"))
+									JSONUtil.GetBooleanFromJSON(doubleupTable, "is_reach_bet_limit")
 									);
 							}
 						}
@@ -879,12 +879,12 @@ namespace MJM.Network.Playdata
 								GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement[] rankingBefores
 									= jsonBefore.Select(table => new GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(
 										(int)JSONUtil.GetNumberFromJSON(table, "user_id"),
-										(bool)JSONUtil.GetBooleanFromJSON(table, "is_current_rank_win")
+										JSONUtil.GetBooleanFromJSON(table, "is_current_rank_win")
 									 )).ToArray();
 								GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement[] rankingAfters
 									= jsonAfter.Select(table => new GameResultReceiveData.TournamentV2ResultData.V2RankingData.V2RankingElement(
 										(int)JSONUtil.GetNumberFromJSON(table, "user_id"),
-										(bool)JSONUtil.GetBooleanFromJSON(table, "is_current_rank_win")
+										JSONUtil.GetBooleanFromJSON(table, "is_current_rank_win")
 									 )).ToArray();
 
 								// 報酬欄に載せるチップ

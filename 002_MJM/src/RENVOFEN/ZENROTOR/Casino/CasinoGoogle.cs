@@ -139,7 +139,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 		public static bool conv(List<int> dst, Boolean data)
 		{
 			int buf;
-			buf = (data == true) ? (int)1 : (int)0;
+			buf = (data == true) ? 1 : 0;
 			buf = IPAddress.HostToNetworkOrder(buf);
 			dst.Add(buf);
 			return true;
@@ -172,7 +172,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 				{
 					buf |= bytes[size - rest + i] << rest_shift_tbl[i];
 				}
-				dst.Add((int)buf);
+				dst.Add(buf);
 			}
 			return true;
 		}

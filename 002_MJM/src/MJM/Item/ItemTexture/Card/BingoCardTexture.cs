@@ -46,7 +46,7 @@ namespace MJM.Item.ItemTexture.Card
             RenderServer.RenderServer.AddRenderTask(this);
         }
 
-        public Texture Texture { get { return (Texture)_tex; } }
+        public Texture Texture { get { return _tex; } }
         public int Width { get { return realWidth; } }
         public int Height { get { return realHeight; } }
         public Vector2 UV0 { get { return uv0; } }

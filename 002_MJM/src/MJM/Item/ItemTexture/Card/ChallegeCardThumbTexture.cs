@@ -43,7 +43,7 @@ namespace MJM.Item.ItemTexture.Card
 
         public Texture Texture
         {
-            get { return (Texture)_tex; }
+            get { return _tex; }
         }
         public int Width
         {
