@@ -93,10 +93,10 @@ namespace Menu {
         // The colours come from hidden template text layers. Both layers must exist, because their
         // lookups are dereferenced without a check.
         FontFootage color_even_text = baseImagePlayer.FindTextLayer("COLOR_EVEN__TEXT");
-        color_even = (Color)color_even_text.FontColor;
+        color_even = color_even_text.FontColor;
 
         FontFootage color_minus_text = baseImagePlayer.FindTextLayer("COLOR_MINUS__TEXT");
-        color_minus = (Color)color_minus_text.FontColor;
+        color_minus = color_minus_text.FontColor;
 
 
 

@@ -91,7 +91,7 @@ namespace Menu {
 				if (addition) {
 					Func<string, AE.IComposition> GetComp = (name) => {
 						var layer = AEFunc.FindLayerByPath(aePlayer.composition, name);
-						if (layer != null) return ((IHierarchyObj)layer).sourceItem as IComposition;
+						if (layer != null) return layer.sourceItem as IComposition;
 						return null;
 					};
 

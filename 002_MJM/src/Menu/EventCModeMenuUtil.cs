@@ -113,7 +113,7 @@ namespace Menu {
 
 			// Both NUM0 and NUM00 layers must exist under RATE_BASE, because their lookups are
 			// cast without a check.
-			IComposition[] compositions = { ((IHierarchyObj)rate_base.FindLayerByName("NUM0")).sourceItem as IComposition, ((IHierarchyObj)rate_base.FindLayerByName("NUM00")).sourceItem as IComposition };
+			IComposition[] compositions = { rate_base.FindLayerByName("NUM0").sourceItem as IComposition, rate_base.FindLayerByName("NUM00").sourceItem as IComposition };
 
 			AEFunc.SetNumberLayer(modeSetting.MJChipRate, false, compositions);
 		}

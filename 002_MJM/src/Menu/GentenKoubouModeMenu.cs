@@ -89,10 +89,10 @@ namespace Menu {
         Color color_even, color_minus;
 
         FontFootage color_even_text = baseImagePlayer.FindTextLayer("COLOR_EVEN__TEXT");
-        color_even = (Color)color_even_text.FontColor;
+        color_even = color_even_text.FontColor;
 
         FontFootage color_minus_text = baseImagePlayer.FindTextLayer("COLOR_MINUS__TEXT");
-        color_minus = (Color)color_minus_text.FontColor;
+        color_minus = color_minus_text.FontColor;
 
         //----------
         string[] hand = new string[] {"", "1ST", "2ND", "3RD", "4TH"};
@@ -142,7 +142,7 @@ namespace Menu {
             // Cells are looked up under the GENTEN_RULE layer, so that layer must exist. Missing
             // cells are skipped.
             ILayer layer = market_selectLayer.FindLayerByName("NO" + i + "_" + hand[k] + "__TEXT");
-            if (layer != null) footage = ((IHierarchyObj)layer).sourceItem as FontFootage;
+            if (layer != null) footage = layer.sourceItem as FontFootage;
 
             if (footage == null) {
               continue;

@@ -88,7 +88,7 @@ namespace Menu {
 
 		public static SequenceBase<MenuSequenceManager> Create( SequenceBase<MenuSequenceManager> prev, MenuSequenceManager parent ) {
 			return new ReloadButtonDecorator<MenuSequenceManager>(
-				new OfficialInfoButtonDecorator<MenuSequenceManager>((SequenceBase<MenuSequenceManager>)new MailBoxWindowPage( prev, parent ), parent),
+				new OfficialInfoButtonDecorator<MenuSequenceManager>(new MailBoxWindowPage( prev, parent ), parent),
 				parent.playerInfoWindow,parent);
 		}
 

@@ -85,7 +85,7 @@ namespace Menu
 					{
 						// The SyumokuSettings loop lets one matching rule in any open event show
 						// the button.
-						if ((Game.Rule.Type)sys.GameRule == Game.Rule.Type.TONPUU)
+						if (sys.GameRule == Game.Rule.Type.TONPUU)
 						{
 							needDisp = true;
 						}

@@ -205,8 +205,8 @@ namespace Menu
 
 			// 特殊ルールスキン、オンラインゲーム用スキンをロード
 			List<Prj.Tuple<DraveBex.FileManage.AEFileSetManager, string>> files = new List<Prj.Tuple<DraveBex.FileManage.AEFileSetManager, string>>() { // ※表示する順に配置
-				Prj.TupleUtil.Make((AEFileSetManager)FileSets.SPECIALMODE.SPECIALMODE_MENU.Manager, spSettings.DeliveryFileName)
-				, Prj.TupleUtil.Make((AEFileSetManager)FileSets.MENU.GAME_ONLINE.Manager, (string)null)
+				Prj.TupleUtil.Make(FileSets.SPECIALMODE.SPECIALMODE_MENU.Manager, spSettings.DeliveryFileName)
+				, Prj.TupleUtil.Make(FileSets.MENU.GAME_ONLINE.Manager, (string)null)
 			};
 
 			// MainMenu.Create is passed in as the alternative sequence for this download

@@ -121,8 +121,8 @@ namespace Regist
 
             // Snapping happens after both widgets exist, since it moves their transforms onto the
             // window's position layers.
-            AEFunctions.SnapToAELayer((AEU.PlayerBase)windowAuthPlayer, "TEXTFIELD_NICKNAME__POS", textField.transform);
-            AEFunctions.SnapToAELayer((AEU.PlayerBase)windowAuthPlayer, "BUTTON_OK__POS", okButton.transform);
+            AEFunctions.SnapToAELayer(windowAuthPlayer, "TEXTFIELD_NICKNAME__POS", textField.transform);
+            AEFunctions.SnapToAELayer(windowAuthPlayer, "BUTTON_OK__POS", okButton.transform);
 
             messageLabel = windowAuthPlayer.FindTextLayer("TEXTFIELD_NAME_ERROR__TEXT");
             messageLabel.Text = errorMessage == null ? string.Empty : errorMessage;

@@ -86,7 +86,7 @@ namespace Regist
                     this.SelectRegionGroup = btn.regionGroup;
                     OnButtonDown.Exec(this);
                 });
-                AEFunctions.SnapToAELayer((AEU.PlayerBase)windowAuthPlayer, RegionGroupButton.getCompName(btn.regionGroup) + "__POS", btn.transform);
+                AEFunctions.SnapToAELayer(windowAuthPlayer, RegionGroupButton.getCompName(btn.regionGroup) + "__POS", btn.transform);
                 buttons.Add(btn);
             }
 

@@ -89,7 +89,7 @@ namespace Regist
                     this.SelectRegion = btn.region;
                     OnButtonDown.Exec(this);
                 });
-                AEFunctions.SnapToAELayer((AEU.PlayerBase)windowAuthPlayer, string.Format("BUTTON_SELKEN{0,2:D2}__POS", i + 1), btn.transform);
+                AEFunctions.SnapToAELayer(windowAuthPlayer, string.Format("BUTTON_SELKEN{0,2:D2}__POS", i + 1), btn.transform);
                 buttons.Add(btn);
             }
 

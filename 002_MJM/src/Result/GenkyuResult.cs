@@ -88,7 +88,7 @@ namespace Result
 			this.authController.authPlayer.Pause();
 
 			// 初期源九郎数と初期カウント
-			AEU.AEFunctions.SetVisibleLayer(this.authController.authPlayer as DraveBex.PlayerBase, string.Empty, true);
+			AEU.AEFunctions.SetVisibleLayer(this.authController.authPlayer, string.Empty, true);
 			HighDaniEvent.ResultSoudatu soudatu = this.resultParam.highDaniEvent.resultSoudatu;
 			// Every seat starts at zero, but seats whose flag is off show their rank plate only,
 			// with no token count.
@@ -266,7 +266,7 @@ namespace Result
 					// ポストコンポを表示
 					if (moveAEP != null)
 					{
-						AEU.AEFunctions.SetVisibleLayer(moveAEP.composition as AE.IComposition, preCompName, true);
+						AEU.AEFunctions.SetVisibleLayer(moveAEP.composition, preCompName, true);
 					}
 
 					// 数字を減らす

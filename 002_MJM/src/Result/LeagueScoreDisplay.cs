@@ -612,8 +612,8 @@ namespace Result
             int tex_height = Mathf.CeilToInt(view_rect.height);
             // The texture is sized in screen pixels and the sprite in layout units; with a
             // resolution scale of 2, a 401 pixel wide view gives a 201 unit wide sprite.
-            int spr_width = Mathf.CeilToInt((float)tex_width / (float)MJM.ScreenUtil.getResolutionScale());
-            int spr_height = Mathf.CeilToInt((float)tex_height / (float)MJM.ScreenUtil.getResolutionScale());
+            int spr_width = Mathf.CeilToInt(tex_width / (float)MJM.ScreenUtil.getResolutionScale());
+            int spr_height = Mathf.CeilToInt(tex_height / (float)MJM.ScreenUtil.getResolutionScale());
 
 
             this.m_ranking_texture = ObjDisp.ObjDispUtil.createRenderTexture("Rendered Ranking Texture", tex_width, tex_height);

@@ -216,7 +216,7 @@ namespace Result
 							}
 
 							// DOUBLEUPジングル停止
-							if((int)this.logoSEID != 0) { SoundManager.stopSE(this.logoSEID); this.logoSEID = 0; }
+							if(this.logoSEID != 0) { SoundManager.stopSE(this.logoSEID); this.logoSEID = 0; }
 
 							break;
 						case Step.WIN_COUNTUP:
@@ -414,7 +414,7 @@ namespace Result
 
 		private void CountSeStop()
 		{
-			if((int)this.countSEID != 0) { SoundManager.stopSE(this.countSEID); this.countSEID = 0; }
+			if(this.countSEID != 0) { SoundManager.stopSE(this.countSEID); this.countSEID = 0; }
 		}
 #endregion
 	}

@@ -120,7 +120,7 @@ namespace Result
 				int rankNo = (int)rank + 1;
 
 				AEU.AEFunctions.SetVisibleLayer(preComp,
-												((int)rankNo).ToString(),
+												rankNo.ToString(),
 												true);
 			}
 		}

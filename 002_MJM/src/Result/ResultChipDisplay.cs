@@ -528,7 +528,7 @@ namespace Result
                 return;
             }
 
-            AE.IComposition compo = ((AE.IHierarchyObj)result).sourceItem as AE.IComposition;
+            AE.IComposition compo = result.sourceItem as AE.IComposition;
             if (compo == null) return;
 
             // Only the child layer whose name matches the ticket image type's enum name stays

@@ -573,7 +573,7 @@ namespace Result
             this.manager.StartRestTime(ResultDaniDisplay.StepWaitTime);
 
             base.authController.requestAuthParts("HENDOEXP_COUNT", string.Empty, SnapMode.None);
-            this.setExpCount((float)this.daniGaugeMove.AddExp, "HENDOEXP");
+            this.setExpCount(this.daniGaugeMove.AddExp, "HENDOEXP");
             SoundManager.requestSystemSE(Sound.SoundDefines.SYS_SE_SELECT_OK, SoundManager.SourceCategory.SE_2D, false, 0f, null);
 
             callGCCollect(System.Reflection.MethodBase.GetCurrentMethod().Name);
@@ -641,7 +641,7 @@ namespace Result
             debugRecord.StartRecord(System.Reflection.MethodBase.GetCurrentMethod().Name);
             if (this.daniGaugeMove.CountUp())
             {
-                this.setExpCount((float)this.daniGaugeMove.AddExp, "HENDOEXP");
+                this.setExpCount(this.daniGaugeMove.AddExp, "HENDOEXP");
                 this.setDaniGuage(this.daniGaugeMove.dani, this.daniGaugeMove.Exp);
             }
 
@@ -698,7 +698,7 @@ namespace Result
             this.sequence = (int)DaniSequence.DANI_ACT;
 
             this.stopGaugeMove();
-            this.setExpCount((float)this.daniGaugeMove.AddExp, "HENDOEXP");
+            this.setExpCount(this.daniGaugeMove.AddExp, "HENDOEXP");
             this.setDaniGuage(this.daniGaugeMove.dani, this.daniGaugeMove.Exp);
             this.setDaniBorder(this.daniGaugeMove.dani);
             // The exp at the rank change is stored as the starting amount for the excess
@@ -768,7 +768,7 @@ namespace Result
             {
                 // ゲージカウンター開始
                 this.daniGaugeMove.StartCountUp();
-                this.setExpCount((float)this.daniGaugeMove.AddExp, "HENDOEXP");
+                this.setExpCount(this.daniGaugeMove.AddExp, "HENDOEXP");
                 this.setDaniGuage(this.daniGaugeMove.dani, this.daniGaugeMove.Exp);
                 this.setDaniBorder(this.daniGaugeMove.dani);
                 this.manager.SetNext(this.entryGaugeMove, this.updateGaugeMove, this.exitGaugeMove);
@@ -804,7 +804,7 @@ namespace Result
             this.stopGaugeMove();
             this.daniActEndCommon();
 
-            this.setExpCount((float)this.daniGaugeMove.AddExp, "HENDOEXP");
+            this.setExpCount(this.daniGaugeMove.AddExp, "HENDOEXP");
             this.setDaniGuage(this.daniGaugeMove.dani, this.daniGaugeMove.Exp);
             this.setDaniBorder(this.daniGaugeMove.dani);
             debugRecord.EndRecord(System.Reflection.MethodBase.GetCurrentMethod().Name);

@@ -65,7 +65,7 @@ namespace Result
 		{
 			ResultParam param = null;
 
-            param = load() as ResultParam;
+            param = load();
 			if(param != null)
 			{
 				DebugSequenceInfo = makeSequenceInfo(param);
@@ -92,7 +92,7 @@ namespace Result
                 return null;
             }
             ResultParam param = new ResultParam();
-            param = param.DeserializeString(xmlString) as ResultParam;
+            param = param.DeserializeString(xmlString);
             param = setDebugParam( param );
             return param;
 		}
@@ -111,7 +111,7 @@ namespace Result
             }
             var param = new ResultParam();
 
-            param = param.DeserializeString(xmlString) as ResultParam;
+            param = param.DeserializeString(xmlString);
 
             return param;
         }

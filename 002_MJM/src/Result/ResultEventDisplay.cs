@@ -235,7 +235,7 @@ namespace Result
             //移動エフェクトの準備(通常の終了処理のみなので、試合終了時にやる必要は無い)
             if (!this.isPlayData)
             {
-                moveEffect = new EffectMoveLight((int)dispGameNumMax);
+                moveEffect = new EffectMoveLight(dispGameNumMax);
             }
 
             // The first step is chosen here. Play data jumps straight to the best-score step.
@@ -728,12 +728,12 @@ namespace Result
             //9試合目 9(今回の番号) - 8(番号補正) <= 0  ならば1
             //10試合目 10(今回の番号) - 8(番号補正) <= 0 ならば2
 
-            int dispNum = playData.totalGames - (int)dispGameNumMax;
+            int dispNum = playData.totalGames - dispGameNumMax;
             if (dispNum < 0)
             {
                 dispNum = 0;    //0番目から
             }
-            for (int i = 0; i < (int)dispGameNumMax; i++)
+            for (int i = 0; i < dispGameNumMax; i++)
             {
                 var siaiTextLayerName = string.Format("SIAI{0:00}__TEXT", i + 1);
                 var siaiTextLayer = authController.authPlayer.FindTextLayer(siaiTextLayerName);
@@ -756,7 +756,7 @@ namespace Result
                 {
                     type = ScoreType.BLANK;
                 }
-                else if (i + 1 > (int)playData.totalGames)
+                else if (i + 1 > playData.totalGames)
                 {
                     type = ScoreType.HYPHEN;
                 }
@@ -823,9 +823,9 @@ namespace Result
         private void setNowScore(PlayerData playData)
         {
             int dispSiaiNumber = playData.totalGames;
-            if (dispSiaiNumber >= (int)dispGameNumMax)
+            if (dispSiaiNumber >= dispGameNumMax)
             {
-                dispSiaiNumber = (int)dispGameNumMax;
+                dispSiaiNumber = dispGameNumMax;
             }
 
             if (dispSiaiNumber <= 0)
@@ -939,7 +939,7 @@ namespace Result
                 (syumokuResult.Value.scoreType == EventSyumokuResult.ScoreAggregateType.NewEvent))
             {
             }
-            else if (totalGames < (int)dispGameNumMax)    //8試合未満だったらハイフン
+            else if (totalGames < dispGameNumMax)    //8試合未満だったらハイフン
             {
                 bestType = ScoreType.HYPHEN;
             }
@@ -1049,7 +1049,7 @@ namespace Result
             }
 
             int youScore = 0;
-            if (totalGames < (int)dispGameNumMax)
+            if (totalGames < dispGameNumMax)
             {
                 youScore = playerData.Value.currentScore;
                 if (syumokuResult.Value.scoreVariation != null && before)

@@ -394,10 +394,10 @@ namespace Result
                                 // The chip plate counts down from totalChip to 0 over
                                 // moveChipSec_mid. For example, with totalChip 10 and a third of
                                 // the time gone, movedChip = 10 - (int)3.33 = 7.
-                                int movedChip = rankPlayer.totalChip - (int)(rankPlayer.totalChip * ((float)(moveChipSec_mid - chipMoveRestTime) / (float)moveChipSec_mid));
+                                int movedChip = rankPlayer.totalChip - (int)(rankPlayer.totalChip * ((float)(moveChipSec_mid - chipMoveRestTime) / moveChipSec_mid));
                                 // This is the score part not yet handed over, shown next to the
                                 // score. For example, 7 remaining chips at rate 1000 give 7000.
-                                float modifierScore = ((float)(rankPlayer.totalChip - movedChip) * rankPlayer.chipRate);
+                                float modifierScore = ((rankPlayer.totalChip - movedChip) * rankPlayer.chipRate);
 
                                 avatars[s].setChipScorePlate(movedChip);
                                 avatars[s].SetChipScore(rankPlayer.score, modifierScore != 0f, modifierScore);
@@ -453,7 +453,7 @@ namespace Result
 
                                 // The score climbs from score to score + totalChip × chipRate over
                                 // the same mid duration. The plate stays at 0 while this runs.
-                                int movedScore = (int)((float)rankPlayer.totalChip * rankPlayer.chipRate * ((float)(moveChipSec_mid - chipMoveRestTime) / (float)moveChipSec_mid));
+                                int movedScore = (int)(rankPlayer.totalChip * rankPlayer.chipRate * ((float)(moveChipSec_mid - chipMoveRestTime) / moveChipSec_mid));
                                 float modifierScore = ((rankPlayer.totalChip * rankPlayer.chipRate) - movedScore); ;
 
                                 avatars[s].SetChipScore(rankPlayer.score + movedScore, modifierScore != 0f, modifierScore);

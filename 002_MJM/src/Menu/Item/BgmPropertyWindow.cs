@@ -74,7 +74,7 @@ namespace Menu.Item
 			switchSystemButtonsTouchArea(false);
 
 			// プロパティを出す時は完全停止ではなくBGMボリューム下げをするように変更
-			(m_args.m_player_window as Menu.PlayerInfoWindow).changeDispMode(PlayerInfoWindow.DispMode.FOR_ITEM_EQUIP_MENU);
+			m_args.m_player_window.changeDispMode(PlayerInfoWindow.DispMode.FOR_ITEM_EQUIP_MENU);
 
 			// 現在のプロパティ状態をマイ装備に記憶
 			m_args.m_my_item_info.setCurrentPropertyWindow(this);
@@ -106,7 +106,7 @@ namespace Menu.Item
 			// window may already have been changed by the item below.
 			OnDisposeInner();
 			// プロパティを閉じるのでBGM復帰
-			(m_args.m_player_window as Menu.PlayerInfoWindow).changeDispMode(PlayerInfoWindow.DispMode.DEFAULT);
+			m_args.m_player_window.changeDispMode(PlayerInfoWindow.DispMode.DEFAULT);
 			Sound.SoundUtil.requestMenuBGM_IfIsNotPlaying();
 		}
 

@@ -154,7 +154,7 @@ namespace Menu.Item
 			var bgm_bamen_layer = AEFunctions.FindLayerByNameInAComp( m_bg_auth.composition, "BGM_BAMEN" );
 			// Reads the nested composition behind the BGM_BAMEN layer; if it is not a composition
 			// the heading and round labels are skipped entirely.
-			var bgm_bamen = ( (AE.IHierarchyObj)bgm_bamen_layer ).sourceItem as AE.IComposition;
+			var bgm_bamen = bgm_bamen_layer.sourceItem as AE.IComposition;
 			if ( bgm_bamen != null )
 			{
 				string bgm_set_name = string.Empty;

@@ -219,7 +219,7 @@ namespace Menu.Item
 									// If the icon layer already has texture footage it is updated
 									// in place; otherwise an override footage is attached to the
 									// layer.
-									AEWidget.Footage.TextureFootage texture_footage = ((AE.IHierarchyObj)icon_layer).sourceItem as AEWidget.Footage.TextureFootage;
+									AEWidget.Footage.TextureFootage texture_footage = icon_layer.sourceItem as AEWidget.Footage.TextureFootage;
 									if (texture_footage != null)
 									{
 										texture_footage.UpdateTexture(m_icon_texture.Texture, true);

@@ -323,7 +323,7 @@ namespace Menu.Item
                 // Maps the scroll nob position to a 1-based page. With 5 pages, a slide ratio of
                 // 0.5 gives (int)2.5 + 1 = page 3. A ratio of 1.0 gives 6, which the clamp brings
                 // back to page 5.
-                var page = UnityEngine.Mathf.Clamp((int)((float)m_max_page * slide_ratio) + 1, 1, m_max_page);
+                var page = UnityEngine.Mathf.Clamp((int)(m_max_page * slide_ratio) + 1, 1, m_max_page);
                 // m_is_page_changed is only ever set here, never cleared. Whoever reads it must
                 // reset it after loading the new page.
                 if (page != m_current_page)

@@ -134,7 +134,7 @@ class MyItemMenu : SequenceBase<MenuSequenceManager>
     {
         // The next sequence is returned as it stands; it stays null until the display picks a
         // destination.
-        return next as SequenceBase<MenuSequenceManager>;
+        return next;
     }
 }
 } // Menu

@@ -69,7 +69,7 @@ namespace Menu.Item
             {
                 // On a successful download both fields take the server value, so a later
                 // unconfirmed update cannot leave a stale pending id behind.
-                this._equipItemId = (uint)(this._updatingEquipItemId = (uint)itemId);
+                this._equipItemId = (this._updatingEquipItemId = (uint)itemId);
             }
 
             if (this._onReciveDownload != null)

@@ -137,10 +137,10 @@ namespace Menu.Item
 			RequestBG("PAI_MENU_EXCHANGE", 1);
 			// The handler runs the page's Back, so the on-screen back button and the sequence
 			// share one exit path.
-			RequestBackButton((EventHandler)((object sender) =>
+			RequestBackButton((object sender) =>
 			{
 				requestBackFunc();
-			}));
+			});
 			LocationInMenu location;
 			uint id;
 			string categoryName;
@@ -417,10 +417,10 @@ namespace Menu.Item
 			in_button.OnPush.AddEventListener(pushHandler);
 
 			//押下時の効果音
-			in_button.OnPush.AddEventListener((EventHandler)((object sender) =>
+			in_button.OnPush.AddEventListener((object sender) =>
 			{
 				SoundManager.requestSystemSE(SoundDefines.SYS_SE_BUTTON_TYPE2);
-			}));
+			});
 		}
 
 		//メダル交換確認メッセージ

@@ -170,7 +170,7 @@ namespace Menu.Item
 					MJM.Item.ItemHeader header = (MJM.Item.ItemHeader)item_data;
 					if(header.ID == 0) { continue; } // exclude 0
 					
-					if((int)header.Category < (int)0) { continue; } // exclude NONE
+					if((int)header.Category < 0) { continue; } // exclude NONE
 					
 					MJM.Item.Treasure.TreasureDisp.TreasureDispLegacy button
 						= createIconButton(disp_pos, header);
@@ -247,7 +247,7 @@ namespace Menu.Item
 
 			for(int idx = 0; idx < contents_list.Count; ++idx) {
 				MJM.Item.Treasure.TreasureDisp.ITreasureDisp button
-					= (MJM.Item.Treasure.TreasureDisp.ITreasureDisp)contents_list[idx].getContent<MJM.Item.Treasure.TreasureDisp.ITreasureDisp>();
+					= contents_list[idx].getContent<MJM.Item.Treasure.TreasureDisp.ITreasureDisp>();
 				if(button == null) { continue; }
 				button.EquipState = MJM.Item.Treasure.TreasureDisp.EquipStates.NONE;
 

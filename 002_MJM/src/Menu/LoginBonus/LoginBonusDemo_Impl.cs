@@ -573,7 +573,7 @@ namespace Menu.LoginBonus
 
                 // m_message_list always holds at least the "acquired" label here, so Max never
                 // gets an empty array.
-                int maxMessageWidth = (int)(UnityEngine.Mathf.CeilToInt(UnityEngine.Mathf.Max(messageSizeList.ToArray())));
+                int maxMessageWidth = UnityEngine.Mathf.CeilToInt(UnityEngine.Mathf.Max(messageSizeList.ToArray()));
 
                 // Width is the widest text plus icon and margins. For example, text 400 gives 400
                 // + 180 + 20 + 32 = 632, which lies inside 600..920. Text 200 would give 432 and

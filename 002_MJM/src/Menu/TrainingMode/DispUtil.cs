@@ -51,7 +51,7 @@ namespace Menu.TrainingMode
 				ShadowEnable = false,
 				FontSize = in_size,
 				Alignment = TextAlignment.Left,
-				LetterSpace = (float)(in_size / 4)
+				LetterSpace = in_size / 4
 			};
 		}
 

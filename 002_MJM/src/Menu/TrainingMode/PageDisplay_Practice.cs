@@ -126,7 +126,7 @@ namespace Menu.TrainingMode
 						BgAuth.Play();
 						// Waits for the full length of the background animation before showing the
 						// mission text.
-						m_seq_timer = (Single)BgAuth.endTime;
+						m_seq_timer = BgAuth.endTime;
 
 						// 次のステップ
 						m_seq_step = SeqStep.WAIT_START_TELOP;

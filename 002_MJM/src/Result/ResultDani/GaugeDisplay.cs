@@ -123,7 +123,7 @@ namespace Result.ResultDani
             // would add it twice.
             this.mainAuthParam.priority += this.basePriority;
             // Parts are given basePriority + 1 so they draw above the main window.
-            this.authController.setAuthParams( AEU.FileSets.RESULT.GAUGE.FileSet, this.mainAuthParam, this.partsAuthParams, basePriority + 1, (AEAuthScreenManager) null, true, (string[]) null );
+            this.authController.setAuthParams( AEU.FileSets.RESULT.GAUGE.FileSet, this.mainAuthParam, this.partsAuthParams, basePriority + 1, null, true, null );
         }
 
         public void Start()

@@ -132,8 +132,8 @@ namespace Result.ResultDani
 					if (layer != null)
 					{
 						AE.IComposition[] compSet = new AE.IComposition[] {
-							((AE.IHierarchyObj)layer.FindLayerByName("NUM0")).sourceItem as AE.IComposition,
-							((AE.IHierarchyObj)layer.FindLayerByName("NUM00")).sourceItem as AE.IComposition,
+							layer.FindLayerByName("NUM0").sourceItem as AE.IComposition,
+							layer.FindLayerByName("NUM00").sourceItem as AE.IComposition,
 						};
 
 						DraveBex.AEFunctions.SetNumberLayer(level, false, compSet);
@@ -148,7 +148,7 @@ namespace Result.ResultDani
 					if (layer != null)
 					{
 						AE.IComposition[] compSet = new AE.IComposition[] {
-							((AE.IHierarchyObj)layer.FindLayerByName("NUM0")).sourceItem as AE.IComposition,
+							layer.FindLayerByName("NUM0").sourceItem as AE.IComposition,
 						};
 
 						DraveBex.AEFunctions.SetNumberLayer(level, false, compSet);

@@ -66,7 +66,7 @@ namespace Result.ResultDani {
         private AuthController authController = new AuthController();
         private List<AuthParam> partsAuthParams = new List<AuthParam>();
         private AuthParam mainAuthParam = new AuthParam(DraveBex.FileSets.RESULT.SEKIBAN.CompList.LEVEL_UP_AE,
-            (int)0,                       // Priority
+            0,                       // Priority
             AEU.WrapMode.Once,  // プレイモード
             true, false);               // メインオブジェクトか？
 
