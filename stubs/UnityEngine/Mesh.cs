@@ -118,7 +118,7 @@ namespace UnityEngine
         // As in the engine, reading mesh gives this filter its own copy of the shared mesh.
         public Mesh mesh
         {
-            get { if (meshValue == null || meshValue != sharedMesh) { meshValue = sharedMesh == null ? new Mesh() : (Mesh)Instantiate(sharedMesh); sharedMesh = meshValue; } return meshValue; }
+            get { if (meshValue == null || meshValue != sharedMesh) { meshValue = sharedMesh == null ? new Mesh() : Instantiate(sharedMesh); sharedMesh = meshValue; } return meshValue; }
             set { meshValue = value; sharedMesh = value; }
         }
     }

@@ -75,7 +75,7 @@ namespace UnityEngine
             {
                 var t = new Texture2D(2, 2) { name = name };
                 if (!t.LoadImage(bytes)) return null;
-                o = type == typeof(Sprite) ? (Object)Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f)) : t;
+                o = type == typeof(Sprite) ? Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f)) : t;
             }
             else if (audioExt.Contains(ext) && type.IsAssignableFrom(typeof(AudioClip))) o = AudioClip.FromFile(name, bytes);
             else if (fontExt.Contains(ext) && type.IsAssignableFrom(typeof(Font))) o = new Font(name);
