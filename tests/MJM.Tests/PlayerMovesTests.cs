@@ -53,7 +53,7 @@ namespace MJM.Tests
         static Vector2? Where(string name)
         {
             var rects = Areas().Where(area => area.Name == name && area.Collider.ColliderRect.width > 0).Select(area => area.Collider.ColliderRect.center);
-            return rects.Any() ? rects.OrderBy(at => at.x).Last() : (Vector2?)null;
+            return rects.Any() ? rects.OrderBy(at => at.x).Last() : null;
         }
 
         /// <summary>
