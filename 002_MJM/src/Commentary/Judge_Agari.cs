@@ -995,8 +995,7 @@ namespace Commentary
             if( !Manager.GameParam.getMyAgari( out ai ) )
                 return CommentFuncResult.Failed_InCheck;
            
-            int r = ai.UanAgariInfo.getUnAgariHan();
-            if( r < 6 )
+            if( ai.UanAgariInfo.getUnAgariHan() < 6 )
             {
                 return CommentFuncResult.Failed_InCheck;
             }

@@ -4107,73 +4107,59 @@ namespace Commentary
 		#region 各判定の有効可否を返すBoolメソッド
         private bool IsPlay_C01_1()
         {
-            bool result = true;    
-            return result;
+            return true;
         }
         private bool IsPlay_C01_2()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C02_1()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C02_2()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C02_3()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C03_1()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C03_2()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C03_3()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C03_4()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C03_5()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C03_6()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C03_7()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C04_1()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         private bool IsPlay_C04_2() 
         {
-            bool result = true;
-            return result;
+            return true;
         }
         #endregion 各判定の有効可否を返すBoolメソッド
     }

@@ -122,8 +122,7 @@ namespace Commentary
 			CVID target_cvid = genbutsu_otoshi_list[m_common_talk_count[(int)CommonTalkKind.GenbutsuOtoshi] % genbutsu_otoshi_list.Length];
 			++m_common_talk_count[(int)CommonTalkKind.GenbutsuOtoshi];
 
-			uint played_count = Manager.getNumOfVoicePlayedInKyoku(target_cvid);
-			if (played_count > 0)
+			if (Manager.getNumOfVoicePlayedInKyoku(target_cvid) > 0)
 			{
 				return CommentFuncResult.Failed_AlreadyTalked;
 			}

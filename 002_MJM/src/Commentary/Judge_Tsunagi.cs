@@ -136,8 +136,7 @@ namespace Commentary
             }
             // Situation lines are tried first; the common line for the current turn range is
             // requested only when no situation line could play.
-            SubFlowResult res = Manager.CallSubFlowCommentary(m_talk_list, TalkCategoryMain.TSUNAGI, TalkCategorySub.TSUNAGI_SITUATION , true);
-            if (res == SubFlowResult.Failed)
+            if (Manager.CallSubFlowCommentary(m_talk_list, TalkCategoryMain.TSUNAGI, TalkCategorySub.TSUNAGI_SITUATION , true) == SubFlowResult.Failed)
             {
                 int junme = Manager.GameParam.getMyJunme();
                 // Turns 1 to 6 use the first common set, 7 to 12 the second, and 13 onward the

@@ -1812,8 +1812,7 @@ namespace Commentary
                 //サブフローA-条件なし
                 private bool IsPlay_A02()
                 {
-                        bool ret = true;
-                        return ret;
+                        return true;
                 }
 
                 //オーラスの場合
@@ -1843,8 +1842,7 @@ namespace Commentary
 
                 private bool IsPlay_A04()
                 {
-                        bool ret = true;
-                        return ret;
+                        return true;
                 }
         
                 //--サブフローC
@@ -1888,8 +1886,7 @@ namespace Commentary
                 //サブフローA-条件なし
                 private bool IsPlay_A08()
                 {
-                        bool ret = true;
-                        return ret;
+                        return true;
                 }
 
 	}
