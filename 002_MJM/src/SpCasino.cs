@@ -703,8 +703,7 @@ public class SpCasino {
 				break;
 			sb.Append((char)ptr[i]);
 		}
-		string ret = sb.ToString();
-		return ret;
+		return sb.ToString();
 	}
 
 	public static int spwGetPhaseFlag()

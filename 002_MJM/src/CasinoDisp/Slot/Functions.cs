@@ -105,8 +105,7 @@ namespace CasinoDisp.Slot
 				var list = in_reel_symbol_matrix[ pair.i ];
 				int stop_idx = list.IndexOf( pair.symbol );
 				if( stop_idx == -1 ){ stop_idx = UnityEngine.Random.Range( 0, list.Count ); }
-				var r = new ReelResult( stop_idx, list[stop_idx], false );
-				reel_result_list.Add( r );
+				reel_result_list.Add( new ReelResult( stop_idx, list[stop_idx], false ) );
 			}
 
 			return new SpinResult3x3( reel_result_list, new List<LineResult>() );

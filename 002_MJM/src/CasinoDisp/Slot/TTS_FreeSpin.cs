@@ -536,8 +536,7 @@ namespace CasinoDisp.Slot {
 					bool is_continue;
 					// Uses the new result's count, not m_game_count, which is only updated in
 					// WAIT_WIN_ACTION.
-					int tmp = m_general_status.LatestResult_FreeSpin.NextFreeSpinNum;
-					is_continue = !isFreeSpinEnd(tmp);
+					is_continue = !isFreeSpinEnd(m_general_status.LatestResult_FreeSpin.NextFreeSpinNum);
 					if (m_general_status.Config.Rule == SlotRule.TimeToSpinExtreme)
 					{// 今引きだったらさらに判定する
 						if (!m_game_count.HasValue)

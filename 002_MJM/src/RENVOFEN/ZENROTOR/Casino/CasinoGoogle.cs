@@ -311,8 +311,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 			args.Get(out list_size);
 			for (int i = 0; i < list_size; i++)
 			{
-				int tmp = conv(args);
-				list.Add(tmp);
+				list.Add(conv(args));
 			}
 			return list;
 		}
@@ -334,8 +333,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 			args.Get(out list_size);
 			for (int i = 0; i < list_size; i++)
 			{
-				bool tmp = conv(args);
-				list.Add(tmp);
+				list.Add(conv(args));
 			}
 			return list;
 		}
@@ -351,8 +349,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 		{
 			casinoCmd c = (casinoCmd)Int32Deserialize.conv(args);
 			int type = Int32Deserialize.conv(args);
-			spHeader t = new spHeader(c, type);
-			return t;
+			return new spHeader(c, type);
 		}
 
 		public static List<spHeader> convList(DeserializeArgs args)
@@ -362,8 +359,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 			args.Get(out list_size);
 			for (int i = 0; i < list_size; i++)
 			{
-				spHeader tmp = conv(args);
-				list.Add(tmp);
+				list.Add(conv(args));
 			}
 			return list;
 		}
@@ -380,8 +376,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 			int room = Int32Deserialize.conv(args);
 			int week = Int32Deserialize.conv(args);
 			int boot = Int32Deserialize.conv(args);
-			spRoomAttribute t = new spRoomAttribute(dist, room, week, boot);
-			return t;
+			return new spRoomAttribute(dist, room, week, boot);
 		}
 
 		public static List<spRoomAttribute> convList(DeserializeArgs args)
@@ -391,8 +386,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 			args.Get(out list_size);
 			for (int i = 0; i < list_size; i++)
 			{
-				spRoomAttribute tmp = conv(args);
-				list.Add(tmp);
+				list.Add(conv(args));
 			}
 			return list;
 		}
@@ -407,8 +401,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 		{
 			int userID = Int32Deserialize.conv(args);
 			spRoomAttribute attr = spRoomAttributeDeserialize.conv(args);
-			spLoginData t = new spLoginData(userID, attr);
-			return t;
+			return new spLoginData(userID, attr);
 		}
 
 		public static List<spLoginData> convList(DeserializeArgs args)
@@ -418,8 +411,7 @@ namespace RENVOFEN.ZENROTOR.Casino
 			args.Get(out list_size);
 			for (int i = 0; i < list_size; i++)
 			{
-				spLoginData tmp = conv(args);
-				list.Add(tmp);
+				list.Add(conv(args));
 			}
 			return list;
 		}

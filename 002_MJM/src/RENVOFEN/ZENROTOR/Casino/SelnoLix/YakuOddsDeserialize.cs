@@ -14,8 +14,7 @@ namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
 			// unchanged.
 			YakuLevel level = (YakuLevel)Int32Deserialize.conv (args);
 			int odds = Int32Deserialize.conv (args);
-			YakuOdds ret = new YakuOdds (level, odds);
-			return ret;
+			return new YakuOdds (level, odds);
 		}
 
 		/// <summary>

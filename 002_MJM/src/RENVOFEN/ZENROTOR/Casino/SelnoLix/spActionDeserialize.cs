@@ -15,8 +15,7 @@ namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
 			bool tenhou = BooleanDeserialize.conv (args);
 			bool ryukyoku = BooleanDeserialize.conv (args);
 			bool agari = BooleanDeserialize.conv (args);
-			spAction ret = new spAction (tenhou, ryukyoku, agari);
-			return ret;
+			return new spAction (tenhou, ryukyoku, agari);
 		}
 
 		/// <summary>

@@ -17,8 +17,7 @@ namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
 			bool richi = BooleanDeserialize.conv (args);
 			int pos = Int32Deserialize.conv (args);
 			int sutehai = Int32Deserialize.conv (args);
-			spDahai ret = new spDahai (richi, pos, sutehai);
-			return ret;
+			return new spDahai (richi, pos, sutehai);
 		}
 
 		/// <summary>

@@ -16,8 +16,7 @@ namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
 		{
 			bool is_open = BooleanDeserialize.conv (args);
 			spUserData user = spUserDataDeserialize.conv (args);
-			spSessionData ret = new spSessionData (is_open, user);
-			return ret;
+			return new spSessionData (is_open, user);
 		}
 
 		/// <summary>

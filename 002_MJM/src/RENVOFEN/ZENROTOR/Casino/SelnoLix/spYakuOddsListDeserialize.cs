@@ -13,8 +13,7 @@ namespace RENVOFEN.ZENROTOR.Casino.SelnoLix
 			// Each odds list carries its own count prefix, so the outer list is a count of counted
 			// lists.
 			List<YakuOdds> oods = YakuOddsDeserialize.convList (args);
-			spYakuOddsList ret = new spYakuOddsList (oods);
-			return ret;
+			return new spYakuOddsList (oods);
 		}
 
 		/// <summary>
