@@ -242,7 +242,6 @@ public class CameraAdjust : MonoBehaviour {
 		Vector3 ayy = new Vector3 (in_x, in_y, 0);
 		Ray ray = in_cam.ScreenPointToRay (ayy);
 
-		Vector3 a = getShorelinePoint ( ray.origin, ray.direction );
-		return a;
+		return getShorelinePoint ( ray.origin, ray.direction );
 	}
 }

@@ -131,8 +131,7 @@ public partial class GameConsole : MonoBehaviour
 
 	public static void eraseAssistMark_Anzenhai()
 	{
-		var list = m_tehai.getPai2D_Array();
-		foreach( var pai in list ) {
+		foreach( var pai in m_tehai.getPai2D_Array() ) {
 			pai.IsAnzenPai = false;
 		}
 	}

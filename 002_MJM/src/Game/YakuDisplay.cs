@@ -239,8 +239,7 @@ namespace Game {
 				debugMessage += string.Format( "TotalHan:{0}\n", voiceManager.HanCount );
 
 				for ( int i = 0; i < voiceManager.VoiceList.YakuVoiceReadList.Count; i++ ) {
-					YakuVoiceRead v = voiceManager.VoiceList.YakuVoiceReadList[i];
-					debugMessage += v.GetInfoString() + "\n";
+					debugMessage += voiceManager.VoiceList.YakuVoiceReadList[i].GetInfoString() + "\n";
 				}
 			}
 

@@ -64,8 +64,7 @@ namespace NORLATEC
             this.div_work = new List<DivWork>();
             foreach (var item in src.div_work)
             {
-                var obj = new DivWork(item);
-                this.div_work.Add(obj);
+                this.div_work.Add(new DivWork(item));
             }
             this.min_shanten = src.min_shanten;
             this.min_shanten_index = src.min_shanten_index;

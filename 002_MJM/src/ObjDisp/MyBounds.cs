@@ -28,8 +28,7 @@ public void clear() {
 /// nothing set it.
 /// </summary>
 public void addCube(Matrix4x4 in_mat, Vector3 in_size, bool in_lock_x, bool in_lock_y, bool in_lock_z) {
-	var tmp_src_vertices = CubeShadowUtil.createCubeVertices(in_size);
-	var tmp_vertices = CubeShadowUtil.getTransformedVertices(in_mat, tmp_src_vertices);
+	var tmp_vertices = CubeShadowUtil.getTransformedVertices(in_mat, CubeShadowUtil.createCubeVertices(in_size));
 	foreach(var v in tmp_vertices) {
 		if (!in_lock_x) {
 			aabb_min.x = Mathf.Min(this.aabb_min.x, v.x);
@@ -47,8 +46,7 @@ public void addCube(Matrix4x4 in_mat, Vector3 in_size, bool in_lock_x, bool in_l
 }
 
 public void addObject(GameObject in_obj, Vector3 in_size, bool in_lock_x=false, bool in_lock_y=false, bool in_lock_z=false) {
-	var tmp_mat = in_obj.transform.localToWorldMatrix;
-	this.addCube(tmp_mat, in_size, in_lock_x, in_lock_y, in_lock_z);
+	this.addCube(in_obj.transform.localToWorldMatrix, in_size, in_lock_x, in_lock_y, in_lock_z);
 }
 
 public Matrix4x4 getCenterMatrix() {

@@ -2366,8 +2366,7 @@ namespace ObjDisp
 
 			for (int i = 0; i < dispai_array.Length; i++) {
 				PaiNum check_pn = ObjDispUtil.getPaiNum(lib_tehai[i]);
-				PaiNum work_pn = dispai_array[i].painum;
-				if (check_pn != work_pn) {
+				if (check_pn != dispai_array[i].painum) {
 					return (false);
 				}
 			}

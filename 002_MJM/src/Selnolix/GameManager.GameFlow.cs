@@ -290,8 +290,7 @@ namespace Selnolix
 			SetEntry(EntryId.Message, "Message", EntryId.TopCenterCanvas);
 			SetEntry(EntryId.Message_Bt, "LayerMiddle/Waku/ButtonOk",   EntryId.Message);
 			SetEntry(EntryId.Message_Text, "LayerMiddle/Waku/Text",   EntryId.Message);
-			UnityEngine.UI.Text text = GetEntry(EntryId.Message_Text).GetComponent<UnityEngine.UI.Text>();
-			text.text = mMessage.mDatas[1];
+			GetEntry(EntryId.Message_Text).GetComponent<UnityEngine.UI.Text>().text = mMessage.mDatas[1];
 
 			// 稲妻開始
 			SetAnimeTrigger(EntryId.Message, -899110164);

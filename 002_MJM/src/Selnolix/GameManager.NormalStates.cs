@@ -325,13 +325,11 @@ namespace Selnolix
                     if (mIsReachOld == true)
                     {
                         //Yaku_index13
-                        List<int> res = GetMachiPaiList(13);
-                        SetNyukyuBlack(res.ToArray());
+                        SetNyukyuBlack(GetMachiPaiList(13).ToArray());
                     }
                     else if (mShantenUPList.ContainsKey((int)mPais[mPaiUpSelectIndex].mPaiId))
                     {
-                        List<int> res = mShantenUPList[(int)mPais[mPaiUpSelectIndex].mPaiId];
-                        SetNyukyuBlack(res.ToArray());
+                        SetNyukyuBlack(mShantenUPList[(int)mPais[mPaiUpSelectIndex].mPaiId].ToArray());
                     }
                     else
                     {

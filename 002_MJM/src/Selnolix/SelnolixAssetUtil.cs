@@ -14,8 +14,7 @@ namespace Selnolix
         /// </summary>
         public static string GetSelnolixAssetPathSuffixForTarget(string target_name)
         {
-            string reval = string.Format ("{0}/{1}/{2}", SELNOLIX_PATH_NAME, target_name, SELNOLIX_VERSION_NAME);
-            return reval;
+            return string.Format ("{0}/{1}/{2}", SELNOLIX_PATH_NAME, target_name, SELNOLIX_VERSION_NAME);
         }
 
         /// <summary>
@@ -23,19 +22,16 @@ namespace Selnolix
         /// </summary>
         public static string GetWWWAssetPathSuffix(string target_name)
         {
-            string reval = string.Format("/{0}/{1}/{2}", SELNOLIX_PATH_NAME, target_name, SELNOLIX_VERSION_NAME);
-            return reval;
+            return string.Format("/{0}/{1}/{2}", SELNOLIX_PATH_NAME, target_name, SELNOLIX_VERSION_NAME);
         }
 
         public static string GetLocalAssetPath(string target_name)
         {
-            string reval = string.Format("{0}/{1}/{2}/{3}", MJM.AssetBundleUtil.Functions.GetAssetBundleRootPath() , SELNOLIX_PATH_NAME, target_name, SELNOLIX_VERSION_NAME);
-            return reval;
+            return string.Format("{0}/{1}/{2}/{3}", MJM.AssetBundleUtil.Functions.GetAssetBundleRootPath() , SELNOLIX_PATH_NAME, target_name, SELNOLIX_VERSION_NAME);
         }
 
         public static string GetStreamingAssetsPath(string target_name) {
-            string reval = string.Format("{0}/{1}/{2}", UnityEngine.Application.streamingAssetsPath, SELNOLIX_ASSET_DIR_IN_STREAMING_ASSETS, target_name);
-            return reval;
+            return string.Format("{0}/{1}/{2}", UnityEngine.Application.streamingAssetsPath, SELNOLIX_ASSET_DIR_IN_STREAMING_ASSETS, target_name);
         }
 
         private class DlFileInfo {

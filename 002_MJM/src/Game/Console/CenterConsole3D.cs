@@ -551,8 +551,7 @@ namespace Game.Console
             if (pivot == null) { return null; }
 
             // All console parts are spawned on layer 23.
-            GameObject gb = m_parts_spawner.spawn(in_name, 23, pivot);
-            return gb;
+            return m_parts_spawner.spawn(in_name, 23, pivot);
         }
 
         private GameObject spawnSeatParts(string in_name, int in_seat, CenterConsoleLayout.SEAT_PIVOT in_pivot)
@@ -560,8 +559,7 @@ namespace Game.Console
             GameObject pivot = m_layout.getSeatPivot(in_seat, in_pivot);
             if (pivot == null) { return null; }
 
-            GameObject gb = m_parts_spawner.spawn(in_name, 23, pivot);
-            return gb;
+            return m_parts_spawner.spawn(in_name, 23, pivot);
         }
 
         private GameObject spawnSeatPartsWUP(string in_name, int in_seat, CenterConsoleLayout.SEAT_PIVOT in_pivot)
@@ -571,8 +569,7 @@ namespace Game.Console
             GameObject pivot = m_layout.getSeatPivot(in_seat, in_pivot);
             if (pivot == null) { return null; }
 
-            GameObject gb = m_parts_spawner_wup.spawn(in_name, 23, pivot);
-            return gb;
+            return m_parts_spawner_wup.spawn(in_name, 23, pivot);
         }
 
         private void reqFixedParts()

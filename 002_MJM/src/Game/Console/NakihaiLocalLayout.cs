@@ -227,8 +227,7 @@ namespace Game.Console
                 rot = Quaternion.Euler(0f, 0f, 90f);
             }
 
-            TransParam tp = new TransParam( pos, rot, in_is_closed, in_is_sideways);
-            return tp;
+            return new TransParam( pos, rot, in_is_closed, in_is_sideways);
         }
 
         /// <summary>

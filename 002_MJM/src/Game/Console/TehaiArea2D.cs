@@ -207,8 +207,7 @@ namespace Game.Console
 				
 				MJM.PaiData[] paiList = in_list[i].m_pattern.pai;
 				for(int j = 0; j < paiList.Length; ++j) {
-					PaiNum num = ObjDispUtil.getPaiNum(paiList[j]);
-					if(num == in_painum) {
+					if(ObjDispUtil.getPaiNum(paiList[j]) == in_painum) {
 						// Only the first match in each pattern is cleared, so a pattern that holds
 						// two of the same tile still keeps one.
 						paiList[j].paiNum = PaiNum.PN_NULL;
@@ -242,8 +241,7 @@ namespace Game.Console
 			for(int i = 0; i < m_naki_selections.Count; ++i) {
 				PaiData[] paiList = m_naki_selections[i].m_pattern.pai;
 				for(int j = 0; j < paiList.Length; ++j) {
-					PaiNum num = ObjDispUtil.getPaiNum(paiList[j]);
-					state[(int)num] = 1;
+					state[(int)ObjDispUtil.getPaiNum(paiList[j])] = 1;
 				}
 			}
 			
@@ -287,8 +285,7 @@ namespace Game.Console
 				bool erase = false;
 				PaiData[] paiArray = this.m_naki_selections[i].m_pattern.pai;
 				for(int j = 0; j < paiArray.Length; ++j) {
-					PaiNum num = ObjDispUtil.getPaiNum(paiArray[j]);
-					if(num == in_selected_pai) {
+					if(ObjDispUtil.getPaiNum(paiArray[j]) == in_selected_pai) {
 						erase = true;
 						break;
 					}
@@ -486,8 +483,7 @@ namespace Game.Console
 
 		public void setArray( PaiData[] in_pd_array )
 		{
-			PaiNum[] temp = ObjDispUtil.getPaiNumArray( in_pd_array );
-			setArrayInner( temp );
+			setArrayInner( ObjDispUtil.getPaiNumArray( in_pd_array ) );
 		}
 
 

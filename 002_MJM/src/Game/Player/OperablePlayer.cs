@@ -2127,8 +2127,7 @@ namespace Game.Player
 
                 if (reactionState.IsPonRequested)
                 {
-                    List<NakiPattern> list = tehai.ChkPonEnable(actionData.TargetPai);
-                    foreach (NakiPattern naki in list)
+                    foreach (NakiPattern naki in tehai.ChkPonEnable(actionData.TargetPai))
                     {
                         selections.Add(new GameConsole.NakiSelection(NakiType.PON, naki));
                         // Each button is placed one width plus 10 px further to the left of the
@@ -2148,8 +2147,7 @@ namespace Game.Player
                 }
                 else if (reactionState.IsChiRequested)
                 {
-                    List<NakiPattern> list = tehai.ChkChiEnable(actionData.TargetPai);
-                    foreach (NakiPattern naki in list)
+                    foreach (NakiPattern naki in tehai.ChkChiEnable(actionData.TargetPai))
                     {
                         selections.Add(new GameConsole.NakiSelection(NakiType.CHI, naki));
                         r.x -= r.width + 10;
