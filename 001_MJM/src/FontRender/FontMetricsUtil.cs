@@ -40,8 +40,7 @@ namespace FontRender
             // 文字の範囲の取得
             for (int i = 0; i < text.Length; ++ i) {
                 CharacterInfo ch;
-                bool ret = font.GetCharacterInfo(text[i], out ch, fontSize);
-                if (ret) {
+                if (font.GetCharacterInfo(text[i], out ch, fontSize)) {
                     float minY = ch.minY;
                     float maxY = ch.maxY;
 

@@ -204,8 +204,7 @@ namespace MJM
             public int Compare(DaniData lDani,DaniData rDani)
             {
                 // The difference between the two rank values orders lower ranks first.
-                int num = (int)lDani.daniLevel - (int)rDani.daniLevel;
-                return num;
+                return (int)lDani.daniLevel - (int)rDani.daniLevel;
             }
 
             /// <summary>
@@ -222,8 +221,7 @@ namespace MJM
                     return 0;
                 }
 
-                int num = (int)lDani.daniLevel - (int)rDani.daniLevel;
-                return num;
+                return (int)lDani.daniLevel - (int)rDani.daniLevel;
             }
         }
         /***********************************************/

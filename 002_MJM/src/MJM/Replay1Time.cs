@@ -497,8 +497,7 @@ namespace MJM
 					debugout.AppendLine("chi " + tbl[1] + " " + tbl[2] + " " + tbl[3]);
 
 					{
-						string ret = setDahai(ref sb, ref last_dahai);
-						debugout.AppendLine(ret);
+						debugout.AppendLine(setDahai(ref sb, ref last_dahai));
 					}
 
 					break;
@@ -543,8 +542,7 @@ namespace MJM
 
 					{
 						// After a pon or chi the next character is the caller's discard.
-						string ret = setDahai(ref sb, ref last_dahai);
-						debugout.AppendLine(ret);
+						debugout.AppendLine(setDahai(ref sb, ref last_dahai));
 					}
 
 					break;

@@ -37,8 +37,7 @@ namespace Prj.Tar
           pos += bytes.Length;
         }
 
-        var ret = TarFile.Read(image);
-        return ret;
+        return TarFile.Read(image);
       }
     }
 

@@ -482,8 +482,7 @@ namespace MJM.Delivery
             }
             if (hist.Count <= 0)
             {
-                float estimate = frame / 150f;
-                return Math.Min(0.999f, estimate);
+                return Math.Min(0.999f, frame / 150f);
             }
             float averageFrames = hist.Aggregate(0f, (res, x) => (res + x)) / hist.Count;
             if ((int)averageFrames == 0)

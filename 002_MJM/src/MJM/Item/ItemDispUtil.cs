@@ -455,8 +455,7 @@ namespace MJM.Item
 		 */
 		public static ItemLocation createEmptyItemLocation()
 		{
-			ItemLocation result = new ItemLocation( 0 , ItemLocationType.None , 0 , 0 , string.Empty , string.Empty );
-			return result;
+			return new ItemLocation( 0 , ItemLocationType.None , 0 , 0 , string.Empty , string.Empty );
 		}
 
 		/*
@@ -464,9 +463,7 @@ namespace MJM.Item
 		 */
 		public static Menu.Item.MyItemLocation createEmptyMyItemLocation( Menu.Item.LocationInMenu in_loc_in_menu = Menu.Item.LocationInMenu.NONE )
 		{
-			ItemLocation tmp = createEmptyItemLocation();
-			Menu.Item.MyItemLocation result = new Menu.Item.MyItemLocation( in_loc_in_menu , tmp );
-			return result;
+			return new Menu.Item.MyItemLocation( in_loc_in_menu , createEmptyItemLocation() );
 		}
 
 		//! アイテムロケーションの名前定義

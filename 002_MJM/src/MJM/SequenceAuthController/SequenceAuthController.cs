@@ -259,8 +259,7 @@ namespace MJM.SequenceAuthController
             float endTime = Time.realtimeSinceStartup;
 
             long a = m1 - m2;
-            float t = endTime - startTime;
-            return t;
+            return endTime - startTime;
         }
     }
 }

@@ -63,8 +63,7 @@ namespace Prj.Tar.Internal
 			{
 				Array.Resize(ref bytes, end);
 			}
-			string text = Encoding.ASCII.GetString(bytes);
-			return Convert.ToInt64(text, 8);
+			return Convert.ToInt64(Encoding.ASCII.GetString(bytes), 8);
 		}
 
 		private static bool IsOutOfOctalNumberAsciiByte(byte b)

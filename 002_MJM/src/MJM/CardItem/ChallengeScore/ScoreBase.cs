@@ -26,8 +26,7 @@ namespace MJM.CardItem.ChallengeScore
 
         public IScore DeepClone()
         {
-            var res = this.deepClone();
-            return res;
+            return this.deepClone();
         }
 
         public bool Equals(IScore other)

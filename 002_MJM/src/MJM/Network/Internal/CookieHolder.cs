@@ -88,8 +88,7 @@ namespace MJM.Network.Internal
 
         public static CookieCollection GetCookies(Uri uri)
         {
-            CookieCollection cc = Cookies.GetCookies(uri);
-            return cc;
+            return Cookies.GetCookies(uri);
         }
     }
 }

@@ -81,8 +81,7 @@ namespace MJM.Item.Treasure.TreasureDisp
 					return;
 				}
 			}
-			string text = base.FormatText(this.name);
-			this.lightNameFootage.Text = text;
+			this.lightNameFootage.Text = base.FormatText(this.name);
 			// Highlighted name is capped at 120 wide; for example, a width of 240 gives scaleX
 			// 0.5.
 			if (this.lightNameFootage.Width > 120f)
