@@ -19,8 +19,7 @@ public class AEAuthFileSet : ScriptableObject, IDisposable
 
 	public static AEAuthFileSet Create()
 	{
-		AEAuthFileSet r = ScriptableObject.CreateInstance<AEAuthFileSet>();
-		return r;
+		return ScriptableObject.CreateInstance<AEAuthFileSet>();
 	}
 
 	public static AEAuthFileSet Create(Object[] assets)

@@ -87,8 +87,7 @@ namespace AEWidget
 			// Sets all four sides to one value and repacks; the getter reports only the left
 			// margin.
 			set {
-				int val = value;
-				margin.top = margin.bottom = margin.right = margin.left = val;
+				margin.top = margin.bottom = margin.right = margin.left = value;
 				pack ();
 			}
 		}

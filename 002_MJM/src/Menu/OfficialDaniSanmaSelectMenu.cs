@@ -84,8 +84,7 @@ namespace Menu
 		/// </summary>
 		static Menu.Internal.MenuButton createGameModeButton(DraveBex.AEPlayer baseImagePlayer, AEAuthFileSet baseImageFileSet, MenuSequenceManager manager, string buttonCompName , MJM.GameMode decideGameMode)
 		{
-			var result = new ModeMenuButtonSimple(decideGameMode, MJM.GameModeAttribute.Normal, buttonCompName, buttonCompName + "__POS",baseImagePlayer, manager, baseImageFileSet);
-			return result;
+			return new ModeMenuButtonSimple(decideGameMode, MJM.GameModeAttribute.Normal, buttonCompName, buttonCompName + "__POS",baseImagePlayer, manager, baseImageFileSet);
 		}
 		
 		/// <summary>

@@ -946,8 +946,7 @@ namespace Result
 			for (int i = 0; i < dispGameNumMax; i++)
 			{
 				layerName = string.Format("SIAI{0:00}__TEXT", i + 1);
-				string text = (i + 1).ToString();
-				setTextLayer(layerName, text);
+				setTextLayer(layerName, (i + 1).ToString());
 
 				layerName = string.Format("SCORE{0:00}__TEXT", i + 1);
 				this.setScoreTextLayer(layerName, 0.0f, ScoreDispType.HYPHEN);
@@ -1021,8 +1020,7 @@ namespace Result
 			for (var i = 0; i < dispGameNumMax; i++)
 			{
 				layerName = string.Format("SIAI{0:00}__TEXT", i + 1);
-				string text = (index + 1).ToString();
-				setTextLayer(layerName, text);
+				setTextLayer(layerName, (index + 1).ToString());
 
 				layerName = string.Format("SCORE{0:00}__TEXT", i + 1);
 				ScoreDispType type = ScoreDispType.SCORE;
@@ -1286,8 +1284,7 @@ namespace Result
 			movieCMWindow.Play();
 
 			// ウィンドウに今回得点表示
-			string text = string.Format("{0:F1}", minusScore);
-			this.setTextLayer("SCORE_MINUS__TEXT", text, ColorDefines.ScoreMinus, movieCMWindow);
+			this.setTextLayer("SCORE_MINUS__TEXT", string.Format("{0:F1}", minusScore), ColorDefines.ScoreMinus, movieCMWindow);
 			// The window layout has both plus and minus score layers; this window only shows the
 			// negative score, so the plus layer is hidden.
 			DraveBex.AEFunctions.FindLayer(movieCMWindow, "SCORE_PLUS__TEXT").videoActive = false;

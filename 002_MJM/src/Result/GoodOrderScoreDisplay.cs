@@ -382,8 +382,7 @@ namespace Result
                     break;
                 case MoveStep.MOVE_LIGHT:
                     // ライトアニメ中
-                    bool t = m_move_light.Update();
-                    if(t)
+                    if(m_move_light.Update())
                     {
                         // ライトアニメ終了時
                         m_step = MoveStep.BLINK_SCORE;

@@ -539,8 +539,7 @@ namespace Result
 			{
 				return null;
 			}
-			var res = highDnaiList[index];
-			return res;
+			return highDnaiList[index];
 		}
 
 		/// <summary>

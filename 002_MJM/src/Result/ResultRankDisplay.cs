@@ -200,8 +200,7 @@ namespace Result
             // The end time is raised before seeking to the FADEOUT marker so that playback past
             // waitTitleSec is not cut off.
             MainAuth.endTime = titleAuthEndSec;
-            float t = authController.getMarkerTime("FADEOUT");
-            MainAuth.Seek(t);
+            MainAuth.Seek(authController.getMarkerTime("FADEOUT"));
             MainAuth.Play();
 
             Game.GameCardItemDisplay.DispIconResult(true);

@@ -159,8 +159,7 @@ namespace Sound {
 			if( !findClipID( in_sound_name, out clip_id ) ) {
 				return null;
 			}
-			AudioClip tmp_clip = m_clips[ clip_id ];
-			return tmp_clip;
+			return m_clips[ clip_id ];
 		}
 
 

@@ -17,8 +17,7 @@ namespace AEWidget.Footage
         {
             material = new Material(Shader.Find("AEAuth/Default"));
 
-            Texture t = UnityEngine.Resources.Load("ChipTexture/WINDOW", typeof(Texture)) as Texture;
-            material.mainTexture = t;
+            material.mainTexture = UnityEngine.Resources.Load("ChipTexture/WINDOW", typeof(Texture)) as Texture;
         }
 
         public Material Material { get { return material; } }

@@ -220,8 +220,7 @@ namespace Menu.Item
 			MyItemInfo myItemInfo = in_my_item_info;
 			// The argument order is fixed by the EquipItemUID constructor and differs from the
 			// category order in getCharacterAvatar.
-			EquipItemUID result = new EquipItemUID(myItemInfo.getCurrentEquipItemHeader(ItemCategory.Waku).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.BG).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Head).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Acce).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Face).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Deco).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Outer).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Inner).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Surface).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Character).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Voice).UItemUID);
-			return result;
+			return new EquipItemUID(myItemInfo.getCurrentEquipItemHeader(ItemCategory.Waku).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.BG).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Head).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Acce).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Face).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Deco).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Outer).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Inner).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Surface).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Character).UItemUID, myItemInfo.getCurrentEquipItemHeader(ItemCategory.Voice).UItemUID);
 		}
 
 		private static void requestPurchaseButton(MyItemInfo in_my_item_info, PlayerInfoWindow in_player_window)
@@ -651,8 +650,7 @@ namespace Menu.Item
 						}
 						if (in_suffix_list.Count >= 1)
 						{
-							string text = in_voice_prefix + "_" + in_suffix_list[voice_id];
-							SoundManager.requestSceneAddonSound(text, SoundManager.SourceCategory.CHARA_VOICE_SP);
+							SoundManager.requestSceneAddonSound(in_voice_prefix + "_" + in_suffix_list[voice_id], SoundManager.SourceCategory.CHARA_VOICE_SP);
 							// voice_id is captured by the listener, so each PreviewSound press
 							// plays the next suffix and wraps to 0. With three suffixes the order
 							// is 0, 1, 2, 0, and so on. An empty list plays nothing.
@@ -786,8 +784,7 @@ namespace Menu.Item
 						}
 						if (in_suffix_list.Count >= 1)
 						{
-							string text = in_voice_prefix + "_" + in_suffix_list[voice_id];
-							SoundManager.requestSceneAddonSound(text, SoundManager.SourceCategory.CHARA_VOICE_SP);
+							SoundManager.requestSceneAddonSound(in_voice_prefix + "_" + in_suffix_list[voice_id], SoundManager.SourceCategory.CHARA_VOICE_SP);
 							if (++voice_id >= in_suffix_list.Count)
 							{
 								voice_id = 0;

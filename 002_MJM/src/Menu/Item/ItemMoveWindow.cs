@@ -313,8 +313,7 @@ namespace Menu.Item
 
 					// With 3 pages, ratio 0.5 gives (int)1.5 + 1 = 2. Ratio 1.0 gives 4, which is
 					// clamped to 3.
-					int tmp_page = UnityEngine.Mathf.Clamp((int)(m_max_page * now_ratio) + 1, 1, m_max_page);//0スタートじゃ無いので+1
-					m_current_page = tmp_page;
+					m_current_page = UnityEngine.Mathf.Clamp((int)(m_max_page * now_ratio) + 1, 1, m_max_page);//0スタートじゃ無いので+1
 					OnChangePage();
 				};
 
@@ -463,8 +462,7 @@ namespace Menu.Item
 			if (in_currrent_page < 1) in_currrent_page = 1;
 			if (in_currrent_page > in_max_pages) in_currrent_page = in_max_pages;
 
-			string text = in_currrent_page.ToString() + "/" + in_max_pages.ToString();
-			m_base_auth.FindTextLayer("PAGE__TEXT").Text = text;
+			m_base_auth.FindTextLayer("PAGE__TEXT").Text = in_currrent_page.ToString() + "/" + in_max_pages.ToString();
 		}
 	}
 }

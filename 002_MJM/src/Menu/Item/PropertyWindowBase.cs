@@ -89,8 +89,7 @@ namespace Menu.Item
             //========================================================================
             public ItemHeader getItemHeader()
             {
-                ItemHeader ret = (ItemHeader)this.m_item;
-                return ret;
+                return (ItemHeader)this.m_item;
             }
             // 装備中かどうか。
             public bool isEquipItem()

@@ -292,8 +292,7 @@ namespace Menu.TrainingMode
                                 };
                             }
 
-                            PageDisplay_Practice tmp_page = new PageDisplay_Practice(page_data, m_parts_db, on_push_anim_ended);
-                            m_page_display = tmp_page;
+                            m_page_display = new PageDisplay_Practice(page_data, m_parts_db, on_push_anim_ended);
                         }
                     }
                     break;

@@ -306,8 +306,7 @@ namespace Menu.TrainingMode
                 Training.ChapterData chapter_data = m_chapter_data_list[tmp_cnt + i];
 
                 //ボタンを生成
-                string tmp_path = "第" + chapter_data.m_chapter_num.ToString() + "章";
-                TrainingModeSelectorButton tmp_button = new TrainingModeSelectorButton(tmp_path);
+                TrainingModeSelectorButton tmp_button = new TrainingModeSelectorButton("第" + chapter_data.m_chapter_num.ToString() + "章");
 
                 //ボタンを登録
                 addContentsButtons(i, tmp_button);

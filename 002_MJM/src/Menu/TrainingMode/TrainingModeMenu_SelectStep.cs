@@ -281,8 +281,7 @@ namespace Menu.TrainingMode
                 Training.StepData step_data = m_current_chapter.m_step_list[tmp_cnt + i];
 
                 //ボタンを生成
-                string tmp_path = "Step" + step_data.m_step_num;
-                TrainingModeSelectorButton tmp_button = new TrainingModeSelectorButton(tmp_path);
+                TrainingModeSelectorButton tmp_button = new TrainingModeSelectorButton("Step" + step_data.m_step_num);
 
                 //ボタンを登録
                 addContentsButtons(i, tmp_button);

@@ -124,8 +124,7 @@ namespace TouchWrapper.Impl
                 next.Phase = TouchPhase.Ended;
                 // Range(0, 10) on ints gives 0..9, so r < 8 keeps the button held about 80% of the
                 // time and releases it about 20% of the time.
-                int r = UnityEngine.Random.Range(0, 10);
-                if (r < 8)
+                if (UnityEngine.Random.Range(0, 10) < 8)
                 {
                     next.Phase = TouchPhase.Stationary;
                 }
