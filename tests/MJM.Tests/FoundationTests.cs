@@ -49,6 +49,17 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void AsyncTarFileWritesItsEntries()
+        {
+            var path = Path.GetTempFileName();
+            var tar = new AsyncTarFile();
+            tar.TarFileData.AddEntry("header.json", new byte[] { 1, 2, 3 });
+            tar.Write(path);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => tar.CurrentStatus == AsyncTarFile.Status.Ready, 5000));
+            Assert.Equal(new byte[] { 1, 2, 3 }, TarFile.Read(path)[0].Content);
+        }
+
+        [Fact]
         public void JsonIsParsedAndWrittenBack()
         {
             var json = MJM.JSONUtil.ToJSONObject("{\"nickname\":\"ton\",\"chip\":1200,\"riichi\":true,\"hand\":[1,2,3]}");

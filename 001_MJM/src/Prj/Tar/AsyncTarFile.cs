@@ -16,7 +16,9 @@ namespace Prj.Tar
     public Status CurrentStatus { get; private set; }
 
     public AsyncTarFile()
-    {}
+    {
+      TarFileData = new TarFile();
+    }
 
     public void Write()
     {
