@@ -61,5 +61,17 @@ namespace MJM.Tests
             EngineLoop.Run(2);
             Assert.Equal(4, starts);
         }
+
+        [Fact]
+        public void APauseButtonThatPlaysItsLoopIsNotReportedDisabled()
+        {
+            var screen = new GameObject("screen").AddComponent<AEWidget.AEWidgetScreenManager>();
+            screen.gameObject.AddComponent<Camera>();
+            var button = new AEWidget.LoopPushPauseMarkerButton(AEAuthFileSet.Create(), "CONFIRM_BUTTON", 53, screen);
+            int disabled = 0;
+            button.OnDisabled.AddEventListener(s => disabled++);
+            EngineLoop.Run(200);
+            Assert.Equal(0, disabled);
+        }
     }
 }

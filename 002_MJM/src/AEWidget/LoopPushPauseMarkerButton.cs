@@ -154,7 +154,7 @@ namespace AEWidget
 
             //  ポーズ状態に移行したとき
             this.aePlayer.CompositionMarker += (object sender, AE.IComposition comp, AE.Marker marker) => {
-                if (marker.comment == DisableMarkerName)
+                if (marker.comment == DisableMarkerName && this.stateMachine.CurrentState == pauseState)
                 {
                     OnDisabled.Exec(this);
                 }
