@@ -1,3 +1,4 @@
+using System.Linq;
 using BribeVex;
 using MJM.Casino;
 using UnityEngine.SceneManagement;
@@ -38,6 +39,16 @@ namespace MJM.Tests
             Assert.Equal(13, janq.GetSpPlayerDahai().pos);
             Assert.Equal(drawn, janq.GetSpPlayerDahai().sutehai);
             Assert.Equal(funds.Chip - 10, CasinoTests.End(janq).Chip);
+        }
+
+        [Fact]
+        public void ASlotSceneStartedBeforeThePlaysSessionArrivesShowsItsBetButtons()
+        {
+            // the casino menu's file sets, as the menu loads them; the scene starts as the play opens, before its session comes
+            foreach (var set in new[] { "CASINO_CMN", "CASINO_MENU" })
+                typeof(AEAuthPlayer).Assembly.GetType("DraveBex.FileSets.CASINO." + set).GetMethod("LoadSync").Invoke(null, new object[] { true });
+            CasinoTests.Open(CasinoGame.Slot, out _, () => SceneManager.LoadScene("TimeToSpinDouble", LoadSceneMode.Additive));
+            Assert.True(EngineLoop.RunUntil(() => PlayerMovesTests.Areas().Any(a => a.Name == "CASINO/CASINO_MENU/BTN_BET_SLOT"), 120));
         }
 
         [Fact]

@@ -56,9 +56,10 @@ namespace MJM.Tests
 
         /// <summary>
         /// Loads the Global scene, logs a new account in on the server stand-in and opens a play of the game's first casino
-        /// mode as CasinoPlayAuthSequence does (casino_play/auth's key and host); waits for the game's config.
+        /// mode as CasinoPlayAuthSequence does (casino_play/auth's key and host), then does what opened is given; waits
+        /// for the game's config.
         /// </summary>
-        internal static CasinoAPI Open(CasinoGame game, out (int Chip, int CasinoChip) funds)
+        internal static CasinoAPI Open(CasinoGame game, out (int Chip, int CasinoChip) funds, System.Action opened = null)
         {
             System.Environment.SetEnvironmentVariable("MJM_SERVER_URL", serverUrl);
             Settings.ApplicationServerURL = "stand-in";
@@ -73,6 +74,7 @@ namespace MJM.Tests
             CasinoGameManager.SetAuthKey((string)auth[4]);
             CasinoGameManager.SetMsHostName((string)auth[5]);
             GlobalSceneManager.CreateCasinoGameManager((uint)NetworkSessionManager.sessionData.UserID, game);
+            opened?.Invoke();
             Assert.True(EngineLoop.RunUntil(() => GlobalSceneManager.GetCasinoAPI() != null
                 && GlobalSceneManager.GetCasinoAPI().GetSpSessionData() != null
                 && GlobalSceneManager.GetCasinoAPI().GetSpBetConfig() != null, Frames));

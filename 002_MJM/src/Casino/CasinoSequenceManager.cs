@@ -72,12 +72,12 @@ namespace Casino {
             SoundManager.loadSceneBGM(CasinoSound.Defines.CASINO_BGM_PATH);
             SoundManager.loadSceneSE (CasinoSound.Defines.CASINO_SE_PATH);
 
+            // The timeout check is created before the coroutine is started, since the coroutine
+            // reads it on its first step when nothing before it waits.
+            checkTimeout = new CasinoAPI.CheckTimeout();
             // initTask runs over several frames, so callers must check IsInitTaskFinished or
             // IsTimeout before reading sessionData.
             m_init_task = CoroutineBeh.StartCoroutine( initTask() ); //初期化タスク
-            // The timeout check is created after the coroutine is started, in the same frame. The
-            // coroutine's first wait yields before checkTimeout is read.
-            checkTimeout = new CasinoAPI.CheckTimeout();
             IsTimeout = false;
         }
         IEnumerator initTask() {
