@@ -197,8 +197,8 @@ namespace Casino {
                                 // to decideBetValue after the server enables the bet rate.
                                 this.selectedBetValue = pushedButton.Bet;
                                 this.betResponseTimer = this.BET_RESPONSE_TIME_LIMIT;
-                                // Paired with decNowLoadingEffect(1) in OnExit, which runs on
-                                // every path out of this sequence.
+                                // Paired with decNowLoadingEffect(1) in OnExit, which runs with
+                                // the disposal of the mask made below.
                                 ItemDispUtil.addNowLoadingEffect( 1 );
                                 // The null check keeps a second press from creating a second mask
                                 // before the first is disposed in OnExit.
@@ -293,12 +293,12 @@ namespace Casino {
                 CoroutineBeh.StopCoroutine( m_casino_stats_polling_task ); m_casino_stats_polling_task = null;
             }
             disposeBusyAuth();
-            ItemDispUtil.decNowLoadingEffect(1);
 
             if ( helpButton != null ) {
                 helpButton.Dispose(); helpButton = null;
             }
             if ( touchMask != null ) {
+                ItemDispUtil.decNowLoadingEffect(1);
                 touchMask.Dispose(); touchMask = null;
             }
 
