@@ -81,13 +81,13 @@ namespace DraveBex {
 		}
 
 		/// <summary>
-		/// Reset() runs before the null check, so a null manager throws here.
+		/// A null manager gives null, as CreateAEItem does.
 		/// </summary>
 		public static AESprite CreateAESprite(string name, AEAuthScreenManager aeManager, int width = 64, int height = 64) {
 			
 			AESprite sprite = CreateAEItem<AESprite>(name, aeManager);
-			sprite.Reset();
 			if (sprite) {
+				sprite.Reset();
 				sprite.width		= width;
 				sprite.height		= height;
 			}
