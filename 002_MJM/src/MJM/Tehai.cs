@@ -37,8 +37,8 @@ namespace MJM
         private List<PaiData> kuikae;
 
         /// <summary>
-        /// Cached tile indexes used by MakeTehaiArray. Only Add refreshes it, so after Remove, a
-        /// call or OverWrite it still reflects the hand as it was at the last Add.
+        /// Tile indexes recorded at each Add. Only Add refreshes it, so after Remove, a call or
+        /// OverWrite it still reflects the hand as it was at the last Add.
         /// </summary>
         int[] keep = new int[TehaiMax];     // 牌インデックス格納用配列
         int nb_keep = TehaiMax;             // 牌インデックス格納数
@@ -190,13 +190,11 @@ namespace MJM
             list.Add(GSEmu.INV_CMD_TEHAI);
             list.Add(id);
 
-            // Uses nb_keep and keep rather than pais, so the sent tiles are those recorded at the
-            // last Add.
-            list.Add(nb_keep);
+            list.Add(pais.Count);
 			list.Add(nb_naki);
 			
-			for(int i = 0; i < nb_keep; i++){
-				list.Add(keep[i]);
+			for(int i = 0; i < pais.Count; i++){
+				list.Add(SpAPI.Paidata2Idx(pais[i]));
 			}
 
 			for(int i = 0; i < nb_naki; i++)
