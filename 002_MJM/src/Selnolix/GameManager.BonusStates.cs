@@ -192,6 +192,7 @@ namespace Selnolix
             // OrderBy is a stable sort, so tiles with equal ids keep their relative order.
             mPais = mPais.OrderBy( n => (int)n.mPaiId ).ToArray() ;
 
+            mReachSuteIndex = 13; mPaiSuteIndex = 13;
             for ( int i=0;i<mPais.Length;i++)
             {
                 if (mPais[i].mPaiId == pai)
@@ -200,7 +201,6 @@ namespace Selnolix
                     break;
                 }
             }
-            mReachSuteIndex = 13; mPaiSuteIndex = 13;
 
             ResultClose();
             while (!AnimePaiButtonEnd()) {yield return null;}
@@ -672,6 +672,7 @@ namespace Selnolix
             var pai = mPais[13].mPaiId;
             mPais = mPais.OrderBy( n => (int)n.mPaiId ).ToArray() ;
 
+            mReachSuteIndex = 13; mPaiSuteIndex = 13;
             for ( int i=0;i<mPais.Length;i++)
             {
                 if (mPais[i].mPaiId == pai)
@@ -680,7 +681,6 @@ namespace Selnolix
                     break;
                 }
             }
-            mReachSuteIndex = 13; mPaiSuteIndex = 13;
 
             ResultClose();
             while (!AnimePaiButtonEnd()) {yield return null;}
