@@ -770,8 +770,8 @@ namespace Game.Player
 				}
 				else if (reactionState.IsChiEnable)
 				{
-					// Chi never sets IsChiRequested here, so an approved chi sends no reaction
-					// unless something else sets it.
+					// isNakiEnable sets IsChiRequested and the chi pattern when it approves the
+					// call.
 					if (!isNakiEnable(actionData, true))
 					{
 						reactionState.IsCancelRequested = true;
