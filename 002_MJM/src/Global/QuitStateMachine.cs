@@ -335,14 +335,14 @@ namespace Global
 			{
 				base.OnEntry (e, machine);
 
-				// AllowQuit is set only when arriving via DoneEvent; a cancelled quit leaves it
-				// false, though Quit is still called.
+				// The application quits only when arriving via DoneEvent; a cancelled quit leaves
+				// AllowQuit false and the application running.
 				if (e is DoneEvent)
 				{
 					machine.AllowQuit = true;
-				}
 
-				UnityEngine.Application.Quit ();
+					UnityEngine.Application.Quit ();
+				}
 			}
 		}
 
