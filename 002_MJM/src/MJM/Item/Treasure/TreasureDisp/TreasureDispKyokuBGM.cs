@@ -29,6 +29,7 @@ namespace MJM.Item.Treasure.TreasureDisp
 		{
 			this.ItemRarity = itemHeader.Rarity;
 			base.IsDefaultItem = isDefault;
+			this.bgmItemIconTypeLayer = this.comp.FindLayerByName("DATA");
 			this.SetReachItemIconType(false);
 			this.SetKazeItemIconType(Kaze.Ton);
 			this.SetKyokuItemIconType(0);
@@ -36,8 +37,7 @@ namespace MJM.Item.Treasure.TreasureDisp
 			this.ToggleWaitCounter(false);
 			// Ready at once; a texture arriving later only hides the BGM icon.
 			this.isReady = true;
-			this.bgmItemIconTypeLayer = this.comp.FindLayerByName("DATA");
-			// Without a "DATA" layer the icon setters below do nothing, and the price stays as the
+			// Without a "DATA" layer the icon setters do nothing, and the price stays as the
 			// base class sets it.
 			if (this.bgmItemIconTypeLayer == null)
 			{
