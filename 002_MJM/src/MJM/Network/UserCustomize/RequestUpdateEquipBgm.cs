@@ -49,8 +49,8 @@ namespace MJM.Network.UserCustomize
 					}
 					else
 					{
-                        // Here success comes only from the HTTP status. msg is read just to pass
-                        // it on.
+                        // An OK status with is_success false is a refused update; msg gives the reason.
+                        success = JSONUtil.GetBooleanFromJSON(ht, "is_success");
                         errorMsg = JSONUtil.GetStringFromJSON(ht,"msg");
 					}
 
