@@ -114,8 +114,8 @@ namespace MJM.Network.Playdata
 			// syumoku_no is "1" for three-player games and "0" otherwise.
 			query.Add("event_id", (eventID.HasValue ? eventID.Value : 0).ToString());
 			query.Add("syumoku_no", (eventID.HasValue ? (GameModeUtil.IsSanma(gameMode)) ? "1" : "0" : "0"));
-			// This must run after PrepareUpload in the constructor, since it serialises the
-			// reports prepared for this login ID.
+			// This runs before PrepareUpload in the constructor, which then moves the reports
+			// serialised here into the pending queue.
 			query.Add("sphingo_error_list", ErrorObserver.SphingoErrorNoObserver.GetUploadJSONText(NetworkSessionManager.sessionData.LoginID));
 
 			// midGameData and dyingGameData must be non-null, because their fields are read
