@@ -69,5 +69,16 @@ namespace MJM.Tests
             param.SetNetworkParam(new GameResultReceiveData());
             Assert.Null(param.daniEvent);
         }
+
+        /// <summary>A special mode's distribution graph given no borders starts all the same: its date is set.</summary>
+        [Fact]
+        public void ADistributionGraphWithoutBordersStarts()
+        {
+            var graph = new MJM.BunpuGraph.BunpuGraph(new MJM.Event.EventScoreDistribution(0, 100, new[] { 10, 30, 20 }, new int[0], new System.DateTime(2020, 1, 5)),
+                null, 0, MJM.BunpuGraph.YouType.None, 0, AEAuthFileSet.Create());
+            graph.Start();
+            Assert.Equal("データ集計日:2020/01/05", graph.Player.FindTextLayer("DATE__TEXT").Text);
+            graph.Dispose();
+        }
     }
 }

@@ -291,6 +291,11 @@ namespace MJM.BunpuGraph
 		/// <param name="eventBorders"></param>
 		private void setBorderName(MJM.Event.EventBorder[] eventBorders)
 		{
+			if (eventBorders == null)
+			{
+				return;
+			}
+
 			// Text layer paths are indexed by border index, so more than six borders throws.
 			for (int i = 0; i < eventBorders.Length; i++)
 			{
