@@ -228,6 +228,11 @@ namespace Selnolix
                             WindowViewWait = -1514824500;
                         }
                     }
+                    else
+                    {
+                        WindowView = 640249298;
+                        WindowViewWait = -188446151;
+                    }
                 }
                 SetAnimeTrigger(EntryId.Result_Window, WindowView, true, true);
 
