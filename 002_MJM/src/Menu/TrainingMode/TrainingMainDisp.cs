@@ -74,13 +74,15 @@ namespace Menu.TrainingMode
         /// <summary>
         /// コンストラクタ
         /// </summary>
+        /// <param name="in_manager">シーケンス管理</param>
         /// <param name="in_list">章データリスト</param>
         /// <param name="in_parts_db">画像データベース</param>
         /// <param name="in_chapter_num">章番号</param>
         /// <param name="in_step_num">節番号</param>
         /// <param name="in_page_num">ページ番号</param>
-        public TrainingMainDisp(List<ChapterData> in_list, RichTextSpriteDB in_parts_db, int in_chapter_num, int in_step_num, int in_page_num)
+        public TrainingMainDisp(MenuSequenceManager in_manager, List<ChapterData> in_list, RichTextSpriteDB in_parts_db, int in_chapter_num, int in_step_num, int in_page_num)
         {
+            m_manager = in_manager;
             //画像データベースを格納
             m_parts_db = in_parts_db;
 
