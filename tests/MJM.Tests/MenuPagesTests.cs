@@ -116,6 +116,17 @@ namespace MJM.Tests
             }
         }
 
+        /// <summary>The wait quizzes' check counts a miss for an answer judged on all its tiles: one marked wrong that names a wait and a tile that is none is right.</summary>
+        [Fact]
+        public void AWaitQuizAnswerIsJudgedOnAllItsTiles()
+        {
+            Training.CheckMachihaiQuiz.Init();
+            Training.CheckMachihaiQuiz.CheckAnswer(new System.Collections.Generic.List<string> { "＊一＊二＊三＊四＊五＊六＊七＊八＊九＊①＊②＊③＊⑤" },
+                new System.Collections.Generic.List<Training.QuizPageData.Answer> { new Training.QuizPageData.Answer("＊⑤＊東", false) });
+            Training.CheckMachihaiQuiz.Finish();
+            Assert.Equal(0, Training.CheckMachihaiQuiz.GetMiss());
+        }
+
         /// <summary>
         /// An online free match: the seed of the start-up, the play authorized, the game link connected while the search
         /// runs (no opponent comes), then the search cancelled.

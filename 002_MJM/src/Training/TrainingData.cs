@@ -509,12 +509,10 @@ namespace Training
 							judge = false;
                         }
 						Log(string.Format("{0}:{1} {2} {3} ... {4}", index, i, (num), (ans.m_is_correct ? "○" : "×"), (ans.m_is_correct == judge ? "OK" : "NG")));
-
-                        // Miss is counted once for every tile listed in the mismatching answer,
-                        // not once for the answer.
-                        if (ans.m_is_correct != judge) miss++;
-
                     }
+
+                    // Miss is counted once for the mismatching answer, on its whole judgment.
+                    if (ans.m_is_correct != judge) miss++;
                 }
 				index++;
             }
