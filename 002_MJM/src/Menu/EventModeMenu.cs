@@ -55,6 +55,7 @@ namespace Menu
 
 		protected override AEW.LoopPushMarkerButton	CreateBackButton						() { return new MainMenuButton();											}
 		protected override MJM.Sequence.SequenceBase<MenuSequenceManager>		CreatePreviousSequence					() { return MainMenu.Create( this.parent );								}
+		protected override MainModeType?				getMainModeType							() { return this.modeType;													}
 
 		protected override List<Internal.MenuButton>	CreateButtons(DraveBex.AEPlayer baseImagePlayer)
 		{

@@ -230,7 +230,7 @@ namespace Menu.Internal
 		}
 
 		// === 基本情報の判断用 ===
-		private MainModeType? getMainModeType()
+		protected virtual MainModeType? getMainModeType()
 		{
 			// The table is searched in order and the first row whose type matches the node's type
 			// wins. A type with no row yields null.
