@@ -152,6 +152,18 @@ namespace MJM.Tests
             Assert.Equal(0u, table.MyKaragiriCount);
         }
 
+        /// <summary>A pop message cancelled while it is shown (the game's end) is shown no longer.</summary>
+        [Fact]
+        public void ACancelledPopMessageIsNoLongerShown()
+        {
+            var pop = new MJM.CardItem.CardItemIcon.PopMessageManager();
+            pop.RequestMessage(MJM.CardItem.CardItemIcon.PopScene.Score, MJM.CardItem.CardItemIcon.PopMessage.MessagePlusOne);
+            Assert.Equal("+1", pop.PopMessage(MJM.CardItem.CardItemIcon.PopScene.Score));
+            Assert.True(pop.IsPopBox());
+            pop.CancelPopBox();
+            Assert.False(pop.IsPopBox());
+        }
+
         /// <summary>The opening judge names the round from the table the commentary reads (Manager.GameParam's BaManager).</summary>
         [Fact]
         public void OpeningCommentaryAnnouncesTheRoundOnTheTable()

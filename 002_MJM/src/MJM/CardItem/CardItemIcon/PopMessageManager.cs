@@ -95,10 +95,9 @@ namespace MJM.CardItem.CardItemIcon
         /// </summary>
         public void CancelPopBox()
         {
-            // The timer is left as it is, so a display already running continues until its time
-            // ends.
             this.requestScene = PopScene.None;
             this.requestMessage = string.Empty;
+            this.timer = 0.0f;
         }
     }
 }
