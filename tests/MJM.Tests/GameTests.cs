@@ -164,6 +164,29 @@ namespace MJM.Tests
             Assert.False(pop.IsPopBox());
         }
 
+        /// <summary>A challenge card's icon is its rarity's composition for the place it stands in: the game's in a game, the Menu's in the Menu.</summary>
+        [Fact]
+        public void AChallengeIconShowsTheCompositionOfItsPlace()
+        {
+            var files = typeof(AEAuthPlayer).Assembly.GetType("DraveBex.FileSets.CARD.USERCARD");
+            files.GetMethod("LoadSync").Invoke(null, new object[] { true });
+            try
+            {
+                var screen = new GameObject("screen").AddComponent<AEAuthScreenManager>();
+                var card = new MJM.CardItem.CardItemChallenge(1, 1, MJM.CardItem.CardType.Challenge, "c", "c", MJM.Item.ItemRarity.Rare,
+                    MJM.CardItem.TargetMode.OfficialTonpu, 0, "", MJM.CardItem.CardDifficulty._1, false, MJM.CardItem.ChallengeType.AgariCount,
+                    10, 3, "", "", null, null, null, null);
+                foreach (var place in new[] { MJM.CardItem.IconType.Game, MJM.CardItem.IconType.Menu })
+                {
+                    var icon = new MJM.CardItem.CardItemIconChallenge(card, 10, place, screen);
+                    icon.Start();
+                    Assert.Equal(place == MJM.CardItem.IconType.Game ? "GAME_CHALLENGE_SILVER" : "MENU_CHALLENGE_SILVER", icon.GetPlayer.composition.name);
+                    icon.Dispose();
+                }
+            }
+            finally { files.GetMethod("Unload").Invoke(null, null); }
+        }
+
         /// <summary>The opening judge names the round from the table the commentary reads (Manager.GameParam's BaManager).</summary>
         [Fact]
         public void OpeningCommentaryAnnouncesTheRoundOnTheTable()

@@ -379,8 +379,8 @@ namespace MJM.CardItem
                     //メニュー用をベースに
                     compName = this.baseMenuAuthNameList[(int)rarity];
 
-                    //ゲーム用以外ならば
-                    if (iconType != IconType.Game)
+                    //メニュー用以外ならば
+                    if (iconType != IconType.Menu)
                     {
                         compName = this.baseGameAuthNameList[(int)rarity];
                     }
