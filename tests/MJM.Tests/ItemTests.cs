@@ -62,5 +62,30 @@ namespace MJM.Tests
         {
             Assert.Null(Stamp(Header.Replace("\"name_j\":\"Hat\",", "")));
         }
+
+        /// <summary>A voice or a BGM shown as the default is drawn and flagged as the default, as other items are.</summary>
+        [Fact]
+        public void ADefaultVoiceOrBgmIsShownAsTheDefault()
+        {
+            var files = typeof(AEAuthPlayer).Assembly.GetType("DraveBex.FileSets.TREASURE.TREASURE_DISP");
+            files.GetMethod("LoadSync").Invoke(null, new object[] { true });
+            try
+            {
+                var screen = new UnityEngine.GameObject("screen").AddComponent<AEWidget.AEWidgetScreenManager>();
+                screen.gameObject.AddComponent<UnityEngine.Camera>();
+                var create = typeof(AEAuthPlayer).Assembly.GetType("MJM.Item.Treasure.TreasureDisp.TreasureDispUtil").GetMethod("TreasureDispCreator",
+                    new[] { typeof(ITreasureData), typeof(bool), typeof(int), typeof(AEAuthScreenManager) });
+                foreach (var kind in new[] { TreasureItemType.Voice, TreasureItemType.BGM })
+                {
+                    var item = new ItemHeader(31011, 1, kind == TreasureItemType.Voice ? ItemCategory.Voice : ItemCategory.BGM, "Item", "", ItemRarity.Rare, "", 0, 0,
+                        false, false, 1, "", null, null, false, CharacterType.Street, Sound.CharaVoiceInfo.DefaultVoiceType.Unknown, VoiceItemIconType.Girl,
+                        false, 0, 0, "", kind);
+                    var disp = (MJM.Item.Treasure.TreasureDisp.ITreasureDisp)create.Invoke(null, new object[] { item, true, 0, screen });
+                    Assert.True(disp.IsDefaultItem);
+                    disp.Dispose();
+                }
+            }
+            finally { files.GetMethod("Unload").Invoke(null, null); }
+        }
     }
 }

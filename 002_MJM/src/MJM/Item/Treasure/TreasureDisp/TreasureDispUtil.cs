@@ -32,10 +32,10 @@ namespace MJM.Item.Treasure.TreasureDisp
                     return new TreasureDispCasinoChip(cashinoChip, priority, aeManager);
                 case TreasureItemType.Voice:
                     ItemHeader voiceHeader = (ItemHeader)treasure;
-                    return new TreasureDispVoice(voiceHeader, priority, aeManager);
+                    return new TreasureDispVoice(voiceHeader, isDefault, priority, aeManager);
                 case TreasureItemType.BGM:
                     ItemHeader bgmHeader = (ItemHeader)treasure;
-                    return new TreasureDispBGM(bgmHeader, priority, aeManager);
+                    return new TreasureDispBGM(bgmHeader, isDefault, priority, aeManager);
                 default:
                     return null;
             }
