@@ -70,6 +70,23 @@ namespace MJM.Tests
             Assert.Null(param.daniEvent);
         }
 
+        /// <summary>A ranking plate released as any disposable (a list of them, a using block) releases its avatar with it.</summary>
+        [Fact]
+        public void ARankingPlateDisposedAsADisposableReleasesItsAvatar()
+        {
+            var screen = new UnityEngine.GameObject("screen").AddComponent<AEAuthScreenManager>();
+            var plateBase = new UnityEngine.GameObject("plate").AddComponent<DraveBex.AEPlayer>();
+            plateBase.manager = screen;
+            plateBase.composition = AEAuthFileSet.Create().NewComposition("PLATE");
+            var type = typeof(AEAuthPlayer).Assembly.GetType("Result.Ranking.RankingPlateSimple");
+            var plate = (System.IDisposable)System.Activator.CreateInstance(type, plateBase, screen, 1, 0);
+            type.GetProperty("AvatarTexture").SetValue(plate, new UnityEngine.Texture2D(64, 64) { name = "avatar" });
+            var avatar = (DraveBex.AESprite)type.GetProperty("AvatarSprite").GetValue(plate);
+            Assert.NotNull(avatar);
+            plate.Dispose();
+            Assert.Null(type.GetProperty("AvatarSprite").GetValue(plate));
+        }
+
         /// <summary>A special mode's distribution graph given no borders starts all the same: its date is set.</summary>
         [Fact]
         public void ADistributionGraphWithoutBordersStarts()

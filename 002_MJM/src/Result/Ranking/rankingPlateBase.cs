@@ -72,7 +72,7 @@ namespace Result.Ranking {
             }
         }
 
-        public void Dispose() {
+        public virtual void Dispose() {
             if (m_base != null) {
                 m_base.Dispose();
                 m_base = null;

@@ -31,12 +31,7 @@ namespace Result.Ranking {
             get { return m_avatar_sprite; }
         }
 
-        /// <summary>
-        /// This method hides the base method rather than overriding it. A call through a
-        /// RankingPlateBase reference skips the sprite cleanup, so callers must hold the
-        /// RankingPlateSimple type.
-        /// </summary>
-        public new void Dispose() {
+        public override void Dispose() {
             if (m_avatar_sprite != null) {
                 UnityEngine.Object.Destroy(m_avatar_sprite.material);
                 UnityEngine.Object.Destroy(m_avatar_sprite);

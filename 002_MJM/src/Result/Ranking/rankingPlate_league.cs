@@ -22,8 +22,6 @@ namespace Result.Ranking {
         /// 破棄
         /// </summary>
         public new void Dispose() {
-            // Same hiding rule as the base class. Disposal must go through this type or
-            // RankingPlateSimple to free the sprites.
             base.Dispose();
         }
 
