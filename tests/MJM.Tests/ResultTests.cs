@@ -87,6 +87,23 @@ namespace MJM.Tests
             Assert.Null(type.GetProperty("AvatarSprite").GetValue(plate));
         }
 
+        /// <summary>A ranking plate's rank takes the suffix of its last two digits: 111th, 112th, 113th and 121st.</summary>
+        [Fact]
+        public void ARankingPlateWritesRanksPastAHundredWithTheirSuffix()
+        {
+            var screen = new UnityEngine.GameObject("screen").AddComponent<AEAuthScreenManager>();
+            var plateBase = new UnityEngine.GameObject("plate").AddComponent<DraveBex.AEPlayer>();
+            plateBase.manager = screen;
+            plateBase.composition = AEAuthFileSet.Create().NewComposition("PLATE");
+            var type = typeof(AEAuthPlayer).Assembly.GetType("Result.Ranking.RankingPlateSimple");
+            var plate = System.Activator.CreateInstance(type, plateBase, screen, 1, 0);
+            foreach (var rank in new[] { "111th", "112th", "113th", "121st", "2nd" })
+            {
+                type.GetProperty("Rank").SetValue(plate, int.Parse(rank.Substring(0, rank.Length - 2)));
+                Assert.Equal(rank, plateBase.FindTextLayer("RANK__TEXT").Text);
+            }
+        }
+
         /// <summary>A special mode's distribution graph given no borders starts all the same: its date is set.</summary>
         [Fact]
         public void ADistributionGraphWithoutBordersStarts()

@@ -66,8 +66,8 @@ namespace Result.Ranking {
                     font.Text = m_rank.ToString();
 
                     // 接尾辞の反映
-                    if ((m_rank / 10) == 1) {
-                        // 11th - 19th
+                    if (((m_rank / 10) % 10) == 1) {
+                        // 11th - 19th, 111th - 119th,...
                         font.Text += "th";
                     } else if ((m_rank % 10) == 1) {
                         // 1st, 21st - 91st
