@@ -63,6 +63,20 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void ADrawnRichTextKeepsTheSizeOfItsTilesAndText()
+        {
+            var db = new MJM.RichText.RichTextSpriteDB();
+            var style = new FontRender.FontRenderStyle { FontSize = 32, LetterSpace = 8.0f };
+            var lines = MJM.RichText.RichTextUtil.setTextInRect(new System.Collections.Generic.List<string> { "あ＊東＊南い" }, style, db,
+                new Rect(0, 0, 800, 200), TextAnchor.UpperLeft);
+            var size = MJM.RichText.RichTextUtil.CalcDrawSize_ALine("あ＊東＊南い", style, db);
+
+            EngineLoop.Run(3);
+
+            Assert.Equal(size, lines[0].contentSize);
+        }
+
+        [Fact]
         public void APauseButtonThatPlaysItsLoopIsNotReportedDisabled()
         {
             var screen = new GameObject("screen").AddComponent<AEWidget.AEWidgetScreenManager>();

@@ -247,7 +247,7 @@ namespace AEWidget.Footage
 		}
 
 		// 文字列からジオメトリを作成
-		protected void calcBounds(string inText) {
+		protected virtual void calcBounds(string inText) {
 			// 強制アップデートフラグをチェック
 			if(IsNeedCalc() != true) {
 				return;

@@ -111,7 +111,7 @@ namespace AEWidget.Footage
 				// Only single line text is measured here; once bounds have been assigned they
 				// replace any measured size.
 				if (!isBoundsSetted) {
-					calcBounds();
+					calcBounds(Text);
 				}
 				return isBoundsSetted ? _settedBounds : _bounds;
 			}
@@ -147,7 +147,7 @@ namespace AEWidget.Footage
 			}
 		}
 
-		private void calcBounds() {
+		protected override void calcBounds(string inText) {
 			if (!IsNeedCalc()) {
 				return;
 			}
