@@ -77,6 +77,16 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void AButtonKeepsItsAnchorWhenItsMarginChanges()
+        {
+            var button = new MJM.SystemUI.CommonButton(MJM.SystemUI.CommonButton.Color.Green, "OK", 32, 0);
+            button.SetAnchorPoint(DraveBex.LayoutPivot.TopLeft);
+            button.MarginLeft = 20;
+
+            Assert.Equal(Vector3.zero, button.gameObject.GetComponent<DraveBex.SpriteBase>().anchorPoint);
+        }
+
+        [Fact]
         public void APauseButtonThatPlaysItsLoopIsNotReportedDisabled()
         {
             var screen = new GameObject("screen").AddComponent<AEWidget.AEWidgetScreenManager>();

@@ -17,6 +17,8 @@ namespace AEWidget
 
 		private int _priority;
 
+		private AEU.LayoutPivot anchorPoint = AEU.LayoutPivot.MiddleCenter;
+
 		/// <summary>
 		/// Default padding is 30 left and right and 10 top and bottom; pack() adds it to the label
 		/// size, so a 100x24 label gives a 160x44 body.
@@ -131,6 +133,7 @@ namespace AEWidget
 
 		public void SetAnchorPoint (AEU.LayoutPivot anchorPoint)
 		{
+			this.anchorPoint = anchorPoint;
 			pack (anchorPoint);
 		}
 
@@ -148,7 +151,7 @@ namespace AEWidget
 
 		protected virtual void pack ()
 		{
-			pack (AEU.LayoutPivot.MiddleCenter);
+			pack (anchorPoint);
 		}
 
 		protected void pack (AEU.LayoutPivot anchorPoint)
