@@ -41,6 +41,31 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void ALayersAudioLevelInDecibelsScalesItsVolume()
+        {
+            var screen = new GameObject("screen").AddComponent<AEAuthScreenManager>();
+            var player = new GameObject("player").AddComponent<AEAuthPlayer>();
+            player.manager = screen;
+
+            var comp = new AE.Impl.Composition();
+            comp.duration = 1.0f; comp.frameRate = 60; comp.width = 200; comp.height = 100;
+            var layer = new AE.Impl.Layer();
+            layer.name = "VOICE";
+            layer.inPoint = 0; layer.duration = 1.0f; layer.stretchTime = 1.0f;
+            layer.layerFlags = AE.LayerFlags.AudioActive;
+            comp.AddLayer(layer);
+            layer.SetAnimation(AE.CID.ADBE_AudioLevelR, new[] { new AE.AnimKey(0, -20, 0, 0) });
+            layer.SetAnimation(AE.CID.ADBE_AudioLevelL, new[] { new AE.AnimKey(0, -6, 0, 0) });
+            comp.markers = new System.Collections.Generic.List<AE.Marker>();
+            player.composition = comp;
+            player.Play();
+            EngineLoop.Run(1);
+
+            Assert.InRange(layer.globalVolume.x, 0.099f, 0.101f);
+            Assert.InRange(layer.globalVolume.y, 0.50f, 0.51f);
+        }
+
+        [Fact]
         public void ALoopingCompositionFiresItsStartMarkerOnEveryLoop()
         {
             var screen = new GameObject("screen").AddComponent<AEAuthScreenManager>();

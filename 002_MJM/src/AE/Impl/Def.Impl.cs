@@ -480,8 +480,8 @@ namespace AE.Impl
         {
             get
             {
-                // Each channel is scaled by e raised to the level divided by 10. A level of 0
-                // keeps the volume unchanged. A level of -10 multiplies it by about 0.368. Channel
+                // Each channel is scaled by 10 raised to the level divided by 20. A level of 0
+                // keeps the volume unchanged. A level of -20 multiplies it by 0.1. Channel
                 // x takes R and channel y takes L. A null curve leaves the parent's value as it
                 // is.
                 if (chkdirty(DirtyFlags.Volume))
@@ -495,13 +495,13 @@ namespace AE.Impl
                     if (m_prAudioLevelR != null)
                     {
                         float alr = Math.EvalAnimCurve(m_prAudioLevelR, t);
-                        float volr = (float)System.Math.Exp(alr / 10);
+                        float volr = (float)System.Math.Pow(10, alr / 20);
                         m_globalVolume.x *= volr;
                     }
                     if (m_prAudioLevelL != null)
                     {
                         float all = Math.EvalAnimCurve(m_prAudioLevelL, t);
-                        float voll = (float)System.Math.Exp(all / 10);
+                        float voll = (float)System.Math.Pow(10, all / 20);
                         m_globalVolume.y *= voll;
                     }
                 }
