@@ -23,6 +23,7 @@ namespace AEWidget.Footage.Impl
             :base(width, height)
         {
             UpdateTexture();
+            dirty = true; // drawn again at the next access, after the owner has attached DrawCallback
         }
 
         public override Texture Texture
