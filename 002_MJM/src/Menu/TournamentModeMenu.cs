@@ -495,7 +495,7 @@ namespace Menu
             parts.wrapMode = AEU.WrapMode.Loop;
             parts.priority = priority;
             parts.Play();
-            AEFunctions.SetAnchorPoint(parts, AEU.LayoutPivot.Center);
+            AEFunctions.SetAnchorPoint(parts, AEU.LayoutPivot.MiddleCenter);
             AEFunctions.SnapToAELayer(baseImagePlayer, positionCompName, parts.transform);
             return parts;
         }
