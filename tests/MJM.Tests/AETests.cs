@@ -41,6 +41,31 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void ALayersAudioLevelInDecibelsScalesItsVolume()
+        {
+            var screen = new GameObject("screen").AddComponent<AEAuthScreenManager>();
+            var player = new GameObject("player").AddComponent<AEAuthPlayer>();
+            player.manager = screen;
+
+            var comp = new AE.Impl.Composition();
+            comp.duration = 1.0f; comp.frameRate = 60; comp.width = 200; comp.height = 100;
+            var layer = new AE.Impl.Layer();
+            layer.name = "VOICE";
+            layer.inPoint = 0; layer.duration = 1.0f; layer.stretchTime = 1.0f;
+            layer.layerFlags = AE.LayerFlags.AudioActive;
+            comp.AddLayer(layer);
+            layer.SetAnimation(AE.CID.ADBE_AudioLevelR, new[] { new AE.AnimKey(0, -20, 0, 0) });
+            layer.SetAnimation(AE.CID.ADBE_AudioLevelL, new[] { new AE.AnimKey(0, -6, 0, 0) });
+            comp.markers = new System.Collections.Generic.List<AE.Marker>();
+            player.composition = comp;
+            player.Play();
+            EngineLoop.Run(1);
+
+            Assert.InRange(layer.globalVolume.x, 0.099f, 0.101f);
+            Assert.InRange(layer.globalVolume.y, 0.50f, 0.51f);
+        }
+
+        [Fact]
         public void ALoopingCompositionFiresItsStartMarkerOnEveryLoop()
         {
             var screen = new GameObject("screen").AddComponent<AEAuthScreenManager>();
@@ -60,6 +85,30 @@ namespace MJM.Tests
             Assert.True(EngineLoop.RunUntil(() => loops == 3, 120));
             EngineLoop.Run(2);
             Assert.Equal(4, starts);
+        }
+
+        [Fact]
+        public void ADrawnRichTextKeepsTheSizeOfItsTilesAndText()
+        {
+            var db = new MJM.RichText.RichTextSpriteDB();
+            var style = new FontRender.FontRenderStyle { FontSize = 32, LetterSpace = 8.0f };
+            var lines = MJM.RichText.RichTextUtil.setTextInRect(new System.Collections.Generic.List<string> { "あ＊東＊南い" }, style, db,
+                new Rect(0, 0, 800, 200), TextAnchor.UpperLeft);
+            var size = MJM.RichText.RichTextUtil.CalcDrawSize_ALine("あ＊東＊南い", style, db);
+
+            EngineLoop.Run(3);
+
+            Assert.Equal(size, lines[0].contentSize);
+        }
+
+        [Fact]
+        public void AButtonKeepsItsAnchorWhenItsMarginChanges()
+        {
+            var button = new MJM.SystemUI.CommonButton(MJM.SystemUI.CommonButton.Color.Green, "OK", 32, 0);
+            button.SetAnchorPoint(DraveBex.LayoutPivot.TopLeft);
+            button.MarginLeft = 20;
+
+            Assert.Equal(Vector3.zero, button.gameObject.GetComponent<DraveBex.SpriteBase>().anchorPoint);
         }
 
         [Fact]
