@@ -63,6 +63,16 @@ namespace MJM.Tests
         }
 
         [Fact]
+        public void SevenPairsOfTerminalsAndHonorsAreJudgedAllTerminalsAndHonors()
+        {
+            AgariPattern pattern;
+            var pairs = Tiles(PaiId.MANZU_1, PaiId.MANZU_1, PaiId.MANZU_9, PaiId.MANZU_9, PaiId.SOZU_1, PaiId.SOZU_1, PaiId.SOZU_9,
+                              PaiId.SOZU_9, PaiId.PINZU_1, PaiId.PINZU_1, PaiId.PINZU_9, PaiId.PINZU_9, PaiId.TON, PaiId.TON);
+            var flag = JudgeYaku.checkYaku(Table(), pairs, new[] { (int)PaiId.MANZU_5 }, false, out pattern);
+            Assert.Equal(new[] { YAKU.MENZENTSUMO, YAKU.HONROTO, YAKU.CHITOITSU }, Yaku(flag));
+        }
+
+        [Fact]
         public void ThirteenOrphansAreALimitHandAndTheThirteenWayWaitIsItsDouble()
         {
             AgariPattern pattern;

@@ -221,7 +221,7 @@ namespace Selnolix.Mahjong
 
                     if (honroutou(pai_no_array)) // 混老頭
                     {
-                        point += setFlag(yakuinfo, flag, YAKU.CHANTA);
+                        point += setFlag(yakuinfo, flag, YAKU.HONROTO);
                     }
 
                     // 小三元
