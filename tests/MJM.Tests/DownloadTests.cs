@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DLFileList;
 using MJM.Delivery;
 using MJM.Network;
@@ -63,6 +64,32 @@ namespace MJM.Tests
                 Assert.True(list.IsError);
             }
             finally { silent.Stop(); }
+        }
+
+        /// <summary>
+        /// A list loader disposed while its bundle still loads (its screen closed early) leaves no bundle loaded: the
+        /// bundle loader that its stopped task started is found among the running routines, as the task holds it.
+        /// </summary>
+        [Fact]
+        public void AListLoaderDisposedWhileLoadingLeavesNoBundleLoaded()
+        {
+            string cache = Path.Combine(Path.GetTempPath(), "mjm-tests-lists");
+            Directory.CreateDirectory(cache);
+            File.Delete(Path.Combine(cache, "list.unity3d"));
+            using (var zip = System.IO.Compression.ZipFile.Open(Path.Combine(cache, "list.unity3d"), System.IO.Compression.ZipArchiveMode.Create))
+            using (var entry = new StreamWriter(zip.CreateEntry("list.txt").Open())) entry.Write("1,list");
+
+            var loader = new MJM.AssetBundleUtil.AssetBundleListLoader("list.unity3d", "list", cache, TimeSpan.FromSeconds(5));
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var task = ((System.Collections.IList)typeof(MonoBehaviour).GetField("coroutines", flags).GetValue(typeof(CoroutineBeh).GetField("self", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)))
+                .Cast<object>().Select(c => typeof(Coroutine).GetField("root", flags).GetValue(c))
+                .Single(root => root.GetType().DeclaringType == typeof(MJM.AssetBundleUtil.AssetBundleListLoader));
+            object bundleLoader = task.GetType().GetFields(flags).Single(f => f.FieldType.Name == "AssetBundleLoader").GetValue(task);
+            Assert.True(loader.IsLoading);
+
+            loader.Dispose();
+            EngineLoop.Run(30);
+            Assert.True((AssetBundle)bundleLoader.GetType().GetProperty("LoadedAsset").GetValue(bundleLoader) == null);
         }
 
         /// <summary>

@@ -20,6 +20,11 @@ namespace MJM.AssetBundleUtil
         private Coroutine loadTask;
 
         /// <summary>
+        /// The task's bundle loader, which Dispose ends and releases when it stops the task.
+        /// </summary>
+        private AssetBundleLoader listLoader;
+
+        /// <summary>
         /// ctor
         /// </summary>
         /// <param name="fileName">文言リストのファイル名</param>
@@ -68,6 +73,9 @@ namespace MJM.AssetBundleUtil
             {
                 CoroutineBeh.StopCoroutine(this.loadTask);
                 this.loadTask = null;
+                // The stopped task never leaves its using block, so its loader is ended and released here.
+                this.listLoader.Interrupt();
+                this.listLoader.Dispose();
             }
         }
 
@@ -82,7 +90,7 @@ namespace MJM.AssetBundleUtil
             string voice_list_filename = this.FileName;
             // AssetBundleLoader unloads its bundle with Unload(false) on Dispose, so the TextAsset
             // taken inside this block stays usable.
-            using (var list_loader = new AssetBundleLoader())
+            using (var list_loader = this.listLoader = new AssetBundleLoader())
             {
                 list_loader.StartLoad(voice_list_filename, this.CachePath, this.TimeOut);
                 // If the cached file is missing, this still ends, with LoadedAsset null.

@@ -237,9 +237,9 @@ namespace MJM.AssetBundleUtil
                         yield return null;
                     }
 
-                    // An interrupted load is not done, so it skips this block and leaves no
-                    // result.
-                    if (www.isDone)
+                    // An interrupted load skips this block and leaves no result, even when the
+                    // file arrived meanwhile.
+                    if (www.isDone && !m_is_interrupt_requested)
                     {
                         if (www.error != null)
                         {
