@@ -15,6 +15,8 @@ namespace MJM.Tests
             // the Global scene's managers outlive a scene in the program, which loads it once; each test loads it anew
             Global.StatusBarAEManager.Reset();
             Global.BottomBarAEManager.Reset();
+            // and the Menu's, which the program drops as it leaves the Menu (a test may end in it)
+            typeof(MJM.HaiyamaSeed).Assembly.GetType("Menu.Internal.MenuAEManager").GetMethod("Reset").Invoke(null, null);
             // touches are taken, as a program starts (a game's scenes of a test before may have left them ignored)
             TouchWrapper.TouchManager.IsIgnoreTouches = false;
             // and the program has one screen: the touch areas that the scenes of tests before left (a logo over the screen) go

@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using Menu;
 using MJM.Network;
 using MJM.Network.Playdata;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -78,6 +80,47 @@ namespace MJM.Tests
 
             Assert.Equal(PlayAuthStatusCode.OK, PlayAuth(after.Item1));
             Assert.Equal(PlayAuthStatusCode.NG_TOURNAMENT_ILLEGAL_ID, PlayAuth(after.Item3));
+        }
+
+        /// <summary>
+        /// The page of a tournament entered, for an account with no pro selected, shows the pro panel; back in the main menu
+        /// (MainMenu, 60,30), the panel is gone with the page.
+        /// </summary>
+        [Fact]
+        public void TheProPanelOfAnEnteredTournamentGoesWithItsPage()
+        {
+            var account = MenuPagesTests.SignUpAndLogIn().LoginData;
+            LoginTests.LogIn(account.ID, account.Password);  // the day's second login, which has no login bonus to show
+            var tournament = Tournaments().Item1.Schedule;
+            bool? spent = null;
+            ApplicationServerAPI.RequestTournamentV2SpendEntryTicket(tournament.TournamentID, tournament.CurrentStageID, (ok, status, done, after, text) => spent = ok && done);
+            LoginTests.Wait(() => spent.HasValue);
+
+            // the Global scene and the menu's file sets, as the login leaves them for the Menu
+            UnityEngine.Object.Destroy(GameObject.Find("Global"));
+            EngineLoop.Frame();
+            SceneManager.LoadScene("Global", LoadSceneMode.Additive);
+            var files = new[] { "MENU.GAME_OFFLINE", "EVENT.EVENT_BUTTON", "MENU.EXCHANGE" }.Select(name => typeof(HaiyamaSeed).Assembly.GetType("DraveBex.FileSets." + name)).ToList();
+            files.ForEach(set => set.GetMethod("Load").Invoke(null, new object[] { true }));
+            LoginTests.Wait(() => files.All(set => (bool)set.GetProperty("IsLoaded").GetValue(null)));
+            MenuSequenceManager.RequestForceMainMenu();  // the main menu first, not the mode menu of a game played before
+            SceneManager.LoadScene("Menu");
+            Func<int> panels = () => UnityEngine.Object.FindObjectsOfType<DraveBex.AEPlayer>().Count(player => player && player.gameObject.name == "TOUR_PRO");
+            Func<string, bool> shown = name => PlayerMovesTests.Areas().Any(area => area.Name == name);
+            Action settle = () => { for (int i = 0; i < 200; i++) { EngineLoop.Frame(); System.Threading.Thread.Sleep(5); } };
+            foreach (var at in new[] { new Vector2(701, 267), new Vector2(418, 320), new Vector2(328, 290) })  // the training offer's No (at a first start), Tournament, its page
+            {
+                settle();
+                System.Console.WriteLine("DBG before tap " + at);
+                typeof(Start.Scenes).Assembly.GetType("Start.Show").GetMethod("Print").Invoke(null, null);
+                InputFeed.Tap(at);
+            }
+            LoginTests.Wait(() => shown("MENU/GAME_ONLINE/TOUR_BTN"));
+            Assert.Equal(1, panels());
+            settle();
+            InputFeed.Tap(60, 30);
+            LoginTests.Wait(() => shown("MENU/GAME_OFFLINE/MAIN_BUTTON_TOUR"));
+            Assert.Equal(0, panels());
         }
     }
 }

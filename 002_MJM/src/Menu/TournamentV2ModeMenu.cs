@@ -286,16 +286,16 @@ namespace Menu
                 DraveBex.AEPlayer proPlayer = DraveBex.AEItemCreator.CreateAEPlayar("TOUR_PRO", BaseImageFileSet, DraveBex.AEScreens.User);
                 if (proPlayer != null)
                 {
+                    parts_list.Add(proPlayer);
                     //プロ情報パーツの存在場所更新
                     int selectedProID = param.SelectedProUserID;
-                    // A selected pro ID of 0 means none chosen: the panel player is created but
-                    // not positioned or tracked, while the change button is still added.
+                    // A selected pro ID of 0 means none chosen: the panel player is created and
+                    // tracked but not positioned, while the change button is still added.
                     if (selectedProID != 0)
                     {
                         proPlayer.wrapMode = AEU.WrapMode.ClampForever;
                         proPlayer.priority = BASE_PRIORITY;
                         DraveBex.AEFunctions.SnapToAELayer(baseImagePlayer, "TOUR_PRO__POS", proPlayer);
-                        parts_list.Add(proPlayer);
 
                         //BET数表示
                         string proBetStr = null;
