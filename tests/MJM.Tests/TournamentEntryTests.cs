@@ -111,8 +111,6 @@ namespace MJM.Tests
             foreach (var at in new[] { new Vector2(701, 267), new Vector2(418, 320), new Vector2(328, 290) })  // the training offer's No (at a first start), Tournament, its page
             {
                 settle();
-                System.Console.WriteLine("DBG before tap " + at);
-                typeof(Start.Scenes).Assembly.GetType("Start.Show").GetMethod("Print").Invoke(null, null);
                 InputFeed.Tap(at);
             }
             LoginTests.Wait(() => shown("MENU/GAME_ONLINE/TOUR_BTN"));
