@@ -66,6 +66,21 @@ namespace MJM.Tests
             Assert.Equal(0, miss.nb_yaku);
         }
 
+        /// <summary>A concealed kan weighed on a copy of the hand (as the players do before the kan) leaves the hand's own call slots as they were.</summary>
+        [Fact]
+        public void AKanTriedOnACopyOfTheHandLeavesTheHandsCallsAlone()
+        {
+            var hand = Hand(PaiNum.PN_MAN_1, PaiNum.PN_MAN_1, PaiNum.PN_MAN_1, PaiNum.PN_MAN_1, PaiNum.PN_PIN_2, PaiNum.PN_PIN_2, PaiNum.PN_SOU_3,
+                            PaiNum.PN_SOU_4, PaiNum.PN_SOU_5, PaiNum.PN_SOU_6, PaiNum.PN_SOU_7, PaiNum.PN_SOU_8, PaiNum.PN_TON);
+            var kan = new NakiPattern();
+            for (int i = 0; i < 4; i++) kan.pai[i] = new PaiData(PaiNum.PN_MAN_1);
+            Assert.True(new Tehai(hand).Ankan(NORLATEC.MahjongDefine.Kaze.Ton, kan));
+
+            var called = new PaiData(PaiNum.PN_PIN_2);
+            Assert.True(hand.Pon(NORLATEC.MahjongDefine.Kaze.Nan, called, hand.ChkPonEnable(called)[0]));
+            Assert.Equal(new[] { PaiNum.PN_PIN_2, PaiNum.PN_PIN_2, PaiNum.PN_PIN_2 }, hand.GetAllPaiList().Skip(hand.Count).Select(pai => pai.paiNum));
+        }
+
         [Fact]
         public void ATileLetPassMakesTheWaitFuritenUntilTheOwnDraw()
         {

@@ -79,9 +79,9 @@ namespace MJM
         }
 
         /// <summary>
-        /// Deep copies concealed tiles and kuikae tiles into new PaiData objects, but naki entries
-        /// are copied field by field, so the pai array of each called set is assigned, not
-        /// duplicated. A null source leaves this hand unchanged.
+        /// Deep copies concealed tiles and kuikae tiles into new PaiData objects, and the tiles of
+        /// each called set into this hand's own naki arrays. A null source leaves this hand
+        /// unchanged.
         /// </summary>
         public void Copy(Tehai src)
         {   
@@ -96,7 +96,7 @@ namespace MJM
                     naki[i].type = src.naki[i].type;
                     naki[i].kaze = src.naki[i].kaze;
                     naki[i].index = src.naki[i].index;
-                    naki[i].pai = src.naki[i].pai;
+                    src.naki[i].pai.CopyTo(naki[i].pai, 0);
                 }
 	
                 if (pais != null) 
