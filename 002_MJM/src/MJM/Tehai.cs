@@ -658,8 +658,8 @@ namespace MJM
         }
 
         /// <summary>
-        /// Concealed kan: needs four copies of the tile in hand. The remote branch sets is_menzen
-        /// to false but the local branch does not.
+        /// Concealed kan: needs four copies of the tile in hand. Neither branch touches is_menzen,
+        /// as a concealed kan keeps the hand closed.
         /// </summary>
         public bool Ankan(MahjongDefine.Kaze tag_kaze, NakiPattern pattern)
         {
@@ -667,7 +667,6 @@ namespace MJM
             {
                 naki[nb_naki].type = NORLATEC.NakiType.ANKAN;
                 naki[nb_naki].kaze = tag_kaze;
-                is_menzen = false;
                 for(int i=0; i < 4; i++){
                     naki[nb_naki].pai[i] = pattern.pai[i];
                 }
