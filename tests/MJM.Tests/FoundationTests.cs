@@ -31,6 +31,16 @@ namespace MJM.Tests
             });
         }
 
+        /// <summary>A save too large for its fixed-size file fails, and the file keeps the save before it.</summary>
+        [Fact]
+        public void ASaveTooLargeForItsFixedSizeFileKeepsTheSaveBefore()
+        {
+            Assert.True(LocalStorage.Setup());
+            LocalStorage.Write(LocalStorage.ReserveFile.PlayerSeedCounter, new Hashtable { { "cnt", 7 } });
+            Assert.ThrowsAny<Exception>(() => LocalStorage.Write(LocalStorage.ReserveFile.PlayerSeedCounter, new Hashtable { { "cnt", 7 }, { "note", new string('x', 200) } }));
+            Assert.Equal(7.0, JSONUtil.NoExeption.GetNumberFromJSON(LocalStorage.Read(LocalStorage.ReserveFile.PlayerSeedCounter), "cnt"));
+        }
+
         [Fact]
         public void TarArchiveIsReadBack()
         {

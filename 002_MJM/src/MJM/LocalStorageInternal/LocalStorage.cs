@@ -182,15 +182,15 @@ namespace MJM.LocalStorageInternal {
 		/// fileSize.
 		/// </summary>
 		public override void Write( string filePath, Hashtable saveData ) {
+			byte[] contentBytes = CreateBytes( saveData );
+			Header header = new Header( (uint) contentBytes.Length, true );
+			byte[] bytesHeader = header.GetBytes();
+			// Example: with fileSize 4096 and 1000 content bytes, 4096 - (32 + 1000) = 3064
+			// padding bytes. If the content outgrows fileSize this goes negative and the array
+			// allocation throws, before the file is opened, so the save before it stays.
+			long emptySize = fileSize - ( Header.Size + contentBytes.Length );
+			byte[] bytesEmpty = new byte[emptySize];
 			using ( FileStream fs = new FileStream( documentsPath + filePath, FileMode.Create, FileAccess.Write ) ) {
-				byte[] contentBytes = CreateBytes( saveData );
-				Header header = new Header( (uint) contentBytes.Length, true );
-				byte[] bytesHeader = header.GetBytes();
-				// Example: with fileSize 4096 and 1000 content bytes, 4096 - (32 + 1000) = 3064
-				// padding bytes. If the content outgrows fileSize this goes negative and the array
-				// allocation throws.
-				long emptySize = fileSize - ( Header.Size + contentBytes.Length );
-				byte[] bytesEmpty = new byte[emptySize];
 				fs.Write( bytesHeader, 0, bytesHeader.Length );
 				fs.Write( contentBytes, 0, contentBytes.Length );
 				fs.Write( bytesEmpty, 0, bytesEmpty.Length );
