@@ -62,6 +62,16 @@ namespace MJM.Tests
             Assert.Equal(4, starts);
         }
 
+        /// <summary>A text emptied after a string was drawn gives the blank texture, not the string's.</summary>
+        [Fact]
+        public void ATextEmptiedAfterAStringGivesNoMoreTheStringsTexture()
+        {
+            var text = new FontRender.FontRenderTexture("ron", 24);
+            var drawn = text.Texture;
+            text.Text = "";
+            Assert.NotSame(drawn, text.Texture);
+        }
+
         [Fact]
         public void APauseButtonThatPlaysItsLoopIsNotReportedDisabled()
         {

@@ -293,9 +293,11 @@ namespace FontRender
                 return;
             }
 
-            // Empty or null text draws nothing and only zeroes the bounds.
+            // Empty or null text draws nothing: the renderer is given it, so that its texture is
+            // the blank one, and the bounds are zeroed.
             if (string.IsNullOrEmpty(_text))
             {
+                fontRenderer.DrawString(_text, 0, 0);
                 fontBounds = Vector2.zero;
                 isDirty = false;
                 return;
