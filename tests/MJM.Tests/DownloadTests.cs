@@ -65,6 +65,24 @@ namespace MJM.Tests
             finally { silent.Stop(); }
         }
 
+        /// <summary>A texture whose download goes on past the first second is not ready until it ends (here a time-out, an error).</summary>
+        [Fact]
+        public void ATextureStillDownloadingIsNotReportedLoaded()
+        {
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                var texture = new AsyncTexture.WWWTexture("http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/image.png", TimeSpan.FromSeconds(2));
+                EngineLoop.Run(150);
+                Assert.False(texture.IsReady);
+                LoginTests.Wait(() => texture.IsReady);
+                Assert.Equal(AsyncTexture.AsyncError.InvalidImage, texture.Error);
+                Assert.Null(texture.Texture);
+            }
+            finally { silent.Stop(); }
+        }
+
         /// <summary>
         /// A delivery download list whose request fails (no server at the address) is asked for again, and the list of
         /// the next answer is kept.

@@ -69,9 +69,13 @@ namespace AsyncTexture
 		private IEnumerator Watch()
 		{
 			while (true) {
-				// Checks once a second and finishes on the first check, whether or not the error string is empty.
+				// Checks once a second and finishes on the first check that finds the download ended
+				// or failed (a time-out included).
 				yield return new WaitForSeconds(1.0f);
 				
+				if (!this.www.isDone && string.IsNullOrEmpty(this.www.error)) {
+					continue;
+				}
 				if (string.IsNullOrEmpty(this.www.error)) {
 					www.LoadImageIntoTexture(this.texture);
 					
