@@ -79,9 +79,9 @@ namespace MJM
         }
 
         /// <summary>
-        /// Deep copies concealed tiles and kuikae tiles into new PaiData objects, but naki entries
-        /// are copied field by field, so the pai array of each called set is assigned, not
-        /// duplicated. A null source leaves this hand unchanged.
+        /// Deep copies concealed tiles and kuikae tiles into new PaiData objects, and the tiles of
+        /// each called set into this hand's own naki arrays. A null source leaves this hand
+        /// unchanged.
         /// </summary>
         public void Copy(Tehai src)
         {   
@@ -96,7 +96,7 @@ namespace MJM
                     naki[i].type = src.naki[i].type;
                     naki[i].kaze = src.naki[i].kaze;
                     naki[i].index = src.naki[i].index;
-                    naki[i].pai = src.naki[i].pai;
+                    src.naki[i].pai.CopyTo(naki[i].pai, 0);
                 }
 	
                 if (pais != null) 
@@ -658,8 +658,8 @@ namespace MJM
         }
 
         /// <summary>
-        /// Concealed kan: needs four copies of the tile in hand. The remote branch sets is_menzen
-        /// to false but the local branch does not.
+        /// Concealed kan: needs four copies of the tile in hand. Neither branch touches is_menzen,
+        /// as a concealed kan keeps the hand closed.
         /// </summary>
         public bool Ankan(MahjongDefine.Kaze tag_kaze, NakiPattern pattern)
         {
@@ -667,7 +667,6 @@ namespace MJM
             {
                 naki[nb_naki].type = NORLATEC.NakiType.ANKAN;
                 naki[nb_naki].kaze = tag_kaze;
-                is_menzen = false;
                 for(int i=0; i < 4; i++){
                     naki[nb_naki].pai[i] = pattern.pai[i];
                 }
